@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour of its own.
+/// </summary>
+public class BallGrabber : MonoBehaviour
+{
+	public BallGrabber ()
+	{
+	}
+}

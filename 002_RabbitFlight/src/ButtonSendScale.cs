@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ButtonSendScale : MonoBehaviour
+{
+    public ScaleAnimation scaleAnimation;
+    
+    public void Send()
+    {
+        scaleAnimation.Scale();
+    }
+}

@@ -1,0 +1,8 @@
+namespace LitJson {
+	public interface IJsonSerializable {		
+		/// <summary>
+		/// Returns the object as a JSON text string.
+		/// </summary>
+		string ToJson ();
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Reflection;
+
+namespace LitJson {
+	/// <summary>
+	/// IsField tells whether Info is a field or a property, and Type is the member's value type.
+	/// </summary>
+	internal struct PropertyMetadata {
+		public MemberInfo Info;
+		public bool       IsField;
+		public Type       Type;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+class OsManager
+{
+
+	internal static void OpenAppstore(int appid)
+	{
+	}
+
+}

@@ -1,0 +1,115 @@
+using UnityEngine;
+
+/// <summary>
+/// The box trigger is the sand volume; its size and scale set the depth used for sinking.
+/// </summary>
+[RequireComponent(typeof(BoxCollider))]
+internal class Quicksand : MonoBehaviour
+{
+	private BoxCollider box;
+
+	public float dipSpeed = 0.1f;
+
+	public float maxVelocity = 1f;
+
+	public float upAngle = 30f;
+
+	public float slowing = 0.9f;
+
+	public float floatPower = 80f;
+
+	public float upwardsForce = 1f;
+
+	private void Awake()
+	{
+		box = GetComponent<BoxCollider>();
+	}
+
+	private void OnTriggerEnter(Collider col)
+	{
+		// Trigger colliders entering the sand are ignored; only solid colliders are affected.
+		if (col.isTrigger)
+		{
+			return;
+		}
+		OnTrigger(col);
+	}
+
+	private void OnTriggerStay(Collider col)
+	{
+		if (!col.isTrigger)
+		{
+			OnTrigger(col);
+		}
+	}
+
+	private void OnTrigger(Collider col)
+	{
+		Rigidbody attachedRigidbody = col.attachedRigidbody;
+		if (attachedRigidbody == null)
+		{
+			return;
+		}
+		// Adds Buoyancy on first contact, so it exists before DipPercent reads it.
+		Buoyancy orAddComponent = attachedRigidbody.gameObject.GetOrAddComponent<Buoyancy>();
+		WaterPhysics.DipPercent(attachedRigidbody, box, out var dipPercent, out var dipPercent2, orAddComponent);
+		if (LayerManager.IsBall(attachedRigidbody.gameObject))
+		{
+			BallBehavior ballBehavior = attachedRigidbody.gameObject.GetComponent<BallBehavior>();
+			if (ballBehavior != null)
+			{
+				ballBehavior.OnStayInQuicksand(dipPercent2);
+			}
+			// Fully submerged balls end the run; this fires on every stay step while it still
+			// holds.
+			if (dipPercent2 >= 1f)
+			{
+				GameScript.Instance.OnWaterDie();
+			}
+		}
+		Vector3 force = CalcultateVelocity(attachedRigidbody.velocity, dipPercent2);
+		// VelocityChange ignores mass, so light and heavy bodies sink in the same way.
+		attachedRigidbody.AddForce(force, ForceMode.VelocityChange);
+	}
+
+	/// <summary>
+	/// Velocity change for one physics step: horizontal drag and lift grow with depth, plus a
+	/// steady downward pull.
+	/// </summary>
+	public Vector3 CalcultateVelocity(Vector3 velocity, float dipPercent)
+	{
+		Vector3 vector = new Vector3(velocity.x, 0f, velocity.z);
+		Vector3 vector2 = new Vector3(0f, velocity.y, 0f);
+		Vector3 a = Vector3.zero;
+		Vector3 b = -vector * slowing * dipPercent;
+		Vector3 b2 = dipSpeed * Vector3.down;
+		Vector3 b3 = vector.magnitude * Vector3.up * upwardsForce * dipPercent;
+		// A body falling faster than dipSpeed gets its fall reversed to upward speed minus
+		// dipSpeed. Example: vy -3, dipSpeed 0.1 gives +2.9, which leaves a net vertical speed of
+		// -0.1.
+		if (vector2.y < 0f - dipSpeed)
+		{
+			vector2.y = Mathf.Abs(vector2.y) - dipSpeed;
+			a = vector2;
+		}
+		return a + (b + b2 + b3) * Time.fixedDeltaTime;
+	}
+
+	public Vector3 GetBoxCenter()
+	{
+		return box.center;
+	}
+
+	public Transform GetTransform()
+	{
+		return box.transform;
+	}
+
+	/// <summary>
+	/// Half size in world units, from local scale only; parent scale and rotation are not included.
+	/// </summary>
+	public Vector3 GetExtent()
+	{
+		return new Vector3(0.5f * box.size.x * box.transform.localScale.x, 0.5f * box.size.y * box.transform.localScale.y, 0.5f * box.size.z * box.transform.localScale.z);
+	}
+}

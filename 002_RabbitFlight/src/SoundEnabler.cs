@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SoundEnabler : UnityEngine.MonoBehaviour
+{
+	public void SwitchMusic ()
+	{
+	}
+}

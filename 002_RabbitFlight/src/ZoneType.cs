@@ -1,0 +1,7 @@
+public enum ZoneType {
+    /// <summary>
+    /// Values follow declaration order starting at zero.
+    /// </summary>
+    Switcher,
+    Item,
+}
