@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum ReceiverType
-{
-    Director,
-    StaticGameScript,
-    Self,
-}
-
 /// <summary>
 /// Scaled button that sends a named message on tap to an override object, the application manager,
 /// the game script or itself.
@@ -37,7 +30,7 @@ public class ButtonMessage : ButtonScaledBase {
         // An override receiver takes precedence over receiverType.
         if (overrideReceiver != null)
             overrideReceiver.SendMessage (messageWhenTapped);
-        else if (receiverType == ReceiverType.Director)
+        else if (receiverType == ReceiverType.StaticDirector)
             SendToDirector ();
         else if (receiverType == ReceiverType.StaticGameScript)
             SendToGame();

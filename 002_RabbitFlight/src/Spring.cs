@@ -21,7 +21,7 @@ public class Spring
 		damping = _damping;
 	}
 	
-	public void Reset(float from, float to) {
+	public void Reset(float from = 0, float to = 1) {
 		From = from;
 		current = from;
 		target = to;

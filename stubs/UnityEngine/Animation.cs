@@ -1,0 +1,328 @@
+// Stand-in for the Unity engine (Animation, AnimationState, AnimationClip, AnimationCurve, Animator): clips
+// with lengths, states whose time advances each frame until they end; nothing is posed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+
+    public struct Keyframe
+    {
+        float m_Time, m_Value, m_InTangent, m_OutTangent;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = inTangent;
+            m_OutTangent = outTangent;
+        }
+
+        public float time { get { return m_Time; } set { m_Time = value; } }
+        public float value { get { return m_Value; } set { m_Value = value; } }
+        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
+        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
+    }
+
+    [Serializable]
+    public sealed class AnimationCurve
+    {
+        Keyframe[] m_Keys;
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get { return (Keyframe[])m_Keys.Clone(); }
+            set
+            {
+                m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+            }
+        }
+
+        public int length { get { return m_Keys.Length; } }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+        }
+
+        // Cubic Hermite between the two keys around the time, with their tangents; clamped outside the keys.
+        public float Evaluate(float time)
+        {
+            if (m_Keys.Length == 0) return 0f;
+            if (time <= m_Keys[0].time) return m_Keys[0].value;
+            int last = m_Keys.Length - 1;
+            if (time >= m_Keys[last].time) return m_Keys[last].value;
+            int i = 0;
+            while (time >= m_Keys[i + 1].time) i++;
+            Keyframe a = m_Keys[i], b = m_Keys[i + 1];
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            float dt = b.time - a.time, s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
+                + (3f * s2 - 2f * s3) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+
+        public WrapMode wrapMode { get; set; }
+
+        // A clip runs from 0 to its latest key.
+        public float length
+        {
+            get
+            {
+                float end = 0f;
+                foreach (AnimationCurve c in curves.Values)
+                    if (c.length > 0) end = Mathf.Max(end, c.keys[c.length - 1].time);
+                return end;
+            }
+        }
+
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            string key = relativePath + "/" + type.FullName + "." + propertyName;
+            if (curve == null) curves.Remove(key);
+            else curves[key] = curve;
+        }
+    }
+
+    public sealed class AnimationState
+    {
+        internal Animation animation;
+        internal AnimationClip clip;
+        float m_Speed = 1f;
+        [NonSerialized] bool m_Enabled;
+        [NonSerialized] float m_Time, fadeTarget, fadeSpeed;
+        [NonSerialized] bool fading;
+
+        internal AnimationState(Animation animation, AnimationClip clip, string name)
+        {
+            this.animation = animation;
+            this.clip = clip;
+            this.name = name;
+            wrapMode = clip == null ? WrapMode.Default : clip.wrapMode;
+        }
+
+        public string name { get; set; }
+        public float weight { get; set; }
+        public int layer { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public AnimationBlendMode blendMode { get; set; }
+        public float speed { get { return m_Speed; } set { m_Speed = value; } }
+        public float time { get { return m_Time; } set { m_Time = value; } }
+        public float length { get { return clip == null ? 0f : clip.length; } }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? m_Time / length : 0f; }
+            set { m_Time = value * length; }
+        }
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                m_Enabled = value;
+                if (value) animation.Listen();
+            }
+        }
+
+        internal void Halt()
+        {
+            m_Enabled = false;
+            fading = false;
+            m_Time = 0f;
+        }
+
+        internal void FadeTo(float target, float fadeLength)
+        {
+            if (fadeLength <= 0f || weight == target)
+            {
+                fading = false;
+                weight = target;
+                if (target == 0f) Halt();
+                return;
+            }
+            fading = true;
+            fadeTarget = target;
+            fadeSpeed = Mathf.Abs(target - weight) / fadeLength;
+        }
+
+        // Once (and Default) states stop and rewind at their end; Loop, PingPong and ClampForever play on.
+        internal void Advance(float deltaTime)
+        {
+            if (!m_Enabled) return;
+            if (fading)
+            {
+                weight = Mathf.MoveTowards(weight, fadeTarget, fadeSpeed * deltaTime);
+                if (weight == fadeTarget)
+                {
+                    fading = false;
+                    if (fadeTarget == 0f) { Halt(); return; }
+                }
+            }
+            m_Time += deltaTime * m_Speed;
+            if (wrapMode != WrapMode.Once && wrapMode != WrapMode.Default) return;
+            if (m_Speed > 0f && m_Time >= length || m_Speed < 0f && m_Time <= 0f) Halt();
+        }
+    }
+
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        static readonly List<Animation> playing = new List<Animation>();
+
+        static Animation()
+        {
+            Engine.ResetHooks.Add(() =>
+            {
+                foreach (Animation a in playing) a.listed = false;
+                playing.Clear();
+            });
+        }
+
+        List<AnimationState> states = new List<AnimationState>();
+        [NonSerialized] List<AnimationState> queue = new List<AnimationState>();
+        [NonSerialized] bool listed;
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+
+        public bool isPlaying
+        {
+            get
+            {
+                foreach (AnimationState s in states)
+                    if (s.enabled) return true;
+                return false;
+            }
+        }
+
+        public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+
+        public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState(this, clip, newName));
+        }
+
+        public bool Play()
+        {
+            if (clip == null) return false;
+            AnimationState state = states.Find(s => s.clip == clip);
+            if (state == null) AddClip(clip, clip.name);
+            return Play(state == null ? clip.name : state.name);
+        }
+
+        // Stops the other states of its layer and plays this one at full weight, from where its time is.
+        public bool Play(string animation)
+        {
+            AnimationState state = this[animation];
+            if (state == null) return false;
+            foreach (AnimationState s in states)
+                if (s != state && s.layer == state.layer) s.Halt();
+            state.FadeTo(1f, 0f);
+            state.enabled = true;
+            return true;
+        }
+
+        public void CrossFade(string animation) { CrossFade(animation, 0.3f); }
+
+        public void CrossFade(string animation, float fadeLength)
+        {
+            AnimationState state = this[animation];
+            if (state == null) return;
+            foreach (AnimationState s in states)
+                if (s != state && s.layer == state.layer && s.enabled) s.FadeTo(0f, fadeLength);
+            if (!state.enabled) state.weight = 0f;
+            state.enabled = true;
+            state.FadeTo(1f, fadeLength);
+        }
+
+        // Starts the state from its beginning once no other state plays (QueueMode.CompleteOthers).
+        public AnimationState PlayQueued(string animation)
+        {
+            AnimationState state = this[animation];
+            if (state == null) return null;
+            queue.Add(state);
+            StartQueued();
+            return state;
+        }
+
+        public void Stop()
+        {
+            foreach (AnimationState s in states) s.Halt();
+            queue.Clear();
+        }
+
+        public void Stop(string name)
+        {
+            AnimationState state = this[name];
+            if (state != null) state.Halt();
+        }
+
+        // Poses the object at the states' times: nothing is posed in the stand-in.
+        public void Sample() { }
+
+        internal void Listen()
+        {
+            if (listed) return;
+            listed = true;
+            playing.Add(this);
+        }
+
+        void StartQueued()
+        {
+            if (queue.Count > 0 && !isPlaying)
+            {
+                AnimationState q = queue[0];
+                queue.RemoveAt(0);
+                q.time = q.speed < 0f ? q.length : 0f;
+                q.FadeTo(1f, 0f);
+                q.enabled = true;
+            }
+        }
+
+        internal static void Tick(float deltaTime)
+        {
+            for (int i = playing.Count - 1; i >= 0; i--)
+            {
+                Animation a = playing[i];
+                if (a)
+                {
+                    if (!a.enabled || !a.gameObject.Live) continue;
+                    foreach (AnimationState s in a.states.ToArray()) s.Advance(deltaTime);
+                    a.StartQueued();
+                    if (a.isPlaying || a.queue.Count > 0) continue;
+                }
+                a.listed = false;
+                playing.RemoveAt(i);
+            }
+        }
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        [NonSerialized] HashSet<string> triggers = new HashSet<string>();
+
+        public float speed { get; set; } = 1f;
+
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void SetTrigger(string name) { triggers.Add(name); }
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in for the Unity engine (Texture, Texture2D, RenderTexture): textures keep their pixels in memory; nothing is uploaded or drawn.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+
+    public enum RenderTextureFormat { ARGB32 = 0 }
+
+    public class Texture : Object
+    {
+        internal int texWidth, texHeight;
+        internal Color[] texels;
+
+        public virtual int width { get { return texWidth; } }
+        public virtual int height { get { return texHeight; } }
+
+        internal Color[] Texels
+        {
+            get
+            {
+                if (texels == null || texels.Length != texWidth * texHeight) texels = new Color[texWidth * texHeight];
+                return texels;
+            }
+        }
+
+        // Bilinear sample at a normalised coordinate, clamped at the edges, as a GPU blit reads.
+        internal Color Sample(float u, float v)
+        {
+            if (texWidth <= 0 || texHeight <= 0) return new Color(0f, 0f, 0f, 0f);
+            Color[] px = Texels;
+            float x = Mathf.Clamp(u * texWidth - 0.5f, 0f, texWidth - 1);
+            float y = Mathf.Clamp(v * texHeight - 0.5f, 0f, texHeight - 1);
+            int x0 = (int)x, y0 = (int)y;
+            int x1 = Math.Min(x0 + 1, texWidth - 1), y1 = Math.Min(y0 + 1, texHeight - 1);
+            float fx = x - x0, fy = y - y0;
+            Color bottom = Color.Lerp(px[y0 * texWidth + x0], px[y0 * texWidth + x1], fx);
+            Color top = Color.Lerp(px[y1 * texWidth + x0], px[y1 * texWidth + x1], fx);
+            return Color.Lerp(bottom, top, fy);
+        }
+    }
+
+    public class Texture2D : Texture
+    {
+        TextureFormat textureFormat;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            texWidth = width;
+            texHeight = height;
+            textureFormat = format;
+            texels = new Color[width * height];
+            for (int i = 0; i < texels.Length; i++) texels[i] = Store(new Color(0f, 0f, 0f, 0f));
+        }
+
+        public TextureFormat format { get { return textureFormat; } }
+
+        // What the format can hold: 8 bits a channel, no alpha in RGB24.
+        Color Store(Color c)
+        {
+            Color q = new Color(Quantize(c.r), Quantize(c.g), Quantize(c.b), Quantize(c.a));
+            if (textureFormat == TextureFormat.RGB24) q.a = 1f;
+            return q;
+        }
+
+        static float Quantize(float v) { return (float)Math.Round(Mathf.Clamp01(v) * 255f) / 255f; }
+
+        public Color GetPixel(int x, int y)
+        {
+            if (texWidth <= 0 || texHeight <= 0) return new Color(0f, 0f, 0f, 0f);
+            x = ((x % texWidth) + texWidth) % texWidth;
+            y = ((y % texHeight) + texHeight) % texHeight;
+            return Texels[y * texWidth + x];
+        }
+
+        public Color[] GetPixels() { return (Color[])Texels.Clone(); }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x < 0 || y < 0 || x >= texWidth || y >= texHeight) return;
+            Texels[y * texWidth + x] = Store(color);
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors == null || colors.Length != texWidth * texHeight)
+                throw new ArgumentException("Array size must be at least width*height");
+            Color[] px = Texels;
+            for (int i = 0; i < px.Length; i++) px[i] = Store(colors[i]);
+        }
+
+        public void Apply() { }
+
+        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
+
+        // Copies from RenderTexture.active, or from the screen when none is active (nothing is drawn
+        // there, so the screen reads opaque black).
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            RenderTexture from = RenderTexture.active;
+            int srcW = from != null ? from.width : Screen.width;
+            int srcH = from != null ? from.height : Screen.height;
+            Color[] src = from != null ? from.Texels : null;
+            int x0 = (int)source.x, y0 = (int)source.y, w = (int)source.width, h = (int)source.height;
+            Color[] px = Texels;
+            for (int y = 0; y < h; y++)
+            {
+                int sy = y0 + y, dy = destY + y;
+                if (sy < 0 || sy >= srcH || dy < 0 || dy >= texHeight) continue;
+                for (int x = 0; x < w; x++)
+                {
+                    int sx = x0 + x, dx = destX + x;
+                    if (sx < 0 || sx >= srcW || dx < 0 || dx >= texWidth) continue;
+                    px[dy * texWidth + dx] = Store(src != null ? src[sy * srcW + sx] : new Color(0f, 0f, 0f, 1f));
+                }
+            }
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        static RenderTexture activeTexture;
+        int depthBits;
+        RenderTextureFormat textureFormat;
+
+        static RenderTexture() { Engine.ResetHooks.Add(() => activeTexture = null); }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            texWidth = width;
+            texHeight = height;
+            depthBits = depth;
+            textureFormat = format;
+        }
+
+        public static RenderTexture active { get { return activeTexture; } set { activeTexture = value; } }
+
+        public int depth { get { return depthBits; } }
+        public RenderTextureFormat format { get { return textureFormat; } }
+
+        // The contents become undefined; here they are cleared.
+        public void DiscardContents() { texels = null; }
+    }
+}
