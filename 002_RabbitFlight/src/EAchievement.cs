@@ -1,0 +1,22 @@
+/// <summary>
+/// The achievements; None is no achievement, each other one has three tiers.
+/// </summary>
+public enum EAchievement
+{
+    None,
+    Idle,
+    TotalDistance,
+    Rikochet,
+    Skins,
+    Deaths,
+    Drown,
+    WaterBounces,
+    FeathersCollected,
+    CollectionItems,
+    LocationsOpen,
+    Tricker,
+    OneHitPass,
+    EpicSpeed,
+    LongShot,
+    AirDistance,
+}

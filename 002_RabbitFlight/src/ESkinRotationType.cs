@@ -1,0 +1,9 @@
+/// <summary>
+/// How a skin turns on its shop stand.
+/// </summary>
+public enum ESkinRotationType
+{
+    None,
+    Common,
+    Spinner,
+}
