@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using Bee7;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+public class AdsAndAndroidTests : EngineTestBase
+{
+    /// <summary>A Prime31 manager makes its object in its static constructor, once a process: after a reset, again.</summary>
+    static void StartManager(System.Type type)
+    {
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+        AbstractManager.initialize(type);
+    }
+
+    [Fact]
+    public void OfferWallBridgeMessagesBecomeBee7ManagerEvents()
+    {
+        Engine.SetStatic(typeof(Bee7GameWallPlugin), "instance", null);
+        StartManager(typeof(Bee7Manager));
+        List<string> seen = new List<string>();
+        System.Action<bool> available = a => seen.Add("available " + a);
+        System.Action<string> reward = r => seen.Add("reward " + r);
+        System.Action<bool> visible = v => seen.Add("visible " + v);
+        Bee7Manager.gameWallEnableChangedEvent += available;
+        Bee7Manager.giveRewardEvent += reward;
+        Bee7Manager.gameWallVisibleChangedEvent += visible;
+        try
+        {
+            GameObject bridge = GameObject.Find("Bee7GameWallPlugin");
+            bridge.SendMessage("onAvailableChange", "true");
+            bridge.SendMessage("onReward", "50 coins");
+            bridge.SendMessage("onVisibleChange", "True");
+
+            Assert.Equal(new[] { "available True", "reward 50 coins", "visible False" }, seen);
+            Assert.True(Bee7GameWallPlugin.SharedInstance.isGameWallEnabled());
+        }
+        finally
+        {
+            Bee7Manager.gameWallEnableChangedEvent -= available;
+            Bee7Manager.giveRewardEvent -= reward;
+            Bee7Manager.gameWallVisibleChangedEvent -= visible;
+        }
+    }
+
+    [Fact]
+    public void AnOfferIsShownShortenedAndItsAddressOpensOnClick()
+    {
+        GameObject card = new GameObject("Offer");
+        SingleAdvertisement ad = card.AddComponent<SingleAdvertisement>();
+        ad.title = new GameObject("Title").AddComponent<TextMeshFormatter>();
+        ad.description = new GameObject("Description").AddComponent<TextMeshFormatter>();
+        ad.icon = new GameObject("Icon").AddComponent<MeshRenderer>();
+        card.SetActive(false);
+        string description = new string('x', 120);
+        ad.Show(new OfferWallItem("Game", description, "0", "12.5", "file:///nonexistent/icon.png", "http://127.0.0.1/offer",
+            "1", "app", "7", "1h", false, true, false));
+
+        Assert.True(card.activeSelf);
+        Assert.Equal(new string('x', 90) + "...", ad.description.text.Replace("\n", ""));
+        card.SendMessage("OnClick");
+        Assert.Contains("OpenURL: http://127.0.0.1/offer", Engine.Log);
+    }
+
+    [Fact]
+    public void NativeDialogButtonsReachTheGameThroughTheManagersMessages()
+    {
+        StartManager(typeof(AndroidNativeDialog));
+        int ok = 0, cancel = 0;
+        System.Action onOk = () => ok++, onCancel = () => cancel++;
+        AndroidNativeDialog.OnAskForReviewOkResponse += onOk;
+        AndroidNativeDialog.OnAskForReviewCancelResponse += onCancel;
+        try
+        {
+            AndroidNativeDialog.showAskForReview("Rate", "Like it?", "Yes", "Later", "bundle");
+            GameObject manager = Object.FindObjectOfType<AndroidNativeDialog>().gameObject;
+            manager.SendMessage("AskForReviewOk");
+            manager.SendMessage("AskForReviewCancel");
+            manager.SendMessage("AskForReviewOk");
+            Assert.Equal(2, ok);
+            Assert.Equal(1, cancel);
+        }
+        finally
+        {
+            AndroidNativeDialog.OnAskForReviewOkResponse -= onOk;
+            AndroidNativeDialog.OnAskForReviewCancelResponse -= onCancel;
+        }
+    }
+}
