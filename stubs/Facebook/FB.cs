@@ -80,6 +80,12 @@ public class FBResult
         get { return text; }
     }
 
+    // A picture query's image; the stand-in's queries all fail, so there is none.
+    public UnityEngine.Texture2D Texture
+    {
+        get { return null; }
+    }
+
     public string Error
     {
         get { return error; }

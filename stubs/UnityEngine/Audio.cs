@@ -54,6 +54,7 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerVolume { get; set; }
         public float minDistance { get; set; } = 1f;
@@ -80,6 +81,20 @@ namespace UnityEngine
             if (clip == null) return;
             oneShots.Add(clip.length);
             Listen();
+        }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+            if (clip == null) return;
+            GameObject go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            Object.Destroy(go, clip.length);
         }
 
         public void Stop()

@@ -62,6 +62,17 @@ namespace UnityEngine
             }
         }
 
+        public bool IsAlive() { return IsAlive(true); }
+
+        public bool IsAlive(bool withChildren)
+        {
+            if (playing || particles.Count > 0) return true;
+            if (!withChildren) return false;
+            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
+                if (ps.playing || ps.particles.Count > 0) return true;
+            return false;
+        }
+
         public int GetParticles(Particle[] particles)
         {
             int count = Math.Min(particles.Length, this.particles.Count);

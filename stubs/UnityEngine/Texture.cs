@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (Texture, Texture2D, RenderTexture): textures keep their pixels in memory; nothing is uploaded or drawn.
 using System;
+using System.IO;
+using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -92,6 +94,67 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        // Takes the image's size from its PNG or JPEG header; the pixels are not decoded.
+        public bool LoadImage(byte[] data)
+        {
+            bool png = data.Length >= 24 && data[0] == 0x89 && data[1] == 'P';
+            if (!png && !(data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8)) return false;
+            int w = texWidth, h = texHeight;
+            WWW.ImageSize(data, ref w, ref h);
+            texWidth = w;
+            texHeight = h;
+            texels = null;
+            return true;
+        }
+
+        // A real 8-bit RGBA PNG of the pixels, rows from the top as PNG stores them.
+        public byte[] EncodeToPNG()
+        {
+            MemoryStream raw = new MemoryStream();
+            for (int y = texHeight - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < texWidth; x++)
+                {
+                    Color32 c = GetPixel(x, y);
+                    raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4);
+                }
+            }
+            MemoryStream packed = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            BigEndian(header, 0, (uint)texWidth);
+            BigEndian(header, 4, (uint)texHeight);
+            header[8] = 8;
+            header[9] = 6;
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", packed.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void BigEndian(byte[] b, int at, uint v)
+        {
+            b[at] = (byte)(v >> 24);
+            b[at + 1] = (byte)(v >> 16);
+            b[at + 2] = (byte)(v >> 8);
+            b[at + 3] = (byte)v;
+        }
+
+        static void Chunk(MemoryStream png, string type, byte[] data)
+        {
+            byte[] chunk = new byte[data.Length + 12];
+            BigEndian(chunk, 0, (uint)data.Length);
+            for (int i = 0; i < 4; i++) chunk[4 + i] = (byte)type[i];
+            Array.Copy(data, 0, chunk, 8, data.Length);
+            byte[] covered = new byte[data.Length + 4];
+            Array.Copy(chunk, 4, covered, 0, covered.Length);
+            BigEndian(chunk, chunk.Length - 4, WWW.Crc32(covered));
+            png.Write(chunk, 0, chunk.Length);
+        }
 
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 

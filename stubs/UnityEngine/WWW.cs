@@ -260,7 +260,7 @@ namespace UnityEngine
         }
 
         // Answers whether it is a JPEG; leaves the size alone when the data is neither PNG nor JPEG.
-        static bool ImageSize(byte[] b, ref int width, ref int height)
+        internal static bool ImageSize(byte[] b, ref int width, ref int height)
         {
             if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
             {
@@ -288,7 +288,7 @@ namespace UnityEngine
             return true;
         }
 
-        static uint Crc32(byte[] bytes)
+        internal static uint Crc32(byte[] bytes)
         {
             uint crc = 0xFFFFFFFF;
             foreach (byte b in bytes)
