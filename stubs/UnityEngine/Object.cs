@@ -75,7 +75,10 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return new List<Object>(Engine.LiveObjectsOfType(type)).ToArray();
+            List<Object> found = new List<Object>(Engine.LiveObjectsOfType(type));
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
