@@ -336,7 +336,7 @@ public class AbilitiesPanel : ShowHideObject
         {
             ShowHelpButtons(false, instant);
         }
-        Tutorial.FireEvent(IsOpen ? TutorialEvent.AbilitiesOpen : TutorialEvent.AbilitiesClose);
+        Tutorial.FireEvent(IsOpen ? TutorialEvent.AbilityPanelOpened : TutorialEvent.AbilityPanelClosed);
         if (instant)
         {
             UpdateBackgroundLength();

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Alt.Optimization;
-using Alt.Collections;
 
 
 /// <summary>

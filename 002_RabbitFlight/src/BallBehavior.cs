@@ -43,6 +43,7 @@ public class BallBehavior : ResetableRigidbody
 
     private float sleepTestTimer;
     private float timeStandingStill;
+    private float dampingFactor;
     
     public int AchievementWaterBounces { get; set; }
     public event Action<BallState, BallState> OnBallStateChange;
@@ -332,8 +333,22 @@ public class BallBehavior : ResetableRigidbody
         }
     }
 
+    /// <summary>
+    /// Sent by a BallDampingArea on entry (0.1 at full damping) and on exit (0): the share of its
+    /// speed the rolling ball loses each physics step inside the area.
+    /// </summary>
+    public void SetBallDampingFactor(float factor)
+    {
+        dampingFactor = factor;
+    }
+
     public void FixedUpdate()
     {
+        if (dampingFactor > 0f && state == BallState.Rolling)
+        {
+            rigidbody.velocity *= 1f - dampingFactor;
+        }
+
         // Water contact is refreshed to 2 each stay callback and counted down here, so IsInWater
         // stays true only while callbacks keep arriving.
         if (isInWaterCount > 0)

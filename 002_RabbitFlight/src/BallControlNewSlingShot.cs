@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using AltLinq;
 
 /// <summary>
 /// Slingshot aiming: a finger dragged from the ball sets direction and power, and a dotted trail

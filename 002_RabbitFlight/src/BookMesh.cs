@@ -1,9 +1,7 @@
-using com.ootii.Messages;
 using Statistics;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Utils.Models;
 
 /// <summary>
 /// Drives the page meshes, edge and cover from a smoothly damped spread position, and queues spread

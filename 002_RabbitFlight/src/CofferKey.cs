@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A key pickup; it adds nothing to the base pickup.
+/// A key pickup: picking it gives one key of its rank, which opens a chest of that rank.
 /// </summary>
 class CofferKey : PickupRotatingScript
 {
@@ -11,5 +11,6 @@ class CofferKey : PickupRotatingScript
     protected override void Pickup()
     {
         base.Pickup();
+        Persistence.AddKey(keyType);
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Alt.Collections;
-using Alt.Optimization;
 
 /// <summary>
 /// Level and tier data are built once in the static constructor and shared through static members.

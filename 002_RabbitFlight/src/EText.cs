@@ -279,4 +279,5 @@ public enum EText {
     ToBeContinued,
     SkinUnlockedTitle,
     SkinUnlockedMessage_0,
+    FBInviteFriends,
 }

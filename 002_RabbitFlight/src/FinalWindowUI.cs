@@ -98,6 +98,7 @@ internal class FinalWindowUI : UIController
             audio.Play();
         }
         windowMover.Finished += WindowShowComplete;
+        windowMover.Show(true, false);
 
 
         backgroundFadeMover.gameObject.SetActive(true);

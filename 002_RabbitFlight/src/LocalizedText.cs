@@ -40,8 +40,8 @@ public class LocalizedText : MonoBehaviour
 
     public void SetText()
     {
-        // EText.none marks labels that should keep their own text.
-        if ( text == EText.none )
+        // EText.None marks labels that should keep their own text.
+        if ( text == EText.None )
             return;
 
         if ( label != null ) 

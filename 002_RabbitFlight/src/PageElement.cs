@@ -146,7 +146,7 @@ class PageElement : MonoBehaviour {
     }
   }
 
-  internal void UpdatePageElement(PageSpreadSetup first, Material defaultMaterial, float newStandPercent) {
+  internal void UpdatePageElement(PageSpreadSetup first, Material defaultMaterial, float newStandPercent = 0f) {
     UpdateStandPercent(newStandPercent);
     if (pageMesh != null) {
       int indexInPage = first.RenderQueueOffset(pagePosition.y);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Extensions;
 using Statistics;
 
 using UnityEngine;

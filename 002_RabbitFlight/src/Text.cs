@@ -49,9 +49,9 @@ public class Text: TextEntry {
         var langDict = translation[ CurrLangOrEnglish() ].text;
         if ( !langDict.ContainsKey( id.ToString() ) )
         {
-            // EText.nothing is never expected as a real lookup, so callers get an empty string
-            // rather than the word "nothing" on screen.
-            if (id == EText.nothing) {
+            // EText.None is never expected as a real lookup, so callers get an empty string
+            // rather than the word "None" on screen.
+            if (id == EText.None) {
                 Debug.LogWarning( "Translation " + CurrLangOrEnglish() + " must not be asked for id " + id );
                 return string.Empty;
             }

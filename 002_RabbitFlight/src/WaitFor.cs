@@ -21,7 +21,7 @@ public static class WaitFor
 	/// <summary>
 	/// Real time keeps running while timeScale is 0.
 	/// </summary>
-	public static IEnumerator RealSeconds(float seconds, bool skipOnClick) {
+	public static IEnumerator RealSeconds(float seconds, bool skipOnClick = false) {
 		float timer = Time.realtimeSinceStartup + seconds;
 		while (Time.realtimeSinceStartup < timer) {
 			// click interrupts wait

@@ -1,13 +1,23 @@
 using System;
+using System.IO;
 using UnityEngine;
 
-/// <summary>Every test starts from an empty world, as a fresh scene would.</summary>
+/// <summary>
+/// Every test starts from an empty world, as a fresh scene would: no objects, empty prefs in a fresh data
+/// folder, and the game's server addresses on this machine (nothing listens there unless a test starts the
+/// server stand-in).
+/// </summary>
 public abstract class EngineTestBase : IDisposable
 {
+    protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
     protected EngineTestBase()
     {
         Engine.EchoLog = false;
         Engine.Reset();
+        if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+        Engine.SetDataPath(DataFolder);
+        AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
     }
 
     public void Dispose() { Engine.Reset(); }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Alt;
-using Alt.Collections;
 
 namespace Constants
 {   

@@ -189,6 +189,7 @@ namespace EggRun
 
             part.transform.position = position;
             part.IsUsed = true;
+            SetDefaultPartLine(part);
             part.gameObject.SetActive(true);
         }
 

@@ -24,5 +24,24 @@ namespace RabbitFlight
         {
             get { return this.Chance; }
         }
+
+        /// <summary>
+        /// Two rows of two coins, one in the middle of each CoinSize cell.
+        /// </summary>
+        bool ISpawner.Spawn(Vector2 position, int objectsNumber, out Rect bounds)
+        {
+            bounds = new Rect(position.x, position.y, 2 * this.CoinSize, 2 * this.CoinSize);
+            if (objectsNumber < COINS_NUMBER)
+            {
+                return false;
+            }
+
+            for (var i = 0; i < COINS_NUMBER; i++)
+            {
+                var coinPosition = new Vector2(position.x + (i % 2 + 0.5f) * this.CoinSize, position.y + (i / 2 + 0.5f) * this.CoinSize);
+                this.Prefab.Spawn(coinPosition, this.Prefab.rotation);
+            }
+            return true;
+        }
     }
 }

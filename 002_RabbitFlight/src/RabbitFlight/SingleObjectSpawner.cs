@@ -82,5 +82,20 @@ namespace RabbitFlight
         {
             get { return this.Chance; }
         }
+
+        /// <summary>
+        /// The footprint starts at the position and the object stands in its middle.
+        /// </summary>
+        bool ISpawner.Spawn(Vector2 position, int objectsNumber, out Rect bounds)
+        {
+            bounds = new Rect(position.x, position.y, this.Size.x, this.Size.y);
+            if (objectsNumber < 1)
+            {
+                return false;
+            }
+
+            this.Prefab.Spawn(new Vector2(bounds.x + bounds.width / 2, bounds.y + bounds.height / 2), this.Prefab.rotation);
+            return true;
+        }
     }
 }

@@ -25,5 +25,25 @@ namespace RabbitFlight
         {
             get { return this.Chance; }
         }
+
+        /// <summary>
+        /// One coin in the middle of each CoinSize cell of the row.
+        /// </summary>
+        bool ISpawner.Spawn(Vector2 position, int objectsNumber, out Rect bounds)
+        {
+            int coinsNumber = Random.Range(MIN_COINS_NUMBER, MAX_COINS_NUMBER + 1);
+            bounds = new Rect(position.x, position.y, coinsNumber * this.CoinSize, this.CoinSize);
+            if (objectsNumber < coinsNumber)
+            {
+                return false;
+            }
+
+            for (var i = 0; i < coinsNumber; i++)
+            {
+                var coinPosition = new Vector2(position.x + (i + 0.5f) * this.CoinSize, position.y + 0.5f * this.CoinSize);
+                this.Prefab.Spawn(coinPosition, this.Prefab.rotation);
+            }
+            return true;
+        }
     }
 }

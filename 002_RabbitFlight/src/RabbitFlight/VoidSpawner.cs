@@ -34,5 +34,16 @@ namespace RabbitFlight
         {
             get { return this.Chance; }
         }
+
+        /// <summary>
+        /// Spawns nothing and always succeeds: the area is only kept empty.
+        /// </summary>
+        bool ISpawner.Spawn(Vector2 position, int objectsNumber, out Rect bounds)
+        {
+            bounds = new Rect(position.x, position.y,
+                Random.Range(this._minWidth, this._maxWidth + 1),
+                Random.Range(this._minHeight, this._maxHeight + 1));
+            return true;
+        }
     }
 }

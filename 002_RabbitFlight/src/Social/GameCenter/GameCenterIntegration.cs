@@ -4,6 +4,7 @@ using System;
 using System.Text;
 using UnityEngine.SocialPlatforms;
 using Social;
+using AltLinq;
 
 namespace Social.GameCenter
 {

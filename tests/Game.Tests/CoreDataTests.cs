@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Statistics.Utility;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Area B: boot, save data, localisation, balance configuration, level catalogue, achievements.
+/// </summary>
+public class CoreDataTests : EngineTestBase, IDisposable
+{
+    readonly string dataPath = Path.Combine(Path.GetTempPath(), "core-data-tests-" + Guid.NewGuid().ToString("N"));
+    readonly string previousDataPath = Application.persistentDataPath;
+
+    public CoreDataTests()
+    {
+        Engine.SetDataPath(dataPath);
+        // Translations are never fetched from a web page here.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+        Engine.SetStatic(typeof(StatManager), "instance", null);
+        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
+        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", null);
+        Type pending = typeof(Achievement).GetField("unlockedPending", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).FieldType;
+        Engine.SetStatic(typeof(Achievement), "unlockedPending", Activator.CreateInstance(pending));
+    }
+
+    static List<AnalyticEvent> Analytics()
+    {
+        return StatManager.Instance.messages.Select(m => (AnalyticEvent)m.eventType).ToList();
+    }
+
+    static TextMesh Label(GameObject prefab, string name)
+    {
+        GameObject label = Engine.CreatePrefab(name);
+        label.transform.parent = prefab.transform;
+        return label.AddComponent<TextMesh>();
+    }
+
+    static GameObject AchievementWindowPrefab()
+    {
+        GameObject window = Engine.CreatePrefab("WindowAchievement");
+        WindowAchievement component = window.AddComponent<WindowAchievement>();
+        Engine.Set(component, "titleLabel", Label(window, "Title"));
+        Engine.Set(component, "nameLabel", Label(window, "Name"));
+        Engine.Set(component, "coinsLabel", Label(window, "Coins"));
+        return window;
+    }
+
+    /// <summary>The persistent managers the Boot scene's AppInitializator brings.</summary>
+    static GameObject ManagerPrefab()
+    {
+        GameObject managers = Engine.CreatePrefab("Managers");
+        managers.AddComponent<ApplicationManager>();
+        managers.AddComponent<TimeManager>();
+        managers.AddComponent<ConfigGroup>();
+        managers.AddComponent<SceneManager>();
+        managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = AchievementWindowPrefab().GetComponent<WindowAchievement>();
+        return managers;
+    }
+
+    [Fact]
+    public void BootInstantiatesTheManagersOnceAndReportsTheSessionToAnalytics()
+    {
+        GameObject managers = ManagerPrefab();
+        AppInitializator boot = null;
+        Engine.Build(() => Engine.Set(boot = new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
+        Frames(2);
+
+        Assert.Same(boot.transform, ApplicationManager.Instance.transform.parent);
+        Assert.Equal(30, Application.targetFrameRate);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameTime>());
+        Assert.True(PlayerPrefs.HasKey("installTime"));
+        Assert.Equal(new[] { AnalyticEvent.SessionStart, AnalyticEvent.RegisterDeviceInfo }, Analytics());
+        Debug.LogWarning("written to the log file");
+        using (var reader = new StreamReader(new FileStream(Path.Combine(dataPath, "log.txt"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            Assert.Contains("Warning written to the log file", reader.ReadToEnd());
+
+        // A Boot scene loaded again keeps the first managers.
+        Engine.Build(() => Engine.Set(new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
+        Frames(1);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ApplicationManager>());
+
+        // Update shows a pending achievement through the window manager.
+        Achievement.ShowAchievement(EAchievement.Drown, 0);
+        Frames(1);
+        Assert.True(AchievementWindowManager.Instance.IsAchievementWindowActive);
+
+        Engine.Pause(true);
+        Engine.Pause(false);
+        Engine.Quit();
+        Assert.Equal(new[] { AnalyticEvent.SessionPause, AnalyticEvent.SessionContinue, AnalyticEvent.SessionFinish }, Analytics().Skip(2));
+    }
+
+    [Fact]
+    public void MoneyAndScoresAreSignedWithTheDeviceIdAndATamperedRecordIsRefused()
+    {
+        Assert.Equal(Profile.StartMoney, Persistence.GetMoney());
+        Persistence.SetMoney(250);
+        Assert.Equal(250, Persistence.GetMoney());
+        string signed = PlayerPrefs.GetString("featherHash");
+        Assert.Equal("250", signed.Substring(16, 3));
+
+        PlayerPrefs.SetString("featherHash", signed.Substring(0, 16) + "999" + signed.Substring(19));
+        Assert.Equal(0, Persistence.GetMoney());
+        Assert.Equal(0, Persistence.GetMoney());
+
+        // A record signed on another device does not verify here.
+        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", "device-a");
+        Persistence.SetMoney(500);
+        Persistence.SetScoreStatus(0, 0, new ScoreStatus(2500, 40, false));
+        Assert.Equal(2, Persistence.GetStars(0, 0));
+        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", "device-b");
+        Assert.Equal(0, Persistence.GetMoney());
+        Assert.False(Persistence.IsLevelPlayed(0, 0));
+        Assert.Equal(0, Persistence.GetStars(0, 0));
+
+        Persistence.SetScoreStatus(0, 1, new ScoreStatus(3100, 40, true));
+        Assert.Equal(3100, Persistence.GetScoreStatus(0, 1).score);
+        string key = "0:1levelStatus", stored = PlayerPrefs.GetString(key);
+        PlayerPrefs.SetString(key, stored.Substring(0, stored.Length - 33).Replace("3100", "9100") + stored.Substring(stored.Length - 33));
+        Assert.Equal(0, Persistence.GetScoreStatus(0, 1).score);
+        Assert.Equal(0, Persistence.GetStars(0, 1));
+    }
+
+    [Fact]
+    public void ImprovedLevelStatsKeepTheBestScoreAndTheOneHitFlag()
+    {
+        Persistence.ImproveLevelStats(0, 2, 2200, true);
+        ScoreStatus status = Persistence.ImproveLevelStats(0, 2, 1200, false);
+
+        Assert.Equal(2200, status.score);
+        Assert.True(status.passedInOneHit);
+        Assert.Equal(2, Persistence.GetStars(0, 2));
+        Assert.Equal(new LevelAndTier(0, 2), Persistence.LastFinished);
+    }
+
+    [Fact]
+    public void BuiltInTextsAnswerPerLanguageAndAShippedOrSavedTranslationReplacesThem()
+    {
+        Text.InitTranslations();
+        // The shipped English file replaced the built-in one: it also has the achievements' texts.
+        Assert.Equal("Achievement unlocked!", Text.Get(EText.AchievementUnlocked));
+        Assert.Equal("Long Shot II", Text.GetAchievement(EAchievement.LongShot, 1).text);
+        Assert.Equal(1, PlayerPrefs.GetInt("English_version.txt"));
+        Assert.Equal("Level 1-5", Text.LevelNumberString(0, 4));
+        Assert.Equal(string.Empty, Text.Get(EText.None));
+
+        Engine.SetStatic(typeof(Text), "currLang", new Locale("Russian"));
+        Assert.Equal("магазин", Text.Get(EText.MainMenuShop));
+        Engine.SetStatic(typeof(Text), "currLang", new Locale("German"));
+        Assert.Equal("Shop", Text.Get(EText.MainMenuShop));
+
+        // A newer translation saved in the prefs wins over the shipped file.
+        PlayerPrefs.SetString("English.txt", "__language=English\nOk=Okay then//sure\n");
+        PlayerPrefs.SetInt("English_version.txt", 5);
+        Text.InitTranslations();
+        Assert.Equal("Okay then\nsure", Text.Get(EText.Ok));
+        Assert.Equal("MainMenuShop", Text.Get(EText.MainMenuShop));
+
+        PlayerPrefs.DeleteAll();
+        Text.InitTranslations();
+        Assert.Equal("Ok", Text.Get(EText.Ok));
+    }
+
+    [Fact]
+    public void LocalizedTextSetsItsLabelUnlessItHasNoText()
+    {
+        Text.InitTranslations();
+        TextMesh play = null, own = null;
+        Engine.Build(() =>
+        {
+            play = new GameObject("Play", typeof(TextMesh)).GetComponent<TextMesh>();
+            Engine.Set(play.gameObject.AddComponent<LocalizedText>(), "text", EText.MainMenuPlay);
+            own = new GameObject("Own", typeof(TextMesh)).GetComponent<TextMesh>();
+            own.text = "as typed";
+            own.gameObject.AddComponent<LocalizedText>();
+        });
+
+        Assert.Equal("Play!", play.text);
+        Assert.Equal("as typed", own.text);
+    }
+
+    [Fact]
+    public void ProfileAnswersFromTheShippedConfigurationUnlessOneIsSaved()
+    {
+        Assert.Equal(100, Profile.StartMoney);
+        Assert.Equal(new[] { 1000, 2000, 3000 }, Profile.GetPointsForAllStars(1, 4));
+        Assert.Equal(3000, Profile.GetPointsForStar(1, 4, 3));
+        Assert.Equal(new[] { 100, 200, 300 }, Profile.GetRewardForLevel(1, 4));
+        Assert.Equal(60, Profile.NumberOfStarToUnlockTier(2));
+        Assert.Equal(500, Profile.GetScoreForSuperfeather());
+        Assert.Equal("inapp_001", Profile.GetMoneyInappSortedByCost(-1));
+        Assert.Equal("inapp_008", Profile.GetMoneyInappSortedByCost(99));
+        Assert.Equal(2500, Profile.GetMoneyForInApp("inapp_003"));
+        Assert.True(Profile.IsCurrencyInapp("inapp_003"));
+        Assert.False(Profile.IsCurrencyInapp("tier16"));
+        Assert.Contains("tier18", Profile.GetAllInapps());
+        Assert.Equal(string.Empty, Profile.GetUnlockLocationInAppID(0));
+        Assert.Equal("tier16", Profile.GetUnlockLocationInAppID(1));
+        Assert.Equal(300, Profile.GetSkinPrice("skin1").price);
+        Assert.Equal(3, Profile.GetAbilityPrice(EAbility.Thrust).Count);
+        Assert.Equal(200, Profile.GetPriceForAutocompletion(2));
+
+        Engine.Reset();
+        ConfigGroup.ConfigGroupSerialized saved = new ConfigGroup.ConfigGroupSerialized { configName = "7", startMoney = 777 };
+        PlayerPrefs.SetString(ConfigGroup.GetCachedKey(), saved.Serialize());
+        Assert.Equal(777, Profile.StartMoney);
+
+        // A saved configuration that does not parse falls back to the shipped one.
+        Engine.Reset();
+        PlayerPrefs.SetString(ConfigGroup.GetCachedKey(), "{ not json");
+        Assert.Equal(100, Profile.StartMoney);
+    }
+
+    [Fact]
+    public void LevelCatalogueListsTheFreeEditionsTiersWithFixedIndexes()
+    {
+        Assert.Equal(new[] { 12, 12, 12, 12, 6 }, DataScript.Tiers.Select(t => t.levels.Count));
+        Assert.Equal(54, DataScript.AllLevels.Count);
+        DataScript.LevelInfo level = DataScript.GetLevelInfo("t2-03");
+        Assert.Equal(1, level.tierIndex);
+        Assert.Equal(2, level.levelIndex);
+        Assert.Equal(14, DataScript.GetGlobalLevelIndex(1, 2));
+        Assert.Equal(4, DataScript.GetTierIndexFromLevelIndex(53));
+        Assert.Equal("RabbitFlight", DataScript.Tiers[3].miniGame.assetName);
+        Assert.Null(DataScript.Tiers[0].miniGame);
+        Assert.Equal(3, DataScript.KeyPartCounts["skinrambo"]);
+        Assert.Equal(54 * 6, Persistence.SUIT_PART_THRESHOLDS.Last());
+    }
+
+    [Fact]
+    public void LevelsOpenOneAfterAnotherAndTheFreeTiersWaitForTheFirstTier()
+    {
+        Assert.False(Persistence.IsLevelLocked(0, 0));
+        Assert.True(Persistence.IsLevelLocked(0, 1));
+        Persistence.SetScoreStatus(0, 0, new ScoreStatus(1000, 10, false));
+        Assert.False(Persistence.IsLevelLocked(0, 1));
+        Assert.True(Persistence.IsLevelLocked(0, 2));
+        Assert.True(Persistence.IsLevelLocked(2, 0));
+
+        Persistence.SetScoreStatus(0, 11, new ScoreStatus(1000, 10, false));
+        Assert.False(Persistence.IsLevelLocked(2, 0));
+        Assert.True(Persistence.IsLevelLocked(2, 1));
+    }
+
+    [Fact]
+    public void AnAchievementTierPaysCoinsTellsAnalyticsAndIsShownInItsWindow()
+    {
+        GameObject windowPrefab = AchievementWindowPrefab();
+        Engine.Build(() =>
+        {
+            GameObject managers = new GameObject("Managers");
+            managers.AddComponent<ApplicationManager>();
+            managers.AddComponent<TimeManager>();
+            managers.AddComponent<SceneManager>();
+            managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = windowPrefab.GetComponent<WindowAchievement>();
+        });
+        Frames(1);
+        // Inside a level whose HUD shows no message.
+        GameObject level = Engine.CreatePrefab("Level");
+        GameScript game = level.AddComponent<GameScript>();
+        Engine.Set(game, "<Gui>k__BackingField", level.AddComponent<GameHUD>());
+        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", game);
+        Persistence.SetMoney(40);
+        StatManager.Instance.messages.Clear();
+
+        Achievement.Add(EAchievement.Rikochet, 4);
+        Assert.Equal(40, Persistence.GetMoney());
+        Achievement.Add(EAchievement.Rikochet, 2);
+        Achievement.Add(EAchievement.Rikochet, 1);
+
+        Assert.Equal(50, Persistence.GetMoney());
+        Assert.Equal(7f, Persistence.AchievementValue(EAchievement.Rikochet));
+        Assert.Equal(1, Achievement.Level(EAchievement.Rikochet));
+        Assert.Contains(AnalyticEvent.GetAchievement, Analytics());
+
+        Frames(1);
+        WindowAchievement window = UnityEngine.Object.FindObjectOfType<WindowAchievement>();
+        Assert.NotNull(window);
+        Assert.Equal("Ricochet I", window.transform.Find("Name").GetComponent<TextMesh>().text);
+        Assert.Equal("+10", window.transform.Find("Coins").GetComponent<TextMesh>().text);
+        Assert.True(AchievementWindowManager.Instance.IsAchievementWindowActive);
+
+        // The window goes after its time, freeing the manager for the next one.
+        Frames(100, 0.05f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<WindowAchievement>());
+        Assert.False(AchievementWindowManager.Instance.IsAchievementWindowActive);
+        Assert.False(Achievement.IsUnlockedPending());
+    }
+
+    public new void Dispose()
+    {
+        base.Dispose();
+        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
+        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", null);
+        // The boot ran the game's clock.
+        Engine.SetStatic(typeof(GameTime), "gameTime", 0f);
+        Engine.SetDataPath(previousDataPath);
+        try { Directory.Delete(dataPath, true); } catch (IOException) { }
+    }
+}

@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LevelDevicesTests : EngineTestBase
+{
+    public LevelDevicesTests()
+    {
+        // The level registry is static and outlives Engine.Reset.
+        Engine.SetStatic(typeof(ResetableObject), "objects", new List<ResetableObject>());
+        Engine.SetStatic(typeof(ResetableObject), "levelStates", new List<List<KeyValuePair<ResetableObject, ResetableObjectState>>>());
+        Engine.SetStatic(typeof(ResetableObject), "changedSinceSave", false);
+        Engine.SetStatic(typeof(ResetableObject), "undoneShots", 0);
+        Engine.SetLayerName(8, Constants.Layers.BALL);
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+    }
+
+    static GameObject Ball(Vector3 position)
+    {
+        GameObject ball = new GameObject("ball");
+        ball.layer = LayerManager.Ball;
+        ball.transform.position = position;
+        ball.AddComponent<SphereCollider>().radius = 0.5f;
+        ball.AddComponent<Rigidbody>();
+        return ball;
+    }
+
+    static Rigidbody Crate(Vector3 position)
+    {
+        GameObject crate = new GameObject("crate");
+        crate.transform.position = position;
+        crate.AddComponent<BoxCollider>();
+        return crate.AddComponent<Rigidbody>();
+    }
+
+    // K1
+    [Fact]
+    public void UndoPutsABodyBackAsTheLastCheckpointSawItEachTime()
+    {
+        Rigidbody crate = Crate(Vector3.zero);
+        crate.gameObject.AddComponent<ResetableRigidbody>();
+        Frames(1);
+        crate.transform.position = new Vector3(1, 0, 0);
+        ResetableObject.SaveLevelState();
+
+        for (int shot = 0; shot < 2; shot++)
+        {
+            ResetableObject.StateChanged();
+            crate.transform.position = new Vector3(4, 2, 0);
+            crate.velocity = new Vector3(0, 3, 0);
+            ResetableObject.UndoLevelState();
+            Assert.Equal(new Vector3(1, 0, 0), crate.transform.position);
+            Assert.Equal(Vector3.zero, crate.velocity);
+        }
+    }
+
+    [Fact]
+    public void UndoWithNothingChangedGoesBackOneCheckpointAndCountsTheShot()
+    {
+        Rigidbody crate = Crate(Vector3.zero);
+        crate.gameObject.AddComponent<ResetableRigidbody>();
+        Frames(1);
+
+        ResetableObject.SaveLevelState();                 // level start, at 0
+        ResetableObject.StateChanged();
+        crate.transform.position = new Vector3(1, 0, 0);
+        ResetableObject.SaveLevelState();                 // the ball stopped, at 1
+
+        ResetableObject.UndoLevelState();                 // nothing changed since 1: back to 0
+        Assert.Equal(Vector3.zero, crate.transform.position);
+        Assert.Equal(1, ResetableObject.RemoveLastShots());
+        Assert.Equal(0, ResetableObject.RemoveLastShots());
+
+        ResetableObject.UndoLevelState();                 // the first checkpoint is never dropped
+        Assert.Equal(0, ResetableObject.RemoveLastShots());
+
+        crate.transform.position = new Vector3(5, 0, 0);
+        crate.velocity = Vector3.up;
+        ResetableObject.ResetAllObjects();
+        Assert.Equal(Vector3.zero, crate.transform.position);
+        Assert.Equal(Vector3.zero, crate.velocity);
+    }
+
+    // K2
+    [Fact]
+    public void BallOnAPlateSendsOnActionToEachReceiverAfterItsDelayOnce()
+    {
+        GameObject plate = new GameObject("plate");
+        plate.AddComponent<BoxCollider>().isTrigger = true;
+        Trigger trigger = plate.AddComponent<Trigger>();
+        trigger.plateOn = new GameObject("on").transform;
+        trigger.plateOff = new GameObject("off").transform;
+        trigger.canBeTriggered = Trigger.Type.Once;
+        EventTimer now = new GameObject("now").AddComponent<EventTimer>();
+        EventTimer later = new GameObject("later").AddComponent<EventTimer>();
+        now.events = new List<EventTimer.TimedEvent>();
+        later.events = new List<EventTimer.TimedEvent>();
+        trigger.receivers.Add(now.gameObject);
+        trigger.receivers.Add(later.gameObject);
+        trigger.sequenceDelay.Add(0f);
+        trigger.sequenceDelay.Add(0.5f);
+        GameObject ball = Ball(Vector3.zero);
+        Frames(1, 0.1f);
+
+        plate.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
+        Assert.True(now.activated);
+        plate.SendMessage("OnTriggerEnter", ball.collider);
+        Assert.False(now.activated);                      // OnAction(Default) toggles a timer
+        Assert.True(trigger.plateOff.gameObject.activeSelf);
+        Frames(3, 0.1f);
+        Assert.True(later.activated);
+        Frames(3, 0.1f);
+        Assert.False(later.activated);
+
+        Frames(30, 0.1f);                                 // past the cooldown: a Once plate is spent
+        plate.SendMessage("OnTriggerEnter", ball.collider);
+        Frames(10, 0.1f);
+        Assert.False(now.activated);
+        Assert.False(later.activated);
+    }
+
+    // K3
+    [Fact]
+    public void PusherThrowsTheBodyTowardItsFinalPointAfterItsDelay()
+    {
+        GameObject pad = new GameObject("pusher");
+        pad.AddComponent<BoxCollider>().isTrigger = true;
+        Animation animation = pad.AddComponent<Animation>();
+        animation.AddClip(new AnimationClip(), "pad_open");
+        animation.AddClip(new AnimationClip(), "pad_close");
+        PusherAnimated pusher = pad.AddComponent<PusherAnimated>();
+        pusher.finalPoint = new Vector3(0, 0, 10);
+        pusher.useParabola = false;
+        pusher.pushVelocity = 4f;
+        pusher.addVelocityDelay = 0.2f;
+        GameObject ball = Ball(new Vector3(0, 0, 2));
+        ball.rigidbody.velocity = new Vector3(1, 0, 0);
+        Frames(1, 0.1f);
+
+        pad.SendMessage("OnTriggerEnter", ball.collider);
+        Frames(1, 0.1f);
+        Assert.Equal(new Vector3(1, 0, 0), ball.rigidbody.velocity);
+        Frames(2, 0.1f);
+        Assert.Equal(new Vector3(0, 0, 4), ball.rigidbody.velocity);
+    }
+
+    [Fact]
+    public void UnstablePusherThrowsHarderWhatComesInAlongTheThrowAndNeverPushesKinematicBodies()
+    {
+        GameObject pad = new GameObject("pusher");
+        pad.AddComponent<BoxCollider>().isTrigger = true;
+        Animation animation = pad.AddComponent<Animation>();
+        animation.AddClip(new AnimationClip(), "pad_open");
+        animation.AddClip(new AnimationClip(), "pad_close");
+        PusherAnimated pusher = pad.AddComponent<PusherAnimated>();
+        pusher.finalPoint = new Vector3(0, 0, 10);
+        pusher.useParabola = false;
+        pusher.pushVelocity = 10f;
+        pusher.addVelocityDelay = 0f;
+        pusher.unstablePercent = 0.5f;
+        Rigidbody fast = Crate(Vector3.zero), still = Crate(Vector3.zero);
+        still.isKinematic = true;
+        fast.velocity = new Vector3(0, 0, 4);
+        Frames(1, 0.1f);
+
+        pad.SendMessage("OnTriggerEnter", still.GetComponent<Collider>());
+        Frames(5, 0.1f);
+        Assert.Equal(Vector3.zero, still.velocity);
+        pad.SendMessage("OnTriggerEnter", fast.GetComponent<Collider>());
+        Frames(2, 0.1f);
+        Assert.Equal(12f, fast.velocity.z, 4);             // 10 * (1 + 0.5 * 4 / 10)
+    }
+
+    // K5
+    [Fact]
+    public void TrickScoresSavedThroughFilePrefsReadBackAfterARestart()
+    {
+        string dataPath = Application.persistentDataPath;
+        string folder = Path.Combine(Path.GetTempPath(), "levelDevicesTests-" + System.Guid.NewGuid());
+        Engine.SetDataPath(folder);
+        Engine.SetStatic(typeof(FilePrefs), "values", null);
+        try
+        {
+            new Trick(ETrick.SpareHit).SetScoreForCount(10, 20);
+            Assert.True(File.Exists(Path.Combine(folder, "FilePrefs.txt")));
+
+            Engine.SetStatic(typeof(FilePrefs), "values", null);
+            Trick trick = new Trick(ETrick.SpareHit);
+            Assert.Equal(new[] { 10, 20, 20 }, new[] { trick.Do(), trick.Do(), trick.Do() });
+            Assert.Equal(50, trick.Score());
+            Assert.Equal(1000, new Trick(ETrick.ColllectionItem).Do());
+        }
+        finally
+        {
+            Engine.SetStatic(typeof(FilePrefs), "values", null);
+            Engine.SetDataPath(dataPath);
+            Directory.Delete(folder, true);
+        }
+    }
+}

@@ -1,0 +1,546 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using Xunit;
+
+/// <summary>
+/// Area L: tutorials (scenarios run by the TutorialDisplayer, tips through UITutorialDialog),
+/// recorded shots played back, and the paid autocompletion of a level. The level is built as its
+/// scene would be: a GameScript with its ball, HUD (and abilities panel) and camera; the tutorial
+/// object with its camera, message cloud and arrow.
+/// </summary>
+public class TutorialsReplaysTests : EngineTestBase
+{
+    public TutorialsReplaysTests()
+    {
+        Engine.SetDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "areaL-tests"));
+        PlayerPrefs.DeleteAll();
+        GameTime.Pause(false);
+        // The game's own static state outlives Engine.Reset.
+        Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
+        Engine.SetStatic(typeof(Tutorial), "registeredActions", new List<ITutorialAction>());
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "replaysRoot", null);
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "currentShotReplay", null);
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "replays", new List<BallHitReplay>());
+        Engine.SetStatic(typeof(BallHitReplayManager), "instance", null);
+        Engine.SetStatic(typeof(BallHitReplayManager), "tutorialReelInstance", null);
+        Tutorial.AnyMessageShown = false;
+    }
+
+    // ---- the level's scene (as in AbilitiesPickupsTests) ----
+
+    class Level
+    {
+        public GameScript game;
+        public BallBehavior ball;
+        public AbilitiesPanel panel;
+        public AbilitiesController abilities { get { return game.abilitiesController; } }
+    }
+
+    static T Add<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Engine.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
+    /// <summary>A part of a prefab.</summary>
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = Engine.CreatePrefab(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    /// <summary>A label as the scene has it: a text mesh with its font, drawn by a mesh renderer.</summary>
+    static TextMesh Label(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        Drawn(go);
+        TextMesh text = go.AddComponent<TextMesh>();
+        text.font = new Font("HUD");
+        return text;
+    }
+
+    static MeshRenderer Drawn(GameObject go)
+    {
+        MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = new Material((Shader)null);
+        return renderer;
+    }
+
+    static GameObject Icon(string name)
+    {
+        GameObject icon = Engine.CreatePrefab(name);
+        Add<GameHUDCollectionItem>(icon, "icon", Drawn(Child(icon, "Quad")));
+        return icon;
+    }
+
+    /// <summary>The HUD's pictures of tier 0's collection.</summary>
+    static GameObject CollectionIcons()
+    {
+        GameObject go = Engine.CreatePrefab("CollectionIcons");
+        GameCollectionIcons.TierIcons tier = new GameCollectionIcons.TierIcons();
+        for (int i = 0; i < 5; i++)
+        {
+            tier.collected.Add(new Texture2D(1, 1));
+            tier.unCollected.Add(new Texture2D(1, 1));
+        }
+        Add<GameCollectionIcons>(go, "tiers", new List<GameCollectionIcons.TierIcons> { tier });
+        return go;
+    }
+
+    /// <summary>A show/hide mover that only tracks its state (no poses to move).</summary>
+    static ShowHideObject Mover(GameObject parent, string name)
+    {
+        return Add<ShowHideObject>(Child(parent, name), "usePosition", false);
+    }
+
+    static FillStarUI Star(GameObject parent, string name)
+    {
+        GameObject star = Child(parent, name);
+        return Add<FillStarUI>(star, "fill", Add<GuiSlicedTexture>(Child(star, "Fill")));
+    }
+
+    static GameObject BallPrefab()
+    {
+        GameObject model = Engine.CreatePrefab("Model");
+        Drawn(Child(model, "egg_bottom003"));
+        Drawn(Child(model, "egg_top003"));
+        Child(model, "bird003");
+        Child(model, "bird_shadow");
+
+        GameObject lifebuoy = Engine.CreatePrefab("Lifebuoy");
+        Add<LifebuoyController>(lifebuoy, "model", Child(lifebuoy, "Ring"));
+        GameObject iron = Engine.CreatePrefab("IronEgg");
+        Drawn(Child(iron, "Shell"));
+        Add<IronEggController>(iron);
+
+        GameObject ball = Engine.CreatePrefab("Ball");
+        ball.AddComponent<Rigidbody>();
+        Add<SphereCollider>(ball).radius = 0.5f;
+        ball.AddComponent<AudioSource>();
+        GameObject characterGo = Child(ball, "Character");
+        var idle = new[] { new AnimationNameAndSound("idle", null) };
+        BallCharacter character = Add<BallCharacter>(characterGo, "modelPrefab", model, "LifebuoyPrefab", lifebuoy,
+            "IronEggPrefab", iron, "magnetEffectPrefab", Engine.CreatePrefab("MagnetEffect"),
+            "animIdle", idle, "animOutIdle", idle);
+        Add<BallBehavior>(ball, "character", character, "touchCollider", ball.GetComponent<SphereCollider>());
+        Add<CharacterAbilityEffects>(ball, "ironMass", 5f, "floatMass", 0.5f);
+        Add<FeatherMagnet>(Child(ball, "FeatherMagnet"));
+        return ball;
+    }
+
+    static GameObject PanelPrefab()
+    {
+        GameObject panel = Engine.CreatePrefab("AbilitiesPanel");
+        GameObject springRoot = Child(panel, "Buttons");
+        Add<ButtonAbility>(Child(springRoot, "OpenClose"), "ability", EAbility.None);
+        foreach (EAbility a in new[] { EAbility.Jump, EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet })
+        {
+            GameObject b = Child(springRoot, ((int)a) + a.ToString());
+            Add<ButtonAbility>(b, "ability", a, "countLabel", Label(b, "Count"));
+        }
+        GameObject background = Child(panel, "Background");
+        background.AddComponent<MeshFilter>();
+        Add<AbilitiesPanel>(panel, "usePosition", false, "show", Child(panel, "Shown").transform, "springRoot", springRoot.transform,
+            "backgroundWhite", Add<GUITextureStretched>(background),
+            "helpsButtonShowHide", Mover(panel, "Helps"),
+            "helpsButton", Add<ButtonMessage>(Child(panel, "HelpsButton")));
+        return panel;
+    }
+
+    static GameObject HudPrefab()
+    {
+        GameObject hud = Engine.CreatePrefab("HUD");
+        CollectionIcons().transform.parent = hud.transform;
+        Camera uiCamera = Add<Camera>(Child(hud, "UICamera"));
+
+        GameObject points = Child(hud, "Points");
+        PointsUIManager pointsUI = Add<PointsUIManager>(points, "pointsLabel", Label(points, "Label"),
+            "finalPointsTransform", Child(points, "Final").transform,
+            "star1", Star(points, "Star1"), "star2", Star(points, "Star2"), "star3", Star(points, "Star3"));
+
+        GameObject ui = Child(hud, "InGameUI");
+        InGameUIController inGame = Add<InGameUIController>(ui, "abilityPanelPrefab", PanelPrefab(),
+            "pauseButton", Mover(ui, "Pause"),
+            "featherLabel", Label(ui, "Feathers").gameObject.AddComponent<TextMeshFormatter>(),
+            "keyPartLabel", Label(ui, "KeyParts").gameObject.AddComponent<TextMeshFormatter>(),
+            "keyPartsRoot", Child(ui, "KeyPartsRoot"),
+            "pointsUIManager", pointsUI,
+            "taskIconUIManager", Add<TaskIconUIManager>(Child(ui, "Tasks"),
+                "collectionItemIconPrefab", Icon("CollectionIcon"), "superfeatherIconPrefab", Icon("SuperfeatherIcon")));
+
+        GameObject tip = Child(hud, "ToolTip");
+        GameObject combo = Child(hud, "Combo");
+        Add<GameHUD>(hud, "uiCamera", uiCamera, "inGameUI", inGame,
+            "pauseMenu", Mover(hud, "PauseMenu"), "levelTitle", Mover(hud, "LevelTitle"),
+            "levelTitleLabel", Label(hud, "LevelTitleLabel"),
+            "toolTip", Add<ToolTipController>(tip, "tooltip", Label(tip, "Text"), "shadowTooltip", Label(tip, "Shadow")),
+            "combo", Add<ComboAnimation>(combo, "comboLabel", Label(combo, "Label"),
+                "comboTickSource", Add<AudioSource>(Child(combo, "Tick")), "comboToPointSource", Add<AudioSource>(Child(combo, "ToPoint"))),
+            "messageCloud", Mover(hud, "MessageCloud"));
+        return hud;
+    }
+
+    /// <summary>
+    /// The managers the boot scene leaves alive, the level's camera, start point and GameScript; the
+    /// extra builder adds the level's own objects. The intro flyby is skipped by a tap, as a player
+    /// does.
+    /// </summary>
+    static readonly Vector3 HolePosition = new Vector3(20, 0, 0);
+
+    static Level BuildLevel(Action<Level> extra = null)
+    {
+        Level level = new Level();
+        Engine.Build(() =>
+        {
+            new GameObject("TimeManager").AddComponent<TimeManager>();
+            new GameObject("InputDirector").AddComponent<InputDirector>();
+            new GameObject("SceneManager").AddComponent<SceneManager>();
+            new GameObject("Director").tag = "Director";
+            GameObject cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<CameraScript>();
+            new GameObject("Start").tag = "Respawn";
+            GameObject holeGo = new GameObject("Hole");
+            holeGo.tag = "Hole";
+            holeGo.transform.position = HolePosition;
+            holeGo.AddComponent<FakeHole>();
+
+            GameObject gameGo = new GameObject("Game");
+            Add<GameScript>(gameGo, "ballPrefab", BallPrefab().GetComponent<BallBehavior>(),
+                "ballControlPrefab", Engine.CreatePrefab("BallControl").AddComponent<BallControl>(),
+                "gameHUDPrefab", HudPrefab().GetComponent<GameHUD>(),
+                "ballTransporterPrefab", Engine.CreatePrefab("BallTransporter").AddComponent<BallTransporter>().gameObject);
+        });
+        level.game = GameScript.Instance;
+        level.ball = level.game.CurrentBall;
+        level.panel = level.game.Gui.AbilitiesPanel;
+        if (extra != null) Engine.Build(() => extra(level));
+        Frames(2);
+        level.game.FlybyTourEnded();
+        Frames(2);
+        return level;
+    }
+
+
+    static void ChooseInPanel(Level level, EAbility ability)
+    {
+        level.panel.OnAbilityButtonPressed(EAbility.None);   // the toggle opens the panel
+        level.panel.OnAbilityButtonPressed(ability);
+    }
+
+    // ---- the tutorial's objects ----
+
+    class TutorialUi
+    {
+        public GameObject cloud;
+        public TextMesh message;
+        public GameObject arrow;
+    }
+
+    /// <summary>The tutorial object: its camera, the displayer, the checker, the message cloud and the arrow.</summary>
+    static TutorialUi BuildTutorial()
+    {
+        TutorialUi ui = new TutorialUi();
+        GameObject go = new GameObject("Tutorial");
+        go.AddComponent<Camera>();
+        go.AddComponent<TutorialDisplayer>();
+        go.AddComponent<TutorialConditionChecker>();
+        go.AddComponent<Tutorial>();
+        ui.cloud = new GameObject("MessageCloud");
+        ui.cloud.transform.parent = go.transform;
+        GameObject label = new GameObject("Label");
+        label.transform.parent = ui.cloud.transform;
+        ui.message = label.AddComponent<TextMesh>();
+        GameObject text = new GameObject("TextAction");
+        text.transform.parent = go.transform;
+        Add<ShowTextTutorialAction>(text, "messageRoot", ui.cloud, "label", ui.message);
+        ui.arrow = new GameObject("Arrow");
+        ui.arrow.transform.parent = go.transform;
+        GameObject arrow = new GameObject("ArrowAction");
+        arrow.transform.parent = go.transform;
+        Add<DrawArrowTutorialAction>(arrow, "arrow", ui.arrow);
+        return ui;
+    }
+
+    /// <summary>A step of a scenario (a child object) showing a message.</summary>
+    static Step StepOf(GameObject scenario, string name, EText message)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = scenario.transform;
+        go.AddComponent<ShowTextTutorialActionParams>().text = message;
+        return go.AddComponent<Step>();
+    }
+
+    /// <summary>Adds a transition of the step: when the events happen (all, or any), go to next.</summary>
+    static void Then(TutorialStep step, TutorialStep next, TutorialCondition.Mode mode, params object[] events)
+    {
+        TutorialCondition condition = new TutorialCondition();
+        condition.conditions = new List<TutorialCondition.Condition>();
+        condition.mode = mode;
+        condition.step = next;
+        for (int i = 0; i < events.Length; i += 2)
+        {
+            TutorialCondition.Condition c = new TutorialCondition.Condition();
+            c.requiredEvent = (TutorialEvent)events[i];
+            c.type = (TutorialCondition.Condition.ConditionType)events[i + 1];
+            condition.conditions.Add(c);
+        }
+        step.transitionConditions.Add(condition);
+    }
+
+    const TutorialCondition.Condition.ConditionType Fired = TutorialCondition.Condition.ConditionType.Fired;
+    const TutorialCondition.Condition.ConditionType Check = TutorialCondition.Condition.ConditionType.Check;
+
+    // ---- L1: tutorials ----
+
+    [Fact]
+    public void MagnetPickupShowsTheMagnetScenarioOnceAndItsFirstStepCompletesOnItsCondition()
+    {
+        TutorialUi ui = null;
+        Level level = BuildLevel(l =>
+        {
+            ui = BuildTutorial();
+            GameObject scenario = new GameObject("MagnetTutorial");
+            Step choose = StepOf(scenario, "Choose", EText.TutorialMessageChooseMagnet);
+            Step use = StepOf(scenario, "Use", EText.TutorialMessageUseMagnet);
+            Then(choose, use, TutorialCondition.Mode.Or, TutorialEvent.MagnetSelected, Fired);
+            Then(use, null, TutorialCondition.Mode.Or, TutorialEvent.BallShoot, Fired);
+            Add<MagnetTutorialScenario>(scenario, "firstStep", choose);
+        });
+        Assert.False(Tutorial.IsActive);
+        Assert.False(ui.cloud.activeSelf);
+
+        level.abilities.AbilityPickedUp(EAbility.Magnet, 1);
+        Frames(1);
+        Assert.True(Tutorial.IsActive);
+        Assert.Equal(EAbility.Magnet, level.abilities.InfiniteAbility);
+        Assert.True(ui.cloud.activeSelf);
+        Assert.Equal(Text.Get(EText.TutorialMessageChooseMagnet), ui.message.text);
+        Assert.True(Tutorial.AnyMessageShown);
+
+        ChooseInPanel(level, EAbility.Magnet);
+        Frames(1);
+        Assert.Equal(Text.Get(EText.TutorialMessageUseMagnet), ui.message.text);
+        Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Magnet));   // the infinite one is not spent
+
+        level.ball.Shoot(Vector3.forward, 1f);
+        Frames(1);
+        Assert.False(Tutorial.IsActive);
+        Assert.False(ui.cloud.activeSelf);
+        Assert.False(Tutorial.AnyMessageShown);
+        Assert.True(Persistence.TutorialPassed("MagnetTutorialScenario"));
+
+        level.abilities.AbilityPickedUp(EAbility.Magnet, 1);
+        Frames(1);
+        Assert.False(Tutorial.IsActive);
+        Assert.False(ui.cloud.activeSelf);
+    }
+
+    static UITutorialDialog DialogPrefab()
+    {
+        GameObject go = Engine.CreatePrefab("TutorialDialog");
+        GameObject image = Child(go, "Image");
+        Drawn(image);
+        return Add<UITutorialDialog>(go, "title", Label(go, "Title"), "text", Label(go, "Text"), "image", image);
+    }
+
+    [Fact]
+    public void TipOpensItsDialogPausesTheGameAndResumesWhenTheDialogCloses()
+    {
+        TutorialTipShower tip = null;
+        Material picture = new Material((Shader)null);
+        Level level = BuildLevel(l =>
+        {
+            tip = Add<TutorialTipShower>(new GameObject("Tip"), "dialogPrefab", DialogPrefab(), "image", picture,
+                "tipTitle", EText.TipHowToShootTitle, "tipText", EText.TipHowToShootText);
+        });
+
+        tip.Show();
+        UITutorialDialog dialog = UnityEngine.Object.FindObjectOfType<UITutorialDialog>();
+        Assert.Equal(Text.Get(EText.TipHowToShootTitle), dialog.title.text);
+        Assert.Equal(Text.Get(EText.TipHowToShootText), dialog.text.text);
+        Assert.Same(picture, dialog.image.renderer.sharedMaterial);
+        Assert.True(dialog.image.activeSelf);
+        Assert.True(level.game.IsPaused());
+        tip.Show();                                          // a second tap while it is open
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<UITutorialDialog>());
+
+        GameObject window = dialog.gameObject;
+        dialog.Close();                                      // its close button
+        Frames(2);
+        Assert.True(level.game.IsPlaying());
+        Assert.True(window == null);
+        Assert.True(tip == null);
+    }
+
+    [Fact]
+    public void StepWaitsForAllItsConditionsReadingStatesThroughTheCheckerAndAPassedScenarioIsNotShownAgain()
+    {
+        TutorialUi ui = null;
+        Level level = BuildLevel(l =>
+        {
+            ui = BuildTutorial();
+            GameObject scenario = new GameObject("ShotTutorial");
+            Step aim = StepOf(scenario, "Aim", EText.TutorialMessageTouchAndDrag);
+            aim.gameObject.AddComponent<DrawArrowTutorialActionParams>().target = TutorialTarget.Egg;
+            Step good = StepOf(scenario, "Good", EText.TutorialMessageGoodMove);
+            Then(aim, good, TutorialCondition.Mode.And, TutorialEvent.BallShoot, Fired, TutorialEvent.BallIsRolling, Check);
+            Then(good, null, TutorialCondition.Mode.Or, TutorialEvent.BallStopped, Fired);
+            Add<ShotTutorialScenario>(scenario, "firstStep", aim);
+        });
+        Assert.True(Tutorial.IsActive);
+        Assert.Equal(Text.Get(EText.TutorialMessageTouchAndDrag), ui.message.text);
+        Assert.True(ui.arrow.activeSelf);
+
+        Tutorial.FireEvent(TutorialEvent.BallShoot);        // the egg is not rolling
+        Frames(2);
+        Assert.Equal(Text.Get(EText.TutorialMessageTouchAndDrag), ui.message.text);
+
+        level.ball.Shoot(Vector3.forward, 1f);
+        Frames(1);
+        Assert.Equal(Text.Get(EText.TutorialMessageGoodMove), ui.message.text);
+        Assert.False(ui.arrow.activeSelf);
+
+        level.game.BallStoppedRolling(level.ball);
+        Frames(1);
+        Assert.False(Tutorial.IsActive);
+
+        Engine.Build(() => new GameObject("ShotTutorial again").AddComponent<ShotTutorialScenario>());
+        Frames(2);
+        Assert.False(Tutorial.IsActive);
+        Assert.False(ui.cloud.activeSelf);
+    }
+
+    // ---- L2: replays ----
+
+    /// <summary>What the ball logs for each shot: start, direction and power.</summary>
+    static List<string> Shots()
+    {
+        List<string> shots = new List<string>();
+        foreach (string line in Engine.Log)
+        {
+            int i = line.IndexOf(" start: ");
+            if (line.Contains("Shot ") && i >= 0) shots.Add(line.Substring(i));
+        }
+        return shots;
+    }
+
+    /// <summary>The player's shot, recorded until the egg comes to rest.</summary>
+    static BallHitReplay RecordShot(Level level, Vector3 from, Vector3 direction, float power)
+    {
+        level.ball.transform.position = from;
+        level.ball.Shoot(direction, power);
+        Frames(10);
+        level.game.BallStoppedRolling(level.ball);
+        return UnityEngine.Object.FindObjectOfType<BallHitReplay>();
+    }
+
+    [Fact]
+    public void RecordedShotPlaysBackFromItsSpotWithItsDirectionAndPower()
+    {
+        Level level = BuildLevel();
+        BallHitReplay recorded = RecordShot(level, new Vector3(3, 0, 4), new Vector3(1, 0, 1), 0.6f);
+        Assert.Equal(new Vector3(3, 0, 4), recorded.transform.position);
+        Assert.Equal(1, recorded.index);
+        Assert.False(BallHitReplayManager.StartReplay());    // a recorded shot is not followed at once
+
+        UnityEngine.Object.Instantiate(recorded.gameObject); // the level keeps the recording
+        level.ball.transform.position = new Vector3(-5, 0, 0);
+        Assert.True(BallHitReplayManager.StartReplay());
+        Frames(45);                                          // aiming lasts hitDelay (1 s)
+
+        List<string> shots = Shots();
+        Assert.Equal(2, shots.Count);
+        Assert.Equal(shots[0], shots[1]);
+    }
+
+    [Fact]
+    public void AbilityHelpPlaysItsReelOverTheLevelThenPutsTheLevelBack()
+    {
+        Persistence.AddAbility(EAbility.Thrust, 1);
+        Color reelBackground = new Color(0.1f, 0.2f, 0.3f);
+        Engine.RegisterScene("AbilityTutorialThrust", () =>
+        {
+            GameObject root = new GameObject("AbilityTutorialThrust");
+            Add<TutorialReelRoot>(root, "backgroundColor", reelBackground);
+            GameObject reel = new GameObject("Reel");
+            reel.transform.parent = root.transform;
+            Add<BallHitReplayManager>(reel, "isForTutorial", true);
+            GameObject shot = new GameObject("shot 1");
+            shot.transform.parent = reel.transform;
+            shot.transform.position = new Vector3(6, 0, 6);
+            Add<BallHitReplay>(shot, "isForTutorial", true, "hitDirection", Vector3.forward, "hitPower", 0.5f, "timeout", 1f,
+                "hitDelay", 0.5f, "abilityUsedOnThisShot", EAbility.Thrust, "abilityUseTime", 0.5f, "displayAbilityChoosing", false);
+        });
+        Level level = BuildLevel();
+        Color levelBackground = level.game.GameCamera.camera.backgroundColor;
+        Vector3 start = level.ball.transform.position;
+
+        level.panel.HelpPressed(EAbility.Thrust);
+        Frames(2);
+        Assert.True(level.game.IsDemonstrating());
+        Assert.Equal(reelBackground, level.game.GameCamera.camera.backgroundColor);
+        Frames(30);
+        Assert.Equal(new[] { " start: (6, 0, 6) dir: (0, 0, 1) power: 0.5" }, Shots());
+        Assert.True(level.ball.IsRolling);
+
+        Frames(45);
+        Assert.True(GameObject.Find("AbilityTutorialThrust") == null);
+        Assert.True(level.game.IsPlaying());
+        Assert.Equal(levelBackground, level.game.GameCamera.camera.backgroundColor);
+        Assert.Equal(start, level.ball.transform.position);
+        Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Thrust));   // the reel's thrust is not spent
+    }
+
+    // ---- L3: pay to win ----
+
+    [Fact]
+    public void TooFewCoinsLeaveTheLevelAloneEnoughCoinsStartTheReplayAndTakeThePrice()
+    {
+        int price = Profile.GetPriceForAutocompletion(0);
+        Assert.True(price > 0);
+        Level level = BuildLevel(l =>
+        {
+            GameObject shot = new GameObject("shot 1");     // the level's recorded shot
+            shot.transform.position = new Vector3(2, 0, 2);
+            Add<BallHitReplay>(shot, "hitDirection", Vector3.right, "hitPower", 0.5f, "timeout", 5f);
+        });
+        Vector3 start = level.ball.transform.position;
+        Persistence.SetMoney(price - 1);
+
+        level.game.PayToWin();
+        Frames(45);
+        Assert.Equal(price - 1, Persistence.GetMoney());
+        Assert.True(level.game.IsPlaying());
+        Assert.Equal(start, level.ball.transform.position);
+        Assert.Empty(Shots());
+        Assert.Equal(0, PlayerPrefs.GetInt("PLAY_TO_WIN_ACTIVE"));
+
+        Persistence.SetMoney(price + 10);
+        level.game.PayToWin();
+        Frames(45);
+        Assert.Equal(10, Persistence.GetMoney());
+        Assert.True(level.game.IsPaytowin);
+        Assert.Equal(1, PlayerPrefs.GetInt("PLAY_TO_WIN_ACTIVE"));
+        Assert.Equal(new[] { " start: (2, 0, 2) dir: (1, 0, 0) power: 0.5" }, Shots());
+        Assert.True(UnityEngine.Object.FindObjectOfType<BallTransporter>() == null);
+    }
+
+    [Fact]
+    public void WithoutRecordedShotsTheTransporterCarriesTheEggToTheHole()
+    {
+        Level level = BuildLevel();
+        Persistence.SetMoney(1000);
+        level.game.PayToWin();
+        Frames(2);
+        Assert.True(level.ball.IsTransporting);
+
+        Engine.Run(8f);
+        Assert.True((level.ball.transform.position - (HolePosition + Vector3.up * 2f)).magnitude < 0.1f);
+    }
+}

@@ -1,0 +1,496 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class VictoryShopAudioTests : EngineTestBase
+{
+    static GameObject Quad(string name, float alpha)
+    {
+        GameObject quad = new GameObject(name);
+        MeshRenderer renderer = quad.AddComponent<MeshRenderer>();
+        renderer.material = new Material(new Shader("Unlit/Transparent"));
+        renderer.material.color = new Color(0, 0, 0, alpha);
+        return quad;
+    }
+
+    // M4: the black fade covers the screen, runs the callback there, fades back and says so; a
+    // second request while it runs is ignored.
+    [Fact]
+    public void BlackFadeCallsBackAtFullBlackThenClearsAndIgnoresOverlappingFades()
+    {
+        GameObject black = Quad("black", 0f), white = Quad("white", 0f);
+        black.SetActive(false);
+        FadeInController fader = new GameObject("fader").AddComponent<FadeInController>();
+        Engine.Set(fader, "blackQuad", black);
+        Engine.Set(fader, "whiteQuad", white);
+        var seen = new List<string>();
+
+        fader.BlackFadeAndCallMethod(() => seen.Add("full:" + black.renderer.material.color.a), () => seen.Add("done"));
+        fader.BlackFadeAndCallMethod(() => seen.Add("second"), null);
+        Assert.True(black.activeSelf);
+        Frames(15);
+        Assert.Empty(seen);
+        Frames(30);
+        Assert.Equal(new[] { "full:1" }, seen);
+        Frames(45);
+        Assert.Equal(new[] { "full:1", "done" }, seen);
+        Assert.False(black.activeSelf);
+        Assert.Equal(0f, black.renderer.material.color.a);
+    }
+
+    static AudioManager BootAudio()
+    {
+        GameObject go = new GameObject("AudioManager");
+        go.AddComponent<AudioSource>();
+        return go.AddComponent<AudioManager>();
+    }
+
+    // M3: dragging the slider onto a notch saves that volume; the next start of the audio manager
+    // (and a sound source set by SetVolume) reads it back.
+    [Fact]
+    public void SoundVolumeSetOnTheSliderIsSavedAndReadBackByTheAudioManager()
+    {
+        AudioManager manager = BootAudio();
+        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
+        GameObject knob = new GameObject("knob");
+        var notches = new List<SliderItemGraduation>();
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject notch = new GameObject("notch" + i);
+            notch.transform.position = new Vector3(i * 2 - 4, 0, 10);
+            notch.AddComponent<BoxCollider>();
+            SliderItemGraduation graduation = notch.AddComponent<SliderItemGraduation>();
+            graduation.graduation = i;
+            notches.Add(graduation);
+        }
+        SoundSlider slider = new GameObject("slider").AddComponent<SoundSlider>();
+        slider.lastPositionGraduation = new Vector3(4, 0, 0);
+        Engine.Set(slider, "mainCamera", camera);
+        Engine.Set(slider, "slider", knob);
+        Engine.Set(slider, "SliderItems", notches);
+        Frames(1);
+        Assert.Equal(new Vector3(4, 0, 0), knob.transform.localPosition);
+
+        Engine.MouseDown(camera.WorldToScreenPoint(notches[2].transform.position));
+        Frames(1);
+        Engine.MouseUp(Vector3.zero);
+        Frames(1);
+
+        Assert.Equal(new Vector3(2, 0, 0), knob.transform.localPosition);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("soundVolume"));
+        Assert.Equal(0.5f, AudioListener.volume);
+
+        // The next start: a fresh manager applies the saved volume.
+        Object.DestroyImmediate(manager.gameObject);
+        AudioListener.volume = 1f;
+        BootAudio();
+        Assert.Equal(0.5f, AudioListener.volume);
+        AudioSource source = new GameObject("sound").AddComponent<AudioSource>();
+        source.gameObject.AddComponent<SetVolume>();
+        Frames(1);
+        Assert.Equal(0.5f, source.volume);
+    }
+
+    static ShopItemManager BootShop(params ShopItem[] skins)
+    {
+        GameObject go = new GameObject("ShopItemManager");
+        ShopItemDatabase database = go.AddComponent<ShopItemDatabase>();
+        database.skins.AddRange(skins);
+        return go.AddComponent<ShopItemManager>();
+    }
+
+    static ShowHideObjectSpecial Mover(string name)
+    {
+        ShowHideObjectSpecial mover = new GameObject(name).AddComponent<ShowHideObjectSpecial>();
+        Transform show = new GameObject(name + "Show").transform, hide = new GameObject(name + "Hide").transform;
+        hide.localPosition = new Vector3(0, -10, 0);
+        Engine.Set(mover, "obj", mover.transform);
+        Engine.Set(mover, "show", show);
+        Engine.Set(mover, "hide", hide);
+        mover.time = 0.1f;
+        mover.transform.localPosition = hide.localPosition;
+        return mover;
+    }
+
+    // D2 through the shop: a purchase takes the coins when there are enough; otherwise it takes
+    // nothing and the purchase cloud stands in for the window the purchase came from.
+    [Fact]
+    public void PurchaseSpendsCoinsOrOpensThePurchaseCloudInsteadOfTheWindow()
+    {
+        ShopItemManager shop = BootShop();
+        PurchaseCloud cloud = Mover("cloud").gameObject.AddComponent<PurchaseCloud>();
+        Engine.Set(cloud, "mover", cloud.GetComponent<ShowHideObjectSpecial>());
+        Engine.Set(cloud, "labelMissingMoney", new GameObject("missing").AddComponent<TextMesh>());
+        shop.OnNotEnoughMoney += cloud.InitAndShow;
+        ShowHideObjectSpecial pauseMenu = Mover("pause");
+        pauseMenu.ShowInstant();
+        Persistence.SetMoney(100);
+
+        Assert.True(ShopItemManager.Purchase(pauseMenu, 60));
+        Assert.Equal(40, Persistence.GetMoney());
+
+        Assert.False(ShopItemManager.Purchase(pauseMenu, 60));
+        Frames(10);
+        Assert.Equal(40, Persistence.GetMoney());
+        Assert.Equal("20", ((TextMesh)Engine.Get(cloud, "labelMissingMoney")).text);
+        Assert.True(cloud.GetComponent<ShowHideObjectSpecial>().IsAtShowPosition);
+        Assert.True(pauseMenu.IsAtHidePosition);
+    }
+
+    static GameObject Node(string name, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent.transform;
+        return go;
+    }
+
+    static TextMesh Label(string name, GameObject parent) { return Node(name, parent).AddComponent<TextMesh>(); }
+
+    static MeshRenderer Quad(string name, GameObject parent)
+    {
+        GameObject go = Node(name, parent);
+        go.AddComponent<MeshFilter>();
+        MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+        renderer.material = new Material(new Shader("Unlit/Transparent"));
+        return renderer;
+    }
+
+    // A mover whose object slides from below (hidden) to its place (shown).
+    static T Mover<T>(string name, GameObject parent) where T : ShowHideObject
+    {
+        GameObject go = Node(name, parent);
+        T mover = go.AddComponent<T>();
+        Transform obj = Node("obj", go).transform, show = Node("show", go).transform, hide = Node("hide", go).transform;
+        hide.localPosition = obj.localPosition = new Vector3(0, -10, 0);
+        Engine.Set(mover, "obj", obj);
+        Engine.Set(mover, "show", show);
+        Engine.Set(mover, "hide", hide);
+        if (mover is ShowHideObjectSpecial) (mover as ShowHideObjectSpecial).time = 0.2f;
+        return mover;
+    }
+
+    static FinalWindowUI BuildFinalWindow()
+    {
+        FinalWindowUI window = null;
+        Engine.Build(() =>
+        {
+            GameObject root = Node("FinalWindow", null);
+            window = root.AddComponent<FinalWindowUI>();
+            Label("levelName", root).gameObject.AddComponent<TextMeshFormatter>();
+            Engine.Set(window, "labelLevelName", root.transform.Find("levelName").GetComponent<TextMeshFormatter>());
+            Engine.Set(window, "labelTotalScore", Label("totalScore", root));
+            TextMesh money = Label("totalMoney", root);
+            Engine.Set(window, "labelTotalMoney", money);
+            Engine.Set(window, "bestScoreItem", Node("bestScore", root));
+
+            VictoryWindow.StarsUISpecial stars = Node("stars", root).AddComponent<VictoryWindow.StarsUISpecial>();
+            var rewards = new List<VictoryWindow.RewardLabel>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject star = Quad("star" + (i + 1), stars.gameObject).gameObject;
+                VictoryWindow.FillStarUISpecial fill = star.AddComponent<VictoryWindow.FillStarUISpecial>();
+                Engine.Set(fill, "fill", star.AddComponent<GuiSlicedTexture>());
+                VictoryWindow.RewardLabel reward = Node("reward", star).AddComponent<VictoryWindow.RewardLabel>();
+                Engine.Set(reward, "labelReward", reward.gameObject.AddComponent<TextMesh>());
+                Engine.Set(fill, "rewardLabel", reward);
+                Engine.Set(stars, "star" + (i + 1), fill);
+                rewards.Add(reward);
+            }
+            Engine.Set(window, "stars", stars);
+            Engine.Set(window, "rewardLabels", rewards);
+
+            Engine.Set(window, "windowMover", Mover<ShowHideObject>("windowMover", root));
+            ColorShowHideObject background = Mover<ColorShowHideObject>("background", root);
+            background.colorRenderer = Quad("fade", background.gameObject);
+            Engine.Set(window, "backgroundFadeMover", background);
+
+            VictoryWindow.MiniCloudController clouds = Node("clouds", root).AddComponent<VictoryWindow.MiniCloudController>();
+            var cloudList = new List<VictoryWindow.MiniCloud>();
+            for (int i = 0; i < 3; i++)
+            {
+                VictoryWindow.MiniCloud cloud = Node("cloud" + i, clouds.gameObject).AddComponent<VictoryWindow.MiniCloud>();
+                Engine.Set(cloud, "mover", Mover<ShowHideObjectSpecial>("mover", cloud.gameObject));
+                Engine.Set(cloud, "labelValue", Label("value", cloud.gameObject));
+                Engine.Set(cloud, "labelScore", Label("score", cloud.gameObject));
+                cloudList.Add(cloud);
+            }
+            Engine.Set(clouds, "miniClouds", cloudList.ToArray());
+            Engine.Set(clouds, "timeShowNextCloud", 0.5f);
+            Engine.Set(window, "miniCloudController", clouds);
+
+            GameObject fb = Node("facebook", root);
+            VictoryWindow.VictoryFacebookWindow friends = fb.AddComponent<VictoryWindow.VictoryFacebookWindow>();
+            Engine.Set(friends, "mover", Mover<ShowHideObjectSpecial>("mover", fb));
+            Engine.Set(friends, "labelTotalScore", Label("score", fb));
+            Engine.Set(friends, "bestScoreMark", Node("best", fb));
+            Engine.Set(friends, "contentNotLogged", Node("login", fb));
+            Engine.Set(friends, "contentNoConnection", Node("offline", fb));
+            Engine.Set(friends, "contentPlayers", Node("players", fb));
+            Engine.Set(window, "contentShower", friends);
+
+            VictoryWindow.FlyItem fly = Node("fly", root).AddComponent<VictoryWindow.FlyItem>();
+            Engine.Set(fly, "target", money.transform);
+            Engine.Set(fly, "time", 0.3f);
+            Engine.Set(window, "flyMoney", fly);
+            Engine.Set(window, "timeDelayShowFb", 1f);
+            Engine.Set(window, "SoundTickSource", Node("tick", root).AddComponent<AudioSource>());
+        });
+        return window;
+    }
+
+    // The level being played (as SceneManager knows it) and the game's player with this result.
+    static PlayerInfo PlayLevel(int tier, int level, int feathers, int combo, int superfeather)
+    {
+        Engine.Build(() =>
+        {
+            GameObject go = Node("SceneManager", null);
+            SceneManager scenes = go.AddComponent<SceneManager>();
+            Engine.Set(scenes, "loadingScreen", Node("loading", go));
+            ProgressQuadController bar = Node("bar", go).AddComponent<ProgressQuadController>();
+            Engine.Set(bar, "back", Quad("back", bar.gameObject).gameObject);
+            Engine.Set(bar, "border", Quad("border", bar.gameObject).gameObject);
+            Engine.Set(bar, "progressLine", Quad("line", bar.gameObject).gameObject);
+            Engine.Set(scenes, "loadingBar", bar);
+        });
+        Engine.Set(SceneManager.Instance, "<CurrentScene>k__BackingField", DataScript.GetLevelInfo(tier, level));
+
+        BallBehavior ball = Engine.CreatePrefab("ball").AddComponent<BallBehavior>();
+        PlayerInfo player = new PlayerInfo(Persistence.GetScoreStatus(tier, level), ball);
+        player.pointsForStars = Profile.GetPointsForAllStars(tier, level);
+        for (int i = 0; i < feathers; i++) player.collectedFeathers.Add(i + 1);
+        player.pointsForFeathers = feathers * 100;
+        player.comboCollected = combo;
+        player.pointsForCombo = combo * 400;
+        player.bonusFeatherId = superfeather;
+        player.pointsForSuperfeather = superfeather * 500;
+        GameScript game = Engine.CreatePrefab("game").AddComponent<GameScript>();
+        Engine.Set(game, "player", player);
+        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", game);
+        return player;
+    }
+
+    // M1: a three-star result counts up, fills the three stars, flies the coins into the money
+    // label and shows the friends panel (signed out); Next then loads the next level.
+    [Fact]
+    public void ThreeStarResultCountsUpFillsStarsPaysAndNextLoadsTheNextLevel()
+    {
+        PlayerInfo player = PlayLevel(0, 0, 20, 2, 1);
+        Assert.Equal(3300, GameScript.Instance.PointsTotal);
+        int[] rewards = { 100, 200, 300 };
+        foreach (int reward in rewards) Persistence.AddMoney(reward);
+        FinalWindowUI window = BuildFinalWindow();
+        window.Initialize(player, rewards, 25);
+        TextMesh money = (TextMesh)Engine.Get(window, "labelTotalMoney");
+        Assert.Equal("100", money.text);
+
+        Frames(300);
+
+        var stars = ((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars;
+        Assert.All(stars, s => Assert.Equal(1f, s.CurrentPercent));
+        Assert.Equal("700", money.text);
+        Assert.Equal("Coins: 3 300", ((TextMesh)Engine.Get(window, "labelTotalScore")).text);
+        var friends = (VictoryWindow.VictoryFacebookWindow)Engine.Get(window, "contentShower");
+        Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
+        Assert.True(((GameObject)Engine.Get(friends, "contentNotLogged")).activeSelf);
+        Assert.Equal("3 300", ((TextMesh)Engine.Get(friends, "labelTotalScore")).text);
+
+        string next = DataScript.GetLevelInfo(0, 1).assetName;
+        Engine.RegisterScene(next, () => { });
+        window.SendMessage("ToNextLevel");
+        Frames(120);
+        Assert.Equal(next, Application.loadedLevelName);
+        Assert.Equal(1, SceneManager.Instance.CurrentScene.levelIndex);
+    }
+
+    static ShopItem Skin(string id, ESkinLockType lockType = ESkinLockType.None, int lockTier = 0, int lockLevel = 0)
+    {
+        ShopItem item = new ShopItem();
+        item.uniqueIdentifier = id;
+        item.type = ShopItemDatabase.ShopItemType.Skin;
+        item.skinData = new ShopSkinData();
+        item.skinData.lockType = lockType;
+        item.skinData.lockTier = lockTier;
+        item.skinData.lockLevel = lockLevel;
+        return item;
+    }
+
+    static ItemStand Stand(string itemId, GameObject page)
+    {
+        ItemStand stand = Node("stand " + itemId, page).AddComponent<ItemStand>();
+        Engine.Set(stand, "itemIdentifier", itemId);
+        Engine.Set(stand, "lockedSign", Node("lock", stand.gameObject));
+        stand.transform.localEulerAngles = new Vector3(90, 0, 0);
+        return stand;
+    }
+
+    // M2: the skins page pages through the shop's skins a page of stands at a time; its stands
+    // stand up for unlocked skins and stay down, marked locked, while a skin's level is unplayed.
+    [Fact]
+    public void SkinPagesFlipThroughTheSkinsAndStandsStandUpOnlyForUnlockedSkins()
+    {
+        BootShop(Skin("skin1"), Skin("skin3", ESkinLockType.LevelPassed, 0, 2), Skin("skin4"), Skin("skin5"), Skin("skin6"));
+        GameObject page = Node("page", null);
+        ItemStand free = Stand("skin1", page), locked = Stand("skin3", page);
+        SkinStandsController skins = page.AddComponent<SkinStandsController>();
+        skins.Stands = new List<ItemStand> { free, locked };
+
+        Assert.True(skins.CanFlip(true));
+        Assert.False(skins.CanFlip(false));
+        skins.OnFlip(true);
+        skins.OnFlip(true);
+        Assert.False(skins.CanFlip(true));
+        Assert.True(skins.CanFlip(false));
+
+        skins.Standup(true);
+        Frames(30);
+        Assert.Equal(Vector3.zero, free.transform.localEulerAngles);
+        Assert.Equal(90f, locked.transform.localEulerAngles.x, 3);
+        Assert.True(locked.transform.Find("lock").gameObject.activeSelf);
+        Assert.Equal(500f, ShopItemManager.FindSkinByID("skin3").CurrentCost.Cost);
+
+        Persistence.ImproveLevelStats(0, 2, 1500, false);
+        skins.Standup(true);
+        Frames(30);
+        Assert.Equal(0f, locked.transform.localEulerAngles.x, 3);
+        Assert.False(locked.transform.Find("lock").gameObject.activeSelf);
+    }
+
+    // Item prices: a passive ability costs the entry of its bought level; a price given only in
+    // hard currency counts a thousand coins apiece; a collection item stays locked until its
+    // level has been played.
+    [Fact]
+    public void ShopItemPricesFollowTheBoughtLevelAndLocksFollowPlayedLevels()
+    {
+        ShopItem power = new ShopItem { uniqueIdentifier = "Speed", type = ShopItemDatabase.ShopItemType.PassiveAbility };
+        power.costsPerAmounts.Add(new CostPerAmount(1, 100, 0));
+        power.costsPerAmounts.Add(new CostPerAmount(1, 200, 0));
+        power.costsPerAmounts.Add(new CostPerAmount(1, 0, 3));
+        Assert.Equal(100f, power.CurrentCost.Cost);
+        Persistence.PurchasePower("Speed", 2);
+        Assert.Equal(3000f, power.CurrentCost.Cost);
+        Assert.False(power.IsFullyPurchased());
+        Persistence.PurchasePower("Speed", AppConfig.NUM_ITEM_LEVELS);
+        Assert.True(power.IsFullyPurchased());
+
+        ShopItem item = new ShopItem { uniqueIdentifier = "toy", type = ShopItemDatabase.ShopItemType.CollectionItem, collectionItemTier = 1, collectionItemLockLevel = 3 };
+        Assert.True(item.isLocked());
+        Persistence.ImproveLevelStats(1, 3, 10, true);
+        Assert.False(item.isLocked());
+    }
+
+    // M1 skipping: a tap during the count jumps to the final score, stars and balance at once; a
+    // second tap brings the friends panel without waiting out the delay.
+    [Fact]
+    public void TapsSkipTheCountThenTheWaitForTheFriendsPanel()
+    {
+        PlayerInfo player = PlayLevel(0, 0, 20, 2, 1);
+        int[] rewards = { 100, 200, 300 };
+        Persistence.AddMoney(1000 + 600);
+        FinalWindowUI window = BuildFinalWindow();
+        Engine.Set(window, "timeDelayShowFb", 5f);
+        window.Initialize(player, rewards, 25);
+        while (!(bool)Engine.Get(window, "isInitialized")) Frames(1);
+
+        window.SendMessage("TapToSkip");
+        Assert.Equal("1 700", ((TextMesh)Engine.Get(window, "labelTotalMoney")).text);
+        Assert.Equal("Coins: 3300", ((TextMesh)Engine.Get(window, "labelTotalScore")).text);
+        Assert.All(((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars, s => Assert.Equal(1f, s.CurrentPercent));
+
+        window.SendMessage("TapToSkip");
+        Frames(30);
+        var friends = (VictoryWindow.VictoryFacebookWindow)Engine.Get(window, "contentShower");
+        Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
+    }
+
+    // M1/M4 routing: Next on the last level of a tier with a minigame (already played once) loads
+    // the minigame and tells it to continue to the next location on quit.
+    [Fact]
+    public void NextOnATiersLastLevelLoadsItsMinigameAndRoutesItsQuitToTheNextLocation()
+    {
+        MinigamesManager.SetQuitSetting(2, MinigamesManager.EQuitSetting.MinigameSpread);
+        Persistence.SetBestScoreForMiniGame(2, 50);
+        PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
+        FinalWindowUI window = BuildFinalWindow();
+        window.Initialize(player, new int[3], 25);
+        Frames(300);
+        Engine.RegisterScene("EggRun", () => { });
+
+        window.SendMessage("ToNextLevel");
+        Frames(120);
+
+        Assert.Equal("EggRun", Application.loadedLevelName);
+        Assert.Equal(2, MinigamesManager.LastMinigameLoadedIndex);
+        Assert.Equal(MinigamesManager.EQuitSetting.NextLocation, MinigamesManager.GetQuitSetting(2));
+    }
+
+    static GameObject RibbonElementPrefab(string name)
+    {
+        GameObject prefab = Engine.CreatePrefab(name);
+        RibbonElement element = prefab.AddComponent<RibbonElement>();
+        foreach (string part in new[] { "valueIcon", "scoreIcon", "value", "score" })
+        {
+            GameObject child = Engine.CreatePrefab(part);
+            child.transform.parent = prefab.transform;
+            if (part.EndsWith("Icon")) Engine.Set(element, part, child.AddComponent<MeshRenderer>());
+            else Engine.Set(element, part, child.AddComponent<TextMesh>());
+        }
+        return prefab;
+    }
+
+    // M4 ribbon: entries are laid out one offset apart and revealed in order, each value before
+    // its coins; rewinding shows everything at once.
+    [Fact]
+    public void RibbonLaysOutItsEntriesAndRevealsValueThenCoinsInOrder()
+    {
+        RibbonController ribbon = new GameObject("ribbon").AddComponent<RibbonController>();
+        Engine.Set(ribbon, "feathersElementPrefab", RibbonElementPrefab("feathers"));
+        Engine.Set(ribbon, "shotsElementPrefab", RibbonElementPrefab("shots"));
+        Engine.Set(ribbon, "ribbonRoot", ribbon.transform);
+        Engine.Set(ribbon, "itemOffset", new Vector3(2, 0, 0));
+        Engine.Set(ribbon, "switchPauseBefore", 0.5f);
+        Engine.Set(ribbon, "switchTime", 0.5f);
+        ribbon.transform.position = new Vector3(10, 0, 0);
+
+        ribbon.Populate(true, false, true, false, false);
+        ribbon.SetFeathers(300, 5, 7);
+        ribbon.SetShots(200, 2, 4);
+        RibbonElement[] entries = ribbon.GetComponentsInChildren<RibbonElement>();
+        Assert.Equal(2, entries.Length);
+        Assert.Equal(new Vector3(12, 0, 0), entries[1].transform.position);
+        Assert.Equal(new Vector3(14, 0, 0), ribbon.EndPos());
+
+        ribbon.StartCoroutine(ribbon.Run());
+        Frames(1);
+        Assert.False(entries[0].gameObject.activeSelf);
+        Frames(20);
+        TextMesh value = entries[0].transform.Find("value").GetComponent<TextMesh>(), coins = entries[0].transform.Find("score").GetComponent<TextMesh>();
+        Assert.True(value.gameObject.activeSelf);
+        Assert.False(coins.gameObject.activeSelf);
+        Assert.False(entries[1].gameObject.activeSelf);
+        Frames(15);
+        Assert.True(coins.gameObject.activeSelf);
+        Assert.Equal("5/7", value.text);
+        Assert.Equal("+ 300", coins.text);
+
+        ribbon.RewindToEnd();
+        Assert.True(entries[1].gameObject.activeSelf);
+        Assert.True(entries[1].transform.Find("score").gameObject.activeSelf);
+    }
+
+    // M4 money label: it starts at the balance and counts to the new one when the save data says
+    // it changed.
+    [Fact]
+    public void TotalMoneyCountsToTheNewBalanceWhenTheSaveDataChanges()
+    {
+        TextMesh label = new GameObject("money").AddComponent<TextMesh>();
+        label.gameObject.AddComponent<TotalMoney>();
+        Frames(1);
+        Assert.Equal(Profile.StartMoney.ToString(), label.text);
+
+        Persistence.AddMoney(250);
+        Frames(2);
+        Assert.NotEqual((Profile.StartMoney + 250).ToString(), label.text);
+        Frames(60);
+        Assert.Equal((Profile.StartMoney + 250).ToString(), label.text);
+    }
+}
