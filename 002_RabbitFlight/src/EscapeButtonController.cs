@@ -79,7 +79,7 @@ public class EscapeButtonController : MonoBehaviour
                     if (m_Receiver != null)
                         m_Receiver.SendMessage(m_Message);
                     else
-                        if (m_ReceiverType == ReceiverType.Self)
+                        if (m_ReceiverType == ReceiverType.StaticDirector)
                             SendToDirector();
                     else if (m_ReceiverType == ReceiverType.StaticGameScript)
                         SendToGame();

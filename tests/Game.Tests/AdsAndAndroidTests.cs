@@ -86,4 +86,57 @@ public class AdsAndAndroidTests : EngineTestBase
             AndroidNativeDialog.OnAskForReviewCancelResponse -= onCancel;
         }
     }
+
+    class Receiver : MonoBehaviour
+    {
+        public readonly List<string> got = new List<string>();
+        void Hide() { got.Add("Hide"); }
+        void Pause() { got.Add("Pause"); }
+    }
+
+    static T Escape<T>(string name, EscapeButtonReactionQueueType queue, GameObject receiver, string message) where T : EscapeButtonController
+    {
+        T controller = (GameObject.Find(name) ?? new GameObject(name)).AddComponent<T>();
+        controller.QueueType = queue;
+        controller.m_Receiver = receiver;
+        controller.m_Message = message;
+        return controller;
+    }
+
+    [Fact]
+    public void TheBackKeyGoesToTheHighestEnabledReactionOnly()
+    {
+        Receiver receiver = new GameObject("Receiver").AddComponent<Receiver>();
+        Escape<EscapeButtonController>("Receiver", EscapeButtonReactionQueueType.Pause, null, "Pause");
+        EscapeCloudController cloud = Escape<EscapeCloudController>("Cloud", EscapeButtonReactionQueueType.Cloud, receiver.gameObject, "Hide");
+        Transform hide = new GameObject("Hidden at").transform, show = new GameObject("Shown at").transform;
+        show.localPosition = Vector3.up;
+        ShowHideObject mover = new GameObject("Cloud mover").AddComponent<ShowHideObject>();
+        Engine.Set(Engine.Set(Engine.Set(mover, "obj", new GameObject("Cloud body").transform), "hide", hide), "show", show);
+        Engine.Set(cloud, "m_ShowHideObject", mover);
+        Escape<EscapeBee7ViewController>("Offer wall", EscapeButtonReactionQueueType.Menu, receiver.gameObject, "Hide");
+        new GameObject("Advertisement").AddComponent<Advertisement>();
+
+        Engine.PressKey(KeyCode.Escape);
+        Frames(1);
+        mover.Show(true, true);
+        Engine.PressKey(KeyCode.Escape);
+        Frames(1);
+
+        Assert.Equal(new[] { "Pause", "Hide" }, receiver.got);
+        Assert.Null(EscapeButtonController.EventUsedBy);
+    }
+
+    [Fact]
+    public void WithTheExpansionDataInPlaceTheObbCheckLoadsBoot()
+    {
+        bool booted = false;
+        Engine.RegisterScene("Boot", () => booted = true);
+        Engine.SetStatic(typeof(ObbDowloaderManager), "Instance", null);
+        new GameObject("Obb").AddComponent<ObbDowloaderManager>();
+        Frames(2);
+
+        Assert.True(booted);
+        Assert.Equal("Boot", Application.loadedLevelName);
+    }
 }
