@@ -1,6 +1,8 @@
-// The start: plays the engine's part and no more. It sets the data folder, registers the scene builders,
-// builds the first scene, runs the frame loop and prints the log.
+// The start: plays the engine's part and no more. It sets the data folder and the server addresses (the
+// game-server stand-in on loopback), registers the scene builders, loads the first scene ("Boot"), runs the
+// frame loop, loads the scenes the game asks for, and prints the log and what the server received.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -10,22 +12,28 @@ static class Program
 
     static int Main(string[] args)
     {
-        float seconds = args.Length > 0 ? float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) : 10f;
+        float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 15f;
         Engine.SetDataPath(Path.Combine(AppContext.BaseDirectory, "data"));
         Engine.SetScreen(1280, 720);
-        Engine.RegisterScene("Boot", BuildBoot);
-        Application.LoadLevel("Boot");
-        Engine.Run(seconds, Frame);
-        Engine.Quit();
-        Console.WriteLine("host: ran " + Time.frameCount + " frames, " + Time.time.ToString("F1") + " s of game time; scene '" + Application.loadedLevelName + "'");
+        string files = Path.Combine(AppContext.BaseDirectory, "server-files");
+        Directory.CreateDirectory(files);
+        using (GameServer server = GameServer.Start(files))
+        {
+            AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = server.BaseUrl;
+            Scenes.Register();
+            Application.LoadLevel("Boot");
+            Engine.Step(Frame);
+            // The boot scene's own part: once the managers are up, on to the book menu.
+            SceneManager.Instance.LoadMainMenuAsync();
+            Engine.Run(seconds, Frame);
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Engine.Quit();
+            Console.WriteLine("host: ran " + Time.frameCount + " frames, " + Time.time.ToString("F1", CultureInfo.InvariantCulture)
+                + " s of game time; scene '" + Application.loadedLevelName + "'");
+            foreach (GameServer.Request request in server.Received)
+                Console.WriteLine("host: the server received " + request.Method + " " + request.Body);
+        }
         return 0;
-    }
-
-    /// <summary>The first scene: the camera and the input director that every later scene keeps.</summary>
-    static void BuildBoot()
-    {
-        GameObject camera = new GameObject("Main Camera", typeof(Camera));
-        camera.tag = "MainCamera";
-        new GameObject("InputDirector", typeof(InputDirector));
     }
 }

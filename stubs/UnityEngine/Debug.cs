@@ -28,7 +28,7 @@ namespace UnityEngine
             string text = message == null ? "Null" : message.ToString();
             string line = type == LogType.Log ? text : "[" + type + "] " + text;
             lock (Engine.Log) Engine.Log.Add(line);
-            if (Engine.EchoLog) Console.WriteLine(line);
+            if (Engine.EchoLog) Console.WriteLine(type == LogType.Exception ? line + "\n" + stackTrace : line);
             foreach (Application.LogCallback callback in Application.logCallbacks.ToArray()) callback(text, stackTrace, type);
         }
     }
