@@ -82,9 +82,9 @@ public class DrawArrowTutorialAction : MonoBehaviour, ITutorialAction
             return;
         }
         var target = Tutorial.FirstNotNull(targets);
-        var targetCamera = CameraDrawing(target);
-        var tutorialCamera = Tutorial.Instance != null ? Tutorial.Instance.tutorialCamera : null;
-        if (targetCamera == null || tutorialCamera == null)
+        var tutorialCamera = Tutorial.Instance.tutorialCamera;
+        var targetCamera = CameraDrawing(target, tutorialCamera);
+        if (targetCamera == null)
         {
             arrow.SetActive(false);
             return;
@@ -94,9 +94,12 @@ public class DrawArrowTutorialAction : MonoBehaviour, ITutorialAction
         arrow.SetActive(true);
     }
 
-    Camera CameraDrawing(GameObject target)
+    /// <summary>
+    /// The camera that draws the target's layer: the game camera for the egg and the hole, the UI
+    /// camera for the buttons.
+    /// </summary>
+    static Camera CameraDrawing(GameObject target, Camera tutorialCamera)
     {
-        var tutorialCamera = Tutorial.Instance != null ? Tutorial.Instance.tutorialCamera : null;
         foreach (var cam in Camera.allCameras)
         {
             if (cam != tutorialCamera && (cam.cullingMask & (1 << target.layer)) != 0)

@@ -11,8 +11,6 @@ public class AbilitiesPickupsTests : EngineTestBase
 {
     public AbilitiesPickupsTests()
     {
-        Engine.SetDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "areaJ-tests"));
-        PlayerPrefs.DeleteAll();
         Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
         GameTime.Pause(false);
     }

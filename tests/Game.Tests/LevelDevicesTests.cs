@@ -198,4 +198,151 @@ public class LevelDevicesTests : EngineTestBase
             Directory.Delete(folder, true);
         }
     }
+
+    static Switcher Switch(Switcher.Type type)
+    {
+        GameObject go = new GameObject("switch");
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        Switcher switcher = go.AddComponent<Switcher>();
+        switcher.canBeTriggered = type;
+        return switcher;
+    }
+
+    // K1
+    [Fact]
+    public void UndoReleasesASwitchPressedAfterTheCheckpoint()
+    {
+        Switcher switcher = Switch(Switcher.Type.Once);
+        GameObject ball = Ball(Vector3.zero);
+        Frames(1);
+        ResetableObject.SaveLevelState();
+        ResetableObject.StateChanged();
+
+        switcher.gameObject.SendMessage("OnTriggerEnter", ball.collider);
+        Assert.True(switcher.isPressed);
+        Assert.False(switcher.WillInteract);
+
+        ResetableObject.UndoLevelState();
+        Assert.False(switcher.isPressed);
+        Assert.True(switcher.WillInteract);
+    }
+
+    // K2
+    [Fact]
+    public void BallOnAManySwitchSendsEnableAfterTheDelayAndDisableAfterTheCooldown()
+    {
+        Switcher switcher = Switch(Switcher.Type.Many);
+        GameObject door = new GameObject("door");
+        StateDisplayer receiver = door.AddComponent<StateDisplayer>();
+        switcher.receivers.Add(door);
+        switcher.sequenceDelay.Add(0.5f);
+        switcher.cooldownTime = 1f;
+        GameObject ball = Ball(Vector3.zero);
+        Frames(1, 0.1f);
+
+        switcher.gameObject.SendMessage("OnTriggerEnter", ball.collider);
+        Frames(4, 0.1f);
+        Assert.False(receiver.isPressed);
+        Frames(2, 0.1f);
+        Assert.True(receiver.isPressed);
+
+        Frames(6, 0.1f);                                  // cooldown over: released, Disable sent
+        Assert.False(switcher.isPressed);
+        Assert.True(receiver.isPressed);
+        Frames(6, 0.1f);
+        Assert.False(receiver.isPressed);
+    }
+
+    [Fact]
+    public void SwitchIgnoresOtherBodiesAndStaysPressedWhileTheBallStays()
+    {
+        Switcher switcher = Switch(Switcher.Type.Many);
+        switcher.cooldownTime = 0.5f;
+        GameObject ball = Ball(Vector3.zero);
+        Frames(1, 0.1f);
+
+        switcher.gameObject.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
+        Assert.False(switcher.isPressed);
+
+        switcher.gameObject.SendMessage("OnTriggerEnter", ball.collider);
+        for (int i = 0; i < 10; i++)
+        {
+            switcher.gameObject.SendMessage("OnTriggerStay", ball.collider);
+            Frames(1, 0.1f);
+        }
+        Assert.True(switcher.isPressed);
+        Frames(6, 0.1f);
+        Assert.False(switcher.isPressed);
+    }
+
+    // K3
+    [Fact]
+    public void QuicksandSlowsABodyByHowDeepItIs()
+    {
+        GameObject sand = new GameObject("sand");
+        sand.AddComponent<BoxCollider>().isTrigger = true;   // unit box: surface at y = 0.5
+        Quicksand quicksand = sand.AddComponent<Quicksand>();
+        Rigidbody crate = Crate(new Vector3(0, 0.5f, 0));    // half under the surface
+        crate.velocity = new Vector3(2, 0, 0);
+        Frames(1);
+
+        Vector3 expected = new Vector3(2, 0, 0) + quicksand.CalcultateVelocity(new Vector3(2, 0, 0), 0.5f);
+        sand.SendMessage("OnTriggerStay", crate.GetComponent<Collider>());
+        Assert.Equal(expected.x, crate.velocity.x, 4);
+        Assert.Equal(expected.y, crate.velocity.y, 4);
+        Assert.True(crate.velocity.x < 2f);
+        Assert.NotNull(crate.GetComponent<Buoyancy>());
+    }
+
+    [Fact]
+    public void WaterStreamCarriesBodiesOnlyWhileItsDisplayerIsOn()
+    {
+        GameObject root = new GameObject("stream");
+        StateDisplayer displayer = root.AddComponent<StateDisplayer>();
+        GameObject water = new GameObject("water");
+        water.transform.parent = root.transform;
+        water.AddComponent<BoxCollider>().isTrigger = true;
+        WaterStream stream = water.AddComponent<WaterStream>();
+        stream.streamVelocity = new Vector3(0, 0, 3);
+        StateDisplayer.StateDisplay display = new StateDisplayer.StateDisplay(water.transform);
+        display.InitState(true);                          // "Save On" with the stream running
+        stream.isEnabled = false;
+        display.InitState(false);                         // "Save Off" with it stopped
+        displayer.displays.Add(display);
+        Rigidbody crate = Crate(Vector3.zero);
+        Frames(5);
+
+        water.SendMessage("OnTriggerStay", crate.GetComponent<Collider>());
+        Assert.Equal(Vector3.zero, crate.velocity);
+
+        displayer.Enable();
+        Frames(20);
+        Assert.True(stream.IsEnabled());
+        water.SendMessage("OnTriggerStay", crate.GetComponent<Collider>());
+        Assert.True(crate.velocity.z > 0f);
+        Assert.Equal(0f, crate.velocity.x);
+    }
+
+    // K4 (Persistence reads the waypoint under SceneManager.Instance.CurrentScene: build it as area I's
+    // tests do before this one)
+    [Fact]
+    public void SaveZoneMarksItsWaypointOnceTheBallEnters()
+    {
+        GameObject zoneObject = new GameObject("zone");
+        zoneObject.AddComponent<BoxCollider>();
+        ActionGameZone zone = zoneObject.AddComponent<ActionGameZone>();
+        zone.triggerOnAnyState = true;
+        PersistentSaveZone save = zoneObject.AddComponent<PersistentSaveZone>();
+        save.index = 3;
+        SceneManager scenes = new GameObject("SceneManager").AddComponent<SceneManager>();
+        Engine.Set(scenes, "<CurrentScene>k__BackingField", DataScript.GetLevelInfo(0, 1));
+        GameObject ball = Ball(Vector3.zero);
+        Frames(1);
+
+        zoneObject.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
+        Assert.False(Persistence.IsWaypointPassed(3));
+        zoneObject.SendMessage("OnTriggerEnter", ball.collider);
+        Assert.True(Persistence.IsWaypointPassed(3));
+        Assert.False(zoneObject.collider.enabled);
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit;
 
 /// <summary>
 /// Area L: tutorials (scenarios run by the TutorialDisplayer, tips through UITutorialDialog),
@@ -14,8 +13,6 @@ public class TutorialsReplaysTests : EngineTestBase
 {
     public TutorialsReplaysTests()
     {
-        Engine.SetDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "areaL-tests"));
-        PlayerPrefs.DeleteAll();
         GameTime.Pause(false);
         // The game's own static state outlives Engine.Reset.
         Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
@@ -382,10 +379,11 @@ public class TutorialsReplaysTests : EngineTestBase
     public void StepWaitsForAllItsConditionsReadingStatesThroughTheCheckerAndAPassedScenarioIsNotShownAgain()
     {
         TutorialUi ui = null;
+        GameObject scenario = null;
         Level level = BuildLevel(l =>
         {
             ui = BuildTutorial();
-            GameObject scenario = new GameObject("ShotTutorial");
+            scenario = new GameObject("ShotTutorial");
             Step aim = StepOf(scenario, "Aim", EText.TutorialMessageTouchAndDrag);
             aim.gameObject.AddComponent<DrawArrowTutorialActionParams>().target = TutorialTarget.Egg;
             Step good = StepOf(scenario, "Good", EText.TutorialMessageGoodMove);
@@ -410,7 +408,7 @@ public class TutorialsReplaysTests : EngineTestBase
         Frames(1);
         Assert.False(Tutorial.IsActive);
 
-        Engine.Build(() => new GameObject("ShotTutorial again").AddComponent<ShotTutorialScenario>());
+        UnityEngine.Object.Instantiate(scenario);           // the level played again
         Frames(2);
         Assert.False(Tutorial.IsActive);
         Assert.False(ui.cloud.activeSelf);

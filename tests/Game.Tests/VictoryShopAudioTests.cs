@@ -1,142 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Area M: the victory window (M1), shop screens (M2), audio (M3), UI widgets (M4).</summary>
 public class VictoryShopAudioTests : EngineTestBase
 {
-    static GameObject Quad(string name, float alpha)
-    {
-        GameObject quad = new GameObject(name);
-        MeshRenderer renderer = quad.AddComponent<MeshRenderer>();
-        renderer.material = new Material(new Shader("Unlit/Transparent"));
-        renderer.material.color = new Color(0, 0, 0, alpha);
-        return quad;
-    }
-
-    // M4: the black fade covers the screen, runs the callback there, fades back and says so; a
-    // second request while it runs is ignored.
-    [Fact]
-    public void BlackFadeCallsBackAtFullBlackThenClearsAndIgnoresOverlappingFades()
-    {
-        GameObject black = Quad("black", 0f), white = Quad("white", 0f);
-        black.SetActive(false);
-        FadeInController fader = new GameObject("fader").AddComponent<FadeInController>();
-        Engine.Set(fader, "blackQuad", black);
-        Engine.Set(fader, "whiteQuad", white);
-        var seen = new List<string>();
-
-        fader.BlackFadeAndCallMethod(() => seen.Add("full:" + black.renderer.material.color.a), () => seen.Add("done"));
-        fader.BlackFadeAndCallMethod(() => seen.Add("second"), null);
-        Assert.True(black.activeSelf);
-        Frames(15);
-        Assert.Empty(seen);
-        Frames(30);
-        Assert.Equal(new[] { "full:1" }, seen);
-        Frames(45);
-        Assert.Equal(new[] { "full:1", "done" }, seen);
-        Assert.False(black.activeSelf);
-        Assert.Equal(0f, black.renderer.material.color.a);
-    }
-
-    static AudioManager BootAudio()
-    {
-        GameObject go = new GameObject("AudioManager");
-        go.AddComponent<AudioSource>();
-        return go.AddComponent<AudioManager>();
-    }
-
-    // M3: dragging the slider onto a notch saves that volume; the next start of the audio manager
-    // (and a sound source set by SetVolume) reads it back.
-    [Fact]
-    public void SoundVolumeSetOnTheSliderIsSavedAndReadBackByTheAudioManager()
-    {
-        AudioManager manager = BootAudio();
-        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
-        GameObject knob = new GameObject("knob");
-        var notches = new List<SliderItemGraduation>();
-        for (int i = 0; i < 5; i++)
-        {
-            GameObject notch = new GameObject("notch" + i);
-            notch.transform.position = new Vector3(i * 2 - 4, 0, 10);
-            notch.AddComponent<BoxCollider>();
-            SliderItemGraduation graduation = notch.AddComponent<SliderItemGraduation>();
-            graduation.graduation = i;
-            notches.Add(graduation);
-        }
-        SoundSlider slider = new GameObject("slider").AddComponent<SoundSlider>();
-        slider.lastPositionGraduation = new Vector3(4, 0, 0);
-        Engine.Set(slider, "mainCamera", camera);
-        Engine.Set(slider, "slider", knob);
-        Engine.Set(slider, "SliderItems", notches);
-        Frames(1);
-        Assert.Equal(new Vector3(4, 0, 0), knob.transform.localPosition);
-
-        Engine.MouseDown(camera.WorldToScreenPoint(notches[2].transform.position));
-        Frames(1);
-        Engine.MouseUp(Vector3.zero);
-        Frames(1);
-
-        Assert.Equal(new Vector3(2, 0, 0), knob.transform.localPosition);
-        Assert.Equal(0.5f, PlayerPrefs.GetFloat("soundVolume"));
-        Assert.Equal(0.5f, AudioListener.volume);
-
-        // The next start: a fresh manager applies the saved volume.
-        Object.DestroyImmediate(manager.gameObject);
-        AudioListener.volume = 1f;
-        BootAudio();
-        Assert.Equal(0.5f, AudioListener.volume);
-        AudioSource source = new GameObject("sound").AddComponent<AudioSource>();
-        source.gameObject.AddComponent<SetVolume>();
-        Frames(1);
-        Assert.Equal(0.5f, source.volume);
-    }
-
-    static ShopItemManager BootShop(params ShopItem[] skins)
-    {
-        GameObject go = new GameObject("ShopItemManager");
-        ShopItemDatabase database = go.AddComponent<ShopItemDatabase>();
-        database.skins.AddRange(skins);
-        return go.AddComponent<ShopItemManager>();
-    }
-
-    static ShowHideObjectSpecial Mover(string name)
-    {
-        ShowHideObjectSpecial mover = new GameObject(name).AddComponent<ShowHideObjectSpecial>();
-        Transform show = new GameObject(name + "Show").transform, hide = new GameObject(name + "Hide").transform;
-        hide.localPosition = new Vector3(0, -10, 0);
-        Engine.Set(mover, "obj", mover.transform);
-        Engine.Set(mover, "show", show);
-        Engine.Set(mover, "hide", hide);
-        mover.time = 0.1f;
-        mover.transform.localPosition = hide.localPosition;
-        return mover;
-    }
-
-    // D2 through the shop: a purchase takes the coins when there are enough; otherwise it takes
-    // nothing and the purchase cloud stands in for the window the purchase came from.
-    [Fact]
-    public void PurchaseSpendsCoinsOrOpensThePurchaseCloudInsteadOfTheWindow()
-    {
-        ShopItemManager shop = BootShop();
-        PurchaseCloud cloud = Mover("cloud").gameObject.AddComponent<PurchaseCloud>();
-        Engine.Set(cloud, "mover", cloud.GetComponent<ShowHideObjectSpecial>());
-        Engine.Set(cloud, "labelMissingMoney", new GameObject("missing").AddComponent<TextMesh>());
-        shop.OnNotEnoughMoney += cloud.InitAndShow;
-        ShowHideObjectSpecial pauseMenu = Mover("pause");
-        pauseMenu.ShowInstant();
-        Persistence.SetMoney(100);
-
-        Assert.True(ShopItemManager.Purchase(pauseMenu, 60));
-        Assert.Equal(40, Persistence.GetMoney());
-
-        Assert.False(ShopItemManager.Purchase(pauseMenu, 60));
-        Frames(10);
-        Assert.Equal(40, Persistence.GetMoney());
-        Assert.Equal("20", ((TextMesh)Engine.Get(cloud, "labelMissingMoney")).text);
-        Assert.True(cloud.GetComponent<ShowHideObjectSpecial>().IsAtShowPosition);
-        Assert.True(pauseMenu.IsAtHidePosition);
-    }
-
     static GameObject Node(string name, GameObject parent)
     {
         GameObject go = new GameObject(name);
@@ -176,7 +45,9 @@ public class VictoryShopAudioTests : EngineTestBase
         {
             GameObject root = Node("FinalWindow", null);
             window = root.AddComponent<FinalWindowUI>();
-            Label("levelName", root).gameObject.AddComponent<TextMeshFormatter>();
+            TextMesh levelName = Label("levelName", root);
+            levelName.font = new Font("Arial");
+            levelName.gameObject.AddComponent<TextMeshFormatter>();
             Engine.Set(window, "labelLevelName", root.transform.Find("levelName").GetComponent<TextMeshFormatter>());
             Engine.Set(window, "labelTotalScore", Label("totalScore", root));
             TextMesh money = Label("totalMoney", root);
@@ -302,6 +173,59 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Equal(1, SceneManager.Instance.CurrentScene.levelIndex);
     }
 
+    // M1 skipping: a tap during the count jumps to the final score, stars and balance at once; a
+    // second tap brings the friends panel without waiting out the delay.
+    [Fact]
+    public void TapsSkipTheCountThenTheWaitForTheFriendsPanel()
+    {
+        PlayerInfo player = PlayLevel(0, 0, 20, 2, 1);
+        int[] rewards = { 100, 200, 300 };
+        Persistence.AddMoney(1000 + 600);
+        FinalWindowUI window = BuildFinalWindow();
+        Engine.Set(window, "timeDelayShowFb", 5f);
+        window.Initialize(player, rewards, 25);
+        while (!(bool)Engine.Get(window, "isInitialized")) Frames(1);
+
+        window.SendMessage("TapToSkip");
+        Assert.Equal("1 700", ((TextMesh)Engine.Get(window, "labelTotalMoney")).text);
+        Assert.Equal("Coins: 3300", ((TextMesh)Engine.Get(window, "labelTotalScore")).text);
+        Assert.All(((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars, s => Assert.Equal(1f, s.CurrentPercent));
+
+        window.SendMessage("TapToSkip");
+        Frames(30);
+        var friends = (VictoryWindow.VictoryFacebookWindow)Engine.Get(window, "contentShower");
+        Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
+    }
+
+    // M1/M4 routing: Next on the last level of a tier with a minigame (already played once) loads
+    // the minigame and tells it to continue to the next location on quit.
+    [Fact]
+    public void NextOnATiersLastLevelLoadsItsMinigameAndRoutesItsQuitToTheNextLocation()
+    {
+        MinigamesManager.SetQuitSetting(2, MinigamesManager.EQuitSetting.MinigameSpread);
+        Persistence.SetBestScoreForMiniGame(2, 50);
+        PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
+        FinalWindowUI window = BuildFinalWindow();
+        window.Initialize(player, new int[3], 25);
+        Frames(300);
+        Engine.RegisterScene("EggRun", () => { });
+
+        window.SendMessage("ToNextLevel");
+        Frames(120);
+
+        Assert.Equal("EggRun", Application.loadedLevelName);
+        Assert.Equal(2, MinigamesManager.LastMinigameLoadedIndex);
+        Assert.Equal(MinigamesManager.EQuitSetting.NextLocation, MinigamesManager.GetQuitSetting(2));
+    }
+
+    static ShopItemManager BootShop(params ShopItem[] skins)
+    {
+        GameObject go = new GameObject("ShopItemManager");
+        ShopItemDatabase database = go.AddComponent<ShopItemDatabase>();
+        database.skins.AddRange(skins);
+        return go.AddComponent<ShopItemManager>();
+    }
+
     static ShopItem Skin(string id, ESkinLockType lockType = ESkinLockType.None, int lockTier = 0, int lockLevel = 0)
     {
         ShopItem item = new ShopItem();
@@ -378,49 +302,194 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.False(item.isLocked());
     }
 
-    // M1 skipping: a tap during the count jumps to the final score, stars and balance at once; a
-    // second tap brings the friends panel without waiting out the delay.
+    // Spending coins: a purchase takes the coins when there are enough; otherwise it takes
+    // nothing and the purchase cloud stands in for the window the purchase came from.
     [Fact]
-    public void TapsSkipTheCountThenTheWaitForTheFriendsPanel()
+    public void PurchaseSpendsCoinsOrOpensThePurchaseCloudInsteadOfTheWindow()
     {
-        PlayerInfo player = PlayLevel(0, 0, 20, 2, 1);
-        int[] rewards = { 100, 200, 300 };
-        Persistence.AddMoney(1000 + 600);
-        FinalWindowUI window = BuildFinalWindow();
-        Engine.Set(window, "timeDelayShowFb", 5f);
-        window.Initialize(player, rewards, 25);
-        while (!(bool)Engine.Get(window, "isInitialized")) Frames(1);
+        ShopItemManager shop = BootShop();
+        PurchaseCloud cloud = Mover<ShowHideObjectSpecial>("cloud", null).gameObject.AddComponent<PurchaseCloud>();
+        Engine.Set(cloud, "mover", cloud.GetComponent<ShowHideObjectSpecial>());
+        Engine.Set(cloud, "labelMissingMoney", new GameObject("missing").AddComponent<TextMesh>());
+        shop.OnNotEnoughMoney += cloud.InitAndShow;
+        ShowHideObjectSpecial pauseMenu = Mover<ShowHideObjectSpecial>("pause", null);
+        pauseMenu.ShowInstant();
+        Persistence.SetMoney(100);
 
-        window.SendMessage("TapToSkip");
-        Assert.Equal("1 700", ((TextMesh)Engine.Get(window, "labelTotalMoney")).text);
-        Assert.Equal("Coins: 3300", ((TextMesh)Engine.Get(window, "labelTotalScore")).text);
-        Assert.All(((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars, s => Assert.Equal(1f, s.CurrentPercent));
+        Assert.True(ShopItemManager.Purchase(pauseMenu, 60));
+        Assert.Equal(40, Persistence.GetMoney());
 
-        window.SendMessage("TapToSkip");
-        Frames(30);
-        var friends = (VictoryWindow.VictoryFacebookWindow)Engine.Get(window, "contentShower");
-        Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
+        Assert.False(ShopItemManager.Purchase(pauseMenu, 60));
+        Frames(10);
+        Assert.Equal(40, Persistence.GetMoney());
+        Assert.Equal("20", ((TextMesh)Engine.Get(cloud, "labelMissingMoney")).text);
+        Assert.True(cloud.GetComponent<ShowHideObjectSpecial>().IsAtShowPosition);
+        Assert.True(pauseMenu.IsAtHidePosition);
+
+        cloud.Close();
+        Frames(10);
+        Assert.True(pauseMenu.IsAtShowPosition);
     }
 
-    // M1/M4 routing: Next on the last level of a tier with a minigame (already played once) loads
-    // the minigame and tells it to continue to the next location on quit.
-    [Fact]
-    public void NextOnATiersLastLevelLoadsItsMinigameAndRoutesItsQuitToTheNextLocation()
+    static AudioManager BootAudio()
     {
-        MinigamesManager.SetQuitSetting(2, MinigamesManager.EQuitSetting.MinigameSpread);
-        Persistence.SetBestScoreForMiniGame(2, 50);
-        PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
-        FinalWindowUI window = BuildFinalWindow();
-        window.Initialize(player, new int[3], 25);
-        Frames(300);
-        Engine.RegisterScene("EggRun", () => { });
+        GameObject go = new GameObject("AudioManager");
+        go.AddComponent<AudioSource>();
+        return go.AddComponent<AudioManager>();
+    }
 
-        window.SendMessage("ToNextLevel");
-        Frames(120);
+    // M3: dragging the slider onto a notch saves that volume; the next start of the audio manager
+    // (and a sound source set by SetVolume) reads it back.
+    [Fact]
+    public void SoundVolumeSetOnTheSliderIsSavedAndReadBackByTheAudioManager()
+    {
+        AudioManager manager = BootAudio();
+        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
+        GameObject knob = new GameObject("knob");
+        var notches = new List<SliderItemGraduation>();
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject notch = new GameObject("notch" + i);
+            notch.transform.position = new Vector3(i * 2 - 4, 0, 10);
+            notch.AddComponent<BoxCollider>();
+            SliderItemGraduation graduation = notch.AddComponent<SliderItemGraduation>();
+            graduation.graduation = i;
+            notches.Add(graduation);
+        }
+        SoundSlider slider = new GameObject("slider").AddComponent<SoundSlider>();
+        slider.lastPositionGraduation = new Vector3(4, 0, 0);
+        Engine.Set(slider, "mainCamera", camera);
+        Engine.Set(slider, "slider", knob);
+        Engine.Set(slider, "SliderItems", notches);
+        Frames(1);
+        Assert.Equal(new Vector3(4, 0, 0), knob.transform.localPosition);
 
-        Assert.Equal("EggRun", Application.loadedLevelName);
-        Assert.Equal(2, MinigamesManager.LastMinigameLoadedIndex);
-        Assert.Equal(MinigamesManager.EQuitSetting.NextLocation, MinigamesManager.GetQuitSetting(2));
+        Engine.MouseDown(camera.WorldToScreenPoint(notches[2].transform.position));
+        Frames(1);
+        Engine.MouseUp(Vector3.zero);
+        Frames(1);
+
+        Assert.Equal(new Vector3(2, 0, 0), knob.transform.localPosition);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("soundVolume"));
+        Assert.Equal(0.5f, AudioListener.volume);
+
+        // The next start: a fresh manager applies the saved volume.
+        Object.DestroyImmediate(manager.gameObject);
+        AudioListener.volume = 1f;
+        BootAudio();
+        Assert.Equal(0.5f, AudioListener.volume);
+        AudioSource source = new GameObject("sound").AddComponent<AudioSource>();
+        source.gameObject.AddComponent<SetVolume>();
+        Frames(1);
+        Assert.Equal(0.5f, source.volume);
+    }
+
+    // M3 mute button: a tap mutes (and a second restores full volume), saves it, swaps the icon
+    // and tells analytics the new setting.
+    [Fact]
+    public void SoundToggleMutesSavesSwapsTheIconAndReportsTheSetting()
+    {
+        BootAudio();
+        Statistics.Utility.StatManager.Instance.messages.Clear();
+        Texture on = new Texture2D(1, 1), off = new Texture2D(1, 1);
+        SoundToggle toggle = new GameObject("toggle").AddComponent<SoundToggle>();
+        toggle.enable = on;
+        toggle.disable = off;
+        toggle.iconRenderer = Quad("icon", toggle.gameObject);
+        Frames(1);
+        Assert.Same(on, toggle.iconRenderer.material.mainTexture);
+
+        toggle.ToggleSound();
+        Assert.Equal(0f, PlayerPrefs.GetFloat("soundVolume"));
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Same(off, toggle.iconRenderer.material.mainTexture);
+        var action = (Statistics.ActionParameters)Statistics.Utility.StatManager.Instance.messages.Last().parameters;
+        Assert.Equal("0", action.targetParams["SoundToggle"]);
+
+        toggle.ToggleSound();
+        Assert.Equal(1f, PlayerPrefs.GetFloat("soundVolume"));
+        Assert.Same(on, toggle.iconRenderer.material.mainTexture);
+    }
+
+    // M3 scene music: it starts looping at the saved music volume and stops with the scene.
+    [Fact]
+    public void SceneMusicPlaysAtTheSavedMusicVolumeAndStopsWithTheScene()
+    {
+        PlayerPrefs.SetFloat("musicVolume", 0.25f);
+        AudioManager manager = BootAudio();
+        AudioClip clip = AudioClip.Create("theme", 44100, 1, 44100, false, false);
+        PlayOnLoadUsingAudioManager music = new GameObject("music").AddComponent<PlayOnLoadUsingAudioManager>();
+        music.music = clip;
+        Frames(1);
+        AudioSource source = manager.GetComponent<AudioSource>();
+        Assert.True(source.isPlaying);
+        Assert.True(source.loop);
+        Assert.Same(clip, source.clip);
+        Assert.Equal(0.25f, source.volume);
+
+        Object.Destroy(music.gameObject);
+        Frames(1);
+        Assert.False(source.isPlaying);
+    }
+
+    // M4: the black fade covers the screen, runs the callback there, fades back and says so; a
+    // second request while it runs is ignored.
+    [Fact]
+    public void BlackFadeCallsBackAtFullBlackThenClearsAndIgnoresOverlappingFades()
+    {
+        GameObject black = Quad("black", null).gameObject, white = Quad("white", null).gameObject;
+        black.renderer.material.color = new Color(0, 0, 0, 0);
+        black.SetActive(false);
+        FadeInController fader = new GameObject("fader").AddComponent<FadeInController>();
+        Engine.Set(fader, "blackQuad", black);
+        Engine.Set(fader, "whiteQuad", white);
+        var seen = new List<string>();
+
+        fader.BlackFadeAndCallMethod(() => seen.Add("full:" + black.renderer.material.color.a), () => seen.Add("done"));
+        fader.BlackFadeAndCallMethod(() => seen.Add("second"), null);
+        Assert.True(black.activeSelf);
+        Frames(15);
+        Assert.Empty(seen);
+        Frames(30);
+        Assert.Equal(new[] { "full:1" }, seen);
+        Frames(45);
+        Assert.Equal(new[] { "full:1", "done" }, seen);
+        Assert.False(black.activeSelf);
+        Assert.Equal(0f, black.renderer.material.color.a);
+    }
+
+    // M4 loading bar: the stretched bar covers the loaded fraction of the screen's width from
+    // its left edge, beside the level's name and the percentage.
+    [Fact]
+    public void ProgressBarStretchesOverTheLoadedShareOfTheScreen()
+    {
+        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 5;
+        camera.transform.position = new Vector3(0, 0, -10);
+        SimpleProgressBar bar = null;
+        GUITextureStretched stretched = null;
+        TextMesh label = null;
+        Engine.Build(() =>
+        {
+            bar = new GameObject("bar").AddComponent<SimpleProgressBar>();
+            stretched = Quad("stretched", bar.gameObject).gameObject.AddComponent<GUITextureStretched>();
+            label = Label("name", bar.gameObject);
+            Engine.Set(bar, "stretched", stretched);
+            Engine.Set(bar, "targetCamera", camera);
+            Engine.Set(bar, "levelNameTextMesh", label);
+        });
+        float left = camera.ScreenToWorldPoint(Vector3.zero).x, right = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0)).x;
+
+        bar.SetName("1-2");
+        bar.SetProgress(0.5f);
+
+        Bounds bounds = stretched.GetComponent<MeshFilter>().sharedMesh.bounds;
+        Assert.Equal(left, stretched.transform.position.x, 3);
+        Assert.Equal((right - left) / 2, bounds.size.x, 3);
+        Assert.Equal(0f, bounds.min.x, 3);
+        Assert.True(bounds.size.y > 0);
+        Assert.Equal("Loading 1-2 50%", label.text);
     }
 
     static GameObject RibbonElementPrefab(string name)
