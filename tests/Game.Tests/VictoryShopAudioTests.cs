@@ -1,11 +1,19 @@
+using IDisposable = System.IDisposable;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Area M: the victory window (M1), shop screens (M2), audio (M3), UI widgets (M4).</summary>
-public class VictoryShopAudioTests : EngineTestBase
+public class VictoryShopAudioTests : EngineTestBase, IDisposable
 {
+    // The GameScript that the victory tests stand up lives outside the scene: it is let go here.
+    void IDisposable.Dispose()
+    {
+        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
+        Dispose();
+    }
+
     static GameObject Node(string name, GameObject parent)
     {
         GameObject go = new GameObject(name);
