@@ -20,6 +20,7 @@ static class Program
         using (GameServer server = GameServer.Start(files))
         {
             AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = server.BaseUrl;
+            AppConfig.BUNDLE_URL_PREFIX = server.BaseUrl + "/";
             Scenes.Register();
             Application.LoadLevel("Boot");
             Engine.Step(Frame);

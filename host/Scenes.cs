@@ -88,6 +88,7 @@ static class Scenes
         Engine.Set(mesh, "defaultPageMaterial", new Material((Shader)null));
         Engine.Set(mesh, "bookCover", SceneChild(book, "cover").AddComponent<BookCoverMesh>());
         Engine.Set(mesh, "bookEdge", SceneChild(book, "edge").AddComponent<BookEdgeMesh>());
+        Decorations.Build();
     }
 
     static GameObject SceneChild(GameObject parent, string name)

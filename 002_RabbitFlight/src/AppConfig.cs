@@ -26,6 +26,8 @@ public class AppConfig
 
         public static string GAME_WEB_PAGE = "http://game-site.example";
 
+        public static string BUNDLE_URL_PREFIX = "http://cloudbundle.game-site.example/";
+
         public static string FACEBOOK_APP_ID_FREE = "YOUR_FACEBOOK_APP_ID_FREE";
         public static string FACEBOOK_APP_ID_PAID = "YOUR_FACEBOOK_APP_ID_PAID";
         public static string FACEBOOK_APP_ID_PAID_HD = "YOUR_FACEBOOK_APP_ID_PAID_HD";
@@ -136,7 +138,7 @@ public class AppConfig
         {
             get
             {
-                string prefix = "http://cloudbundle.game-site.example/";
+                string prefix = BUNDLE_URL_PREFIX;
                 string url = string.Empty;
                 string bundleId = NSMainBundleBinding.getBundleIdentifier();
                 switch (bundleId)

@@ -541,10 +541,16 @@ internal class BundleManager
 
 	/// <summary>
 	/// The storage directory is looked up from Java once and then kept for the rest of the session.
-	/// An empty result is not kept, so it is looked up again next time.
+	/// An empty result is not kept, so it is looked up again next time. Off Android there is no Java
+	/// side: the tiers are kept in the data folder.
 	/// </summary>
 	public static string LocalPathForTiers()
 	{
+		if (Application.platform != RuntimePlatform.Android)
+		{
+			return Application.persistentDataPath;
+		}
+
 		if (!string.IsNullOrEmpty(cachedLocalPathForTiers))
 		{
 			return cachedLocalPathForTiers;

@@ -33,10 +33,15 @@ public class Downloader {
 	
 	/// <summary>
 	/// Asks a Java helper, through the Android bridge, for the free space at the bundle tier path.
-	/// The answer comes back as a decimal string.
+	/// The answer comes back as a decimal string. Off Android there is no Java helper: the free
+	/// space of the drive that holds the tier path.
 	/// </summary>
 	static private string GetAvailableDiskSpace()
 	{
+		if (Application.platform != RuntimePlatform.Android)
+		{
+			return new System.IO.DriveInfo(BundleManager.LocalPathForTiers()).AvailableFreeSpace.ToString();
+		}
 		AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.eggpunch2.utils.DiskUtils");
 		using (AndroidJavaClass cls_UnityPlayer_2 = cls_UnityPlayer)
 		{

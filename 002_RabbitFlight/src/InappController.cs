@@ -619,7 +619,7 @@ class InappController : MonoBehaviour
     {
         if (currentPurchase != null)
         {
-            Statistics.Analytics.FailBuyMoney(Profile.GetMoneyForInApp(currentPurchase.inAppID), ServerPrice(currentPurchase.inAppID), StoreFormattedPrice(currentPurchase.inAppID), currentPurchase.inAppID, currentPurchase.transactionID, obj);
+            Statistics.Analytics.FailBuyMoney(Profile.GetMoneyForInApp(AppConfig.ConvertToShortInApp(currentPurchase.inAppID)), ServerPrice(currentPurchase.inAppID), StoreFormattedPrice(currentPurchase.inAppID), currentPurchase.inAppID, currentPurchase.transactionID, obj);
         }
         else
         {

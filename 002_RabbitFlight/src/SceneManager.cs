@@ -80,7 +80,19 @@ public class SceneManager : MonoBehaviour
 		}
 		CurrentScene = info;
 		Statistics.Analytics.StartLevel(tier, level);
-		StartCoroutine(LoadSceneCoroutine(info.assetName, Text.Level(tier, level).text, true));
+		StartCoroutine(LoadLevelCoroutine(tier, info.assetName, Text.Level(tier, level).text));
+	}
+
+	/// <summary>
+	/// A level of a downloadable tier lives in that tier's pack, so the pack is loaded first.
+	/// </summary>
+	IEnumerator LoadLevelCoroutine(int tier, string scene, string title)
+	{
+		if (BundleManager.TierIsExternal(tier))
+		{
+			yield return StartCoroutine(BundleManager.LoadLocalBundleIfNeededCoroutine(tier));
+		}
+		yield return StartCoroutine(LoadSceneCoroutine(scene, title, true));
 	}
 
 	public void LoadMainMenuAsync()

@@ -18,6 +18,7 @@ public abstract class EngineTestBase : IDisposable
         if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
         Engine.SetDataPath(DataFolder);
         AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
+        AppConfig.BUNDLE_URL_PREFIX = AppConfig.SERVER_URL + "/";
     }
 
     public void Dispose() { Engine.Reset(); }

@@ -213,6 +213,7 @@ namespace ServerInteraction
 			{
 				sid = answer.sid;
 				currentGroup = answer.group;
+				InappController.ParseRealPrices(answer.products);
 			}
 			else if (connector.isDebug)
 			{

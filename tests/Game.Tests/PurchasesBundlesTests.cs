@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ServerInteraction;
+using Statistics.Parameters;
+using Statistics.Utility;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area D: store purchases (D1), spending coins (D2), downloadable tiers (D3).</summary>
+public class PurchasesBundlesTests : EngineTestBase
+{
+    public PurchasesBundlesTests()
+    {
+        Engine.SetStatic(typeof(Server), "sid", null);
+        Engine.SetStatic(typeof(Server), "serverConnector", null);
+        Engine.SetStatic(typeof(StatManager), "instance", null);
+        foreach (string flag in new[] { "requested", "isPurchaseAvailable" }) Engine.SetStatic(typeof(InappController), flag, false);
+        foreach (string field in new[] { "currentPurchase", "cachedProducts" }) Engine.SetStatic(typeof(InappController), field, null);
+        foreach (string field in new[] { "requestedPids", "inAppTypeForProductID", "idCallBackInfoFormatPrice", "bundleForTier" })
+        {
+            Type owner = field == "bundleForTier" ? typeof(BundleManager) : typeof(InappController);
+            FieldInfo f = owner.GetField(field, BindingFlags.Static | BindingFlags.NonPublic);
+            Engine.SetStatic(owner, field, Activator.CreateInstance(f.FieldType));
+        }
+        foreach (string flag in new[] { "isDownloading", "isLoadingFromCache" }) Engine.SetStatic(typeof(BundleManager), flag, false);
+        Engine.SetStatic(typeof(BundleManager), "tierProgress", new List<float>(new float[AppConfig.NUM_TIERS]));
+    }
+
+    // Frames go on while answers travel over loopback in real time.
+    static void StepUntil(Func<bool> done)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(10);
+        while (!done())
+        {
+            Assert.True(DateTime.UtcNow < end, "timed out");
+            Engine.Step(0.05f);
+            Thread.Sleep(2);
+        }
+    }
+
+    static string[] LogLines()
+    {
+        lock (Engine.Log) return Engine.Log.ToArray();
+    }
+
+    // ---- D1: coin packs bought in the store ----
+
+    // The store scene: the billing controller and a coin-pack page with one pack button; the
+    // game's first analytics batch logs in to the server, which the controller waits for.
+    static InAppElement StartStore(GameServer server)
+    {
+        AppConfig.SERVER_URL = server.BaseUrl;
+        new GameObject("InappController").AddComponent<InappController>();
+        GameObject page = new GameObject("CoinsPage");
+        InAppElement pack = new GameObject("Pack").AddComponent<InAppElement>();
+        pack.transform.parent = page.transform;
+        Engine.Set(pack, "rewardLabel", new GameObject("Reward").AddComponent<TextMesh>());
+        Engine.Set(pack, "costLabel", new GameObject("Cost").AddComponent<TextMesh>());
+        Engine.Set(page.AddComponent<InAppElementsController>(), "elements", new List<InAppElement>());
+        Server.SendAnalytics(new List<string>(), null);
+        StepUntil(InappController.canMakePayments);
+        Frames(2);
+        return pack;
+    }
+
+    static List<GameServer.Request> Confirmations(GameServer server)
+    {
+        return server.Received.Where(r => r.Method == "payment_confirm").ToList();
+    }
+
+    [Fact]
+    public void StorePurchasePaysCoinsOnlyWhenPaidAndConfirmedByTheServer()
+    {
+        using (GameServer server = GameServer.Start())
+        {
+            InAppElement pack = StartStore(server);
+            Assert.Equal("500", ((TextMesh)Engine.Get(pack, "rewardLabel")).text);
+            int money = Persistence.GetMoney();
+
+            // The store takes no payment: the failure is reported, nothing goes to the server.
+            pack.SendMessage("Click");
+            Frames(2);
+            Assert.Equal(money, Persistence.GetMoney());
+            FailedBuyMoneyParameters failed = (FailedBuyMoneyParameters)StatManager.Instance.messages.Last().parameters;
+            Assert.Equal(500f, failed.money[1]);
+            Assert.StartsWith("Billing unavailable", failed.reason);
+            Assert.Empty(Confirmations(server));
+
+            // Paid in the store, but the server does not confirm it: no coins.
+            GoogleIAB.TestAcceptNextPurchase(new GooglePurchase { originalJson = "{\"orderId\":\"1\"}", signature = "sig" });
+            pack.SendMessage("Click");
+            StepUntil(() => LogLines().Any(l => l.Contains("payment for 500 failed: payment not confirmed")));
+            Assert.Equal(money, Persistence.GetMoney());
+            Assert.Contains("\"sig\"", Confirmations(server)[0].Body);
+
+            server.AcceptPayments = true;
+            GoogleIAB.TestAcceptNextPurchase(new GooglePurchase { originalJson = "{\"orderId\":\"2\"}", signature = "sig" });
+            pack.SendMessage("Click");
+            StepUntil(() => Persistence.GetMoney() != money);
+            Assert.Equal(money + 500, Persistence.GetMoney());
+            Assert.Contains(AppConfig.FullInapp("inapp_001"), Confirmations(server)[1].Body);
+            Assert.IsType<BuyMoneyParameters>(StatManager.Instance.messages.Last().parameters);
+            Assert.DoesNotContain(LogLines(), l => l.StartsWith("[Exception]"));
+        }
+    }
+
+    // A tier unlock paid on an earlier run and never consumed is found in the inventory at start:
+    // the tier is unlocked again and the purchase consumed.
+    [Fact]
+    public void OwnedTierUnlockIsRestoredAndConsumedAtStart()
+    {
+        GoogleIAB.TestAcceptNextPurchase(new GooglePurchase());
+        GoogleIAB.purchaseProduct(AppConfig.FullInapp(Profile.GetUnlockLocationInAppID(2)));
+        Frames(1);
+        using (GameServer server = GameServer.Start())
+        {
+            StartStore(server);
+        }
+        Assert.Equal(1, PlayerPrefs.GetInt("2tierUnlocked"));
+        Assert.Equal(0, PlayerPrefs.GetInt("1tierUnlocked"));
+
+        List<GooglePurchase> owned = null;
+        GoogleIABManager.queryInventorySucceededEvent += (purchases, skus) => owned = purchases;
+        GoogleIAB.queryInventory(new string[0]);
+        Frames(1);
+        Assert.Empty(owned);
+    }
+
+    // ---- D2: spending coins ----
+
+    [Fact]
+    public void TooLittleMoneyOpensThePurchaseCloudAndBlocksTheUiUntilItCloses()
+    {
+        new GameObject("ShopItemManager").AddComponent<ShopItemManager>();
+        GameObject blocked = new GameObject("Blocker");
+        blocked.SetActive(false);
+        Engine.Set(new GameObject("UIBlocker").AddComponent<UIBlocker>(), "obj", blocked);
+        GameObject cloudObject = new GameObject("PurchaseCloud");
+        ShowHideObjectSpecial mover = cloudObject.AddComponent<ShowHideObjectSpecial>();
+        foreach (string pose in new[] { "obj", "show", "hide" }) Engine.Set(mover, pose, new GameObject(pose).transform);
+        PurchaseCloud cloud = cloudObject.AddComponent<PurchaseCloud>();
+        Engine.Set(cloud, "mover", mover);
+        TextMesh missing = new GameObject("Missing").AddComponent<TextMesh>();
+        Engine.Set(cloud, "labelMissingMoney", missing);
+        Engine.Set(new GameObject("MoneyCloud").AddComponent<CustomMoneyCloudBehaviour>(), "purchaseCloud", cloud);
+        Frames(1);
+        Persistence.SetMoney(300);
+
+        Assert.True(ShopItemManager.Purchase(null, 120));
+        Assert.Equal(180, Persistence.GetMoney());
+        Assert.False(blocked.activeSelf);
+
+        Assert.False(ShopItemManager.Purchase(null, 500));
+        Assert.Equal(180, Persistence.GetMoney());
+        Assert.Equal("320", missing.text);
+        Assert.True(blocked.activeSelf);
+
+        cloud.Close();
+        Assert.False(blocked.activeSelf);
+    }
+
+    // ---- D3: downloadable tiers ----
+
+    // The boot scene's scene manager with its loading screen.
+    static void BuildSceneManager()
+    {
+        Engine.Build(() =>
+        {
+            SceneManager manager = new GameObject("SceneManager").AddComponent<SceneManager>();
+            GameObject screen = new GameObject("LoadingScreen");
+            screen.transform.parent = manager.transform;
+            ProgressQuadController bar = screen.AddComponent<ProgressQuadController>();
+            foreach (string part in new[] { "back", "border", "progressLine" })
+            {
+                GameObject quad = new GameObject(part, typeof(MeshFilter));
+                quad.transform.parent = screen.transform;
+                Engine.Set(bar, part, quad);
+            }
+            screen.SetActive(false);
+            Engine.Set(manager, "loadingScreen", screen);
+            Engine.Set(manager, "loadingBar", bar);
+        });
+    }
+
+    static uint Crc32(byte[] bytes)
+    {
+        uint crc = 0xFFFFFFFF;
+        foreach (byte b in bytes)
+        {
+            crc ^= b;
+            for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+        }
+        return ~crc;
+    }
+
+    [Fact]
+    public void TiersDownloadInTheBackgroundResumeACutFileAndLoadWithTheirCrc()
+    {
+        // The free edition's tiers as the server publishes them: <prefix>android/<version>/lite/.
+        string published = Path.Combine(DataFolder, "cdn", "android", NSMainBundleBinding.getBundleVersion(), "lite");
+        Directory.CreateDirectory(published);
+        byte[] park = Enumerable.Range(0, 120000).Select(i => (byte)(i * 7)).ToArray();
+        File.WriteAllBytes(Path.Combine(published, "park.assetBundle"), park);
+        File.WriteAllText(Path.Combine(published, "park_crc.txt"), Crc32(park).ToString());
+        foreach (string tier in new[] { "roof", "beach", "easter" }) File.WriteAllText(Path.Combine(published, tier + ".assetBundle"), tier);
+        // An earlier download of the park was cut after 70000 bytes.
+        string local = Path.Combine(DataFolder, "park.assetBundle");
+        File.WriteAllBytes(local, park.Take(70000).ToArray());
+
+        using (GameServer server = GameServer.Start(Path.Combine(DataFolder, "cdn")))
+        {
+            AppConfig.BUNDLE_URL_PREFIX = server.BaseUrl + "/";
+            BuildSceneManager();
+            // The player said yes to downloads before; the next request resumes them.
+            BundleManager.AllowDownload(true);
+            int finished = 0;
+            BundleManager.ShowDownloadRequest(1, false, () => finished++);
+            Assert.Equal(1, finished);
+            StepUntil(BundleManager.AreAllBundlesDonwloaded);
+
+            Assert.Equal(park, File.ReadAllBytes(local));
+            Assert.Contains(LogLines(), l => l == "Download:  startPosition, endPosition = 70000, 119999");
+            Assert.Equal("roof", File.ReadAllText(Path.Combine(DataFolder, "roof.assetBundle")));
+            Assert.False(BundleManager.BundleInMemory(1));
+
+            // Going to a park level loads the park's pack first, then the level's scene.
+            Engine.RegisterScene("t2-01", () => Assert.True(BundleManager.BundleInMemory(1)));
+            SceneManager.Instance.GotoLevel(1, 0);
+            StepUntil(() => Application.loadedLevelName == "t2-01");
+            Engine.Step(0.05f);
+            Assert.Equal(Crc32(park).ToString(), PlayerPrefs.GetString("_bundle_crc_1"));
+            Assert.True(Caching.IsVersionCached("file://" + local, Profile.BundleVersion));
+            Assert.False(SceneManager.Instance.IsLoadingScene);
+            Assert.DoesNotContain(LogLines(), l => l.StartsWith("[Exception]"));
+        }
+    }
+}
