@@ -133,34 +133,48 @@ public class PurchasesBundlesTests : EngineTestBase
     // ---- D2: spending coins ----
 
     [Fact]
-    public void TooLittleMoneyOpensThePurchaseCloudAndBlocksTheUiUntilItCloses()
+    public void TooLittleMoneyOpensThePurchaseCloudInsteadOfTheWindowAndBlocksTheUiUntilItCloses()
     {
         new GameObject("ShopItemManager").AddComponent<ShopItemManager>();
         GameObject blocked = new GameObject("Blocker");
         blocked.SetActive(false);
         Engine.Set(new GameObject("UIBlocker").AddComponent<UIBlocker>(), "obj", blocked);
-        GameObject cloudObject = new GameObject("PurchaseCloud");
-        ShowHideObjectSpecial mover = cloudObject.AddComponent<ShowHideObjectSpecial>();
-        foreach (string pose in new[] { "obj", "show", "hide" }) Engine.Set(mover, pose, new GameObject(pose).transform);
-        PurchaseCloud cloud = cloudObject.AddComponent<PurchaseCloud>();
+        ShowHideObjectSpecial mover = Mover("PurchaseCloud"), window = Mover("Window");
+        PurchaseCloud cloud = mover.gameObject.AddComponent<PurchaseCloud>();
         Engine.Set(cloud, "mover", mover);
         TextMesh missing = new GameObject("Missing").AddComponent<TextMesh>();
         Engine.Set(cloud, "labelMissingMoney", missing);
         Engine.Set(new GameObject("MoneyCloud").AddComponent<CustomMoneyCloudBehaviour>(), "purchaseCloud", cloud);
         Frames(1);
+        window.ShowInstant();
         Persistence.SetMoney(300);
 
-        Assert.True(ShopItemManager.Purchase(null, 120));
+        Assert.True(ShopItemManager.Purchase(window, 120));
         Assert.Equal(180, Persistence.GetMoney());
         Assert.False(blocked.activeSelf);
 
-        Assert.False(ShopItemManager.Purchase(null, 500));
+        Assert.False(ShopItemManager.Purchase(window, 500));
+        Frames(10);
         Assert.Equal(180, Persistence.GetMoney());
         Assert.Equal("320", missing.text);
         Assert.True(blocked.activeSelf);
+        Assert.True(mover.IsAtShowPosition);
+        Assert.True(window.IsAtHidePosition);
 
         cloud.Close();
+        Frames(10);
         Assert.False(blocked.activeSelf);
+        Assert.True(window.IsAtShowPosition);
+    }
+
+    static ShowHideObjectSpecial Mover(string name)
+    {
+        ShowHideObjectSpecial mover = new GameObject(name).AddComponent<ShowHideObjectSpecial>();
+        mover.time = 0.2f;
+        Transform show = new GameObject(name + " shown").transform;
+        show.localPosition = Vector3.up;
+        Engine.Set(Engine.Set(mover, "obj", new GameObject(name + " body").transform), "show", show);
+        return Engine.Set(mover, "hide", new GameObject(name + " hidden").transform);
     }
 
     // ---- D3: downloadable tiers ----

@@ -310,35 +310,6 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.False(item.isLocked());
     }
 
-    // Spending coins: a purchase takes the coins when there are enough; otherwise it takes
-    // nothing and the purchase cloud stands in for the window the purchase came from.
-    [Fact]
-    public void PurchaseSpendsCoinsOrOpensThePurchaseCloudInsteadOfTheWindow()
-    {
-        ShopItemManager shop = BootShop();
-        PurchaseCloud cloud = Mover<ShowHideObjectSpecial>("cloud", null).gameObject.AddComponent<PurchaseCloud>();
-        Engine.Set(cloud, "mover", cloud.GetComponent<ShowHideObjectSpecial>());
-        Engine.Set(cloud, "labelMissingMoney", new GameObject("missing").AddComponent<TextMesh>());
-        shop.OnNotEnoughMoney += cloud.InitAndShow;
-        ShowHideObjectSpecial pauseMenu = Mover<ShowHideObjectSpecial>("pause", null);
-        pauseMenu.ShowInstant();
-        Persistence.SetMoney(100);
-
-        Assert.True(ShopItemManager.Purchase(pauseMenu, 60));
-        Assert.Equal(40, Persistence.GetMoney());
-
-        Assert.False(ShopItemManager.Purchase(pauseMenu, 60));
-        Frames(10);
-        Assert.Equal(40, Persistence.GetMoney());
-        Assert.Equal("20", ((TextMesh)Engine.Get(cloud, "labelMissingMoney")).text);
-        Assert.True(cloud.GetComponent<ShowHideObjectSpecial>().IsAtShowPosition);
-        Assert.True(pauseMenu.IsAtHidePosition);
-
-        cloud.Close();
-        Frames(10);
-        Assert.True(pauseMenu.IsAtShowPosition);
-    }
-
     static AudioManager BootAudio()
     {
         GameObject go = new GameObject("AudioManager");
