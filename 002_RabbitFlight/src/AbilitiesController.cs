@@ -127,10 +127,6 @@ internal class AbilitiesController
     /// </summary>
     public void FingerPressedWhileRolling()
     {
-        if (!ball.IsRolling)
-        {
-            return;
-        }
         switch (selected)
         {
             case EAbility.Jump:

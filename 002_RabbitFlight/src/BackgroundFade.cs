@@ -31,10 +31,6 @@ public class BackgroundFade : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        if (fadeRenderer == null)
-        {
-            fadeRenderer = renderer;
-        }
         realtime.Update(Time.realtimeSinceStartup);
         Apply();
     }
@@ -63,10 +59,6 @@ public class BackgroundFade : MonoBehaviour
     /// </summary>
     private void Apply()
     {
-        if (fadeRenderer == null)
-        {
-            return;
-        }
         fadeRenderer.enabled = value > 0f;
         Color color = fadeRenderer.material.color;
         color.a = alpha * value;

@@ -44,10 +44,6 @@ public class BookCamera : MonoBehaviour
 
     private void MoveTo(Transform point, bool instant)
     {
-        if (point == null)
-        {
-            return;
-        }
         target = point;
         if (instant || timeout <= 0f)
         {

@@ -23,9 +23,6 @@ class BookEdgeMesh : MonoBehaviour {
   }
 
   internal void UpdateMesh(BookSetup setup, CurrentPageSpread pageSpread) {
-    if (mesh == null) {
-      return;
-    }
     int left = setup.EdgePagesAtLeft(pageSpread);
     int right = setup.EdgePagesAtRight(pageSpread);
     if (left == leftCount && right == rightCount) {

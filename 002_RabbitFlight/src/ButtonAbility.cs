@@ -46,8 +46,6 @@ public class ButtonAbility : ButtonScaledBase
     /// </summary>
     void HelpPressed()
     {
-        if (!isEnabled)
-            return;
         panel.HelpPressed(ability);
     }
 

@@ -75,7 +75,7 @@ public class CharacterAbilityEffects : MonoBehaviour
     {
         foreach (AbilityEffect effect in effects)
         {
-            if (effect.ability == ability && effect.prefab != null)
+            if (effect.ability == ability)
             {
                 GameObject instance = gameObject.InstantiateAsChild(effect.prefab);
                 instance.GetOrAddComponent<DestroyAfterParticlesEnded>();

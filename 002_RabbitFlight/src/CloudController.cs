@@ -48,11 +48,6 @@ public class CloudController : MonoBehaviour
         {
             return;
         }
-        if (centerTextMover == null)
-        {
-            title.SetText(centerText);
-            return;
-        }
         pendingTitle = title;
         centerTextMover.Finished -= OnTextHidden;
         centerTextMover.Finished += OnTextHidden;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// A shop stand on a book page showing one shop item: it stands up unless its item is locked,
-/// lies down with the page, and marks the item as locked or purchased.
+/// lies down with the page, and marks the item as locked.
 /// </summary>
 internal class ItemStand : MonoBehaviour
 {
@@ -21,8 +21,6 @@ internal class ItemStand : MonoBehaviour
     private float standupTime = 0.5f;
     [SerializeField]
     private GameObject lockedSign;
-    [SerializeField]
-    private GameObject purchasedSign;
 
     private Transform Stand
     {
@@ -69,7 +67,7 @@ internal class ItemStand : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the lock and purchase marks for the item's current state.
+    /// Shows the lock mark for the item's current state.
     /// </summary>
     public void Refresh()
     {
@@ -77,10 +75,6 @@ internal class ItemStand : MonoBehaviour
         if (lockedSign != null)
         {
             lockedSign.SetActive(item != null && item.isLocked());
-        }
-        if (purchasedSign != null)
-        {
-            purchasedSign.SetActive(item != null && item.IsFullyPurchased());
         }
     }
 

@@ -135,17 +135,11 @@ public static class Profile
 	}
 
 	/// <summary>
-	/// The coins the autocompletion of a level costs in a tier; a tier without a price completes for
-	/// free.
+	/// The coins the autocompletion of a level costs in a tier.
 	/// </summary>
 	public static int GetPriceForAutocompletion(int tier)
 	{
-		List<int> prices = Config.autoCompletionPrice;
-		if (tier >= 0 && tier < prices.Count)
-		{
-			return prices[tier];
-		}
-		return 0;
+		return Config.autoCompletionPrice[tier];
 	}
 
 	/// <summary>

@@ -40,14 +40,6 @@ public class ShopItemManager : MonoBehaviour
         }
     }
 
-    private void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     /// <summary>
     /// Takes cost coins if the player has them. Otherwise nothing is taken, OnNotEnoughMoney is
     /// raised and the answer is false.

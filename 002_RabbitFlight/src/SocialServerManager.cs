@@ -75,9 +75,6 @@ public static class SocialServerManager
 
     static void Init()
     {
-        if (!SocialConnection.IsInited)
-        {
-            SocialConnection.Init(null);
-        }
+        SocialConnection.Init(null);
     }
 }

@@ -26,23 +26,9 @@ public class TierSoundBank : MonoBehaviour
     [SerializeField]
     private AudioSource ambient;
 
-    /// <summary>
-    /// Hits softer than this (1 is a full-power shot) make no sound.
-    /// </summary>
-    [SerializeField]
-    private float minCollisionMagnitude = 0.05f;
-
     void Awake()
     {
         Instance = this;
-    }
-
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
     }
 
     /// <summary>
@@ -92,10 +78,6 @@ public class TierSoundBank : MonoBehaviour
     /// </summary>
     public static void PlayCollisionSound(AudioSource source, AudioClip customClip, float collisionMagnitude, GameObject other, Vector3 point)
     {
-        if (collisionMagnitude < (Instance != null ? Instance.minCollisionMagnitude : 0f))
-        {
-            return;
-        }
         AudioClip clip = customClip;
         if (clip == null)
         {

@@ -14,12 +14,6 @@ public class TutorialConditionChecker : MonoBehaviour
         instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (instance == this)
-            instance = null;
-    }
-
     public bool CheckCondition(TutorialEvent tutorialEvent)
     {
         if (tutorialEvent == TutorialEvent.FingerIsNotTouching)

@@ -77,8 +77,6 @@ public class TutorialDisplayer : MonoBehaviour
         var finished = scenario;
         scenario = null;
         currentStep = null;
-        if (finished == null)
-            return;
         Persistence.TutorialPass(finished.Identifier());
         finished.Complete();
     }

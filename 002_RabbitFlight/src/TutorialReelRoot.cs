@@ -22,12 +22,6 @@ public class TutorialReelRoot : MonoBehaviour
         GameScript.Instance.GameCamera.camera.backgroundColor = backgroundColor;
     }
 
-    void OnDestroy()
-    {
-        if (instance == this)
-            instance = null;
-    }
-
     public static void Destroy()
     {
         if (instance != null)

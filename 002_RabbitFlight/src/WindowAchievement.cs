@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Pop-up saying that an achievement reached a tier: the title, the achievement's name at that tier
 /// and the coins it paid. It stays showTime seconds of real time, so a paused game still sees it go,
-/// then removes itself, which lets AchievementWindowManager show the next one.
+/// then removes itself.
 /// </summary>
 public class WindowAchievement : MonoBehaviour
 {

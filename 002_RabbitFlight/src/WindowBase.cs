@@ -29,12 +29,9 @@ public class WindowBase : MonoBehaviour
         contents.transform.localRotation = Quaternion.identity;
         contents.SetUp(this);
 
-        if (!active.Contains(this))
-        {
-            active.Add(this);
-            pausedBefore = GameTime.isPaused;
-            GameTime.Pause(true);
-        }
+        active.Add(this);
+        pausedBefore = GameTime.isPaused;
+        GameTime.Pause(true);
         if (showHide != null)
         {
             showHide.Show(false, true);

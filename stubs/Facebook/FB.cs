@@ -1,11 +1,9 @@
 // Stand-in for the Facebook SDK for Unity (FB): a sign-in service that is not reachable from here. Init works
-// and calls back; nobody is ever logged in, so Login, API, AppRequest and Feed call back with an error.
+// and calls back; nobody is ever logged in, so Login, API and AppRequest call back with an error.
 using System.Collections.Generic;
 using Facebook;
 
 public delegate void InitDelegate();
-
-public delegate void HideUnityDelegate(bool isUnityShown);
 
 public delegate void FacebookDelegate(FBResult result);
 
@@ -23,15 +21,12 @@ public sealed class FB
         get { return ""; }
     }
 
-    public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+    public static void Init(InitDelegate onInitComplete)
     {
-        if (onInitComplete != null)
-        {
-            onInitComplete();
-        }
+        onInitComplete();
     }
 
-    public static void Login(string scope = "", FacebookDelegate callback = null)
+    public static void Login(string scope, FacebookDelegate callback)
     {
         Answer(callback, "Facebook login failed: the service cannot be reached");
     }
@@ -40,27 +35,19 @@ public sealed class FB
     {
     }
 
-    public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+    public static void API(string query, HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData = null)
     {
         Answer(callback, NotLoggedIn);
     }
 
-    public static void AppRequest(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
-    {
-        Answer(callback, NotLoggedIn);
-    }
-
-    public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
+    public static void AppRequest(string message, FacebookDelegate callback)
     {
         Answer(callback, NotLoggedIn);
     }
 
     static void Answer(FacebookDelegate callback, string error)
     {
-        if (callback != null)
-        {
-            callback(new FBResult("", error));
-        }
+        callback(new FBResult("", error));
     }
 }
 
@@ -69,7 +56,7 @@ public class FBResult
     readonly string text;
     readonly string error;
 
-    public FBResult(string text, string error = null)
+    public FBResult(string text, string error)
     {
         this.text = text;
         this.error = error;
@@ -97,7 +84,6 @@ namespace Facebook
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
+        POST
     }
 }

@@ -1,9 +1,9 @@
-// Stand-in for the FingerGestures input library (gestures and recognizers): drag and swipe, sent to FingerGestures.OnGestureEvent and by message to the recognizer's object.
+// Stand-in for the FingerGestures input library (gestures and recognizers): drag and swipe, sent to FingerGestures.OnGestureEvent and, when the recognizer names a message (swipes: OnSwipe), by message to its object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ContinuousGesturePhase { None, Started, Updated, Ended }
+public enum ContinuousGesturePhase { Started, Updated, Ended }
 
 public abstract class Gesture
 {
@@ -41,11 +41,6 @@ public class DragRecognizer : GestureRecognizer
     public float MoveTolerance = 5f;
     [NonSerialized]
     Dictionary<int, DragGesture> drags;
-
-    public DragRecognizer()
-    {
-        EventMessageName = "OnDrag";
-    }
 
     void Update()
     {

@@ -6,70 +6,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2 }
 
     public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
-    public struct Keyframe
-    {
-        float m_Time, m_Value, m_InTangent, m_OutTangent;
-
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-        }
-
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-    }
-
+    // A curve as far as a clip needs it: when its last key is. Nothing is posed, so values are not kept.
     [Serializable]
     public sealed class AnimationCurve
     {
-        Keyframe[] m_Keys;
-
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set
-            {
-                m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length { get { return m_Keys.Length; } }
+        float m_End;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+            return new AnimationCurve { m_End = Mathf.Max(timeStart, timeEnd) };
         }
 
-        // Cubic Hermite between the two keys around the time, with their tangents; clamped outside the keys.
-        public float Evaluate(float time)
-        {
-            if (m_Keys.Length == 0) return 0f;
-            if (time <= m_Keys[0].time) return m_Keys[0].value;
-            int last = m_Keys.Length - 1;
-            if (time >= m_Keys[last].time) return m_Keys[last].value;
-            int i = 0;
-            while (time >= m_Keys[i + 1].time) i++;
-            Keyframe a = m_Keys[i], b = m_Keys[i + 1];
-            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
-            float dt = b.time - a.time, s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
-                + (3f * s2 - 2f * s3) * b.value + (s3 - s2) * dt * b.inTangent;
-        }
+        internal float end { get { return m_End; } }
     }
 
     public sealed class AnimationClip : Object
@@ -84,8 +36,7 @@ namespace UnityEngine
             get
             {
                 float end = 0f;
-                foreach (AnimationCurve c in curves.Values)
-                    if (c.length > 0) end = Mathf.Max(end, c.keys[c.length - 1].time);
+                foreach (AnimationCurve c in curves.Values) end = Mathf.Max(end, c.end);
                 return end;
             }
         }
@@ -93,8 +44,7 @@ namespace UnityEngine
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
         {
             string key = relativePath + "/" + type.FullName + "." + propertyName;
-            if (curve == null) curves.Remove(key);
-            else curves[key] = curve;
+            curves[key] = curve;
         }
     }
 
@@ -161,7 +111,7 @@ namespace UnityEngine
             fadeSpeed = Mathf.Abs(target - weight) / fadeLength;
         }
 
-        // Once (and Default) states stop and rewind at their end; Loop, PingPong and ClampForever play on.
+        // Default states stop and rewind at their end; Loop states play on.
         internal void Advance(float deltaTime)
         {
             if (!m_Enabled) return;
@@ -175,7 +125,7 @@ namespace UnityEngine
                 }
             }
             m_Time += deltaTime * m_Speed;
-            if (wrapMode != WrapMode.Once && wrapMode != WrapMode.Default) return;
+            if (wrapMode != WrapMode.Default) return;
             if (m_Speed > 0f && m_Time >= length || m_Speed < 0f && m_Time <= 0f) Halt();
         }
     }
@@ -317,12 +267,10 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        [NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] HashSet<string> triggers = new HashSet<string>();
-
         public float speed { get; set; } = 1f;
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        // Nothing is animated, so the parameters go nowhere.
+        public void SetBool(string name, bool value) { }
+        public void SetTrigger(string name) { }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static bool genuine { get { return false; } }
         public static string persistentDataPath { get { return dataFolder; } }
@@ -21,13 +20,10 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; }
         public static int targetFrameRate { get; set; }
         public static string loadedLevelName { get { return levelName; } }
-        public static int loadedLevel { get { return Engine.LevelIndex(levelName); } }
         public static bool isLoadingLevel { get { return Engine.LoadingLevel; } }
 
         public static void LoadLevel(string name) { Engine.RequestLevel(name, false); }
-        public static void LoadLevel(int index) { Engine.RequestLevel(Engine.LevelName(index), false); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.RequestLevel(levelName, false); }
-        public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLevel(Engine.LevelName(index), false); }
         public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true); }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }

@@ -4,24 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    // The game only copies a source's mode to another, so no mode is named here.
+    public enum AudioRolloffMode { }
 
     public sealed class AudioClip : Object
     {
-        int m_Samples, m_Frequency;
+        // The asset's length in seconds, as its loader (the host or a test, with Engine.Set) gives it.
+        float m_Length = 0f;
 
-        public AudioClip() { }
-
-        public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.m_Samples = lengthSamples;
-            clip.m_Frequency = frequency;
-            return clip;
-        }
+        public float length { get { return m_Length; } }
     }
 
     public sealed class AudioListener : Behaviour
@@ -82,8 +73,6 @@ namespace UnityEngine
             oneShots.Add(clip.length);
             Listen();
         }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (Bounds): a real axis-aligned box.
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Bounds
@@ -35,42 +33,6 @@ namespace UnityEngine
         {
             Encapsulate(bounds.min);
             Encapsulate(bounds.max);
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min;
-            Vector3 aMax = max;
-            Vector3 bMin = bounds.min;
-            Vector3 bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Bounds))
-            {
-                return false;
-            }
-            Bounds b = (Bounds)other;
-            return m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents);
-        }
-
-        public override int GetHashCode() { return m_Center.GetHashCode() ^ m_Extents.GetHashCode() << 2; }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
         }
     }
 }

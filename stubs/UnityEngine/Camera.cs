@@ -1,46 +1,33 @@
 // Stand-in for the Unity engine (Camera): settings and real projection of points and rays; rendering draws nothing.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         float fov = 60f;
-        float near = 0.3f, far = 1000f;
-        bool ortho;
+        float near = 0.3f;
+        // Whether the scene made the camera orthographic (the host or a test sets it with Engine.Set).
+        bool ortho = false;
         float orthoSize = 5f;
         float aspectValue;
         bool aspectSet;
-        float depthValue;
         int mask = -1;
-        CameraClearFlags flags = CameraClearFlags.Skybox;
         Color background = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
         Rect viewport = new Rect(0f, 0f, 1f, 1f);
         RenderTexture target;
         float[] cullDistances = new float[32];
 
         public float fieldOfView { get { return fov; } set { fov = value; } }
-        public float nearClipPlane { get { return near; } set { near = value; } }
-        public float farClipPlane { get { return far; } set { far = value; } }
-        public bool orthographic { get { return ortho; } set { ortho = value; } }
         public float orthographicSize { get { return orthoSize; } set { orthoSize = value; } }
-        public float depth { get { return depthValue; } set { depthValue = value; } }
         public int cullingMask { get { return mask; } set { mask = value; } }
-        public CameraClearFlags clearFlags { get { return flags; } set { flags = value; } }
         public Color backgroundColor { get { return background; } set { background = value; } }
         public RenderTexture targetTexture { get { return target; } set { target = value; } }
 
         public float[] layerCullDistances
         {
             get { return (float[])cullDistances.Clone(); }
-            set
-            {
-                if (value == null || value.Length != 32) throw new ArgumentException("Array needs to contain exactly 32 floats for layerCullDistances.");
-                cullDistances = (float[])value.Clone();
-            }
+            set { cullDistances = (float[])value.Clone(); }
         }
 
         // Width over height of the pixel rect, unless set.
@@ -116,14 +103,11 @@ namespace UnityEngine
         {
             fov = other.fov;
             near = other.near;
-            far = other.far;
             ortho = other.ortho;
             orthoSize = other.orthoSize;
             aspectValue = other.aspectValue;
             aspectSet = other.aspectSet;
-            depthValue = other.depthValue;
             mask = other.mask;
-            flags = other.flags;
             background = other.background;
             viewport = other.viewport;
             target = other.target;

@@ -13,13 +13,7 @@ namespace UnityEngine
         {
             m_Collider = collider;
             m_RelativeVelocity = relativeVelocity;
-            m_Contacts = contacts ?? new ContactPoint[0];
-        }
-
-        // Stand-in: one contact point between the receiver's collider and the other one.
-        public Collision(Collider thisCollider, Collider otherCollider, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
-            : this(otherCollider, relativeVelocity, new ContactPoint(point, normal, thisCollider, otherCollider))
-        {
+            m_Contacts = contacts;
         }
 
         public Collider collider { get { return m_Collider; } }
@@ -51,21 +45,18 @@ namespace UnityEngine
     {
         Vector3 m_Point;
         Vector3 m_Normal;
-        Collider m_ThisCollider;
         Collider m_OtherCollider;
 
         // Stand-in: made by the host and tests for the Collision they send.
-        public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
+        public ContactPoint(Vector3 point, Vector3 normal, Collider otherCollider)
         {
             m_Point = point;
             m_Normal = normal;
-            m_ThisCollider = thisCollider;
             m_OtherCollider = otherCollider;
         }
 
         public Vector3 point { get { return m_Point; } }
         public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_ThisCollider; } }
         public Collider otherCollider { get { return m_OtherCollider; } }
     }
 }

@@ -57,23 +57,19 @@ namespace UnityEngine
         public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return false; }
     }
 
+    // Layout is not done, so an option keeps nothing.
     public sealed class GUILayoutOption
     {
-        internal readonly string kind;
-        internal readonly object value;
-
-        internal GUILayoutOption(string kind, object value)
+        internal GUILayoutOption()
         {
-            this.kind = kind;
-            this.value = value;
         }
     }
 
     public static class GUILayout
     {
-        public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
-        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("MinWidth", minWidth); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(); }
+        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
 
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }

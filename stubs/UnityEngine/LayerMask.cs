@@ -34,21 +34,8 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= s_LayerNames.Length)
-            {
-                return "";
-            }
-            return s_LayerNames[layer];
-        }
-
         internal static void SetLayerName(int layer, string name)
         {
-            if (layer < 0 || layer >= s_LayerNames.Length)
-            {
-                throw new System.ArgumentOutOfRangeException("layer", "Layer index must be between 0 and 31.");
-            }
             s_LayerNames[layer] = name ?? "";
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (Light, LightShadows): a light's settings; nothing is lit.
 namespace UnityEngine
 {
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0, Hard = 1 }
 
     public sealed class Light : Behaviour
     {

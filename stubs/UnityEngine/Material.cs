@@ -43,7 +43,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public bool HasProperty(string propertyName)
         {
@@ -58,12 +57,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
 
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 
@@ -84,12 +77,6 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
             offsets[propertyName] = offset;
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 v;
-            return scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
         }
 
         public void SetTextureScale(string propertyName, Vector2 scale)

@@ -9,7 +9,6 @@ namespace UnityEngine
         Vector3[] meshVertices = new Vector3[0];
         Vector3[] meshNormals = new Vector3[0];
         Vector2[] meshUv = new Vector2[0];
-        Color[] meshColors = new Color[0];
         List<int[]> subMeshes = new List<int[]> { new int[0] };
         Bounds meshBounds;
 
@@ -19,7 +18,6 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])meshVertices.Clone(); } set { meshVertices = Copy(value); } }
         public Vector3[] normals { get { return (Vector3[])meshNormals.Clone(); } set { meshNormals = Copy(value); } }
         public Vector2[] uv { get { return (Vector2[])meshUv.Clone(); } set { meshUv = Copy(value); } }
-        public Color[] colors { get { return (Color[])meshColors.Clone(); } set { meshColors = Copy(value); } }
 
         public int[] triangles
         {
@@ -48,11 +46,6 @@ namespace UnityEngine
 
         public void SetTriangles(int[] triangles, int submesh)
         {
-            if (submesh < 0 || submesh >= subMeshes.Count)
-            {
-                Debug.LogError("Failed setting triangles. Submesh index is out of bounds.");
-                return;
-            }
             subMeshes[submesh] = Copy(triangles);
         }
 
@@ -83,7 +76,6 @@ namespace UnityEngine
                 for (int i = 0; i + 2 < t.Length; i += 3)
                 {
                     int a = t[i], b = t[i + 1], c = t[i + 2];
-                    if (a >= sum.Length || b >= sum.Length || c >= sum.Length) continue;
                     Vector3 n = Vector3.Cross(meshVertices[b] - meshVertices[a], meshVertices[c] - meshVertices[a]);
                     sum[a] += n;
                     sum[b] += n;
@@ -99,7 +91,6 @@ namespace UnityEngine
             meshVertices = new Vector3[0];
             meshNormals = new Vector3[0];
             meshUv = new Vector2[0];
-            meshColors = new Color[0];
             subMeshes = new List<int[]> { new int[0] };
             meshBounds = new Bounds(Vector3.zero, Vector3.zero);
         }
@@ -113,7 +104,6 @@ namespace UnityEngine
             copy.meshVertices = (Vector3[])meshVertices.Clone();
             copy.meshNormals = (Vector3[])meshNormals.Clone();
             copy.meshUv = (Vector2[])meshUv.Clone();
-            copy.meshColors = (Color[])meshColors.Clone();
             copy.subMeshes = new List<int[]>();
             foreach (int[] t in subMeshes) copy.subMeshes.Add((int[])t.Clone());
             copy.meshBounds = meshBounds;

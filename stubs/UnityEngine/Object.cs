@@ -18,8 +18,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() { return instanceId; }
 
         public override string ToString() { return objectName + " (" + GetType().Name + ")"; }
@@ -95,12 +93,7 @@ namespace UnityEngine
         }
     }
 
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public enum Space { World = 0, Self = 1 }
-
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 }

@@ -6,16 +6,13 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         float m_DynamicFriction = 0.6f;
-        float m_StaticFriction = 0.6f;
         float m_Bounciness;
         PhysicMaterialCombine m_FrictionCombine;
         PhysicMaterialCombine m_BounceCombine;
 
         public PhysicMaterial() { name = ""; }
-        public PhysicMaterial(string name) { this.name = name; }
 
         public float dynamicFriction { get { return m_DynamicFriction; } set { m_DynamicFriction = value; } }
-        public float staticFriction { get { return m_StaticFriction; } set { m_StaticFriction = value; } }
         public float bounciness { get { return m_Bounciness; } set { m_Bounciness = value; } }
         public PhysicMaterialCombine frictionCombine { get { return m_FrictionCombine; } set { m_FrictionCombine = value; } }
         public PhysicMaterialCombine bounceCombine { get { return m_BounceCombine; } set { m_BounceCombine = value; } }

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (Physics, RaycastHit): world settings, ignored collider pairs, and queries
-// answered by real geometry against the live colliders, with layer masks; nothing is simulated.
-using System;
+// Stand-in for the Unity engine (Physics, RaycastHit): world settings and queries answered by real geometry
+// against the live colliders, with layer masks; nothing is simulated, so no collision is there to ignore.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,7 +12,6 @@ namespace UnityEngine
         static Vector3 gravityValue;
         static float bounceThresholdValue;
         static float minPenetrationValue;
-        static readonly HashSet<long> ignoredPairs = new HashSet<long>();
 
         static Physics()
         {
@@ -26,30 +24,13 @@ namespace UnityEngine
             gravityValue = new Vector3(0f, -9.81f, 0f);
             bounceThresholdValue = 2f;
             minPenetrationValue = 0.01f;
-            ignoredPairs.Clear();
         }
 
         public static Vector3 gravity { get { return gravityValue; } set { gravityValue = value; } }
         public static float bounceThreshold { get { return bounceThresholdValue; } set { bounceThresholdValue = value; } }
         public static float minPenetrationForPenalty { get { return minPenetrationValue; } set { minPenetrationValue = value; } }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2)
-        {
-            if (collider1 == null || collider2 == null) return;
-            ignoredPairs.Add(PairKey(collider1, collider2));
-        }
-
-        // Stand-in: lets the host and tests see the pairs the game told to ignore each other.
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-        {
-            return collider1 != null && collider2 != null && ignoredPairs.Contains(PairKey(collider1, collider2));
-        }
-
-        static long PairKey(Collider a, Collider b)
-        {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
-            return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
-        }
+        public static void IgnoreCollision(Collider collider1, Collider collider2) { }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (Plane): a real plane, normal . p + distance = 0.
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Plane
@@ -14,9 +12,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
         // enter is the distance along the ray to the plane; false when parallel or the plane is behind.
         public bool Raycast(Ray ray, out float enter)
         {
@@ -29,11 +24,6 @@ namespace UnityEngine
             }
             enter = ndot / vdot;
             return enter > 0f;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(normal:{0}, distance:{1:F1})", m_Normal, m_Distance);
         }
     }
 }

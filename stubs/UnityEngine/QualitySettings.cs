@@ -1,13 +1,8 @@
-// Stand-in for the Unity engine (QualitySettings): the current quality level; nothing changes how anything looks.
+// Stand-in for the Unity engine (QualitySettings): nothing is drawn, so the quality level changes nothing.
 namespace UnityEngine
 {
     public static class QualitySettings
     {
-        static int level;
-
-        static QualitySettings() { Engine.ResetHooks.Add(() => level = 0); }
-
-        public static void SetQualityLevel(int index) { level = index < 0 ? 0 : index; }
-        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index) { }
     }
 }

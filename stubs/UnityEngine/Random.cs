@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine (Random): a seedable xorshift128 generator, reseeded on Engine.Reset.
+// Stand-in for the Unity engine (Random): an xorshift128 generator, reseeded with its fixed seed on Engine.Reset.
 namespace UnityEngine
 {
-    public sealed class Random
+    public static class Random
     {
         const int DefaultSeed = 0;
 
-        static int s_Seed;
         static uint s_X;
         static uint s_Y;
         static uint s_Z;
@@ -15,16 +14,6 @@ namespace UnityEngine
         {
             Reseed(DefaultSeed);
             Engine.ResetHooks.Add(ResetToDefault);
-        }
-
-        Random()
-        {
-        }
-
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { Reseed(value); }
         }
 
         // Inclusive of both 0 and 1.
@@ -56,7 +45,6 @@ namespace UnityEngine
 
         static void Reseed(int newSeed)
         {
-            s_Seed = newSeed;
             s_X = (uint)newSeed;
             s_Y = s_X * 1812433253u + 1u;
             s_Z = s_Y * 1812433253u + 1u;

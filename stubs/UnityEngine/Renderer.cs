@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
-        public bool isVisible { get { return isEnabled && gameObject != null && gameObject.activeInHierarchy; } }
-
         public bool useLightProbes { get { return lightProbes; } set { lightProbes = value; } }
 
         public Material sharedMaterial

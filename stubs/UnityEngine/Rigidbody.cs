@@ -4,26 +4,15 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, VelocityChange = 2, Acceleration = 5 }
 
+    // The game only copies these from one body to another, so no value is named here.
     [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
-    }
+    public enum RigidbodyConstraints { }
 
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum RigidbodyInterpolation { }
 
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
+    public enum CollisionDetectionMode { }
 
     public class Rigidbody : Component
     {
@@ -90,7 +79,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (m_IsKinematic) return;
-            Vector3 change = Free(Change(force, mode, m_Mass), RigidbodyConstraints.FreezePositionX);
+            Vector3 change = Change(force, mode, m_Mass);
             if (change == Vector3.zero) return;
             m_Velocity += change;
             sleeping = false;
@@ -100,12 +89,11 @@ namespace UnityEngine
         {
             if (m_IsKinematic) return;
             Vector3 change = Change(torque, mode, 1f);
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse)
+            if (mode == ForceMode.Force)
             {
                 Vector3 inertia = Inertia();
                 change = new Vector3(change.x / inertia.x, change.y / inertia.y, change.z / inertia.z);
             }
-            change = Free(change, RigidbodyConstraints.FreezeRotationX);
             if (change == Vector3.zero) return;
             m_AngularVelocity += change;
             sleeping = false;
@@ -136,19 +124,8 @@ namespace UnityEngine
             {
                 case ForceMode.Force: return amount * (Time.fixedDeltaTime / massOrOne);
                 case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
-                case ForceMode.Impulse: return amount / massOrOne;
                 default: return amount;
             }
-        }
-
-        // Drops the axes frozen by the constraints (firstFlag: the X flag of the position or rotation trio).
-        Vector3 Free(Vector3 v, RigidbodyConstraints firstFlag)
-        {
-            int flags = (int)m_Constraints, first = (int)firstFlag;
-            if ((flags & first) != 0) v.x = 0f;
-            if ((flags & (first << 1)) != 0) v.y = 0f;
-            if ((flags & (first << 2)) != 0) v.z = 0f;
-            return v;
         }
 
         // Moments of inertia of a solid box filling the body's colliders (a unit cube without any).

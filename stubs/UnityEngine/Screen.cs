@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static int width { get { return screenWidth; } }
         public static int height { get { return screenHeight; } }
-        public static float dpi { get { return 160f; } }
         public static int sleepTimeout { get; set; }
     }
 }

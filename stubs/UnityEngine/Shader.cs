@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public sealed class Shader : Object
     {
-        public Shader() { }
-        public Shader(string name) { this.name = name; }
     }
 }

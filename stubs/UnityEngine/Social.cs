@@ -16,10 +16,7 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (callback != null)
-            {
-                callback(false);
-            }
+            callback(false);
         }
 
         public static void ShowAchievementsUI()
@@ -40,10 +37,7 @@ namespace UnityEngine
 
             public void Authenticate(Action<bool> callback)
             {
-                if (callback != null)
-                {
-                    callback(false);
-                }
+                callback(false);
             }
         }
     }

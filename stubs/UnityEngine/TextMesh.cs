@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (TextMesh, Font, CharacterInfo, TextAnchor): text and glyph tables; nothing is drawn.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public struct CharacterInfo
     {
@@ -11,12 +11,10 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
+        // The font asset's glyphs, as its loader (the host or a test, with Engine.Set) gives them.
         CharacterInfo[] glyphs = new CharacterInfo[0];
 
-        public Font() { }
         public Font(string name) { this.name = name; }
-
-        public CharacterInfo[] characterInfo { get { return glyphs; } set { glyphs = value ?? new CharacterInfo[0]; } }
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {

@@ -57,8 +57,6 @@ namespace UnityEngine
             for (int i = 0; i < texels.Length; i++) texels[i] = Store(new Color(0f, 0f, 0f, 0f));
         }
 
-        public TextureFormat format { get { return textureFormat; } }
-
         // What the format can hold: 8 bits a channel, no alpha in RGB24.
         Color Store(Color c)
         {
@@ -75,22 +73,6 @@ namespace UnityEngine
             x = ((x % texWidth) + texWidth) % texWidth;
             y = ((y % texHeight) + texHeight) % texHeight;
             return Texels[y * texWidth + x];
-        }
-
-        public Color[] GetPixels() { return (Color[])Texels.Clone(); }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= texWidth || y >= texHeight) return;
-            Texels[y * texWidth + x] = Store(color);
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != texWidth * texHeight)
-                throw new ArgumentException("Array size must be at least width*height");
-            Color[] px = Texels;
-            for (int i = 0; i < px.Length; i++) px[i] = Store(colors[i]);
         }
 
         public void Apply() { }
@@ -185,7 +167,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         static RenderTexture activeTexture;
-        int depthBits;
         RenderTextureFormat textureFormat;
 
         static RenderTexture() { Engine.ResetHooks.Add(() => activeTexture = null); }
@@ -194,13 +175,11 @@ namespace UnityEngine
         {
             texWidth = width;
             texHeight = height;
-            depthBits = depth;
             textureFormat = format;
         }
 
         public static RenderTexture active { get { return activeTexture; } set { activeTexture = value; } }
 
-        public int depth { get { return depthBits; } }
         public RenderTextureFormat format { get { return textureFormat; } }
 
         // The contents become undefined; here they are cleared.

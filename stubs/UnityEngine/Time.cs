@@ -5,17 +5,14 @@ namespace UnityEngine
     {
         static float scaledTime, realTime, delta, unscaledDelta, scale = 1f, fixedStep = 0.02f;
         static int frames;
-        internal static float fixedTimeValue, levelLoadTime;
+        internal static float levelLoadTime;
 
         public static float time { get { return scaledTime; } }
         public static float deltaTime { get { return delta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float smoothDeltaTime { get { return delta; } }
         public static float realtimeSinceStartup { get { return realTime; } }
         public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }
-        public static float fixedTime { get { return fixedTimeValue; } }
         public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
-        public static float maximumDeltaTime { get; set; }
         public static float timeScale { get { return scale; } set { scale = value; } }
         public static int frameCount { get { return frames; } }
         public static int renderedFrameCount { get { return frames; } }
@@ -31,7 +28,7 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            scaledTime = realTime = delta = unscaledDelta = fixedTimeValue = levelLoadTime = 0f;
+            scaledTime = realTime = delta = unscaledDelta = levelLoadTime = 0f;
             scale = 1f;
             fixedStep = 0.02f;
             frames = 0;

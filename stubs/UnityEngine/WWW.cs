@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (WWW, WWWForm): real HTTP through HttpClient on a background task (GET, or POST
+// Stand-in for the Unity engine (WWW): real HTTP through HttpClient on a background task (GET, or POST
 // when there is data to send), file:// URLs read from disk, and LoadFromCacheOrDownload keeping what it fetched
 // in Caching and checking the CRC-32 it is given. isDone turns true when the request has ended.
 using System;
@@ -21,9 +21,6 @@ namespace UnityEngine
         volatile bool done;
         byte[] data;
         string failure;
-        long received;
-        long expected = -1;
-        Dictionary<string, string> headers = new Dictionary<string, string>();
         AssetBundle bundle;
         Texture2D image;
 
@@ -31,11 +28,7 @@ namespace UnityEngine
         {
         }
 
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers, null)
-        {
-        }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData ?? new byte[0], headers, null)
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, null)
         {
         }
 
@@ -86,29 +79,6 @@ namespace UnityEngine
             get { return done ? failure : null; }
         }
 
-        public string url
-        {
-            get { return requestUrl; }
-        }
-
-        public float progress
-        {
-            get
-            {
-                if (done)
-                {
-                    return 1f;
-                }
-                long total = Interlocked.Read(ref expected);
-                return total > 0 ? Mathf.Clamp01((float)Interlocked.Read(ref received) / total) : 0f;
-            }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return done ? headers : new Dictionary<string, string>(); }
-        }
-
         public byte[] bytes
         {
             get { return done && data != null ? data : new byte[0]; }
@@ -155,7 +125,7 @@ namespace UnityEngine
                 if (bundle == null)
                 {
                     string path = requestUrl.Split('?', '#')[0];
-                    bundle = new AssetBundle(Path.GetFileNameWithoutExtension(path), data);
+                    bundle = new AssetBundle(Path.GetFileNameWithoutExtension(path));
                 }
                 return bundle;
             }
@@ -197,18 +167,11 @@ namespace UnityEngine
 
         async Task Download(byte[] postData, Dictionary<string, string> requestHeaders)
         {
-            Uri uri;
-            if (!Uri.TryCreate(requestUrl, UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
-            {
-                failure = "<url> malformed";
-                return;
-            }
-            using (HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri))
+            using (HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, requestUrl))
             {
                 if (postData != null)
                 {
                     request.Content = new ByteArrayContent(postData);
-                    request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                 }
                 if (requestHeaders != null)
                 {
@@ -216,7 +179,6 @@ namespace UnityEngine
                     {
                         if (request.Content != null && header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
                         {
-                            request.Content.Headers.Remove(header.Key);
                             request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                         }
                         else
@@ -225,32 +187,9 @@ namespace UnityEngine
                         }
                     }
                 }
-                using (HttpResponseMessage response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
+                using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
                 {
-                    Dictionary<string, string> found = new Dictionary<string, string>();
-                    found["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-                    foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers)
-                    {
-                        found[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
-                    foreach (KeyValuePair<string, IEnumerable<string>> header in response.Content.Headers)
-                    {
-                        found[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
-                    headers = found;
-                    Interlocked.Exchange(ref expected, response.Content.Headers.ContentLength ?? -1);
-                    using (Stream stream = await response.Content.ReadAsStreamAsync(cancel.Token))
-                    using (MemoryStream buffer = new MemoryStream())
-                    {
-                        byte[] chunk = new byte[16384];
-                        int read;
-                        while ((read = await stream.ReadAsync(chunk, 0, chunk.Length, cancel.Token)) > 0)
-                        {
-                            buffer.Write(chunk, 0, read);
-                            Interlocked.Add(ref received, read);
-                        }
-                        data = buffer.ToArray();
-                    }
+                    data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
                     if (!response.IsSuccessStatusCode)
                     {
                         failure = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -300,40 +239,6 @@ namespace UnityEngine
                 }
             }
             return ~crc;
-        }
-    }
-
-    public class WWWForm
-    {
-        readonly StringBuilder fields = new StringBuilder();
-
-        public void AddField(string fieldName, string value)
-        {
-            if (fields.Length > 0)
-            {
-                fields.Append('&');
-            }
-            fields.Append(WWW.EscapeURL(fieldName)).Append('=').Append(WWW.EscapeURL(value ?? ""));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        public byte[] data
-        {
-            get { return Encoding.UTF8.GetBytes(fields.ToString()); }
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                Dictionary<string, string> h = new Dictionary<string, string>();
-                h["Content-Type"] = "application/x-www-form-urlencoded";
-                return h;
-            }
         }
     }
 }

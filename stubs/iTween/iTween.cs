@@ -7,11 +7,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-        easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-        easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce, easeInOutBounce,
-        easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch
+        easeInQuad, easeOutExpo, easeOutCirc, linear, easeInOutBounce, easeOutBack
     }
 
     public static class Defaults
@@ -33,7 +29,7 @@ public class iTween : MonoBehaviour
     Hashtable args;
     EaseType ease;
     bool realTime, isLocal, started, finished;
-    float duration, delay, elapsed, lastRealTime;
+    float duration, elapsed, lastRealTime;
     Vector3 fromVector, toVector;
     Quaternion toRotation;
     bool hasToRotation;
@@ -44,10 +40,6 @@ public class iTween : MonoBehaviour
     public static Hashtable Hash(params object[] args)
     {
         Hashtable table = new Hashtable(args.Length / 2);
-        if (args.Length % 2 != 0)
-        {
-            Debug.LogError("Tween Error: Hash requires an even number of arguments!");
-        }
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             table[args[i]] = args[i + 1];
@@ -98,7 +90,6 @@ public class iTween : MonoBehaviour
         tween.ease = args.Contains("easetype") ? (EaseType)args["easetype"] : DefaultEase;
         tween.realTime = args.Contains("ignoretimescale") ? (bool)args["ignoretimescale"] : Defaults.useRealTime;
         tween.isLocal = args.Contains("islocal") && (bool)args["islocal"];
-        tween.delay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
         tween.lastRealTime = Time.realtimeSinceStartup;
     }
 
@@ -122,12 +113,6 @@ public class iTween : MonoBehaviour
         lastRealTime = now;
         if (!started)
         {
-            delay -= dt;
-            if (delay > 0f)
-            {
-                return;
-            }
-            dt = -delay;
             Begin();
         }
         elapsed += dt;
@@ -139,7 +124,7 @@ public class iTween : MonoBehaviour
         }
     }
 
-    // Start values are read when the tween starts (after its delay), as the library does.
+    // Start values are read when the tween starts (on its first frame), as the library does.
     void Begin()
     {
         started = true;
@@ -187,7 +172,7 @@ public class iTween : MonoBehaviour
                 break;
         }
         duration = args.Contains("time") ? Convert.ToSingle(args["time"]) : DefaultTime;
-        if (args.Contains("speed") && !args.Contains("time") && kind != Kind.Color && kind != Kind.PunchScale)
+        if (args.Contains("speed") && !args.Contains("time"))
         {
             float speed = Convert.ToSingle(args["speed"]);
             duration = speed > 0f ? (toVector - fromVector).magnitude / speed : 0f;
@@ -252,7 +237,7 @@ public class iTween : MonoBehaviour
             GameObject receiver = args.Contains("oncompletetarget") ? (GameObject)args["oncompletetarget"] : gameObject;
             if (receiver != null)
             {
-                receiver.SendMessage((string)args["oncomplete"], args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
+                receiver.SendMessage((string)args["oncomplete"], null, SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -297,57 +282,19 @@ public class iTween : MonoBehaviour
         return 7.5625f * t * t + 0.984375f;
     }
 
-    static float Pow(float x, float p) { return (float)Math.Pow(x, p); }
-
-    // Eased progress for t in [0, 1]: 0 at the start, 1 at the end (back, elastic and spring overshoot between).
+    // Eased progress for t in [0, 1]: 0 at the start, 1 at the end (back overshoots between).
     static float Ease(EaseType type, float t)
     {
-        const float pi = (float)Math.PI;
-        const float back = 1.70158f, backInOut = back * 1.525f;
+        const float back = 1.70158f;
         float u = 1f - t;
-        bool firstHalf = t < 0.5f;
         switch (type)
         {
             case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return 1f - u * u;
-            case EaseType.easeInOutQuad: return firstHalf ? 2f * t * t : 1f - 2f * u * u;
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: return 1f - u * u * u;
-            case EaseType.easeInOutCubic: return firstHalf ? 4f * t * t * t : 1f - 4f * u * u * u;
-            case EaseType.easeInQuart: return Pow(t, 4f);
-            case EaseType.easeOutQuart: return 1f - Pow(u, 4f);
-            case EaseType.easeInOutQuart: return firstHalf ? 8f * Pow(t, 4f) : 1f - 8f * Pow(u, 4f);
-            case EaseType.easeInQuint: return Pow(t, 5f);
-            case EaseType.easeOutQuint: return 1f - Pow(u, 5f);
-            case EaseType.easeInOutQuint: return firstHalf ? 16f * Pow(t, 5f) : 1f - 16f * Pow(u, 5f);
-            case EaseType.easeInSine: return 1f - (float)Math.Cos(t * pi / 2f);
-            case EaseType.easeOutSine: return (float)Math.Sin(t * pi / 2f);
-            case EaseType.easeInOutSine: return (1f - (float)Math.Cos(t * pi)) / 2f;
-            case EaseType.easeInExpo: return t <= 0f ? 0f : Pow(2f, 10f * (t - 1f));
-            case EaseType.easeOutExpo: return 1f - Pow(2f, -10f * t);
-            case EaseType.easeInOutExpo: return t <= 0f ? 0f : firstHalf ? Pow(2f, 20f * t - 10f) / 2f : 1f - Pow(2f, 10f - 20f * t) / 2f;
-            case EaseType.easeInCirc: return 1f - (float)Math.Sqrt(1f - t * t);
+            case EaseType.easeOutExpo: return 1f - (float)Math.Pow(2f, -10f * t);
             case EaseType.easeOutCirc: return (float)Math.Sqrt(1f - u * u);
-            case EaseType.easeInOutCirc: return firstHalf ? (1f - (float)Math.Sqrt(1f - 4f * t * t)) / 2f : (1f + (float)Math.Sqrt(1f - 4f * u * u)) / 2f;
-            case EaseType.linear: return t;
-            case EaseType.spring: return 1f - (float)(Math.Cos(4.5 * Math.PI * t) * Math.Exp(-6.0 * t));
-            case EaseType.easeInBounce: return 1f - BounceOut(u);
-            case EaseType.easeOutBounce: return BounceOut(t);
-            case EaseType.easeInOutBounce: return firstHalf ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
-            case EaseType.easeInBack: return t * t * ((back + 1f) * t - back);
+            case EaseType.easeInOutBounce: return t < 0.5f ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
             case EaseType.easeOutBack: return 1f - u * u * ((back + 1f) * u - back);
-            case EaseType.easeInOutBack:
-                return firstHalf ? 2f * t * t * ((backInOut + 1f) * 2f * t - backInOut) : 1f - 2f * u * u * ((backInOut + 1f) * 2f * u - backInOut);
-            case EaseType.easeInElastic: return t <= 0f ? 0f : -Pow(2f, 10f * t - 10f) * (float)Math.Sin((10f * t - 10.75f) * 2f * pi / 3f);
-            case EaseType.easeOutElastic: return t <= 0f ? 0f : Pow(2f, -10f * t) * (float)Math.Sin((10f * t - 0.75f) * 2f * pi / 3f) + 1f;
-            case EaseType.easeInOutElastic:
-                if (t <= 0f)
-                {
-                    return 0f;
-                }
-                float wave = (float)Math.Sin((20f * t - 11.125f) * 2f * pi / 4.5f);
-                return firstHalf ? -Pow(2f, 20f * t - 10f) * wave / 2f : Pow(2f, 10f - 20f * t) * wave / 2f + 1f;
-            default: return Punch(t);
+            default: return t; // linear
         }
     }
 }

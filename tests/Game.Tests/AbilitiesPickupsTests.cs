@@ -432,7 +432,7 @@ public class AbilitiesPickupsTests : EngineTestBase
     static void Hit(Level level, Coffer chest)
     {
         chest.gameObject.SendMessage("OnCollisionEnter",
-            new Collision(chest.collider, level.ball.collider, chest.transform.position, Vector3.back, Vector3.forward));
+            new Collision(level.ball.collider, Vector3.forward, new ContactPoint(chest.transform.position, -Vector3.forward, level.ball.collider)));
         Frames(1);
     }
 

@@ -297,7 +297,7 @@ public class BookMenuTests : EngineTestBase
         Engine.SetLayerName(9, "MenuBookUI");
         RenderTexture target = new RenderTexture(64, 32, 16, RenderTextureFormat.ARGB32);
         Texture2D page = new Texture2D(8, 8);
-        page.SetPixels(Filled(64, Color.red));
+        Engine.Set(page, "texels", Filled(64, Color.red));
         Graphics.Blit(page, target);
         Book book = null;
         Engine.Build(() =>
@@ -381,7 +381,7 @@ public class BookMenuTests : EngineTestBase
         Frames(1);
 
         Texture2D lastFrame = new Texture2D(4, 2);
-        lastFrame.SetPixels(Filled(8, Color.green));
+        Engine.Set(lastFrame, "texels", Filled(8, Color.green));
         Texture grabbed = null;
         ScreenToTexture.Grab(t => grabbed = t, new Rect(0, 0, 1, 1), lastFrame, gameCamera);
         Assert.Equal(1024, grabbed.width);

@@ -43,7 +43,7 @@ public class DecorationsTests : EngineTestBase
     [Fact]
     public void TextureScrollerMovesItsOwnMaterialsOffsetBySpeedTimesTime()
     {
-        Material shared = new Material(new Shader("Diffuse"));
+        Material shared = new Material((Shader)null);
         GameObject water = new GameObject("Water", typeof(MeshRenderer));
         water.renderer.sharedMaterial = shared;
         texturescroller scroller = water.AddComponent<texturescroller>();

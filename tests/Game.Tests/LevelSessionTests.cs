@@ -500,7 +500,7 @@ public class LevelSessionTests : EngineTestBase
         go.tag = "UICamera";
         go.transform.position = new Vector3(0, 0, -10);
         Camera cam = go.AddComponent<Camera>();
-        cam.orthographic = true;
+        Engine.Set(cam, "ortho", true);
         cam.orthographicSize = 10;
         cam.cullingMask = 1 << UILayer;
         return cam;

@@ -39,7 +39,7 @@ public class MinigamesTests : EngineTestBase
     static GameObject Quad(string name)
     {
         GameObject quad = new GameObject(name);
-        quad.AddComponent<MeshRenderer>().material = new Material(new Shader("Unlit/Transparent"));
+        quad.AddComponent<MeshRenderer>().material = new Material((Shader)null);
         return quad;
     }
 

@@ -28,7 +28,7 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         GameObject go = Node(name, parent);
         go.AddComponent<MeshFilter>();
         MeshRenderer renderer = go.AddComponent<MeshRenderer>();
-        renderer.material = new Material(new Shader("Unlit/Transparent"));
+        renderer.material = new Material((Shader)null);
         return renderer;
     }
 
@@ -396,7 +396,7 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
     {
         PlayerPrefs.SetFloat("musicVolume", 0.25f);
         AudioManager manager = BootAudio();
-        AudioClip clip = AudioClip.Create("theme", 44100, 1, 44100, false, false);
+        AudioClip clip = new AudioClip();
         PlayOnLoadUsingAudioManager music = new GameObject("music").AddComponent<PlayOnLoadUsingAudioManager>();
         music.music = clip;
         Frames(1);
@@ -443,7 +443,7 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
     public void ProgressBarStretchesOverTheLoadedShareOfTheScreen()
     {
         Camera camera = new GameObject("UICamera").AddComponent<Camera>();
-        camera.orthographic = true;
+        Engine.Set(camera, "ortho", true);
         camera.orthographicSize = 5;
         camera.transform.position = new Vector3(0, 0, -10);
         SimpleProgressBar bar = null;

@@ -43,20 +43,12 @@ namespace VictoryWindow
         [SerializeField]
         private PlayerRow[] rows = new PlayerRow[0];
 
-        private bool isBest;
         private bool isNetConnection = true;
         private bool isInitialized;
 
         public bool IsBest
         {
-            set
-            {
-                isBest = value;
-                if (bestScoreMark != null)
-                {
-                    bestScoreMark.SetActive(isBest);
-                }
-            }
+            set { bestScoreMark.SetActive(value); }
         }
 
         /// <summary>
@@ -92,7 +84,7 @@ namespace VictoryWindow
                 row.number.text = player.Number.ToString();
                 row.name.text = player.Name;
                 row.score.text = player.Score.SplitBy1000();
-                if (row.picture != null && player.Picture != null)
+                if (player.Picture != null)
                 {
                     row.picture.material.mainTexture = player.Picture;
                 }

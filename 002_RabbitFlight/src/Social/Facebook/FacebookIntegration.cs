@@ -28,8 +28,7 @@ namespace Social.Facebook
             {
                 if (FB.IsLoggedIn)
                     LoadProfile();
-                if (onInit != null)
-                    onInit();
+                onInit();
             });
         }
 
@@ -82,7 +81,7 @@ namespace Social.Facebook
             {
                 Hashtable answer = string.IsNullOrEmpty(result.Error) ? MiniJSON.jsonDecode(result.Text) as Hashtable : null;
                 ArrayList data = answer != null ? answer["data"] as ArrayList : null;
-                if (profile == null || data == null)
+                if (data == null)
                 {
                     Debug.LogWarning("Facebook friends not loaded: " + result.Error);
                     onFriendLoaded(false);
