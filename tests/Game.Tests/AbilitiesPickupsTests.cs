@@ -27,15 +27,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Level level = new Level();
         Engine.Build(() =>
         {
-            new GameObject("TimeManager").AddComponent<TimeManager>();
-            new GameObject("InputDirector").AddComponent<InputDirector>();
-            new GameObject("SceneManager").AddComponent<SceneManager>();
-            new GameObject("Director").tag = "Director";
-            GameObject cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraScript>();
-            new GameObject("Start").tag = "Respawn";
+            ManagersCameraAndStart();
 
             GameObject gameGo = new GameObject("Game");
             Add<GameScript>(gameGo, "ballPrefab", BallPrefab().GetComponent<BallBehavior>(),

@@ -120,16 +120,23 @@ public class LevelDevicesTests : EngineTestBase
         Assert.False(later.activated);
     }
 
-    // K3
-    [Fact]
-    public void PusherThrowsTheBodyTowardItsFinalPointAfterItsDelay()
+    /// <summary>A pusher pad with its open and close animations, as the level's prefab holds it.</summary>
+    static PusherAnimated Pad()
     {
         GameObject pad = new GameObject("pusher");
         pad.AddComponent<BoxCollider>().isTrigger = true;
         Animation animation = pad.AddComponent<Animation>();
         animation.AddClip(new AnimationClip(), "pad_open");
         animation.AddClip(new AnimationClip(), "pad_close");
-        PusherAnimated pusher = pad.AddComponent<PusherAnimated>();
+        return pad.AddComponent<PusherAnimated>();
+    }
+
+    // K3
+    [Fact]
+    public void PusherThrowsTheBodyTowardItsFinalPointAfterItsDelay()
+    {
+        PusherAnimated pusher = Pad();
+        GameObject pad = pusher.gameObject;
         pusher.finalPoint = new Vector3(0, 0, 10);
         pusher.useParabola = false;
         pusher.pushVelocity = 4f;
@@ -148,12 +155,8 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void UnstablePusherThrowsHarderWhatComesInAlongTheThrowAndNeverPushesKinematicBodies()
     {
-        GameObject pad = new GameObject("pusher");
-        pad.AddComponent<BoxCollider>().isTrigger = true;
-        Animation animation = pad.AddComponent<Animation>();
-        animation.AddClip(new AnimationClip(), "pad_open");
-        animation.AddClip(new AnimationClip(), "pad_close");
-        PusherAnimated pusher = pad.AddComponent<PusherAnimated>();
+        PusherAnimated pusher = Pad();
+        GameObject pad = pusher.gameObject;
         pusher.finalPoint = new Vector3(0, 0, 10);
         pusher.useParabola = false;
         pusher.pushVelocity = 10f;

@@ -161,4 +161,18 @@ internal static class LevelScene
             "messageCloud", Mover(hud, "MessageCloud"));
         return hud;
     }
+
+    /// <summary>The managers the boot scene leaves alive, the level's camera and its start point.</summary>
+    internal static void ManagersCameraAndStart()
+    {
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        new GameObject("InputDirector").AddComponent<InputDirector>();
+        new GameObject("SceneManager").AddComponent<SceneManager>();
+        new GameObject("Director").tag = "Director";
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraScript>();
+        new GameObject("Start").tag = "Respawn";
+    }
 }

@@ -40,15 +40,7 @@ public class TutorialsReplaysTests : EngineTestBase
         Level level = new Level();
         Engine.Build(() =>
         {
-            new GameObject("TimeManager").AddComponent<TimeManager>();
-            new GameObject("InputDirector").AddComponent<InputDirector>();
-            new GameObject("SceneManager").AddComponent<SceneManager>();
-            new GameObject("Director").tag = "Director";
-            GameObject cam = new GameObject("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<CameraScript>();
-            new GameObject("Start").tag = "Respawn";
+            ManagersCameraAndStart();
             GameObject holeGo = new GameObject("Hole");
             holeGo.tag = "Hole";
             holeGo.transform.position = HolePosition;
