@@ -1,6 +1,6 @@
 // The start: plays the engine's part and no more. It sets the data folder and the server addresses (the
-// game-server stand-in on loopback), registers the scene builders, loads the first scene ("Boot"), runs the
-// frame loop, loads the scenes the game asks for, and prints the log and what the server received.
+// game-server stand-in on loopback), registers the scene builders, loads the first scene (the expansion data check,
+// which loads "Boot"), runs the frame loop, loads the scenes the game asks for, and prints the log and what the server received.
 using System;
 using System.Globalization;
 using System.IO;
@@ -22,8 +22,9 @@ static class Program
             AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = server.BaseUrl;
             AppConfig.BUNDLE_URL_PREFIX = server.BaseUrl + "/";
             Scenes.Register();
-            Application.LoadLevel("Boot");
-            Engine.Step(Frame);
+            Application.LoadLevel(Scenes.FirstScene);
+            // The game's first scene checks the expansion data, then loads "Boot".
+            for (int i = 0; i < 100 && SceneManager.Instance == null; i++) Engine.Step(Frame);
             // The boot scene's own part: once the managers are up, on to the book menu.
             SceneManager.Instance.LoadMainMenuAsync();
             Engine.Run(seconds, Frame);

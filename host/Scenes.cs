@@ -3,14 +3,37 @@
 using Statistics.Utility;
 using UnityEngine;
 
-static class Scenes
+internal static partial class Scenes
 {
-    const int UILayer = 5;
+    /// <summary>The project's layers (the names Constants.Layers and LayerManager use).</summary>
+    internal const int UILayer = 5, BallLayer = 8, BallInputLayer = 9, FeatherLayer = 10, VisualGroundLayer = 11,
+        MenuBookUILayer = 12, MenuBookRenderTextureLayer = 13, IgnoreCollisionWithBallLayer = 14, FakeBallLayer = 15;
 
+    /// <summary>The project's settings (its layer names) and every scene the game loads.</summary>
     public static void Register()
     {
+        Engine.SetLayerName(UILayer, Constants.Layers.UI);
+        Engine.SetLayerName(BallLayer, Constants.Layers.BALL);
+        Engine.SetLayerName(BallInputLayer, Constants.Layers.BALL_INPUT_COLLIDER);
+        Engine.SetLayerName(FeatherLayer, Constants.Layers.FEATHER);
+        Engine.SetLayerName(VisualGroundLayer, Constants.Layers.VISUAL_GROUND);
+        Engine.SetLayerName(MenuBookUILayer, Constants.Layers.MENU_BOOK_UI);
+        Engine.SetLayerName(MenuBookRenderTextureLayer, Constants.Layers.MENU_BOOK_RENDER_TEXTURE);
+        Engine.SetLayerName(IgnoreCollisionWithBallLayer, Constants.Layers.IGNORE_COLLISION_WITH_BALL);
+        Engine.SetLayerName(FakeBallLayer, "FakeBall");
+        Engine.RegisterScene(FirstScene, First);
         Engine.RegisterScene("Boot", Boot);
         Engine.RegisterScene("FlippyBook", Book);
+        RegisterLevels();
+        RegisterMinigames();
+    }
+
+    /// <summary>The scene the player starts in: the check of the expansion data, which then loads "Boot".</summary>
+    internal const string FirstScene = "ObbCheck";
+
+    static void First()
+    {
+        new GameObject("ObbDowloaderManager").AddComponent<ObbDowloaderManager>();
     }
 
     /// <summary>The first scene: the initializer whose manager prefab carries the persistent managers.</summary>
@@ -49,7 +72,30 @@ static class Scenes
         Engine.Set(scenes, "loadingScreen", screen);
         Engine.Set(scenes, "loadingBar", bar);
         Engine.Set(scenes, "windowPrefab", Engine.CreatePrefab("Window").AddComponent<WindowBase>());
+        Engine.Set(scenes, "messageWindowPrefab", MessageWindow());
+        manager.AddComponent<InappController>();
         return manager;
+    }
+
+    /// <summary>The contents of the scene manager's modal windows: title, text, an OK and a Cancel button.</summary>
+    static MessageWindowSetupable MessageWindow()
+    {
+        GameObject go = Engine.CreatePrefab("MessageWindow");
+        go.layer = UILayer;
+        MessageWindowSetupable window = go.AddComponent<MessageWindowSetupable>();
+        Engine.Set(window, "title", Label(go, "Title"));
+        Engine.Set(window, "text", Label(go, "Text"));
+        float x = -3;
+        foreach (string button in new[] { "Ok", "Cancel" })
+        {
+            GameObject b = Child(go, button);
+            b.transform.localPosition = new Vector3(x, 0, 0);
+            b.AddComponent<BoxCollider>().size = new Vector3(2, 1, 1);
+            Engine.Set(window, "button" + button, b.AddComponent<ButtonEvent>());
+            Engine.Set(window, button.ToLower() + "Caption", Label(b, "Caption"));
+            x += 6;
+        }
+        return window;
     }
 
     static WindowAchievement AchievementWindow()
@@ -60,38 +106,7 @@ static class Scenes
         return achievement;
     }
 
-    /// <summary>The book menu: the book resting on the main menu, a spread a section, turned by a swipe.</summary>
-    static void Book()
-    {
-        GameObject camera = new GameObject("Main Camera", typeof(Camera));
-        camera.tag = "MainCamera";
-        GameObject book = new GameObject("book");
-        BookMesh mesh = book.AddComponent<BookMesh>();
-        BookSpreadsSetup spreads = book.AddComponent<BookSpreadsSetup>();
-        book.AddComponent<RandomSoundLoop>();
-        book.AddComponent<SwipeRecognizer>();
-        GameObject root = new GameObject("spreads");
-        root.transform.parent = book.transform;
-        EBookSection[] sections = { EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Park, EBookSection.Shop };
-        for (int i = 0; i < sections.Length; i++)
-        {
-            GameObject go = SceneChild(root, "spread " + i);
-            PageSpreadSetup spread = go.AddComponent<PageSpreadSetup>();
-            spread.section = sections[i];
-            spread.left = SceneChild(go, "left").AddComponent<PageSpreadSide>();
-            spread.right = SceneChild(go, "right").AddComponent<PageSpreadSide>();
-        }
-        Engine.Set(spreads, "spreadsRoot", root.transform);
-        Engine.Set(spreads, "defaultMaterial", new Material((Shader)null));
-        Engine.Set(spreads, "defaultChildMaterial", new Material((Shader)null));
-        Engine.Set(mesh, "pageSpread", new CurrentPageSpread(1));
-        Engine.Set(mesh, "defaultPageMaterial", new Material((Shader)null));
-        Engine.Set(mesh, "bookCover", SceneChild(book, "cover").AddComponent<BookCoverMesh>());
-        Engine.Set(mesh, "bookEdge", SceneChild(book, "edge").AddComponent<BookEdgeMesh>());
-        Decorations.Build();
-    }
-
-    static GameObject SceneChild(GameObject parent, string name)
+    internal static GameObject SceneChild(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
@@ -99,7 +114,7 @@ static class Scenes
     }
 
     /// <summary>A child of a prefab: part of the prefab, outside the scene.</summary>
-    static GameObject Child(GameObject parent, string name)
+    internal static GameObject Child(GameObject parent, string name)
     {
         GameObject go = Engine.CreatePrefab(name);
         go.layer = UILayer;
@@ -107,7 +122,7 @@ static class Scenes
         return go;
     }
 
-    static TextMesh Label(GameObject parent, string name)
+    internal static TextMesh Label(GameObject parent, string name)
     {
         TextMesh text = Child(parent, name).AddComponent<TextMesh>();
         text.font = new Font("Arial");
