@@ -2,10 +2,10 @@
 // ship): the book, its spreads and what stands on them.
 using UnityEngine;
 
-internal static partial class Scenes
+internal static class BookScene
 {
     /// <summary>The book menu: the book resting on the main menu, a spread a section, turned by a swipe.</summary>
-    static void Book()
+    internal static void Build()
     {
         GameObject camera = new GameObject("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
@@ -19,19 +19,19 @@ internal static partial class Scenes
         EBookSection[] sections = { EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Park, EBookSection.Shop };
         for (int i = 0; i < sections.Length; i++)
         {
-            GameObject go = SceneChild(root, "spread " + i);
+            GameObject go = Scenes.SceneChild(root, "spread " + i);
             PageSpreadSetup spread = go.AddComponent<PageSpreadSetup>();
             spread.section = sections[i];
-            spread.left = SceneChild(go, "left").AddComponent<PageSpreadSide>();
-            spread.right = SceneChild(go, "right").AddComponent<PageSpreadSide>();
+            spread.left = Scenes.SceneChild(go, "left").AddComponent<PageSpreadSide>();
+            spread.right = Scenes.SceneChild(go, "right").AddComponent<PageSpreadSide>();
         }
         Engine.Set(spreads, "spreadsRoot", root.transform);
         Engine.Set(spreads, "defaultMaterial", new Material((Shader)null));
         Engine.Set(spreads, "defaultChildMaterial", new Material((Shader)null));
         Engine.Set(mesh, "pageSpread", new CurrentPageSpread(1));
         Engine.Set(mesh, "defaultPageMaterial", new Material((Shader)null));
-        Engine.Set(mesh, "bookCover", SceneChild(book, "cover").AddComponent<BookCoverMesh>());
-        Engine.Set(mesh, "bookEdge", SceneChild(book, "edge").AddComponent<BookEdgeMesh>());
+        Engine.Set(mesh, "bookCover", Scenes.SceneChild(book, "cover").AddComponent<BookCoverMesh>());
+        Engine.Set(mesh, "bookEdge", Scenes.SceneChild(book, "edge").AddComponent<BookEdgeMesh>());
         Decorations.Build();
     }
 

@@ -2,9 +2,9 @@
 // engine's loader would build them from the scene files (which did not ship).
 using UnityEngine;
 
-internal static partial class Scenes
+internal static class LevelScenes
 {
-    static void RegisterLevels()
+    internal static void Register()
     {
     }
 }

@@ -2,9 +2,9 @@
 // build them from the scene files (which did not ship).
 using UnityEngine;
 
-internal static partial class Scenes
+internal static class MinigameScenes
 {
-    static void RegisterMinigames()
+    internal static void Register()
     {
     }
 }

@@ -3,7 +3,7 @@
 using Statistics.Utility;
 using UnityEngine;
 
-internal static partial class Scenes
+internal static class Scenes
 {
     /// <summary>The project's layers (the names Constants.Layers and LayerManager use).</summary>
     internal const int UILayer = 5, BallLayer = 8, BallInputLayer = 9, FeatherLayer = 10, VisualGroundLayer = 11,
@@ -23,9 +23,9 @@ internal static partial class Scenes
         Engine.SetLayerName(FakeBallLayer, "FakeBall");
         Engine.RegisterScene(FirstScene, First);
         Engine.RegisterScene("Boot", Boot);
-        Engine.RegisterScene("FlippyBook", Book);
-        RegisterLevels();
-        RegisterMinigames();
+        Engine.RegisterScene("FlippyBook", BookScene.Build);
+        LevelScenes.Register();
+        MinigameScenes.Register();
     }
 
     /// <summary>The scene the player starts in: the check of the expansion data, which then loads "Boot".</summary>
@@ -122,10 +122,34 @@ internal static partial class Scenes
         return go;
     }
 
+    /// <summary>A label as the scenes have it: a text mesh with its font, drawn by a mesh renderer.</summary>
     internal static TextMesh Label(GameObject parent, string name)
     {
-        TextMesh text = Child(parent, name).AddComponent<TextMesh>();
+        GameObject go = Child(parent, name);
+        Drawn(go);
+        TextMesh text = go.AddComponent<TextMesh>();
         text.font = new Font("Arial");
         return text;
+    }
+
+    /// <summary>A script with its serialized fields, given as name, value pairs.</summary>
+    internal static T Add<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Engine.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
+    internal static MeshRenderer Drawn(GameObject go)
+    {
+        MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = new Material((Shader)null);
+        return renderer;
+    }
+
+    /// <summary>A show/hide mover that only tracks its state (no poses to move).</summary>
+    internal static ShowHideObject Mover(GameObject parent, string name)
+    {
+        return Add<ShowHideObject>(Child(parent, name), "usePosition", false);
     }
 }
