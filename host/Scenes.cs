@@ -54,7 +54,7 @@ internal static class Scenes
         manager.AddComponent<ApplicationManager>();
         manager.AddComponent<StatSender>();
         manager.AddComponent<AudioManager>();
-        manager.AddComponent<ShopItemDatabase>();
+        ShopDatabase(manager.AddComponent<ShopItemDatabase>());
         manager.AddComponent<ShopItemManager>();
         manager.AddComponent<AchievementWindowManager>().achievementWindowTemplate = AchievementWindow();
         SceneManager scenes = manager.AddComponent<SceneManager>();
@@ -75,6 +75,39 @@ internal static class Scenes
         Engine.Set(scenes, "messageWindowPrefab", MessageWindow());
         manager.AddComponent<InappController>();
         return manager;
+    }
+
+    /// <summary>
+    /// The shop's catalogue: the skins (their locks as the shipped configuration has them, with tiers and levels
+    /// counted from 0) and the activated abilities, by the identifiers that the configuration prices.
+    /// </summary>
+    static void ShopDatabase(ShopItemDatabase database)
+    {
+        object[] skins =
+        {
+            "skin0", ESkinLockType.None, 0, 0, "skin1", ESkinLockType.None, 0, 0, "skin2", ESkinLockType.None, 0, 0,
+            "skin3", ESkinLockType.None, 0, 0, "skin8ball", ESkinLockType.LevelPassed, 0, 11,
+            "skinBlackBird", ESkinLockType.LevelPassed, 1, 11, "skinrambo", ESkinLockType.KeyPartsCollected, 0, 0,
+            "skinzombie", ESkinLockType.KeyPartsCollected, 0, 0, "skin4", ESkinLockType.None, 0, 0,
+            "skinBarbie", ESkinLockType.None, 0, 0, "skineplacebo", ESkinLockType.None, 0, 0,
+            "skinsmiley", ESkinLockType.CollectionCompleted, 0, 0, "skinpurpledino", ESkinLockType.AchievementUnlocked, 3, 10,
+            "skingreendino", ESkinLockType.AchievementUnlocked, 8, 300, "skinSingleStar", ESkinLockType.None, 0, 0,
+            "skinfootball", ESkinLockType.None, 0, 0, "skinSunFlower", ESkinLockType.None, 0, 0, "skinPlay", ESkinLockType.None, 0, 0,
+            "skinbluestarcloud", ESkinLockType.None, 0, 0, "skinblush", ESkinLockType.None, 0, 0, "skinPeach", ESkinLockType.None, 0, 0,
+            "skinrogers", ESkinLockType.None, 0, 0, "skinOrganic", ESkinLockType.None, 0, 0,
+            "skinCristmassball", ESkinLockType.None, 0, 0, "skinCristmassballRed", ESkinLockType.None, 0, 0,
+        };
+        for (int i = 0; i < skins.Length; i += 4)
+        {
+            ShopSkinData data = new ShopSkinData { material = new Material((Shader)null), lockType = (ESkinLockType)skins[i + 1] };
+            // An achievement lock names its achievement in the tier's place.
+            if (data.lockType == ESkinLockType.AchievementUnlocked) data.lockAchievement = (EAchievement)(int)skins[i + 2];
+            else data.lockTier = (int)skins[i + 2];
+            data.lockLevel = (int)skins[i + 3];
+            database.skins.Add(new ShopItem { uniqueIdentifier = (string)skins[i], type = ShopItemDatabase.ShopItemType.Skin, skinData = data });
+        }
+        foreach (EAbility ability in new[] { EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet })
+            database.abilities.Add(new ShopItem { uniqueIdentifier = ability.ToString(), type = ShopItemDatabase.ShopItemType.ActivatedAbility, ability = ability });
     }
 
     /// <summary>The contents of the scene manager's modal windows: title, text, an OK and a Cancel button.</summary>
