@@ -16,7 +16,8 @@ internal static class BookScene
         book.AddComponent<SwipeRecognizer>();
         GameObject root = new GameObject("spreads");
         root.transform.parent = book.transform;
-        EBookSection[] sections = { EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Park, EBookSection.Shop };
+        EBookSection[] sections = { EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Park,
+            EBookSection.ShopSkins, EBookSection.ShopAbilities, EBookSection.ShopCoins, EBookSection.ProfileInvitation, EBookSection.ProfileAchievements };
         for (int i = 0; i < sections.Length; i++)
         {
             GameObject go = Scenes.SceneChild(root, "spread " + i);
@@ -24,6 +25,7 @@ internal static class BookScene
             spread.section = sections[i];
             spread.left = Scenes.SceneChild(go, "left").AddComponent<PageSpreadSide>();
             spread.right = Scenes.SceneChild(go, "right").AddComponent<PageSpreadSide>();
+            BookPages.Fill(spread);
         }
         Engine.Set(spreads, "spreadsRoot", root.transform);
         Engine.Set(spreads, "defaultMaterial", new Material((Shader)null));
@@ -32,6 +34,7 @@ internal static class BookScene
         Engine.Set(mesh, "defaultPageMaterial", new Material((Shader)null));
         Engine.Set(mesh, "bookCover", Scenes.SceneChild(book, "cover").AddComponent<BookCoverMesh>());
         Engine.Set(mesh, "bookEdge", Scenes.SceneChild(book, "edge").AddComponent<BookEdgeMesh>());
+        BookPages.Build(book);
         Decorations.Build();
     }
 
