@@ -49,5 +49,15 @@ class BlockedByLevelPageStand : PageStand {
     }
     base.Standup(standup);
   }
+
+  /// <summary>
+  /// The message of the stand's page button: an open minigame starts, as the victory window starts it.
+  /// </summary>
+  void Play() {
+    if (!Persistence.IsMiniGameLocked(tier)) {
+      MinigamesManager.LastMinigameLoadedIndex = tier;
+      SceneManager.Instance.LoadMinigame(tier);
+    }
+  }
 	
 }
