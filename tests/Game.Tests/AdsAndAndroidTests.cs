@@ -87,43 +87,22 @@ public class AdsAndAndroidTests : EngineTestBase
         }
     }
 
-    class Receiver : MonoBehaviour
-    {
-        public readonly List<string> got = new List<string>();
-        void Hide() { got.Add("Hide"); }
-        void Pause() { got.Add("Pause"); }
-    }
-
-    static T Escape<T>(string name, EscapeButtonReactionQueueType queue, GameObject receiver, string message) where T : EscapeButtonController
-    {
-        T controller = (GameObject.Find(name) ?? new GameObject(name)).AddComponent<T>();
-        controller.QueueType = queue;
-        controller.m_Receiver = receiver;
-        controller.m_Message = message;
-        return controller;
-    }
-
     [Fact]
     public void TheBackKeyGoesToTheHighestEnabledReactionOnly()
     {
-        Receiver receiver = new GameObject("Receiver").AddComponent<Receiver>();
-        Escape<EscapeButtonController>("Receiver", EscapeButtonReactionQueueType.Pause, null, "Pause");
-        EscapeCloudController cloud = Escape<EscapeCloudController>("Cloud", EscapeButtonReactionQueueType.Cloud, receiver.gameObject, "Hide");
-        Transform hide = new GameObject("Hidden at").transform, show = new GameObject("Shown at").transform;
-        show.localPosition = Vector3.up;
-        ShowHideObject mover = new GameObject("Cloud mover").AddComponent<ShowHideObject>();
-        Engine.Set(Engine.Set(Engine.Set(mover, "obj", new GameObject("Cloud body").transform), "hide", hide), "show", show);
-        Engine.Set(cloud, "m_ShowHideObject", mover);
-        Escape<EscapeBee7ViewController>("Offer wall", EscapeButtonReactionQueueType.Menu, receiver.gameObject, "Hide");
-        new GameObject("Advertisement").AddComponent<Advertisement>();
+        // On the book's main menu the back key quits (Menu); the location cloud, while shown, takes it first (Cloud).
+        BookMenuTests.OpenBook();
+        ShowHideObject cloud = GameObject.Find("location cloud").GetComponent<ShowHideObject>();
+        CloudLocationUnlock.Init(0, 30, 1);
+        Frames(60);
 
-        Engine.PressKey(KeyCode.Escape);
-        Frames(1);
-        mover.Show(true, true);
-        Engine.PressKey(KeyCode.Escape);
-        Frames(1);
+        BookMenuTests.BackKey();
+        Frames(60);
+        Assert.True(cloud.IsAtHidePosition);
+        Assert.False(Engine.QuitRequested);
 
-        Assert.Equal(new[] { "Pause", "Hide" }, receiver.got);
+        BookMenuTests.BackKey();
+        Assert.True(Engine.QuitRequested);
         Assert.Null(EscapeButtonController.EventUsedBy);
     }
 

@@ -3,11 +3,18 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area H, the book menu: the book is built as its scene would hold it (the book with its spreads under a
-/// spreads root, each spread's left and right page with their elements), from the game's own classes.
+/// Area H, the book menu: the game boots as the program boots it and loads the host's book ("FlippyBook"), whose
+/// spreads, stands, bookmarks, camera, comics, render cache and clouds are driven through the game's own input.
 /// </summary>
 public class BookMenuTests : EngineTestBase
 {
+    static BookMenuTests()
+    {
+        // A boot leaves the game's play time behind in a static of GameTime; the engine's reset clears it, as a new
+        // process starts without it.
+        Engine.ResetHooks.Add(() => Engine.SetStatic(typeof(GameTime), "gameTime", 0f));
+    }
+
     public BookMenuTests()
     {
         Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
@@ -18,84 +25,77 @@ public class BookMenuTests : EngineTestBase
 
     // ---- the scene ----
 
-    class Book
+    /// <summary>The boot scene with its persistent managers, as the program starts them; the intro comic already seen.</summary>
+    static void Boot()
     {
-        public BookMesh mesh;
-        public BookSpreadsSetup spreads;
-        public PageSpreadSetup[] spread;
-        public SceneManager sceneManager;
-        public CurrentPageSpread PageSpread { get { return (CurrentPageSpread)Engine.Get(mesh, "pageSpread"); } }
-        public BookPageMesh Page(int i) { return mesh.transform.Find("pages").GetChild(i).GetComponent<BookPageMesh>(); }
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+        Persistence.SetComicsPlayed(EComics.Start);
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
     }
 
-    /// <summary>
-    /// The book resting on spread start, one spread per section given, each with its left and right page.
-    /// Call inside Engine.Build.
-    /// </summary>
-    static Book MakeBook(int start, params EBookSection[] sections)
+    /// <summary>The book menu loaded after the boot, resting on its menu spread.</summary>
+    static BookMesh Menu()
     {
-        Book book = new Book();
-        book.sceneManager = new GameObject("SceneManager").AddComponent<SceneManager>();
-        GameObject go = new GameObject("book");
-        book.mesh = go.AddComponent<BookMesh>();
-        book.spreads = go.AddComponent<BookSpreadsSetup>();
-        go.AddComponent<RandomSoundLoop>();
-        go.AddComponent<SwipeRecognizer>();
-        GameObject root = new GameObject("spreads");
-        root.transform.parent = go.transform;
-        book.spread = new PageSpreadSetup[sections.Length];
-        for (int i = 0; i < sections.Length; i++)
-        {
-            book.spread[i] = AddSpread<PageSpreadSetup>(root, i, sections[i]);
-        }
-        Engine.Set(book.spreads, "spreadsRoot", root.transform);
-        Engine.Set(book.spreads, "defaultMaterial", new Material((Shader)null));
-        Engine.Set(book.spreads, "defaultChildMaterial", new Material((Shader)null));
-        Engine.Set(book.mesh, "pageSpread", new CurrentPageSpread(start));
-        Engine.Set(book.mesh, "defaultPageMaterial", new Material((Shader)null));
-        Engine.Set(book.mesh, "bookCover", Child(go, "cover").AddComponent<BookCoverMesh>());
-        Engine.Set(book.mesh, "bookEdge", Child(go, "edge").AddComponent<BookEdgeMesh>());
-        return book;
+        SceneManager.Instance.LoadMainMenuAsync();
+        Frames(2);
+        return Object.FindObjectOfType<BookMesh>();
     }
 
-    static T AddSpread<T>(GameObject root, int index, EBookSection section) where T : PageSpreadSetup
+    internal static BookMesh OpenBook()
     {
-        GameObject go = Child(root, string.Format("spread {0:00}", index));
-        T spread = go.AddComponent<T>();
-        spread.section = section;
-        spread.left = Child(go, "left").AddComponent<PageSpreadSide>();
-        spread.right = Child(go, "right").AddComponent<PageSpreadSide>();
-        return spread;
+        Boot();
+        return Menu();
     }
 
-    static GameObject Child(GameObject parent, string name)
+    static int SpreadOf(EBookSection section)
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
+        return System.Array.IndexOf(BookScene.Sections, section);
     }
 
-    /// <summary>
-    /// A pop-up element at (x, y) on a page (x from the spine, y from the bottom), with a stand.
-    /// </summary>
-    static PageElement AddElement(PageSpreadSide side, string name, float x, float y)
+    static PageSpreadSetup Spread(BookMesh book, int index)
     {
-        return AddElement<PageStand>(side, name, x, y);
+        return book.transform.Find(string.Format("spreads/spread {0:00}", index)).GetComponent<PageSpreadSetup>();
     }
 
-    static PageElement AddElement<TStand>(PageSpreadSide side, string name, float x, float y) where TStand : PageStand
+    static GameObject OnSpread(BookMesh book, int index, string path)
     {
-        GameObject go = Child(side.gameObject, name);
-        PageElement element = go.AddComponent<PageElement>();
-        Engine.Set(element, "pagePosition", new Vector3(x, y, 0));
-        Engine.Set(element, "pageSize", new Vector3(1, 1, 0));
-        go.AddComponent<TStand>();
-        return element;
+        return Spread(book, index).transform.Find(path).gameObject;
     }
 
-    static void AssertNear(Vector3 expected, Vector3 actual)
+    static CurrentPageSpread PageSpread(BookMesh book)
     {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "expected " + expected + " got " + actual);
+        return (CurrentPageSpread)Engine.Get(book, "pageSpread");
+    }
+
+    static BookPageMesh Page(BookMesh book, int i)
+    {
+        return book.transform.Find("pages").GetChild(i).GetComponent<BookPageMesh>();
+    }
+
+    /// <summary>A tap with the mouse where the main camera sees the middle of the object's collider.</summary>
+    internal static void Tap(GameObject go)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(go.collider.bounds.center);
+        Vector3 screen = new Vector3(p.x, p.y, 0);
+        Engine.MouseDown(screen);
+        Frames(1);
+        Engine.MouseUp(screen);
+        Frames(2);
+    }
+
+    internal static void BackKey()
+    {
+        Engine.PressKey(KeyCode.Escape);
+        Frames(1);
+        Engine.ReleaseKey(KeyCode.Escape);
+        Frames(1);
+    }
+
+    static void AssertNear(Vector3 expected, Vector3 actual, float within = 0.001f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < within, "expected " + expected + " got " + actual);
     }
 
     static void Swipe(float dx)
@@ -106,105 +106,24 @@ public class BookMenuTests : EngineTestBase
         Frames(1);
     }
 
-    static void Settle(Book book, int frames = 120)
+    /// <summary>Until the book rests, then until the stands of its open spread have stood up.</summary>
+    internal static void Settle(BookMesh book, int standing = 0)
     {
-        for (int i = 0; i < frames && !book.mesh.IsFinished(); i++) Frames(1);
-        Frames(1);
+        for (int i = 0; i < 120 && !book.IsFinished(); i++) Frames(1);
+        Frames(1 + standing);
     }
 
-    static readonly EBookSection[] menuAndYard =
+    /// <summary>Runs a case in the paid edition (after the boot), with the configuration the free one ships.</summary>
+    static void InPaidEdition(System.Action test)
     {
-        EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Yard,
-        EBookSection.Shop, EBookSection.ShopSkins, EBookSection.ShopCoins
-    };
-
-    // ---- H1 the book ----
-
-    [Fact]
-    public void SwipeTurnsOneSpreadWithinItsSectionsAndBackButtonGoesBackThenToTheMenu()
-    {
-        Book book = null;
-        Engine.Build(() => book = MakeBook(2, menuAndYard));
-        MainMenuController menu = null;
-        Engine.Build(() =>
-        {
-            menu = new GameObject("menu").AddComponent<MainMenuController>();
-            Engine.Set(menu, "book", book.mesh);
-        });
-        var started = new List<int>();
-        var finished = new List<KeyValuePair<EBookSection, int>>();
-        book.mesh.OnStartFlipping += i => started.Add(i);
-        book.mesh.OnFlippingFinish += (s, i) => finished.Add(new KeyValuePair<EBookSection, int>(s, i));
-        Frames(1);
-
-        Assert.Equal(7, book.mesh.transform.Find("pages").childCount);
-        Assert.Equal(15 * 6 * 2, book.Page(2).GetComponent<MeshFilter>().sharedMesh.vertices.Length);
-        Assert.True(book.Page(2).renderer.bounds.center.x > 0, "page 2 lies right at spread 2");
-
-        Swipe(-200);
-        Settle(book);
-        Assert.Equal(new[] { 3 }, started);
-        Assert.Equal(3, Mathf.RoundToInt(book.PageSpread.current));
-        Assert.Contains(new KeyValuePair<EBookSection, int>(EBookSection.Yard, 3), finished);
-        Assert.True(book.Page(2).renderer.bounds.center.x < 0, "page 2 turned to the left");
-        Assert.True(book.Page(3).renderer.bounds.center.x > 0);
-
-        // Spread 4 is the shop: a swipe does not cross into it.
-        Swipe(-200);
-        Frames(30);
-        Assert.Equal(3f, book.PageSpread.target);
-        Assert.Equal(new[] { 3 }, started);
-
-        menu.FlipToPreviousPageIfNeeded();
-        Assert.Equal(2f, book.PageSpread.target);
-        Settle(book);
-        menu.FlipToPreviousPageIfNeeded();
-        Assert.Equal(1f, book.PageSpread.target);
-        Settle(book);
-        Assert.False(Engine.QuitRequested);
-        menu.FlipToPreviousPageIfNeeded();
-        Assert.True(Engine.QuitRequested);
-    }
-
-    // ---- H2 sections and bookmarks ----
-
-    [Fact]
-    public void SpreadsRegisterTheirSectionsInSceneOrderAndTiersMapPerEdition()
-    {
-        Engine.Build(() =>
-        {
-            SceneManager manager = new GameObject("SceneManager").AddComponent<SceneManager>();
-            manager.enableFlyinEffectInBook = false;
-            GameObject go = new GameObject("book");
-            BookSpreadsSetup spreads = go.AddComponent<BookSpreadsSetup>();
-            GameObject root = Child(go, "spreads");
-            AddSpread<PageSpreadSetup>(root, 3, EBookSection.Yard);
-            AddSpread<PageSpreadSetup>(root, 0, EBookSection.MainMenu);
-            AddSpread<GamePageSpreadSetup>(root, 1, EBookSection.Yard);
-            AddSpread<PageSpreadSetup>(root, 2, EBookSection.Yard);
-            AddSpread<PageSpreadSetup>(root, 4, EBookSection.Shop);
-            Engine.Set(spreads, "spreadsRoot", root.transform);
-        });
-
-        // Without the fly-in the game spread is left out before the sections are counted.
-        Assert.Equal(new List<int> { 1, 2 }, BookSectionManager.GetIndexes(EBookSection.Yard));
-        Assert.Equal(1, BookSectionManager.GetPageSpreadForSection(EBookSection.Yard));
-        Assert.Equal(3, BookSectionManager.GetPageSpreadForSection(EBookSection.Shop));
-        Assert.Equal(0, BookSectionManager.GetPageSpreadForSection(EBookSection.Park));
-        Assert.True(BookSectionManager.IsSameSection(EBookSection.Shop, EBookSection.MiniGames));
-        Assert.False(BookSectionManager.IsSameSection(EBookSection.Yard, EBookSection.Shop));
-
-        Assert.Equal(EBookSection.Park, BookSectionManager.SectionForTier(1));
-        Assert.Equal(3, BookSectionManager.TierForSection(EBookSection.Beach));
-        Assert.Equal(EBookSection.Park, BookSectionManager.NextSection(EBookSection.ComicsPark));
-
+        // The level catalogue is made once a process: the free edition's, before the switch.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DataScript).TypeHandle);
+        TextAsset config = Resources.Load<TextAsset>("Configs/" + AppConfig.BUNDLE_ID_FREE_ANDROID + "/-1");
+        Engine.RegisterResource("Configs/" + AppConfig.BUNDLE_ID_PARK_ANDROID + "/-1", config);
         Engine.SetStatic(typeof(AppConfig), "CachedBundleId", AppConfig.BUNDLE_ID_PARK_ANDROID);
         try
         {
-            Assert.Equal(EBookSection.PaidPark1, BookSectionManager.SectionForTier(1));
-            Assert.Equal(1, BookSectionManager.TierForSection(EBookSection.PaidPark1));
-            Assert.Equal(0, BookSectionManager.TierForSection(EBookSection.ToBeContinued));
-            Assert.Equal(EBookSection.ComicsPark, BookSectionManager.NextSection(EBookSection.ComicsPark));
+            test();
         }
         finally
         {
@@ -212,122 +131,143 @@ public class BookMenuTests : EngineTestBase
         }
     }
 
-    static Bookmark MakeBookmark(string name, EBookSection section, Vector3 at)
+    // ---- H1 the book ----
+
+    [Fact]
+    public void SwipeTurnsOneSpreadWithinItsSectionsAndTheBackKeyGoesBackThenToTheMenu()
     {
-        GameObject go = new GameObject(name);
-        go.transform.position = at;
-        go.AddComponent<ButtonMessage>();
-        Animation animation = go.AddComponent<Animation>();
-        AnimationClip clip = new AnimationClip();
-        clip.SetCurve("", typeof(Transform), "localPosition.y", AnimationCurve.Linear(0f, 0f, 0.5f, 1f));
-        animation.AddClip(clip, "bookmark");
-        Bookmark bookmark = go.AddComponent<Bookmark>();
-        Engine.Set(bookmark, "section", section);
-        Engine.Set(bookmark, "relatedSection", new[] { section });
-        Engine.Set(bookmark, "animController", animation);
-        GameObject ribbon = Child(go, "ribbon");
-        ribbon.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
-        Engine.Set(bookmark, "notLoadedMaterial", new Material((Shader)null));
-        return bookmark;
+        BookMesh book = OpenBook();
+        int shop = SpreadOf(EBookSection.ShopSkins), minigames = SpreadOf(EBookSection.MiniGames);
+        Assert.Equal(BookScene.Sections.Length, book.transform.Find("pages").childCount);
+        Assert.Equal(15 * 6 * 2, Page(book, 2).GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+        book.FlipTo(shop);
+        Settle(book);
+        var started = new List<int>();
+        var finished = new List<KeyValuePair<EBookSection, int>>();
+        book.OnStartFlipping += i => started.Add(i);
+        book.OnFlippingFinish += (s, i) => finished.Add(new KeyValuePair<EBookSection, int>(s, i));
+        Assert.True(Page(book, minigames).renderer.bounds.center.x < 0, "the page before the shop lies left");
+
+        Swipe(200);
+        Settle(book);
+        Assert.Equal(new[] { minigames }, started);
+        Assert.Equal(minigames, Mathf.RoundToInt(PageSpread(book).current));
+        Assert.Contains(new KeyValuePair<EBookSection, int>(EBookSection.MiniGames, minigames), finished);
+        Assert.True(Page(book, minigames).renderer.bounds.center.x > 0, "turned back to the right");
+
+        // The spread before the minigames is a tier's: a swipe does not cross into it.
+        Swipe(200);
+        Frames(30);
+        Assert.Equal((float)minigames, PageSpread(book).target);
+        Assert.Equal(new[] { minigames }, started);
+
+        BackKey();
+        Assert.Equal((float)shop, PageSpread(book).target);
+        Settle(book);
+        BackKey();
+        Assert.Equal((float)SpreadOf(EBookSection.MainMenu), PageSpread(book).target);
+        Settle(book);
+        Assert.False(Engine.QuitRequested);
+        BackKey();
+        Assert.True(Engine.QuitRequested);
+    }
+
+    // ---- H2 sections and bookmarks ----
+
+    [Fact]
+    public void SpreadsRegisterTheirSectionsInPageOrderAndTiersMapPerEdition()
+    {
+        Boot();
+        SceneManager.Instance.enableFlyinEffectInBook = false;
+        BookMesh book = Menu();
+
+        // Without the fly-in the game spread is left out before the sections are counted.
+        Assert.Equal(BookScene.Sections.Length - 1, book.Spreads.SpreadsCount());
+        Assert.Equal(new List<int> { 3, 4 }, BookSectionManager.GetIndexes(EBookSection.Yard));
+        Assert.Equal(new List<int> { 1 }, BookSectionManager.GetIndexes(EBookSection.MainMenu));
+        Assert.Equal(6, BookSectionManager.GetPageSpreadForSection(EBookSection.Park));
+        Assert.Equal(SpreadOf(EBookSection.ShopCoins), BookSectionManager.GetPageSpreadForSection(EBookSection.ShopCoins));
+        Assert.Equal(1, BookSectionManager.GetPageSpreadForSection(EBookSection.ProfileCollections));
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("Page Spreas for game not found!"));
+        Assert.True(BookSectionManager.IsSameSection(EBookSection.Shop, EBookSection.MiniGames));
+        Assert.False(BookSectionManager.IsSameSection(EBookSection.Yard, EBookSection.Shop));
+
+        Assert.Equal(EBookSection.Park, BookSectionManager.SectionForTier(1));
+        Assert.Equal(3, BookSectionManager.TierForSection(EBookSection.Beach));
+        Assert.Equal(EBookSection.Park, BookSectionManager.NextSection(EBookSection.ComicsPark));
+
+        InPaidEdition(() =>
+        {
+            Assert.Equal(EBookSection.PaidPark1, BookSectionManager.SectionForTier(1));
+            Assert.Equal(1, BookSectionManager.TierForSection(EBookSection.PaidPark1));
+            Assert.Equal(0, BookSectionManager.TierForSection(EBookSection.ToBeContinued));
+            Assert.Equal(EBookSection.ComicsPark, BookSectionManager.NextSection(EBookSection.ComicsPark));
+        });
     }
 
     [Fact]
-    public void BookmarkBadgeCountsANewlyOpenedLocationAndItsFlipOpensThatSpreadUntilThePageStandsUp()
+    public void BookmarkBadgeCountsANewlyOpenedLocationAndItsTapOpensThatSpreadUntilThePageStandsUp()
     {
-        // Tier 0 was shown locked last time; it is open now.
+        // Yard was shown locked last time; it is open now. Its comic has not been seen.
         PlayerPrefs.SetInt("a_location_0_locked", 1);
-        Book book = null;
-        Bookmark menuMark = null, yardMark = null, shopMark = null;
-        ReconditionsCounter yardBadge = null;
-        Engine.Build(() =>
-        {
-            book = MakeBook(0, EBookSection.MainMenu, EBookSection.Yard, EBookSection.Yard, EBookSection.Shop);
-            PageElement stand = AddElement(book.spread[2].right, "location", 2f, 1f);
-            stand.gameObject.AddComponent<AnimatedSetupLevelStand>();
+        BookMesh book = OpenBook();
+        GameObject menuMark = GameObject.Find("bookmark 0 menu"), yardMark = GameObject.Find("bookmark 1 yard"), shopMark = GameObject.Find("bookmark 7 shop");
+        ReconditionsCounter yardBadge = yardMark.GetComponentInChildren<ReconditionsCounter>();
+        Frames(1);
 
-            GameObject bar = new GameObject("bookmarks");
-            bar.transform.position = new Vector3(0, 5, 0);
-            BookmarkManager manager = bar.AddComponent<BookmarkManager>();
-            Engine.Set(manager, "obj", bar.transform);
-            Engine.Set(manager, "show", Child(bar, "show").transform);
-            Engine.Set(manager, "hide", Child(bar, "hide").transform);
-            shopMark = MakeBookmark("bm 2 shop", EBookSection.Shop, Vector3.zero);
-            menuMark = MakeBookmark("bm 0 menu", EBookSection.MainMenu, Vector3.zero);
-            yardMark = MakeBookmark("bm 1 yard", EBookSection.Yard, Vector3.zero);
-            yardBadge = Child(yardMark.gameObject, "badge").AddComponent<ReconditionsCounter>();
-        });
-        Frames(2);
-
-        // Laid out by name, 0.9 apart, centred on the bar.
-        AssertNear(new Vector3(-1.35f, 5, 0), menuMark.transform.position);
-        AssertNear(new Vector3(-0.45f, 5, 0), yardMark.transform.position);
-        AssertNear(new Vector3(0.45f, 5, 0), shopMark.transform.position);
+        // Laid out by name, 0.9 apart, about the bar's middle.
+        Assert.Equal(-4.05f, menuMark.transform.position.x, 3);
+        Assert.Equal(-3.15f, yardMark.transform.position.x, 3);
+        Assert.Equal(2.25f, shopMark.transform.position.x, 3);
         Assert.Equal(1, (int)Engine.Get(yardBadge, "count"));
+        Assert.True(yardBadge.transform.Find("count").gameObject.activeSelf);
 
-        // With a pending item the bookmark opens the item's spread, not its section's first one.
-        yardMark.SendMessage("Flip");
-        Assert.Equal(2f, book.PageSpread.target);
-        Assert.True((bool)Engine.Get(yardMark, "isActive"));
-        Assert.False((bool)Engine.Get(menuMark, "isActive"));
-        Settle(book);
-        Frames(30);
+        // With a pending item the bookmark opens the item's spread, without the section's comic.
+        Tap(yardMark);
+        Assert.Equal((float)SpreadOf(EBookSection.Yard), PageSpread(book).target);
+        Assert.False(ComicsController.IsActive);
+        Assert.True((bool)Engine.Get(yardMark.GetComponent<Bookmark>(), "isActive"));
+        Assert.False((bool)Engine.Get(menuMark.GetComponent<Bookmark>(), "isActive"));
+        Settle(book, 30);
         Assert.Equal(0, (int)Engine.Get(yardBadge, "count"));
         Assert.Equal(0, PlayerPrefs.GetInt("a_location_0_locked"));
+        Assert.NotNull(OnSpread(book, SpreadOf(EBookSection.Yard), "left/location/unlock effect(Clone)"));
 
-        shopMark.SendMessage("Flip");
-        Assert.Equal(3f, book.PageSpread.target);
-        Assert.True((bool)Engine.Get(shopMark, "isActive"));
-        Assert.False((bool)Engine.Get(yardMark, "isActive"));
+        Tap(shopMark);
+        Assert.Equal((float)SpreadOf(EBookSection.ShopSkins), PageSpread(book).target);
+        Assert.True((bool)Engine.Get(shopMark.GetComponent<Bookmark>(), "isActive"));
+        Assert.False((bool)Engine.Get(yardMark.GetComponent<Bookmark>(), "isActive"));
     }
 
     // ---- H3 render cache and fly-in ----
 
-    static BookTextureRenderer MakeTextureRenderer(GameObject parent, RenderTexture target)
-    {
-        GameObject go = Child(parent, "renderer");
-        Camera camera = Child(go, "camera").AddComponent<Camera>();
-        camera.targetTexture = target;
-        return go.AddComponent<BookTextureRenderer>();
-    }
-
     [Fact]
     public void SpreadsOutOfSightAreRenderedIntoTheCacheOneAFrameOnceTheBookHasSettled()
     {
-        Engine.SetLayerName(8, "MenuBookRenderTexture");
-        Engine.SetLayerName(9, "MenuBookUI");
-        RenderTexture target = new RenderTexture(64, 32, 16, RenderTextureFormat.ARGB32);
-        Texture2D page = new Texture2D(8, 8);
-        Engine.Set(page, "texels", Filled(64, Color.red));
-        Graphics.Blit(page, target);
-        Book book = null;
-        Engine.Build(() =>
-        {
-            book = MakeBook(1, menuAndYard);
-            Engine.Set(book.mesh, "textureRenderer", MakeTextureRenderer(book.mesh.gameObject, target));
-        });
+        BookMesh book = OpenBook();
+        RenderTexture target = Object.FindObjectOfType<BookTextureRenderer>().GetComponentInChildren<Camera>().targetTexture;
+        Texture2D picture = new Texture2D(8, 8);
+        Engine.Set(picture, "texels", Filled(64, Color.red));
+        Graphics.Blit(picture, target);
+        int last = BookScene.Sections.Length - 1;
 
-        // The engine calls OnPostRender on the camera's scripts after each frame is drawn.
-        for (int i = 0; i < 60; i++)
-        {
-            Frames(1);
-            book.mesh.SendMessage("OnPostRender");
-        }
+        // The host sends the book OnPostRender after each frame, as the engine does once the frame is drawn.
+        Frames(30 + last);
 
-        // Spread 1 is shown and the menu; the first and last are never textured.
-        Assert.False(book.spreads.HasRenderedTexture(1));
-        for (int i = 2; i <= 5; i++)
+        // Spread 1 is shown and the menu, the last the game's; the first and last are never textured.
+        for (int i = 0; i <= last; i++)
         {
-            Assert.True(book.spreads.HasRenderedTexture(i), "spread " + i);
+            Assert.True(book.Spreads.HasRenderedTexture(i) == (i >= 2 && i < last), "spread " + i);
         }
         // The first one rendered took the render camera's picture; the render texture is then discarded.
-        Assert.Equal(Color.red, ((Texture2D)book.spread[2].renderedTexture).GetPixel(10, 10));
-        Texture2D rendered = (Texture2D)book.spread[3].renderedTexture;
-        Assert.Equal(64, rendered.width);
-        Assert.NotSame(rendered, book.spread[4].renderedTexture);
+        Assert.Equal(Color.red, ((Texture2D)Spread(book, 2).renderedTexture).GetPixel(10, 10));
+        Texture2D rendered = (Texture2D)Spread(book, 3).renderedTexture;
+        Assert.Equal(target.width, rendered.width);
+        Assert.NotSame(rendered, Spread(book, 4).renderedTexture);
         // Rendered pages go back to the book's layer.
-        Assert.Equal(9, book.Page(3).gameObject.layer);
+        Assert.Equal(Scenes.MenuBookUILayer, Page(book, 3).gameObject.layer);
         // The page turning into view shows the cached picture, its half on each page.
-        Assert.Same(rendered, book.Page(2).renderer.sharedMaterials[1].mainTexture);
+        Assert.Same(rendered, Page(book, 2).renderer.sharedMaterials[1].mainTexture);
     }
 
     static Color[] Filled(int count, Color color)
@@ -340,46 +280,10 @@ public class BookMenuTests : EngineTestBase
     [Fact]
     public void TheLevelsLastFrameFliesIntoTheGameSpreadThenTheBookTurnsToTheLevelsSection()
     {
-        BookCamera bookCamera = null;
-        Book book = null;
-        Engine.RegisterScene("FlippyBook", () =>
-        {
-            book = new Book();
-            GameObject go = new GameObject("book");
-            book.mesh = go.AddComponent<BookMesh>();
-            book.spreads = go.AddComponent<BookSpreadsSetup>();
-            go.AddComponent<RandomSoundLoop>();
-            GameObject root = Child(go, "spreads");
-            book.spread = new PageSpreadSetup[]
-            {
-                AddSpread<PageSpreadSetup>(root, 0, EBookSection.ComicsIntro),
-                AddSpread<PageSpreadSetup>(root, 1, EBookSection.MainMenu),
-                AddSpread<GamePageSpreadSetup>(root, 2, EBookSection.MainMenu),
-                AddSpread<PageSpreadSetup>(root, 3, EBookSection.Yard),
-                AddSpread<PageSpreadSetup>(root, 4, EBookSection.Yard),
-                AddSpread<PageSpreadSetup>(root, 5, EBookSection.Shop),
-            };
-            Engine.Set(book.spreads, "spreadsRoot", root.transform);
-            Engine.Set(book.mesh, "pageSpread", new CurrentPageSpread(1));
-            Engine.Set(book.mesh, "defaultPageMaterial", new Material((Shader)null));
-            Engine.Set(book.mesh, "bookCover", Child(go, "cover").AddComponent<BookCoverMesh>());
-            Engine.Set(book.mesh, "bookEdge", Child(go, "edge").AddComponent<BookEdgeMesh>());
-            GameObject cameraGo = new GameObject("book camera");
-            bookCamera = cameraGo.AddComponent<BookCamera>();
-            bookCamera.timeout = 0.5f;
-            Engine.Set(bookCamera, "menuPoint", Child(go, "menu view").transform);
-            GameObject gameView = Child(go, "game view");
-            gameView.transform.position = new Vector3(0, -3, 0);
-            Engine.Set(bookCamera, "gamePoint", gameView.transform);
-        });
+        Boot();
+        // The level's camera, whose last frame the game grabs.
         Camera gameCamera = null;
-        Engine.Build(() =>
-        {
-            new GameObject("SceneManager").AddComponent<SceneManager>();
-            gameCamera = new GameObject("game camera").AddComponent<Camera>();
-        });
-        Frames(1);
-
+        Engine.Build(() => gameCamera = new GameObject("game camera").AddComponent<Camera>());
         Texture2D lastFrame = new Texture2D(4, 2);
         Engine.Set(lastFrame, "texels", Filled(8, Color.green));
         Texture grabbed = null;
@@ -388,18 +292,20 @@ public class BookMenuTests : EngineTestBase
         Assert.Equal(Color.green, ((Texture2D)grabbed).GetPixel(500, 200));
 
         FromGameToVictoryTextureHolder.TransferTexture(grabbed, null, EBookSection.Yard, 1);
-        Application.LoadLevel("FlippyBook");
-        Frames(2);
+        BookMesh book = Menu();
+        BookCamera bookCamera = Object.FindObjectOfType<BookCamera>();
 
         // The book opens on the game spread showing the frame, the camera down over it.
-        Assert.Equal(2f, book.PageSpread.current);
-        Assert.Same(grabbed, book.Page(1).renderer.sharedMaterials[1].mainTexture);
-        Assert.Same(grabbed, book.Page(2).renderer.sharedMaterials[0].mainTexture);
-        Assert.Equal(new Vector3(0, -3, 0), bookCamera.transform.position);
+        int game = BookScene.Sections.Length - 1;
+        Assert.Equal((float)game, PageSpread(book).current);
+        Assert.Same(grabbed, Page(book, game - 1).renderer.sharedMaterials[1].mainTexture);
+        Assert.Same(grabbed, Page(book, game).renderer.sharedMaterials[0].mainTexture);
+        Vector3 gamePoint = book.transform.Find("camera points/game").position;
+        AssertNear(gamePoint, bookCamera.transform.position, 0.05f);
 
-        Frames(20);
-        Assert.Equal(Vector3.zero, bookCamera.transform.position);
-        Assert.Equal(4f, book.PageSpread.target);
+        Frames(35);
+        AssertNear(book.transform.Find("camera points/menu").position, bookCamera.transform.position);
+        Assert.Equal((float)SpreadOf(EBookSection.Yard) + 1, PageSpread(book).target);
         Frames(30);
         Assert.Null(Object.FindObjectOfType<FromGameToVictoryTextureHolder>());
     }
@@ -407,48 +313,24 @@ public class BookMenuTests : EngineTestBase
     [Fact]
     public void TheBookOpensWhereTheGameLeftItOnce()
     {
-        Engine.RegisterScene("FlippyBook", () => MakeBook(1, menuAndYard));
-        Engine.Build(() => new GameObject("SceneManager").AddComponent<SceneManager>());
-        DataScript.LevelInfo level = DataScript.Tiers[0].levels[7];
-        BookStartPosition.OpenBookOnCurrentLevelSpread(level);
-        Application.LoadLevel("FlippyBook");
-        Frames(2);
+        Boot();
+        BookStartPosition.OpenBookOnCurrentLevelSpread(DataScript.Tiers[0].levels[7]);
+        BookMesh book = Menu();
 
-        BookMesh book = Object.FindObjectOfType<BookMesh>();
-        CurrentPageSpread spread = (CurrentPageSpread)Engine.Get(book, "pageSpread");
         // Levels from the seventh on are on the second spread of their section.
-        Assert.Equal(3f, spread.current);
-        Assert.Equal(3f, spread.target);
+        Assert.Equal(SpreadOf(EBookSection.Yard) + 1f, PageSpread(book).current);
+        Assert.Equal(SpreadOf(EBookSection.Yard) + 1f, PageSpread(book).target);
         Assert.Null(Object.FindObjectOfType<BookStartPosition>());
     }
 
     // ---- H4 comics ----
 
-    static BookCamera MakeComicsCamera(float hold)
-    {
-        GameObject go = new GameObject("book camera");
-        BookCamera camera = go.AddComponent<BookCamera>();
-        camera.timeout = 0.2f;
-        camera.timeoutComicShow = hold;
-        Engine.Set(camera, "menuPoint", Child(go, "menu").transform);
-        Transform[] panels = new Transform[4];
-        for (int i = 0; i < 4; i++) panels[i] = Child(go, "panel " + i).transform;
-        Engine.Set(camera, "comixPoints", panels);
-        return camera;
-    }
-
     [Fact]
-    public void TheIntroComicPlaysPageByPageIsRecordedAndOnlyThenCanBeSkipped()
+    public void TheIntroComicPlaysPanelByPanelIsRecordedAndOnlyThenCanBeSkipped()
     {
-        Book book = null;
-        Engine.Build(() =>
-        {
-            book = MakeBook(2, EBookSection.ComicsIntro, EBookSection.ComicsIntro, EBookSection.MainMenu, EBookSection.Yard);
-            MakeComicsCamera(1f);
-            new GameObject("comics").AddComponent<ComicsController>();
-            new GameObject("start page").AddComponent<StartPageInitializer>();
-        });
-        Frames(2);
+        Boot();
+        Persistence.SetComicsPlayed(EComics.Start, false);
+        BookMesh book = Menu();
         Assert.True(ComicsController.IsActive);
 
         // A tap during the first showing only moves on to the next panel.
@@ -465,9 +347,10 @@ public class BookMenuTests : EngineTestBase
             Frames(1);
             framesToEnd++;
         }
-        Assert.True(framesToEnd > 150, "both pages' panels were held");
+        Assert.True(framesToEnd > 250, "the other panels were held: " + framesToEnd);
         Assert.True(Persistence.IsComicsPlayed(EComics.Start));
-        Assert.Equal(2f, book.PageSpread.target);
+        int menu = SpreadOf(EBookSection.MainMenu);
+        Assert.Equal((float)menu, PageSpread(book).target);
         Settle(book);
 
         ComicsController.ShowIntro();
@@ -481,8 +364,8 @@ public class BookMenuTests : EngineTestBase
             framesToSkip++;
         }
         Engine.ReleaseKey(KeyCode.Escape);
-        Assert.True(framesToSkip < 90, "skipped after the first page's flip: " + framesToSkip);
-        Assert.Equal(2f, book.PageSpread.target);
+        Assert.True(framesToSkip < 90, "skipped after the page's flip: " + framesToSkip);
+        Assert.Equal((float)menu, PageSpread(book).target);
     }
 
     // ---- H5 page elements ----
@@ -490,79 +373,51 @@ public class BookMenuTests : EngineTestBase
     [Fact]
     public void PageElementsStandOnTheirOpenPageWithTheirButtonAndLieDownWhenItTurns()
     {
-        Book book = null;
-        PageElement sign = null, leftSign = null;
-        GameObject receiver = null, child = null;
-        Engine.Build(() =>
-        {
-            book = MakeBook(2, menuAndYard);
-            sign = AddElement(book.spread[2].right, "sign", 2f, 1f);
-            receiver = new GameObject("receiver");
-            PageButton button = sign.gameObject.AddComponent<PageButton>();
-            Engine.Set(button, "target", receiver);
-            Engine.Set(button, "message", "OpenLevel");
-            PageElementChild grow = sign.gameObject.AddComponent<PageElementChild>();
-            child = Child(sign.gameObject, "arrow");
-            grow.child = child.transform;
-            leftSign = AddElement(book.spread[3].left, "left sign", 2f, 1f);
-        });
+        Boot();
+        BookStartPosition.Create(EBookSection.Yard, 0);
+        BookMesh book = Menu();
+        int yard = SpreadOf(EBookSection.Yard);
+        // Levels 4 to 6 stand on the right page of Yard's first spread, 7 to 9 on the left of its second.
+        GameObject sign = OnSpread(book, yard, "right/level 4"), leftSign = OnSpread(book, yard + 1, "left/level 7");
+        Transform number = sign.transform.Find("number");
         Frames(20);
 
         PageStand stand = sign.GetComponent<PageStand>();
         Assert.Equal(1f, (float)Engine.Get(stand, "percent"));
         Assert.True(sign.GetComponent<ButtonMessage>().PressEnabled);
-        Assert.Equal(Vector3.one, child.transform.localScale);
+        Assert.Equal(Vector3.one, number.localScale);
         // Lying, its top edge points up the page; standing, it points off the page toward the reader.
         Assert.True(Vector3.Dot(sign.transform.forward, Vector3.down) > 0.9f);
         Assert.Equal(0f, (float)Engine.Get(leftSign.GetComponent<PageStand>(), "percent"));
 
-        book.mesh.FlipTo(3);
+        book.FlipTo(yard + 1);
         Frames(5);
         Assert.False(sign.GetComponent<ButtonMessage>().PressEnabled);
-        Settle(book);
-        Frames(20);
+        Settle(book, 20);
         Assert.Equal(0f, (float)Engine.Get(stand, "percent"));
         Assert.True(Vector3.Dot(sign.transform.forward, Vector3.forward) > 0.9f);
-        Assert.Equal(Vector3.zero, child.transform.localScale);
+        Assert.Equal(Vector3.zero, number.localScale);
         Assert.Equal(1f, (float)Engine.Get(leftSign.GetComponent<PageStand>(), "percent"));
     }
 
     [Fact]
     public void MinigamePageShowsTheOldLockThenUnlocksAsItStandsUp()
     {
-        PlayerPrefs.SetInt("a_minigame_locked_0", 1);
-        int last = DataScript.Tiers[0].levels.Count - 1;
-        Persistence.SetScoreStatus(0, last, new ScoreStatus(100, 10, false));
-        Book book = null;
-        PageElement lockImage = null;
-        GameObject effect = Engine.CreatePrefab("unlock effect");
-        AnimatedMinigameStand animated = null;
-        Engine.Build(() =>
-        {
-            book = MakeBook(0, EBookSection.MainMenu, EBookSection.MiniGames, EBookSection.Shop);
-            PageElement page = AddElement(book.spread[1].right, "minigames", 0.5f, 0.5f);
-            animated = page.gameObject.AddComponent<AnimatedMinigameStand>();
-            PageElement standElement = AddElement<BlockedByLevelPageStand>(book.spread[1].right, "egg run", 2f, 1f);
-            BlockedByLevelPageStand stand = standElement.GetComponent<BlockedByLevelPageStand>();
-            stand.tier = 0;
-            lockImage = AddElement(book.spread[1].right, "lock", 2f, 1.5f);
-            lockImage.gameObject.AddComponent<PageElementMesh>();
-            stand.blockImage = lockImage;
-            Engine.Set(stand, "reconditionChecker", animated);
-            Engine.Set(animated, "stands", new[] { stand });
-            Engine.Set(animated, "effectPrefab", effect);
-            InitMiniGamePage init = page.gameObject.AddComponent<InitMiniGamePage>();
-            Engine.Set(init, "stands", new[] { stand });
-        });
-        Frames(1);
-        Assert.True(lockImage.GetComponent<PageElementMesh>().enabled, "shown locked as last time");
+        // Roof's minigame was shown locked last time; Roof's last level has been played since.
+        PlayerPrefs.SetInt("a_minigame_locked_2", 1);
+        int last = DataScript.Tiers[2].levels.Count - 1;
+        Persistence.SetScoreStatus(2, last, new ScoreStatus(100, 10, false));
+        BookMesh book = OpenBook();
+        int minigames = SpreadOf(EBookSection.MiniGames);
+        PageElementMesh lockImage = OnSpread(book, minigames, "right/EggRun lock").GetComponent<PageElementMesh>();
+        Assert.True(lockImage.enabled, "shown locked as last time");
 
-        book.mesh.FlipTo(1);
-        Settle(book);
-        Frames(30);
-        Assert.False(lockImage.GetComponent<PageElementMesh>().enabled);
-        Assert.NotNull(book.spread[1].right.transform.Find("egg run/unlock effect(Clone)"));
-        Assert.Equal(0, PlayerPrefs.GetInt("a_minigame_locked_0"));
+        book.FlipTo(minigames);
+        Settle(book, 30);
+        Assert.False(lockImage.enabled);
+        Assert.NotNull(OnSpread(book, minigames, "right/EggRun/unlock effect(Clone)"));
+        Assert.Equal(0, PlayerPrefs.GetInt("a_minigame_locked_2"));
+        Assert.True(OnSpread(book, minigames, "right/RabbitFlight lock").GetComponent<PageElementMesh>().enabled);
     }
 
     [Fact]
@@ -606,71 +461,41 @@ public class BookMenuTests : EngineTestBase
         Assert.Equal(1, model.transform.childCount);
     }
 
-    // ---- H6 pop-ups ----
 
-    static CloudLocationUnlock MakeLocationCloud(out GameObject byStars, out GameObject byStore, out TextMesh description)
-    {
-        GameObject go = new GameObject("location cloud");
-        CloudLocationUnlock cloud = go.AddComponent<CloudLocationUnlock>();
-        description = Child(go, "description").AddComponent<TextMesh>();
-        Engine.Set(cloud, "labelDescription", description);
-        Engine.Set(cloud, "labelPrice", Child(go, "price").AddComponent<TextMesh>());
-        byStars = Child(go, "by stars");
-        byStore = Child(go, "by store");
-        Engine.Set(cloud, "itemUnlockByStars", byStars);
-        Engine.Set(cloud, "itemUnlockByReal", byStore);
-        ShowHideObjectSpecial mover = Child(go, "mover").AddComponent<ShowHideObjectSpecial>();
-        Engine.Set(mover, "obj", mover.transform);
-        Engine.Set(mover, "show", Child(go, "shown").transform);
-        Engine.Set(mover, "hide", Child(go, "hidden").transform);
-        Engine.Set(cloud, "mover", mover);
-        return cloud;
-    }
+    // ---- H6 pop-ups ----
 
     [Fact]
     public void ALocationOpensByStarsWhileItsStorePurchaseFailsUnpaid()
     {
-        // The paid edition, with the configuration the free one ships.
-        TextAsset config = Resources.Load<TextAsset>("Configs/" + AppConfig.BUNDLE_ID_FREE_ANDROID + "/-1");
-        Engine.RegisterResource("Configs/" + AppConfig.BUNDLE_ID_PARK_ANDROID + "/-1", config);
-        Engine.SetStatic(typeof(AppConfig), "CachedBundleId", AppConfig.BUNDLE_ID_PARK_ANDROID);
-        try
+        Boot();
+        InPaidEdition(() =>
         {
-            Book book = null;
-            CloudLocationUnlock cloud = null;
-            GameObject byStars = null, byStore = null;
-            TextMesh description = null;
-            Engine.Build(() =>
-            {
-                book = MakeBook(1, menuAndYard);
-                Engine.Set(new GameObject("menu").AddComponent<MainMenuController>(), "book", book.mesh);
-                cloud = MakeLocationCloud(out byStars, out byStore, out description);
-            });
-            Frames(1);
+            BookMesh book = Menu();
+            Transform cloud = GameObject.Find("location cloud").transform;
+            GameObject byStars = cloud.Find("body/by stars").gameObject, byStore = cloud.Find("body/by store").gameObject;
 
             CloudLocationUnlock.Init(40, 30, 1);
+            Frames(60);
             Assert.True(byStars.activeSelf);
             Assert.False(byStore.activeSelf);
-            Assert.Contains("40", description.text);
-            Assert.False(book.mesh.swipeEnabled);
-            cloud.SendMessage("ClickItem");
+            Assert.Contains("40", cloud.Find("body/description").GetComponent<TextMesh>().text);
+            Assert.False(book.swipeEnabled);
+            Tap(byStars);
             Assert.True(Persistence.TierUnlockBought(1));
-            Assert.True(book.mesh.swipeEnabled);
+            Assert.True(book.swipeEnabled);
 
+            Frames(60);
             CloudLocationUnlock.Init(10, 60, 2);
+            Frames(60);
             Assert.False(byStars.activeSelf);
             Assert.True(byStore.activeSelf);
-            cloud.SendMessage("ClickItem");
+            Tap(byStore);
             Frames(10);
             Assert.False(Persistence.TierUnlockBought(2));
-            Assert.False(book.mesh.swipeEnabled);
-            cloud.Hide();
-            Assert.True(book.mesh.swipeEnabled);
-        }
-        finally
-        {
-            Engine.SetStatic(typeof(AppConfig), "CachedBundleId", null);
-        }
+            Assert.False(book.swipeEnabled);
+            Tap(cloud.Find("body/close").gameObject);
+            Assert.True(book.swipeEnabled);
+        });
     }
 
     [Fact]
@@ -721,5 +546,65 @@ public class BookMenuTests : EngineTestBase
         Assert.Equal("Jumps over what is in the way", textLabel.text);
         Assert.Same(jumpIcon, icon.renderer.material.mainTexture);
         Assert.Equal(new Vector3(2, 2, 1), icon.localScale);
+    }
+
+    // ---- the test's own book and parts, for the two shop cases above until they use the host's shop pages ----
+
+    class Book
+    {
+        public BookMesh mesh;
+        public PageSpreadSetup[] spread;
+    }
+
+    /// <summary>The book resting on spread start, one spread per section given. Call inside Engine.Build.</summary>
+    static Book MakeBook(int start, params EBookSection[] sections)
+    {
+        Book book = new Book();
+        new GameObject("SceneManager").AddComponent<SceneManager>();
+        GameObject go = new GameObject("book");
+        book.mesh = go.AddComponent<BookMesh>();
+        BookSpreadsSetup spreads = go.AddComponent<BookSpreadsSetup>();
+        go.AddComponent<RandomSoundLoop>();
+        GameObject root = Child(go, "spreads");
+        book.spread = new PageSpreadSetup[sections.Length];
+        for (int i = 0; i < sections.Length; i++)
+        {
+            GameObject s = Child(root, string.Format("spread {0:00}", i));
+            book.spread[i] = s.AddComponent<PageSpreadSetup>();
+            book.spread[i].section = sections[i];
+            book.spread[i].left = Child(s, "left").AddComponent<PageSpreadSide>();
+            book.spread[i].right = Child(s, "right").AddComponent<PageSpreadSide>();
+        }
+        Engine.Set(spreads, "spreadsRoot", root.transform);
+        Engine.Set(spreads, "defaultMaterial", new Material((Shader)null));
+        Engine.Set(spreads, "defaultChildMaterial", new Material((Shader)null));
+        Engine.Set(book.mesh, "pageSpread", new CurrentPageSpread(start));
+        Engine.Set(book.mesh, "defaultPageMaterial", new Material((Shader)null));
+        Engine.Set(book.mesh, "bookCover", Child(go, "cover").AddComponent<BookCoverMesh>());
+        Engine.Set(book.mesh, "bookEdge", Child(go, "edge").AddComponent<BookEdgeMesh>());
+        return book;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    /// <summary>A pop-up element at (x, y) on a page (x from the spine, y from the bottom), with a stand.</summary>
+    static PageElement AddElement(PageSpreadSide side, string name, float x, float y)
+    {
+        GameObject go = Child(side.gameObject, name);
+        PageElement element = go.AddComponent<PageElement>();
+        Engine.Set(element, "pagePosition", new Vector3(x, y, 0));
+        Engine.Set(element, "pageSize", new Vector3(1, 1, 0));
+        go.AddComponent<PageStand>();
+        return element;
+    }
+
+    static void Settle(Book book)
+    {
+        Settle(book.mesh);
     }
 }
