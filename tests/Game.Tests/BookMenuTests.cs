@@ -607,4 +607,70 @@ public class BookMenuTests : EngineTestBase
     {
         Settle(book.mesh);
     }
+
+    // ---- from the book into play ----
+
+    [Fact]
+    public void ATapOnAnOpenLevelsStandStartsItAndOnALockedOneNothing()
+    {
+        Persistence.SetComicsPlayed(EComics.Yard);
+        BookMesh book = OpenBook();
+        Tap(GameObject.Find("bookmark 1 yard"));
+        Settle(book, 20);
+        int yard = SpreadOf(EBookSection.Yard);
+
+        Tap(OnSpread(book, yard, "left/level 2"));
+        Frames(2);
+        Assert.Null(SceneManager.Instance.CurrentScene);
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("'t1-02'"));
+
+        Tap(OnSpread(book, yard, "left/level 1"));
+        Frames(2);
+        Assert.Equal("t1-01", SceneManager.Instance.CurrentScene.assetName);
+        Assert.Contains(Engine.Log, l => l.Contains("Level 't1-01'"));
+    }
+
+    [Fact]
+    public void ATapOnAStarLockedLocationsLevelOpensItsUnlockCloud()
+    {
+        Boot();
+        InPaidEdition(() =>
+        {
+            // Yard is done, so Park waits only for its stars or its purchase.
+            Persistence.SetScoreStatus(0, DataScript.Tiers[0].levels.Count - 1, new ScoreStatus(100, 10, false));
+            Persistence.SetComicsPlayed(EComics.Park);
+            BookMesh book = Menu();
+            Tap(GameObject.Find("bookmark 2 park"));
+            Settle(book, 20);
+            Transform cloud = GameObject.Find("location cloud").transform;
+
+            Tap(OnSpread(book, SpreadOf(EBookSection.Park), "left/level 1"));
+            Frames(60);
+            string stars = "Stars: " + Persistence.TotalStars + "/" + Profile.NumberOfStarToUnlockTier(1);
+            Assert.Equal(stars, cloud.Find("body/description").GetComponent<TextMesh>().text);
+            Assert.True(cloud.Find("body/by store").gameObject.activeSelf);
+            Assert.False(cloud.GetComponent<ShowHideObject>().IsAtHidePosition);
+            Assert.Null(SceneManager.Instance.CurrentScene);
+        });
+    }
+
+    [Fact]
+    public void ATapOnAnUnlockedMinigamesStandStartsItAndOnALockedOneNothing()
+    {
+        Persistence.SetScoreStatus(2, DataScript.Tiers[2].levels.Count - 1, new ScoreStatus(100, 10, false));
+        MinigamesManager.LastMinigameLoadedIndex = -1;
+        BookMesh book = OpenBook();
+        Tap(GameObject.Find("bookmark 6 minigames"));
+        Settle(book, 20);
+        int minigames = SpreadOf(EBookSection.MiniGames);
+
+        Tap(OnSpread(book, minigames, "right/RabbitFlight"));
+        Assert.Equal(-1, MinigamesManager.LastMinigameLoadedIndex);
+
+        Tap(OnSpread(book, minigames, "right/EggRun"));
+        Frames(2);
+        Assert.Equal(2, MinigamesManager.LastMinigameLoadedIndex);
+        Assert.Contains(Engine.Log, l => l.Contains("Level 'EggRun'"));
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("'RabbitFlight'"));
+    }
 }
