@@ -17,8 +17,15 @@ public class MinigamesTests : EngineTestBase
     const int EGG_RUN_ID = 2;
     const int RABBIT_FLIGHT_ID = 3;
 
+    // Booting starts the game clock, whose play time is static: every reset sets it back, as a new run of the game does.
+    static MinigamesTests()
+    {
+        Engine.ResetHooks.Add(() => Engine.SetStatic(typeof(GameTime), "gameTime", 0f));
+    }
+
     public MinigamesTests()
     {
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
         Engine.SetStatic(typeof(Server), "sid", null);
         Engine.SetStatic(typeof(Server), "serverConnector", null);
         Engine.SetStatic(typeof(StatManager), "instance", null);
@@ -26,69 +33,21 @@ public class MinigamesTests : EngineTestBase
         GameTime.SetTimeScale(1f);
     }
 
-    // ---- scene parts ----
-
-    static GameObject Child(string name, Transform parent, Vector3 localPosition = default(Vector3))
+    // The host's start: the boot scene with its managers, then the tier's minigame as the game loads it.
+    static void BootAndLoadMinigame(int tier)
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.localPosition = localPosition;
-        return go;
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
+        SceneManager.Instance.LoadMinigame(tier);
+        Frames(1);
     }
 
-    static GameObject Quad(string name)
+    static void Load(string scene)
     {
-        GameObject quad = new GameObject(name);
-        quad.AddComponent<MeshRenderer>().material = new Material((Shader)null);
-        return quad;
-    }
-
-    static FadeInController Fader()
-    {
-        FadeInController fader = new GameObject("Fader").AddComponent<FadeInController>();
-        Engine.Set(fader, "blackQuad", Quad("Black"));
-        Engine.Set(fader, "whiteQuad", Quad("White"));
-        return fader;
-    }
-
-    static TextMesh Label(string name, Transform parent)
-    {
-        return Child(name, parent).AddComponent<TextMesh>();
-    }
-
-    // The mini-game screen as its prefab lays it out: counters, play button, pause and result windows.
-    static void BuildScreen(AMiniGameConnector screen)
-    {
-        Transform root = screen.transform;
-        GameObject hud = Child("Hud", root);
-        Engine.Set(screen, "hud", hud);
-        Engine.Set(screen, "finalPoint", Child("CoinCounter", hud.transform, new Vector3(-4, 3, 0)).transform);
-        Engine.Set(screen, "pointsLabel", Label("Points", hud.transform));
-        Engine.Set(screen, "distanceLabel", Label("Distance", hud.transform));
-        Engine.Set(screen, "playButton", Child("Play", root));
-        GameObject pause = Child("PauseWindow", root);
-        pause.SetActive(false);
-        Engine.Set(screen, "pauseWindow", pause);
-        GameObject win = Child("WinWindow", root);
-        win.SetActive(false);
-        Engine.Set(screen, "winWindow", win);
-        Engine.Set(screen, "winPointsLabel", Label("WinPoints", win.transform));
-        Engine.Set(screen, "winBestPointsLabel", Label("WinBestPoints", win.transform));
-        Engine.Set(screen, "winDistanceLabel", Label("WinDistance", win.transform));
-        Engine.Set(screen, "winBestDistanceLabel", Label("WinBestDistance", win.transform));
-        Engine.Set(screen, "winRewardLabel", Label("WinReward", win.transform));
-        Engine.Set(screen, "winStarFills", new[]
-        {
-            Child("Star1", win.transform).transform, Child("Star2", win.transform).transform, Child("Star3", win.transform).transform
-        });
-    }
-
-    static GameObject Wall()
-    {
-        GameObject wall = new GameObject("Wall");
-        wall.tag = "Wall";
-        wall.AddComponent<BoxCollider>();
-        return wall;
+        Scenes.Register();
+        Application.LoadLevel(scene);
+        Frames(1);
     }
 
     static GameServer StartServer()
@@ -118,106 +77,11 @@ public class MinigamesTests : EngineTestBase
 
     // ---- Egg Run ----
 
-    // A level part 30 long with one detector (all three lanes open) and a run of three coin places.
-    static LevelPart Part(string name, bool active)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<BoxCollider>().size = new Vector3(30, 1, 6);
-        LevelPart part = go.AddComponent<LevelPart>();
-        PartLevelDetector detector = Child("Detector", go.transform).AddComponent<PartLevelDetector>();
-        Engine.Set(detector, "parent", part);
-        Engine.Set(detector, "lineInfoDefault", new LineInfo { minLine = 0, maxLine = 2 });
-        CascadeCoin coins = Child("Coins", go.transform).AddComponent<CascadeCoin>();
-        Engine.Set(coins, "spawnPositions", new[]
-        {
-            Child("C1", coins.transform, new Vector3(-5, 1, 0)).transform,
-            Child("C2", coins.transform, new Vector3(0, 1, 0)).transform,
-            Child("C3", coins.transform, new Vector3(5, 1, 0)).transform
-        });
-        Engine.Set(part, "levelLenght", 30f);
-        Engine.Set(part, "lineInfo", new LineInfo { minLine = 0, maxLine = 2 });
-        Engine.Set(part, "spawnPoints", new List<SpawnPoint>());
-        Engine.Set(part, "levelPartDetectors", new List<PartLevelDetector> { detector });
-        Engine.Set(part, "coinSpawnPoints", new List<CascadeCoin> { coins });
-        go.SetActive(active);
-        return part;
-    }
-
-    static T Runner<T>(string name, Vector3 position) where T : EggRunBaseCharacter
-    {
-        GameObject go = new GameObject(name);
-        go.transform.position = position;
-        go.AddComponent<SphereCollider>();
-        T runner = go.AddComponent<T>();
-        Engine.Set(runner, "animator", go.AddComponent<Animator>());
-        Engine.Set(runner, "lightProbesAnchor", Child("LightProbesAnchor", go.transform).transform);
-        return runner;
-    }
-
-    // The Egg Run scene: input, the part pool (three parts, a coin prefab), the generator, the egg and
-    // the rabbit, three lanes, the camera, the initializer, the screen and the controller.
-    static void BuildEggRun()
-    {
-        new GameObject("InputDirector").AddComponent<InputDirector>();
-        EggRunInputContoller input = new GameObject("Input").AddComponent<EggRunInputContoller>();
-
-        GameObject coinPrefab = Engine.CreatePrefab("Coin");
-        coinPrefab.AddComponent<SphereCollider>().isTrigger = true;
-        EggPool pool = new GameObject("Pool").AddComponent<EggPool>();
-        Engine.Set(pool, "levelParts", new List<LevelPart> { Part("PartA", false), Part("PartB", false), Part("PartC", false) });
-        Engine.Set(pool, "barrierObjects", new List<BarrierObject>());
-        Engine.Set(pool, "coinObject", coinPrefab.AddComponent<Coin>());
-
-        GameObject generatorObject = new GameObject("Generator");
-        LevelDecorator decorator = generatorObject.AddComponent<LevelDecorator>();
-        Engine.Set(decorator, "chanceGenerateCoinOnPart", 100);
-        Engine.Set(decorator, "chanceToGenerateMagnet", 0);
-        LevelGenerator generator = generatorObject.AddComponent<LevelGenerator>();
-        Engine.Set(generator, "levelDecorator", decorator);
-
-        EggCharacterSimple egg = Runner<EggCharacterSimple>("Egg", new Vector3(0, 1, 0));
-        RabbitCharacter rabbit = Runner<RabbitCharacter>("Rabbit", new Vector3(-3, 1, 0));
-
-        GameObject linesRoot = new GameObject("Lines");
-        List<Transform> lines = new List<Transform>
-        {
-            Child("Left", linesRoot.transform, new Vector3(0, 0, 2)).transform,
-            Child("Middle", linesRoot.transform, new Vector3(0, 0, 0)).transform,
-            Child("Right", linesRoot.transform, new Vector3(0, 0, -2)).transform
-        };
-
-        GameObject cameraObject = new GameObject("Camera");
-        cameraObject.transform.position = new Vector3(-8, 5, 0);
-        cameraObject.AddComponent<Camera>();
-        RunEggCameraController cameraController = cameraObject.AddComponent<RunEggCameraController>();
-        cameraController.targetObject = egg.transform;
-        Engine.Set(cameraController, "reviewPoint", Child("ReviewPoint", null, new Vector3(30, 15, 0)).transform);
-
-        FadeInController fader = Fader();
-        EggRunInitializer initializer = new GameObject("Initializer").AddComponent<EggRunInitializer>();
-        Engine.Set(initializer, "fadeController", fader);
-
-        EggRunUIController screen = new GameObject("Screen").AddComponent<EggRunUIController>();
-        BuildScreen(screen);
-        GameObject gui = Child("Gui", screen.transform);
-        gui.SetActive(false);
-        Engine.Set(screen, "gui", gui);
-
-        EggRun.GameController controller = new GameObject("GameController").AddComponent<EggRun.GameController>();
-        Engine.Set(controller, "lines", lines);
-        Engine.Set(controller, "startLevelPart", Part("StartPart", true));
-        Engine.Set(controller, "levelGenerator", generator);
-        Engine.Set(controller, "eggCharacter", egg);
-        Engine.Set(controller, "rabbitCharacter", rabbit);
-        Engine.Set(controller, "inputController", input);
-        Engine.Set(controller, "cameraController", cameraController);
-        Engine.Set(controller, "initializer", initializer);
-        Engine.Set(controller, "uiController", screen);
-        Engine.Set(controller, "fadeController", fader);
-    }
-
     static EggCharacterSimple Egg { get { return UnityEngine.Object.FindObjectOfType<EggCharacterSimple>(); } }
     static EggRunUIController EggScreen { get { return UnityEngine.Object.FindObjectOfType<EggRunUIController>(); } }
+
+    // A wall the generator put on a part.
+    static Collider Wall() { return UnityEngine.Object.FindObjectsOfType<EggRun.Barrier>().First().collider; }
 
     static void Swipe(Vector2 move)
     {
@@ -241,7 +105,7 @@ public class MinigamesTests : EngineTestBase
             Egg.SendMessage("OnTriggerEnter", coin.collider);
         }
         Frames(30);
-        Egg.SendMessage("OnCollisionEnter", new Collision(Wall().collider, Vector3.zero));
+        Egg.SendMessage("OnCollisionEnter", new Collision(Wall(), Vector3.zero));
     }
 
     // N1: a drag to the right moves the egg one lane right; coins count; the wall ends the run with the
@@ -251,7 +115,7 @@ public class MinigamesTests : EngineTestBase
     {
         using (GameServer server = StartServer())
         {
-            Engine.Build(BuildEggRun);
+            BootAndLoadMinigame(EGG_RUN_ID);
             Frames(2);
             int moneyBefore = Persistence.GetMoney();
             EggScreen.Play();
@@ -270,7 +134,7 @@ public class MinigamesTests : EngineTestBase
             Assert.Equal(3, EggRun.GameController.Instance.CoinsCollected);
 
             Frames(30);
-            Egg.SendMessage("OnCollisionEnter", new Collision(Wall().collider, Vector3.zero));
+            Egg.SendMessage("OnCollisionEnter", new Collision(Wall(), Vector3.zero));
             float distance = Vector3.Distance(Egg.transform.position, new Vector3(0, 1, 0));
             Frames(5);
 
@@ -299,7 +163,7 @@ public class MinigamesTests : EngineTestBase
     [Fact]
     public void EggRunEnteringAPartAddsOneAheadAndUnloadsTheOldestWithItsCoins()
     {
-        Engine.Build(BuildEggRun);
+        Load("EggRun");
         Frames(2);
         EggScreen.Play();
         LevelGenerator generator = UnityEngine.Object.FindObjectOfType<LevelGenerator>();
@@ -337,7 +201,7 @@ public class MinigamesTests : EngineTestBase
     [Fact]
     public void EggRunSpeedClimbsWithDifficulty()
     {
-        Engine.Build(BuildEggRun);
+        Load("EggRun");
         Frames(2);
         EggScreen.Play();
         Frames(30);
@@ -355,9 +219,7 @@ public class MinigamesTests : EngineTestBase
     [Fact]
     public void DailyCapLimitsRewardsAndTheNextDayPaysAgain()
     {
-        Engine.RegisterScene("EggRun", BuildEggRun);
-        Application.LoadLevel("EggRun");
-        Frames(1);
+        Load("EggRun");
         int unused = Persistence.MiniGameRewardTotalForToday;
         Persistence.MiniGameRewardTotalForToday = MiniGameConstants.MAX_REWARD_PER_DAY - 5;
         int money = Persistence.GetMoney();
@@ -382,96 +244,6 @@ public class MinigamesTests : EngineTestBase
 
     // ---- Rabbit Flight ----
 
-    static Config RegisterConfigs(Action<SpawnChanceConfig> spawnChances = null)
-    {
-        Config config = ScriptableObject.CreateInstance<Config>();
-        Engine.RegisterResource("RabbitFlightConfig", config);
-        SpawnChanceConfig spawn = ScriptableObject.CreateInstance<SpawnChanceConfig>();
-        if (spawnChances != null) spawnChances(spawn);
-        Engine.RegisterResource("SpawnChanceConfig", spawn);
-        return config;
-    }
-
-    static AudioSource Sound(string name, Transform parent)
-    {
-        return Child(name, parent).AddComponent<AudioSource>();
-    }
-
-    // The Rabbit Flight scene: the UI camera, the flight camera, the rabbit with its jetpack, the counters,
-    // the launch and flight controls and the screen.
-    static void BuildRabbitFlight()
-    {
-        GameObject uiCamera = new GameObject("UICamera");
-        uiCamera.tag = "UICamera";
-        uiCamera.AddComponent<Camera>();
-
-        GameObject rabbitObject = new GameObject("Rabbit");
-        rabbitObject.tag = "Rabbit";
-        rabbitObject.transform.position = new Vector3(-10, 5, 0);
-        Rigidbody body = rabbitObject.AddComponent<Rigidbody>();
-        rabbitObject.AddComponent<SphereCollider>();
-        Rabbit rabbit = rabbitObject.AddComponent<Rabbit>();
-        Engine.Set(rabbit, "_rigidbody", body);
-        Engine.Set(rabbit, "_rabbitAnimator", rabbitObject.AddComponent<Animator>());
-        Engine.Set(rabbit, "_flightSound", Sound("FlightSound", rabbitObject.transform));
-
-        GameObject cameraObject = new GameObject("FlightCamera");
-        cameraObject.transform.position = new Vector3(0, 10, -50);
-        Camera camera = cameraObject.AddComponent<Camera>();
-        FlightCamera flightCamera = cameraObject.AddComponent<FlightCamera>();
-        Engine.Set(flightCamera, "rabbit", rabbit);
-        Engine.Set(flightCamera, "_target", Child("Target", rabbitObject.transform).transform);
-        Engine.Set(flightCamera, "_targetGround", Child("TargetGround", rabbitObject.transform).transform);
-        Engine.Set(flightCamera, "targetBody", body);
-
-        GameObject counters = new GameObject("Counters");
-        DistanceCounter distance = counters.AddComponent<DistanceCounter>();
-        Engine.Set(distance, "_startingPoint", Child("Start", null, new Vector3(-10, 0, 0)).transform);
-        Engine.Set(distance, "_rabbit", rabbitObject.transform);
-        Stats stats = counters.AddComponent<Stats>();
-        Engine.Set(stats, "_distanceCounter", distance);
-
-        JetPack jetPack = rabbitObject.AddComponent<JetPack>();
-        Engine.Set(jetPack, "_rabbit", rabbit);
-        Engine.Set(jetPack, "_emitters", Child("Emitters", rabbitObject.transform));
-        Engine.Set(jetPack, "_flightSound", Sound("JetFlight", rabbitObject.transform));
-        Engine.Set(jetPack, "_jetPackSound", Sound("JetPack", rabbitObject.transform));
-        Engine.Set(jetPack, "_refillSound", Sound("Refill", rabbitObject.transform));
-
-        GameObject takenCoin = Engine.CreatePrefab("TakenCoin");
-        FlightController flight = new GameObject("FlightControls").AddComponent<FlightController>();
-        Engine.Set(flight, "_rabbit", rabbit);
-        Engine.Set(flight, "_stats", stats);
-        Engine.Set(flight, "_jetPack", jetPack);
-        Engine.Set(flight, "_takenCoinPrefab", takenCoin.AddComponent<TakenCoin>());
-        Engine.Set(flight, "_flightCamera", camera);
-        flight.enabled = false;
-
-        GameObject catapult = new GameObject("Catapult");
-        catapult.AddComponent<Animation>();
-        catapult.AddComponent<AudioSource>();
-        LaunchController launch = new GameObject("LaunchControls").AddComponent<LaunchController>();
-        Engine.Set(launch, "_rabbit", rabbit);
-        Engine.Set(launch, "_flightController", flight);
-        Engine.Set(launch, "_flightCamera", flightCamera);
-        Engine.Set(launch, "_power", Child("Power", null).transform);
-        GameObject powerBar = Quad("PowerBar");
-        Engine.Set(launch, "_powerBar", powerBar.transform);
-        Engine.Set(launch, "_grab", catapult.transform);
-
-        RabbitFlightUIController screen = new GameObject("Screen").AddComponent<RabbitFlightUIController>();
-        BuildScreen(screen);
-        Engine.Set(screen, "_audioPlayer", Child("Tunes", screen.transform).AddComponent<AudioPlayer>());
-        Engine.Set(screen, "_ambientPlayer", Child("Ambient", screen.transform).AddComponent<AmbientPlayer>());
-        Engine.Set(screen, "launchController", launch);
-        Engine.Set(screen, "_jetPack", jetPack);
-        GameObject fuelBar = Child("FuelBar", screen.transform);
-        Engine.Set(screen, "fuelBar", fuelBar.transform);
-        Engine.Set(screen, "fuelValue", Child("FuelValue", fuelBar.transform).transform);
-        Engine.Set(screen, "_stats", stats);
-        Engine.Set(screen, "fadeController", Fader());
-    }
-
     static GameObject Pickup(string tag)
     {
         GameObject pickup = new GameObject(tag);
@@ -488,9 +260,9 @@ public class MinigamesTests : EngineTestBase
     {
         using (GameServer server = StartServer())
         {
-            Config config = RegisterConfigs();
-            Engine.Build(BuildRabbitFlight);
+            BootAndLoadMinigame(RABBIT_FLIGHT_ID);
             Frames(2);
+            Config config = Config.Instance;
             RabbitFlightUIController screen = UnityEngine.Object.FindObjectOfType<RabbitFlightUIController>();
             LaunchController launch = UnityEngine.Object.FindObjectOfType<LaunchController>();
             Rabbit rabbit = UnityEngine.Object.FindObjectOfType<Rabbit>();
@@ -551,34 +323,16 @@ public class MinigamesTests : EngineTestBase
     [Fact]
     public void DynamicSpawnerStacksCoinRowsAheadOfTheCameraFromThePool()
     {
-        RegisterConfigs(spawn =>
-        {
-            Engine.Set(spawn, "_straightLineCoinChance", 1f);
-            Engine.Set(spawn, "_coinPoolSize", 60);
-        });
-        Transform coinPrefab = null;
-        Camera camera = null;
-        Rigidbody body = null;
-        Engine.Build(() =>
-        {
-            body = new GameObject("Rabbit").AddComponent<Rigidbody>();
-            GameObject cameraObject = new GameObject("FlightCamera");
-            cameraObject.transform.position = new Vector3(0, 20, -50);
-            camera = cameraObject.AddComponent<Camera>();
-            GameObject coin = Engine.CreatePrefab("Coin");
-            coin.AddComponent<SphereCollider>();
-            coinPrefab = coin.transform;
-            DynamicSpawner spawner = new GameObject("Spawner").AddComponent<DynamicSpawner>();
-            Engine.Set(spawner, "_rabbitRigidbody", body);
-            Engine.Set(spawner, "_flightCamera", camera);
-            Engine.Set(spawner, "_coinPrefab", coinPrefab);
-            foreach (string name in new[] { "_fuelPrefab", "_smallBirdPrefab", "_bigBirdPrefab", "_jumperPrefab" })
-            {
-                GameObject other = Engine.CreatePrefab(name);
-                other.AddComponent<BoxCollider>();
-                Engine.Set(spawner, name, other.transform);
-            }
-        });
+        Scenes.Register();
+        SpawnChanceConfig spawn = SpawnChanceConfig.Instance;
+        foreach (string chance in MinigameScenes.SpawnChances) Engine.Set(spawn, chance, 0f);
+        Engine.Set(spawn, "_straightLineCoinChance", 1f);
+        Engine.Set(spawn, "_coinPoolSize", 60);
+        Application.LoadLevel("RabbitFlight");
+        Frames(1);
+        Transform coinPrefab = (Transform)Engine.Get(UnityEngine.Object.FindObjectOfType<DynamicSpawner>(), "_coinPrefab");
+        Camera camera = UnityEngine.Object.FindObjectOfType<FlightCamera>().camera;
+        Rigidbody body = UnityEngine.Object.FindObjectOfType<Rabbit>().rigidbody;
 
         Frames(10);
         Assert.Equal(60, FlightPool.Count(coinPrefab));
