@@ -254,7 +254,8 @@ public class MinigamesTests : EngineTestBase
     }
 
     // N2: the launch flies at the chosen angle and power; coins, fuel and birds act on the flight; when
-    // the rabbit stops, the coins and distance are saved as bests, the reward paid and the score sent.
+    // the rabbit stops, the coins and distance are saved as bests, the reward paid and the best score,
+    // this run's included, sent.
     [Fact]
     public void RabbitFlightLaunchFliesPickupsCountAndLandingEndsWithDistanceAndReward()
     {
@@ -315,6 +316,7 @@ public class MinigamesTests : EngineTestBase
 
             JsonElement score = ScoreSent(server);
             Assert.Equal(RABBIT_FLIGHT_ID, score.GetProperty("level").GetInt32());
+            Assert.Equal(config.coinValue, score.GetProperty("score").GetInt32());
         }
     }
 

@@ -82,14 +82,15 @@ namespace RabbitFlight
 
             _state = GameState.End;
      
-            // Best scores are read before they are saved, so the stars and reward compare this run
-            // with earlier runs. Index 0 holds coins and index 1 holds distance.
-            float bestScore = Persistence.GetBestScoreForMiniGame(3, 0);
-            float bestDistance = Persistence.GetBestScoreForMiniGame(3, 1);
+            // Index 0 holds coins and index 1 holds distance; the best values are read back after
+            // saving, so a new record is already counted.
             int currentCoins = _stats.Coins;
 
             Persistence.SetBestScoreForMiniGame(3, currentCoins, 0);
             Persistence.SetBestScoreForMiniGame(3, _stats.Distance, 1);
+
+            float bestScore = Persistence.GetBestScoreForMiniGame(3, 0);
+            float bestDistance = Persistence.GetBestScoreForMiniGame(3, 1);
 
             int bonus = 0;
             int playTime = Mathf.CeilToInt(Time.timeSinceLevelLoad);
