@@ -71,8 +71,8 @@ internal static class MinigameScenes
 
     /// <summary>
     /// The minigame screen both games share, seen by its UI camera: the counters with the pause button, the play
-    /// button, the pause window (resume, restart), the result window (this run's and the best points and distance,
-    /// the reward, three stars, restart).
+    /// button, the pause window (resume, restart, quit), the result window (this run's and the best points and
+    /// distance, the reward, three stars, restart, quit); the back key quits.
     /// </summary>
     static T Screen<T>() where T : AMiniGameConnector
     {
@@ -80,10 +80,12 @@ internal static class MinigameScenes
         GameObject uiCamera = new GameObject("UICamera");
         uiCamera.tag = "UICamera";
         uiCamera.layer = Scenes.UILayer;
-        uiCamera.transform.position = new Vector3(0, 0, -10);
+        // The screen stands away from the world, so that the rays of its camera meet only the screen.
+        uiCamera.transform.position = new Vector3(0, 1000, -10);
         Engine.Set(uiCamera.AddComponent<Camera>(), "ortho", true).orthographicSize = 10;
 
         GameObject go = new GameObject("Screen");
+        go.transform.position = new Vector3(0, 1000, 0);
         T screen = go.AddComponent<T>();
         GameObject hud = Part(go, "Hud", Vector3.zero);
         Engine.Set(screen, "hud", hud);
@@ -94,7 +96,7 @@ internal static class MinigameScenes
         Engine.Set(screen, "playButton", Button(go, "Play", screen, 0, 0));
 
         GameObject pause = Part(go, "PauseWindow", Vector3.zero);
-        foreach (string button in new[] { "Resume", "Restart" }) Button(pause, button, screen, pause.transform.childCount * 4 - 4, 0);
+        foreach (string button in new[] { "Resume", "Restart", "Quit" }) Button(pause, button, screen, pause.transform.childCount * 4 - 4, 0);
         pause.SetActive(false);
         Engine.Set(screen, "pauseWindow", pause);
 
@@ -106,9 +108,14 @@ internal static class MinigameScenes
             Part(win, "Star1", new Vector3(-3, 4, 0)).transform, Part(win, "Star2", new Vector3(0, 4, 0)).transform,
             Part(win, "Star3", new Vector3(3, 4, 0)).transform
         });
-        Button(win, "Restart", screen, 0, -6);
+        Button(win, "Restart", screen, -3, -6);
+        Button(win, "Quit", screen, 3, -6);
         win.SetActive(false);
         Engine.Set(screen, "winWindow", win);
+
+        EscapeButtonController back = go.AddComponent<EscapeButtonController>();
+        back.m_Message = "Quit";
+        back.QueueType = EscapeButtonReactionQueueType.Menu;
         return screen;
     }
 

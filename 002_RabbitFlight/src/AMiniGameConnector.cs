@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The mini-game screen shared by the mini-games: the counters, the play, pause, resume and
-/// restart buttons (their ButtonMessage sends Play, Pause, Resume or Restart to this object) and
-/// the result window. Each game links the start, pause and restart events to its own controller.
+/// The mini-game screen shared by the mini-games: the counters, the play, pause, resume, restart
+/// and quit buttons (their ButtonMessage sends Play, Pause, Resume, Restart or Quit to this object,
+/// as the back key's EscapeButtonController sends Quit) and the result window. Each game links the
+/// start, pause and restart events to its own controller.
 /// </summary>
 public abstract class AMiniGameConnector : MonoBehaviour
 {
@@ -114,6 +115,28 @@ public abstract class AMiniGameConnector : MonoBehaviour
             SetPause(false);
         }
         OnRestarted();
+    }
+
+    /// <summary>
+    /// Back to the book, at the minigames spread, or at the next location when the minigame was
+    /// loaded after the last level of its tier.
+    /// </summary>
+    public void Quit()
+    {
+        if (isPaused)
+        {
+            SetPause(false);
+        }
+        int tier = MinigamesManager.LastMinigameLoadedIndex;
+        if (MinigamesManager.GetQuitSetting(tier) == MinigamesManager.EQuitSetting.NextLocation)
+        {
+            BookStartPosition.ShowComicsAndTransition(tier);
+        }
+        else
+        {
+            BookStartPosition.Create(EBookSection.MiniGames, 0);
+        }
+        SceneManager.Instance.LoadMainMenuAsync();
     }
     #endregion
 

@@ -26,6 +26,9 @@ public class MinigamesTests : EngineTestBase
     public MinigamesTests()
     {
         Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+        MinigamesManager.SetQuitSetting(EGG_RUN_ID, MinigamesManager.EQuitSetting.MinigameSpread);
+        MinigamesManager.SetQuitSetting(RABBIT_FLIGHT_ID, MinigamesManager.EQuitSetting.MinigameSpread);
+        ButtonMessage.Enable(true);
         Engine.SetStatic(typeof(Server), "sid", null);
         Engine.SetStatic(typeof(Server), "serverConnector", null);
         Engine.SetStatic(typeof(StatManager), "instance", null);
@@ -47,6 +50,17 @@ public class MinigamesTests : EngineTestBase
     {
         Scenes.Register();
         Application.LoadLevel(scene);
+        Frames(1);
+    }
+
+    // A tap on a button of the minigame screen, seen by its UI camera.
+    static void Tap(GameObject button)
+    {
+        Vector3 at = GameObject.FindWithTag("UICamera").camera.WorldToScreenPoint(button.transform.position);
+        at.z = 0;
+        Engine.MouseDown(at);
+        Frames(1);
+        Engine.MouseUp(at);
         Frames(1);
     }
 
@@ -352,5 +366,45 @@ public class MinigamesTests : EngineTestBase
             Assert.True(camera.WorldToViewportPoint(new Vector3(xs[0], row.Key, 0)).x > 1f);
             for (int i = 1; i < xs.Count; i++) Assert.Equal(5f, xs[i] - xs[i - 1], 3);
         }
+    }
+
+    // ---- leaving a minigame ----
+
+    // M4, N: the pause window's quit and the back key un-pause the game and load the book, to open at
+    // the minigames spread, or at the next location when the minigame followed the tier's last level.
+    [Fact]
+    public void QuitAndTheBackKeyUnpauseAndOpenTheBookWhereTheQuitSettingSays()
+    {
+        MinigamesManager.LastMinigameLoadedIndex = EGG_RUN_ID;
+        BootAndLoadMinigame(EGG_RUN_ID);
+        Frames(2);
+        EggScreen.Play();
+        Tap(GameObject.Find("Pause"));
+        Assert.True(GameTime.isPaused);
+        Tap(((GameObject)Engine.Get(EggScreen, "pauseWindow")).transform.Find("Quit").gameObject);
+
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
+        Assert.False(GameTime.isPaused);
+        BookStartPosition position = UnityEngine.Object.FindObjectOfType<BookStartPosition>();
+        Assert.Equal(EBookSection.MiniGames, position.currentSection);
+        Assert.Equal(EBookSection.MiniGames, position.targetSection);
+        Frames(2);
+
+        // As the last level of the tier sets it before it loads the minigame.
+        MinigamesManager.LastMinigameLoadedIndex = RABBIT_FLIGHT_ID;
+        MinigamesManager.SetQuitSetting(RABBIT_FLIGHT_ID, MinigamesManager.EQuitSetting.NextLocation);
+        SceneManager.Instance.LoadMinigame(RABBIT_FLIGHT_ID);
+        Frames(3);
+        Tap(GameObject.Find("Pause"));
+        Assert.True(GameTime.isPaused);
+        Engine.PressKey(KeyCode.Escape);
+        Frames(1);
+
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
+        Assert.False(GameTime.isPaused);
+        position = UnityEngine.Object.FindObjectOfType<BookStartPosition>();
+        Assert.Equal(EBookSection.Beach, position.currentSection);
+        Assert.Equal(1, position.currentOffset);
+        Assert.Equal(EBookSection.Easter, position.targetSection);
     }
 }
