@@ -9,7 +9,6 @@ using ServerInteraction;
 using Statistics.Utility;
 using UnityEngine;
 using Xunit;
-using EggPool = EggRun.ObjectPool;
 using FlightPool = RabbitFlight.ObjectPool;
 
 public class MinigamesTests : EngineTestBase
