@@ -8,13 +8,6 @@ using Xunit;
 /// </summary>
 public class BookMenuTests : EngineTestBase
 {
-    static BookMenuTests()
-    {
-        // A boot leaves the game's play time behind in a static of GameTime; the engine's reset clears it, as a new
-        // process starts without it.
-        Engine.ResetHooks.Add(() => Engine.SetStatic(typeof(GameTime), "gameTime", 0f));
-    }
-
     public BookMenuTests()
     {
         Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
@@ -670,7 +663,6 @@ public class BookMenuTests : EngineTestBase
         Tap(OnSpread(book, minigames, "right/EggRun"));
         Frames(2);
         Assert.Equal(2, MinigamesManager.LastMinigameLoadedIndex);
-        Assert.Contains(Engine.Log, l => l.Contains("Level 'EggRun'"));
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("'RabbitFlight'"));
+        Assert.Equal("EggRun", Application.loadedLevelName);
     }
 }

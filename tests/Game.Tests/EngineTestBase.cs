@@ -19,6 +19,8 @@ public abstract class EngineTestBase : IDisposable
         Engine.SetDataPath(DataFolder);
         AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
         AppConfig.BUNDLE_URL_PREFIX = AppConfig.SERVER_URL + "/";
+        // A boot leaves the game's play time in a static of GameTime; a new run of the game starts without it.
+        Engine.SetStatic(typeof(GameTime), "gameTime", 0f);
     }
 
     public void Dispose() { Engine.Reset(); }

@@ -16,12 +16,6 @@ public class MinigamesTests : EngineTestBase
     const int EGG_RUN_ID = 2;
     const int RABBIT_FLIGHT_ID = 3;
 
-    // Booting starts the game clock, whose play time is static: every reset sets it back, as a new run of the game does.
-    static MinigamesTests()
-    {
-        Engine.ResetHooks.Add(() => Engine.SetStatic(typeof(GameTime), "gameTime", 0f));
-    }
-
     public MinigamesTests()
     {
         Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
@@ -375,6 +369,8 @@ public class MinigamesTests : EngineTestBase
     public void QuitAndTheBackKeyUnpauseAndOpenTheBookWhereTheQuitSettingSays()
     {
         MinigamesManager.LastMinigameLoadedIndex = EGG_RUN_ID;
+        // The book's intro comic, which holds every button while it plays, has been seen.
+        Persistence.SetComicsPlayed(EComics.Start, true);
         BootAndLoadMinigame(EGG_RUN_ID);
         Frames(2);
         EggScreen.Play();
