@@ -130,13 +130,10 @@ public class AdsAndAndroidTests : EngineTestBase
     [Fact]
     public void WithTheExpansionDataInPlaceTheObbCheckLoadsBoot()
     {
-        bool booted = false;
-        Engine.RegisterScene("Boot", () => booted = true);
-        Engine.SetStatic(typeof(ObbDowloaderManager), "Instance", null);
-        new GameObject("Obb").AddComponent<ObbDowloaderManager>();
+        Scenes.Register();
+        Application.LoadLevel(Scenes.FirstScene);
         Frames(2);
 
-        Assert.True(booted);
         Assert.Equal("Boot", Application.loadedLevelName);
     }
 }

@@ -33,44 +33,20 @@ public class CoreDataTests : EngineTestBase, IDisposable
         return StatManager.Instance.messages.Select(m => (AnalyticEvent)m.eventType).ToList();
     }
 
-    static TextMesh Label(GameObject prefab, string name)
+    // The host's Boot scene: the initializer with the manager prefab.
+    static void Boot()
     {
-        GameObject label = Engine.CreatePrefab(name);
-        label.transform.parent = prefab.transform;
-        return label.AddComponent<TextMesh>();
-    }
-
-    static GameObject AchievementWindowPrefab()
-    {
-        GameObject window = Engine.CreatePrefab("WindowAchievement");
-        WindowAchievement component = window.AddComponent<WindowAchievement>();
-        Engine.Set(component, "titleLabel", Label(window, "Title"));
-        Engine.Set(component, "nameLabel", Label(window, "Name"));
-        Engine.Set(component, "coinsLabel", Label(window, "Coins"));
-        return window;
-    }
-
-    /// <summary>The persistent managers the Boot scene's AppInitializator brings.</summary>
-    static GameObject ManagerPrefab()
-    {
-        GameObject managers = Engine.CreatePrefab("Managers");
-        managers.AddComponent<ApplicationManager>();
-        managers.AddComponent<TimeManager>();
-        managers.AddComponent<ConfigGroup>();
-        managers.AddComponent<SceneManager>();
-        managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = AchievementWindowPrefab().GetComponent<WindowAchievement>();
-        return managers;
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
     }
 
     [Fact]
     public void BootInstantiatesTheManagersOnceAndReportsTheSessionToAnalytics()
     {
-        GameObject managers = ManagerPrefab();
-        AppInitializator boot = null;
-        Engine.Build(() => Engine.Set(boot = new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
-        Frames(2);
+        Boot();
 
-        Assert.Same(boot.transform, ApplicationManager.Instance.transform.parent);
+        Assert.Same(UnityEngine.Object.FindObjectOfType<AppInitializator>().transform, ApplicationManager.Instance.transform.parent);
         Assert.Equal(30, Application.targetFrameRate);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameTime>());
         Assert.True(PlayerPrefs.HasKey("installTime"));
@@ -80,8 +56,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
             Assert.Contains("Warning written to the log file", reader.ReadToEnd());
 
         // A Boot scene loaded again keeps the first managers.
-        Engine.Build(() => Engine.Set(new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
-        Frames(1);
+        Application.LoadLevel("Boot");
+        Frames(2);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ApplicationManager>());
 
         // Update shows a pending achievement through the window manager.
@@ -250,16 +226,7 @@ public class CoreDataTests : EngineTestBase, IDisposable
     [Fact]
     public void AnAchievementTierPaysCoinsTellsAnalyticsAndIsShownInItsWindow()
     {
-        GameObject windowPrefab = AchievementWindowPrefab();
-        Engine.Build(() =>
-        {
-            GameObject managers = new GameObject("Managers");
-            managers.AddComponent<ApplicationManager>();
-            managers.AddComponent<TimeManager>();
-            managers.AddComponent<SceneManager>();
-            managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = windowPrefab.GetComponent<WindowAchievement>();
-        });
-        Frames(1);
+        Boot();
         // Inside a level whose HUD shows no message.
         GameObject level = Engine.CreatePrefab("Level");
         GameScript game = level.AddComponent<GameScript>();
@@ -281,8 +248,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Frames(1);
         WindowAchievement window = UnityEngine.Object.FindObjectOfType<WindowAchievement>();
         Assert.NotNull(window);
-        Assert.Equal("Ricochet I", window.transform.Find("Name").GetComponent<TextMesh>().text);
-        Assert.Equal("+10", window.transform.Find("Coins").GetComponent<TextMesh>().text);
+        Assert.Equal("Ricochet I", window.transform.Find("nameLabel").GetComponent<TextMesh>().text);
+        Assert.Equal("+10", window.transform.Find("coinsLabel").GetComponent<TextMesh>().text);
         Assert.True(AchievementWindowManager.Instance.IsAchievementWindowActive);
 
         // The window goes after its time, freeing the manager for the next one.
