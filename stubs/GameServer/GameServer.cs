@@ -96,7 +96,7 @@ public sealed class GameServer : IDisposable
             }
             catch (Exception e)
             {
-                Answer(context.Response, 500, e.Message);
+                Fail(context.Response, e.Message);
             }
         }
     }
@@ -211,6 +211,18 @@ public sealed class GameServer : IDisposable
             response.OutputStream.Write(data, (int)first, (int)length);
         }
         response.Close();
+    }
+
+    // An error answer, unless the answer can no longer be sent (the client left, or the server stopped meanwhile).
+    static void Fail(HttpListenerResponse response, string reason)
+    {
+        try
+        {
+            Answer(response, 500, reason);
+        }
+        catch (Exception)
+        {
+        }
     }
 
     static void Answer(HttpListenerResponse response, int status, string text)

@@ -9,13 +9,15 @@ public class CoreTests : EngineTestBase
     {
         GameTime.Create();
         GameTime.SetTimeScale(2f);
+        // The clock is static: an earlier boot in this process has run it.
+        float start = GameTime.time;
         Frames(10, 0.1f);
-        Assert.Equal(2f, GameTime.time, 3);
+        Assert.Equal(start + 2f, GameTime.time, 3);
 
         GameTime.Pause(true);
         Frames(10, 0.1f);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(2f, GameTime.time, 3);
+        Assert.Equal(start + 2f, GameTime.time, 3);
 
         GameTime.Pause(false);
         Assert.Equal(2f, Time.timeScale);

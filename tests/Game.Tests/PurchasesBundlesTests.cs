@@ -28,6 +28,15 @@ public class PurchasesBundlesTests : EngineTestBase
         }
         foreach (string flag in new[] { "isDownloading", "isLoadingFromCache" }) Engine.SetStatic(typeof(BundleManager), flag, false);
         Engine.SetStatic(typeof(BundleManager), "tierProgress", new List<float>(new float[AppConfig.NUM_TIERS]));
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+    }
+
+    // The host's Boot scene: the persistent managers, among them the scene manager and the billing controller.
+    static void Boot()
+    {
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
     }
 
     // Frames go on while answers travel over loopback in real time.
@@ -49,12 +58,12 @@ public class PurchasesBundlesTests : EngineTestBase
 
     // ---- D1: coin packs bought in the store ----
 
-    // The store scene: the billing controller and a coin-pack page with one pack button; the
-    // game's first analytics batch logs in to the server, which the controller waits for.
+    // The boot's billing controller and a coin-pack page with one pack button; the game's first
+    // analytics batch logs in to the server, which the controller waits for.
     static InAppElement StartStore(GameServer server)
     {
         AppConfig.SERVER_URL = server.BaseUrl;
-        new GameObject("InappController").AddComponent<InappController>();
+        Boot();
         GameObject page = new GameObject("CoinsPage");
         InAppElement pack = new GameObject("Pack").AddComponent<InAppElement>();
         pack.transform.parent = page.transform;
@@ -179,27 +188,6 @@ public class PurchasesBundlesTests : EngineTestBase
 
     // ---- D3: downloadable tiers ----
 
-    // The boot scene's scene manager with its loading screen.
-    static void BuildSceneManager()
-    {
-        Engine.Build(() =>
-        {
-            SceneManager manager = new GameObject("SceneManager").AddComponent<SceneManager>();
-            GameObject screen = new GameObject("LoadingScreen");
-            screen.transform.parent = manager.transform;
-            ProgressQuadController bar = screen.AddComponent<ProgressQuadController>();
-            foreach (string part in new[] { "back", "border", "progressLine" })
-            {
-                GameObject quad = new GameObject(part, typeof(MeshFilter));
-                quad.transform.parent = screen.transform;
-                Engine.Set(bar, part, quad);
-            }
-            screen.SetActive(false);
-            Engine.Set(manager, "loadingScreen", screen);
-            Engine.Set(manager, "loadingBar", bar);
-        });
-    }
-
     static uint Crc32(byte[] bytes)
     {
         uint crc = 0xFFFFFFFF;
@@ -228,7 +216,7 @@ public class PurchasesBundlesTests : EngineTestBase
         using (GameServer server = GameServer.Start(Path.Combine(DataFolder, "cdn")))
         {
             AppConfig.BUNDLE_URL_PREFIX = server.BaseUrl + "/";
-            BuildSceneManager();
+            Boot();
             // The player said yes to downloads before; the next request resumes them.
             BundleManager.AllowDownload(true);
             int finished = 0;
