@@ -84,13 +84,18 @@ public class SceneManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A level of a downloadable tier lives in that tier's pack, so the pack is loaded first.
+	/// A level of a downloadable tier lives in that tier's pack, so the pack is loaded first; without
+	/// it (no consent, still downloading, a failed load) the level is not loaded.
 	/// </summary>
 	IEnumerator LoadLevelCoroutine(int tier, string scene, string title)
 	{
 		if (BundleManager.TierIsExternal(tier))
 		{
 			yield return StartCoroutine(BundleManager.LoadLocalBundleIfNeededCoroutine(tier));
+			if (!BundleManager.BundleInMemory(tier))
+			{
+				yield break;
+			}
 		}
 		yield return StartCoroutine(LoadSceneCoroutine(scene, title, true));
 	}

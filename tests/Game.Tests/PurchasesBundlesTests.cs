@@ -240,4 +240,26 @@ public class PurchasesBundlesTests : EngineTestBase
             Assert.DoesNotContain(LogLines(), l => l.StartsWith("[Exception]"));
         }
     }
+
+    // Offline with the park's checksum kept but not its pack, and no answer to the download question yet:
+    // going to a park level asks for consent, and the book stays under the window.
+    [Fact]
+    public void ALevelOfATierWithoutItsPackLeavesTheBookAndTheConsentWindow()
+    {
+        Boot();
+        // The host has no level builder yet.
+        Engine.RegisterScene("t2-01", () => new GameObject("Level"));
+        SceneManager.Instance.LoadMainMenuAsync();
+        Frames(2);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        PlayerPrefs.SetString("_bundle_crc_1", "1");
+
+        SceneManager.Instance.GotoLevel(1, 0);
+        Frames(5);
+
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<MessageWindowSetupable>());
+        Assert.False(SceneManager.Instance.IsLoadingScene);
+        Assert.DoesNotContain(LogLines(), l => l.StartsWith("[Exception]"));
+    }
 }
