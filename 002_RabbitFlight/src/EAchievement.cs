@@ -1,5 +1,5 @@
 /// <summary>
-/// The achievements; None is no achievement, each other one has three tiers.
+/// The achievements; None is no achievement, Idle has no tiers, each other one has three tiers.
 /// </summary>
 public enum EAchievement
 {

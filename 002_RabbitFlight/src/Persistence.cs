@@ -937,7 +937,7 @@ public class Persistence
         var all = Enum.GetValues(typeof(EAchievement));
         foreach (EAchievement em in all)
         {
-            if (em == EAchievement.Idle)
+            if (em == EAchievement.None || em == EAchievement.Idle)
             {
                 continue;
             }

@@ -9,9 +9,9 @@ public class SetAmountAchievements : MonoBehaviour {
         TextMeshFormatter formatter = GetComponent<TextMeshFormatter>();
 
         int current = Persistence.AchievedAchievementsCount();
-        // One enum value is left out, and each remaining achievement counts three times. For
-        // example, 11 values give 30.
-        int all = (System.Enum.GetValues(typeof (EAchievement)).Length - 1) * 3;
+        // None and Idle (which has no tiers) are left out, and each remaining achievement counts
+        // three times. For example, 16 values give 42.
+        int all = (System.Enum.GetValues(typeof (EAchievement)).Length - 2) * 3;
 
         formatter.SetText(string.Format(Text.Get(text), current, all));
     }

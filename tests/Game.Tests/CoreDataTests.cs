@@ -259,6 +259,22 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.False(Achievement.IsUnlockedPending());
     }
 
+    // The profile's count: tiers reached of the achievements that have tiers (fourteen, three tiers each).
+    [Fact]
+    public void TheProfileCountsTheReachedTiersOfTheAchievementsWithTiers()
+    {
+        Text.InitTranslations();
+        Persistence.SetAchievementValue(EAchievement.Rikochet, 10);
+        Persistence.SetAchievementValue(EAchievement.Drown, 3);
+        GameObject label = new GameObject("Achievements", typeof(TextMesh));
+        label.AddComponent<TextMeshFormatter>().charactersPerLine = 40;
+        label.AddComponent<SetAmountAchievements>().text = EText.Achievements_0_1;
+        Frames(2);
+
+        Assert.Equal("Achievements: 3/42", label.GetComponent<TextMesh>().text);
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("Achievement not found"));
+    }
+
     public new void Dispose()
     {
         base.Dispose();
