@@ -279,19 +279,22 @@ public class AnalyticsServerTests : EngineTestBase
         Assert.Contains(Engine.Log, l => l.Contains("while not logged in"));
     }
 
+    // Tiers reached while signed out are cached, and the cache is saved: the next start's sign-in has them back.
     [Fact]
-    public void TheOfflineCacheKeepsTheHighestProgressAndComesBackAtTheNextLogin()
+    public void TheOfflineCacheIsSavedAndComesBackAtTheNextStart()
     {
-        GameCenterIntegration gc = new GameCenterIntegration();
-        gc.PostAchievement("distance_1", 50);
-        gc.PostAchievement("distance_1", 30);
-        gc.PostAchievement("skins_1");
-        gc.SaveCachedToPersistance();
-        Assert.Equal("distance_1:50\nskins_1:100\n", PlayerPrefs.GetString("GCCachedAchievements"));
+        string[] tiers = Enumerable.Range(0, 3).Select(level => AppConfig.GamecenterAchievementId(EAchievement.Rikochet, level)).ToArray();
+        foreach (string tier in tiers) SocialServerManager.PostAchievement(EAchievement.Rikochet, tier);
+        Engine.Quit();
 
-        GameCenterIntegration next = new GameCenterIntegration();
-        next.PostAchievement("distance_1", 70);
-        next.Login();
-        Assert.Equal(new[] { "distance_1:70", "skins_1:100" }, Cached(next));
+        // The next start: the save data as this run left them.
+        Engine.Reset();
+        Engine.SetDataPath(DataFolder);
+        Engine.SetStatic(typeof(SocialConnection), "gc", null);
+        SocialConnection.IsInited = false;
+        SocialServerManager.LoginFacebook();
+
+        GameCenterIntegration gc = (GameCenterIntegration)typeof(SocialConnection).GetField("gc", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Equal(tiers.Select(t => t + ":100"), Cached(gc));
     }
 }

@@ -23,7 +23,8 @@ namespace Social.GameCenter
         List<CachedAchievement> cachedAchievements = new List<CachedAchievement>();
         public GameCenterIntegration()
         {
-
+            // The cache is saved whole, so it starts from the records the last run saved.
+            LoadCachedFromPersistance();
         }
 
         public bool IsLoggedIn
@@ -40,9 +41,6 @@ namespace Social.GameCenter
                 // The platform call only starts authentication; the result arrives later in
                 // OnAuthentication.
                 UnityEngine.Social.localUser.Authenticate(OnAuthentication);
-                // Runs right after the auth request and before it completes, so the stored records
-                // are merged into memory while still logged out.
-                LoadCachedFromPersistance();
             }
         }
 
@@ -65,8 +63,7 @@ namespace Social.GameCenter
         {
             if (!IsLoggedIn)
             {
-                // Offline progress is kept in memory only; it reaches PlayerPrefs only when
-                // SaveCachedToPersistance is called.
+                // Offline progress is cached, and the cache saved.
                 CacheAchievement(achievementId, progress);
                 Debug.LogWarning("Try post achievement progress to GameCenter while not logged in");
                 return;
@@ -117,18 +114,17 @@ namespace Social.GameCenter
                     achievement.progress = progress;
                 }
             }
+            SaveCachedToPersistance();
         }
 
         /// <summary>
-        /// Appends to whatever string is already stored instead of replacing it. Every record stays
-        /// once per call until the key is cleared. Duplicate ids merge again on load, keeping the
-        /// highest progress.
+        /// Replaces the stored records with the cache, which holds them since it was loaded at creation.
         /// </summary>
         public void SaveCachedToPersistance()
         {
             if (cachedAchievements.Any())
             {
-                StringBuilder builder = new StringBuilder(PlayerPrefs.GetString(GCCACHEDACHIEVEMENTS_KEY, string.Empty));
+                StringBuilder builder = new StringBuilder();
                 foreach (CachedAchievement ach in cachedAchievements)
                 {
                     builder.Append(ach.Save() + "\n");
