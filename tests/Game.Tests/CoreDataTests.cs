@@ -275,6 +275,24 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.DoesNotContain(Engine.Log, l => l.Contains("Achievement not found"));
     }
 
+    // What the ability cloud and the skin unlock message show: each item of the host's shop its English name and description.
+    [Fact]
+    public void EveryShopItemHasItsEnglishNameAndDescription()
+    {
+        Boot();
+        ShopItemDatabase database = ShopItemManager.Instance.ShopItemDatabase;
+        TextMesh name = new GameObject("Name").AddComponent<TextMesh>(), description = new GameObject("Description").AddComponent<TextMesh>();
+        foreach (ShopItem item in database.skins.Concat(database.abilities))
+        {
+            name.text = description.text = null;
+            Text.SetItemNameAndDesc(item.uniqueIdentifier, name, description);
+            Assert.NotEmpty(name.text);
+            Assert.NotEmpty(description.text);
+        }
+
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("shop item"));
+    }
+
     public new void Dispose()
     {
         base.Dispose();
