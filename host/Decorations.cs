@@ -49,7 +49,9 @@ static class Decorations
         follow.target = mover.transform;
         follow.followPosition = true;
         follow.positionOffset = Vector3.up;
-        Decor<AnimateTrailRotation>("trail rotation", 3, -4).Z = 2;
+        AnimateTrailRotation trail = Decor<AnimateTrailRotation>("trail rotation", 3, -4);
+        trail.Z = 2;
+        trail.destroyTime = -1;
         Renderer fade = Shown(Decor("fade", 6, -4));
         fade.sharedMaterial.SetColor("_TintColor", Color.white);
         fade.gameObject.AddComponent<AnimateFade>();
@@ -110,8 +112,7 @@ static class Decorations
         screen.transform.localScale = new Vector3(4f, 3f, 1f);
         Engine.Set(screen.AddComponent<ScaleToScreen>(), "targetCamera", view);
         Decor<AspectPositionCacher>("aspect cacher", 14, -16);
-        Decor<FPSCounter>("fps counter", 16, -16);
-        Decor<HUDFPS>("hud fps", 18, -16);
+        Decor<HUDFPS>("hud fps", 16, -16);
     }
 
     static GameObject Decor(string name, float x, float z)
