@@ -79,7 +79,8 @@ internal static class Scenes
 
     /// <summary>
     /// The shop's catalogue: the skins (their locks as the shipped configuration has them, with tiers and levels
-    /// counted from 0) and the activated abilities, by the identifiers that the configuration prices.
+    /// counted from 0) and the activated abilities, by the identifiers that the configuration prices. Extras stay
+    /// empty: the configuration prices no passive item, and nothing in the game buys one.
     /// </summary>
     static void ShopDatabase(ShopItemDatabase database)
     {
