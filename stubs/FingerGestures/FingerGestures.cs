@@ -1,4 +1,4 @@
-// Stand-in for the FingerGestures input library (FingerGestures): polls the engine's Input once a frame (touches, else the left mouse button as finger 0) into finger states.
+// Stand-in for the FingerGestures input library (FingerGestures): polls the engine's Input once a frame (the left mouse button as finger 0: a desktop has no touches) into finger states.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -91,30 +91,9 @@ public class FingerGestures : MonoBehaviour
             finger.WasDown = finger.IsDown;
             finger.PreviousPosition = finger.Position;
         }
-        List<Finger> touched = new List<Finger>();
-        if (Input.touchCount > 0)
-        {
-            foreach (Touch touch in Input.touches)
-            {
-                Finger finger = GetFinger(touch.fingerId);
-                touched.Add(finger);
-                Set(finger, touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled, touch.position);
-            }
-        }
-        else
-        {
-            Finger finger = GetFinger(0);
-            touched.Add(finger);
-            // A click pressed and released within one frame is held for this frame and released on the next.
-            Set(finger, Input.GetMouseButton(0) || (Input.GetMouseButtonDown(0) && !finger.WasDown), Input.mousePosition);
-        }
-        foreach (Finger finger in fingers)
-        {
-            if (!touched.Contains(finger))
-            {
-                Set(finger, false, finger.Position);
-            }
-        }
+        Finger mouse = GetFinger(0);
+        // A click pressed and released within one frame is held for this frame and released on the next.
+        Set(mouse, Input.GetMouseButton(0) || (Input.GetMouseButtonDown(0) && !mouse.WasDown), Input.mousePosition);
         return fingers;
     }
 

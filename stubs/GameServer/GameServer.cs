@@ -2,7 +2,7 @@
 // answering what the game's client (ServerInteraction.Server) sends, JSON POSTs to <BaseUrl>/<method>?sid=...:
 // login gives a session id; analytics, scores and friends' results are accepted and kept (Received) so that a
 // run can read what arrived, friends' results being answered from the scores kept; payment confirmation is
-// refused unless a test's own call sets AcceptPayments. GET and HEAD serve the files of FileFolder (whole or a
+// refused unless a test's own call sets AcceptPayments. GET and HEAD serve the files of its folder (whole or a
 // byte range): downloadable tiers, translations.
 using System;
 using System.Collections.Generic;
@@ -30,8 +30,8 @@ public sealed class GameServer : IDisposable
 
     public string BaseUrl { get; private set; }
 
-    /// <summary>The folder whose files GET and HEAD serve; null serves none.</summary>
-    public string FileFolder { get; private set; }
+    // The folder whose files GET and HEAD serve; null serves none.
+    string fileFolder;
 
     /// <summary>Payment confirmation is billing: refused unless a test sets this.</summary>
     public bool AcceptPayments { get; set; }
@@ -48,7 +48,7 @@ public sealed class GameServer : IDisposable
         probe.Stop();
 
         GameServer server = new GameServer();
-        server.FileFolder = fileFolder;
+        server.fileFolder = fileFolder;
         server.BaseUrl = "http://127.0.0.1:" + port;
         server.listener.Prefixes.Add(server.BaseUrl + "/");
         server.listener.Start();
@@ -183,7 +183,7 @@ public sealed class GameServer : IDisposable
 
     void ServeFile(string path, HttpListenerRequest request, HttpListenerResponse response)
     {
-        string file = FileFolder == null ? null : Path.Combine(FileFolder, Uri.UnescapeDataString(path));
+        string file = fileFolder == null ? null : Path.Combine(fileFolder, Uri.UnescapeDataString(path));
         if (file == null || !File.Exists(file))
         {
             Answer(response, 404, "not found");

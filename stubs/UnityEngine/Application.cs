@@ -29,8 +29,6 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         public static void Quit() { Engine.Quit(); }
 
-        public static void RegisterLogCallback(LogCallback handler) { RegisterLogCallbackThreaded(handler); }
-
         public static void RegisterLogCallbackThreaded(LogCallback handler)
         {
             logCallbacks.Clear();

@@ -49,9 +49,7 @@ namespace UnityEngine
         public Camera camera { get { return owner.camera; } }
         public Light light { get { return owner.light; } }
         public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-        public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
         public GUIText guiText { get { return owner.guiText; } }
-        public GUITexture guiTexture { get { return owner.guiTexture; } }
     }
 
     public class Behaviour : Component
@@ -92,7 +90,5 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (GUIElement, GUIText, GUITexture): screen-space text and images; they hold their state, nothing is drawn.
+// Stand-in for the Unity engine (GUIElement, GUIText): screen-space text; it holds its state, nothing is drawn.
 namespace UnityEngine
 {
     public class GUIElement : Behaviour { }
@@ -21,6 +21,4 @@ namespace UnityEngine
             set { textMaterial = value; }
         }
     }
-
-    public sealed class GUITexture : GUIElement { }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (Input): keys, mouse and touches as the host or a test sets them through
-// Engine; the "this frame" states last one frame.
+// Stand-in for the Unity engine (Input): keys and mouse as the host or a test sets them through Engine (no
+// touches: a desktop); the "this frame" states last one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         internal static Vector3 mouse;
         internal static bool mouseHeld, mouseDown, mouseUp;
-        internal static Touch[] touchList = new Touch[0];
 
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
@@ -18,9 +17,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-        public static int touchCount { get { return touchList.Length; } }
-        public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
+        public static int touchCount { get { return 0; } }
 
         internal static void EndFrame()
         {
@@ -35,29 +32,7 @@ namespace UnityEngine
             keysHeld.Clear();
             mouse = Vector3.zero;
             mouseHeld = false;
-            touchList = new Touch[0];
         }
-    }
-
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-    public struct Touch
-    {
-        public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase) : this()
-        {
-            this.fingerId = fingerId;
-            this.position = position;
-            this.deltaPosition = deltaPosition;
-            this.phase = phase;
-            tapCount = 1;
-        }
-
-        public int fingerId { get; private set; }
-        public Vector2 position { get; private set; }
-        public Vector2 deltaPosition { get; private set; }
-        public float deltaTime { get { return Time.deltaTime; } }
-        public int tapCount { get; private set; }
-        public TouchPhase phase { get; private set; }
     }
 
     public enum KeyCode

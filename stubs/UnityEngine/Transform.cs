@@ -117,7 +117,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 position) { return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * (position - this.position)); }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
