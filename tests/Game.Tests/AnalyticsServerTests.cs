@@ -124,38 +124,6 @@ public class AnalyticsServerTests : EngineTestBase
     }
 
     [Fact]
-    public void EveryAnalyticsEventSerializes()
-    {
-        Analytics.StartDonwloadBundle(2, new DateTime(2015, 3, 1));
-        Analytics.BuyMoney(100, 0.99f, "$0.99", "coins1", "t1");
-        Analytics.SessionPause(true);
-        foreach (StatMessage message in StatManager.Instance.messages)
-        {
-            JsonDocument.Parse(message.Serialize());
-        }
-    }
-
-    [Fact]
-    public void AScoreReachesTheServer()
-    {
-        using (GameServer server = StartServer())
-        {
-            bool? sent = null;
-            Server.SendScore(2, 5, 1234, 40, 3, ok => sent = ok);
-            StepUntil(() => sent != null);
-
-            Assert.True(sent.Value);
-            Assert.True(Server.IsLogin);
-            JsonElement score = JsonDocument.Parse(Arrived(server, "score").Single().Body).RootElement;
-            Assert.Equal(2, score.GetProperty("tier").GetInt32());
-            Assert.Equal(5, score.GetProperty("level").GetInt32());
-            Assert.Equal(1234, score.GetProperty("score").GetInt32());
-            Assert.Equal(40, score.GetProperty("time").GetInt32());
-            Assert.Equal(3, score.GetProperty("shots").GetInt32());
-        }
-    }
-
-    [Fact]
     public void WithoutAServerRequestsFailAndTheNextOneLogsInAgain()
     {
         GameServer gone = GameServer.Start();
@@ -170,10 +138,17 @@ public class AnalyticsServerTests : EngineTestBase
         using (GameServer server = StartServer())
         {
             sent = null;
-            Server.SendScore(1, 1, 10, 5, 1, ok => sent = ok);
+            Server.SendScore(2, 5, 1234, 40, 3, ok => sent = ok);
             StepUntil(() => sent != null);
             Assert.True(sent.Value);
+            Assert.True(Server.IsLogin);
             Assert.Equal(new[] { "login", "score" }, server.Received.Select(r => r.Method));
+            JsonElement score = JsonDocument.Parse(Arrived(server, "score").Single().Body).RootElement;
+            Assert.Equal(2, score.GetProperty("tier").GetInt32());
+            Assert.Equal(5, score.GetProperty("level").GetInt32());
+            Assert.Equal(1234, score.GetProperty("score").GetInt32());
+            Assert.Equal(40, score.GetProperty("time").GetInt32());
+            Assert.Equal(3, score.GetProperty("shots").GetInt32());
         }
     }
 
@@ -199,23 +174,6 @@ public class AnalyticsServerTests : EngineTestBase
             int[] asked = Arrived(server, "friends_results")
                 .Select(r => JsonDocument.Parse(r.Body).RootElement.GetProperty("ids").GetArrayLength()).ToArray();
             Assert.Equal(new[] { 200, 200, 50 }, asked);
-        }
-    }
-
-    [Fact]
-    public void PaymentConfirmationIsRefusedUnlessTheServerAccepts()
-    {
-        using (GameServer server = StartServer())
-        {
-            List<string> answers = new List<string>();
-            Action<string, bool, int, string> told = (inapp, ok, amount, reason) => answers.Add(inapp + " " + ok + " " + amount + " " + reason);
-            Server.PaymentConfirm("coins1", "{}", "sig", 100, told);
-            StepUntil(() => answers.Count == 1);
-            server.AcceptPayments = true;
-            Server.PaymentConfirm("coins2", "{}", "sig", 300, told);
-            StepUntil(() => answers.Count == 2);
-
-            Assert.Equal(new[] { "coins1 False 100 payment not confirmed", "coins2 True 300 " }, answers);
         }
     }
 

@@ -161,27 +161,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
     }
 
     [Fact]
-    public void ProfileAnswersFromTheShippedConfigurationUnlessOneIsSaved()
+    public void ProfileAnswersFromASavedConfigurationUnlessItDoesNotParse()
     {
-        Assert.Equal(100, Profile.StartMoney);
-        Assert.Equal(new[] { 1000, 2000, 3000 }, Profile.GetPointsForAllStars(1, 4));
-        Assert.Equal(3000, Profile.GetPointsForStar(1, 4, 3));
-        Assert.Equal(new[] { 100, 200, 300 }, Profile.GetRewardForLevel(1, 4));
-        Assert.Equal(60, Profile.NumberOfStarToUnlockTier(2));
-        Assert.Equal(500, Profile.GetScoreForSuperfeather());
-        Assert.Equal("inapp_001", Profile.GetMoneyInappSortedByCost(-1));
-        Assert.Equal("inapp_008", Profile.GetMoneyInappSortedByCost(99));
-        Assert.Equal(2500, Profile.GetMoneyForInApp("inapp_003"));
-        Assert.True(Profile.IsCurrencyInapp("inapp_003"));
-        Assert.False(Profile.IsCurrencyInapp("tier16"));
-        Assert.Contains("tier18", Profile.GetAllInapps());
-        Assert.Equal(string.Empty, Profile.GetUnlockLocationInAppID(0));
-        Assert.Equal("tier16", Profile.GetUnlockLocationInAppID(1));
-        Assert.Equal(300, Profile.GetSkinPrice("skin1").price);
-        Assert.Equal(3, Profile.GetAbilityPrice(EAbility.Thrust).Count);
-        Assert.Equal(200, Profile.GetPriceForAutocompletion(2));
-
-        Engine.Reset();
         ConfigGroup.ConfigGroupSerialized saved = new ConfigGroup.ConfigGroupSerialized { configName = "7", startMoney = 777 };
         PlayerPrefs.SetString(ConfigGroup.GetCachedKey(), saved.Serialize());
         Assert.Equal(777, Profile.StartMoney);

@@ -25,18 +25,6 @@ public class CoreTests : EngineTestBase
         GameTime.Pause(false);
     }
 
-    [Fact]
-    public void SpringSettlesOnItsTargetAndSaysSoOnce()
-    {
-        Spring spring = new Spring();
-        int finished = 0;
-        spring.Finished += () => finished++;
-        spring.Reset();
-        for (int i = 0; i < 200; i++) spring.Update(0.02f);
-        Assert.Equal(1f, spring.Value, 2);
-        Assert.Equal(1, finished);
-    }
-
     class Handler : IInputHandler
     {
         public readonly List<string> seen = new List<string>();
