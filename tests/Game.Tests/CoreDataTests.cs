@@ -256,7 +256,7 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.DoesNotContain(Engine.Log, l => l.Contains("Achievement not found"));
     }
 
-    // What the ability cloud and the skin unlock message show: each item of the host's shop its English name and description.
+    // What the ability cloud and the skin unlock message show: the English name and description of each item of the host's shop.
     [Fact]
     public void EveryShopItemHasItsEnglishNameAndDescription()
     {

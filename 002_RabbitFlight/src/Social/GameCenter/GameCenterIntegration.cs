@@ -118,7 +118,8 @@ namespace Social.GameCenter
         }
 
         /// <summary>
-        /// Replaces the stored records with the cache, which holds them since it was loaded at creation.
+        /// Replaces the stored records with the cache, which holds them all since it loaded them at
+        /// creation.
         /// </summary>
         public void SaveCachedToPersistance()
         {
