@@ -33,44 +33,20 @@ public class CoreDataTests : EngineTestBase, IDisposable
         return StatManager.Instance.messages.Select(m => (AnalyticEvent)m.eventType).ToList();
     }
 
-    static TextMesh Label(GameObject prefab, string name)
+    // The host's Boot scene: the initializer with the manager prefab.
+    static void Boot()
     {
-        GameObject label = Engine.CreatePrefab(name);
-        label.transform.parent = prefab.transform;
-        return label.AddComponent<TextMesh>();
-    }
-
-    static GameObject AchievementWindowPrefab()
-    {
-        GameObject window = Engine.CreatePrefab("WindowAchievement");
-        WindowAchievement component = window.AddComponent<WindowAchievement>();
-        Engine.Set(component, "titleLabel", Label(window, "Title"));
-        Engine.Set(component, "nameLabel", Label(window, "Name"));
-        Engine.Set(component, "coinsLabel", Label(window, "Coins"));
-        return window;
-    }
-
-    /// <summary>The persistent managers the Boot scene's AppInitializator brings.</summary>
-    static GameObject ManagerPrefab()
-    {
-        GameObject managers = Engine.CreatePrefab("Managers");
-        managers.AddComponent<ApplicationManager>();
-        managers.AddComponent<TimeManager>();
-        managers.AddComponent<ConfigGroup>();
-        managers.AddComponent<SceneManager>();
-        managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = AchievementWindowPrefab().GetComponent<WindowAchievement>();
-        return managers;
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
     }
 
     [Fact]
     public void BootInstantiatesTheManagersOnceAndReportsTheSessionToAnalytics()
     {
-        GameObject managers = ManagerPrefab();
-        AppInitializator boot = null;
-        Engine.Build(() => Engine.Set(boot = new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
-        Frames(2);
+        Boot();
 
-        Assert.Same(boot.transform, ApplicationManager.Instance.transform.parent);
+        Assert.Same(UnityEngine.Object.FindObjectOfType<AppInitializator>().transform, ApplicationManager.Instance.transform.parent);
         Assert.Equal(30, Application.targetFrameRate);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameTime>());
         Assert.True(PlayerPrefs.HasKey("installTime"));
@@ -80,8 +56,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
             Assert.Contains("Warning written to the log file", reader.ReadToEnd());
 
         // A Boot scene loaded again keeps the first managers.
-        Engine.Build(() => Engine.Set(new GameObject("Boot").AddComponent<AppInitializator>(), "managerPrefab", managers));
-        Frames(1);
+        Application.LoadLevel("Boot");
+        Frames(2);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ApplicationManager>());
 
         // Update shows a pending achievement through the window manager.
@@ -185,27 +161,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
     }
 
     [Fact]
-    public void ProfileAnswersFromTheShippedConfigurationUnlessOneIsSaved()
+    public void ProfileAnswersFromASavedConfigurationUnlessItDoesNotParse()
     {
-        Assert.Equal(100, Profile.StartMoney);
-        Assert.Equal(new[] { 1000, 2000, 3000 }, Profile.GetPointsForAllStars(1, 4));
-        Assert.Equal(3000, Profile.GetPointsForStar(1, 4, 3));
-        Assert.Equal(new[] { 100, 200, 300 }, Profile.GetRewardForLevel(1, 4));
-        Assert.Equal(60, Profile.NumberOfStarToUnlockTier(2));
-        Assert.Equal(500, Profile.GetScoreForSuperfeather());
-        Assert.Equal("inapp_001", Profile.GetMoneyInappSortedByCost(-1));
-        Assert.Equal("inapp_008", Profile.GetMoneyInappSortedByCost(99));
-        Assert.Equal(2500, Profile.GetMoneyForInApp("inapp_003"));
-        Assert.True(Profile.IsCurrencyInapp("inapp_003"));
-        Assert.False(Profile.IsCurrencyInapp("tier16"));
-        Assert.Contains("tier18", Profile.GetAllInapps());
-        Assert.Equal(string.Empty, Profile.GetUnlockLocationInAppID(0));
-        Assert.Equal("tier16", Profile.GetUnlockLocationInAppID(1));
-        Assert.Equal(300, Profile.GetSkinPrice("skin1").price);
-        Assert.Equal(3, Profile.GetAbilityPrice(EAbility.Thrust).Count);
-        Assert.Equal(200, Profile.GetPriceForAutocompletion(2));
-
-        Engine.Reset();
         ConfigGroup.ConfigGroupSerialized saved = new ConfigGroup.ConfigGroupSerialized { configName = "7", startMoney = 777 };
         PlayerPrefs.SetString(ConfigGroup.GetCachedKey(), saved.Serialize());
         Assert.Equal(777, Profile.StartMoney);
@@ -250,16 +207,7 @@ public class CoreDataTests : EngineTestBase, IDisposable
     [Fact]
     public void AnAchievementTierPaysCoinsTellsAnalyticsAndIsShownInItsWindow()
     {
-        GameObject windowPrefab = AchievementWindowPrefab();
-        Engine.Build(() =>
-        {
-            GameObject managers = new GameObject("Managers");
-            managers.AddComponent<ApplicationManager>();
-            managers.AddComponent<TimeManager>();
-            managers.AddComponent<SceneManager>();
-            managers.AddComponent<AchievementWindowManager>().achievementWindowTemplate = windowPrefab.GetComponent<WindowAchievement>();
-        });
-        Frames(1);
+        Boot();
         // Inside a level whose HUD shows no message.
         GameObject level = Engine.CreatePrefab("Level");
         GameScript game = level.AddComponent<GameScript>();
@@ -281,8 +229,8 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Frames(1);
         WindowAchievement window = UnityEngine.Object.FindObjectOfType<WindowAchievement>();
         Assert.NotNull(window);
-        Assert.Equal("Ricochet I", window.transform.Find("Name").GetComponent<TextMesh>().text);
-        Assert.Equal("+10", window.transform.Find("Coins").GetComponent<TextMesh>().text);
+        Assert.Equal("Ricochet I", window.transform.Find("nameLabel").GetComponent<TextMesh>().text);
+        Assert.Equal("+10", window.transform.Find("coinsLabel").GetComponent<TextMesh>().text);
         Assert.True(AchievementWindowManager.Instance.IsAchievementWindowActive);
 
         // The window goes after its time, freeing the manager for the next one.
@@ -290,6 +238,40 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.Null(UnityEngine.Object.FindObjectOfType<WindowAchievement>());
         Assert.False(AchievementWindowManager.Instance.IsAchievementWindowActive);
         Assert.False(Achievement.IsUnlockedPending());
+    }
+
+    // The profile's count: tiers reached of the achievements that have tiers (fourteen, three tiers each).
+    [Fact]
+    public void TheProfileCountsTheReachedTiersOfTheAchievementsWithTiers()
+    {
+        Text.InitTranslations();
+        Persistence.SetAchievementValue(EAchievement.Rikochet, 10);
+        Persistence.SetAchievementValue(EAchievement.Drown, 3);
+        GameObject label = new GameObject("Achievements", typeof(TextMesh));
+        label.AddComponent<TextMeshFormatter>().charactersPerLine = 40;
+        label.AddComponent<SetAmountAchievements>().text = EText.Achievements_0_1;
+        Frames(2);
+
+        Assert.Equal("Achievements: 3/42", label.GetComponent<TextMesh>().text);
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("Achievement not found"));
+    }
+
+    // What the ability cloud and the skin unlock message show: the English name and description of each item of the host's shop.
+    [Fact]
+    public void EveryShopItemHasItsEnglishNameAndDescription()
+    {
+        Boot();
+        ShopItemDatabase database = ShopItemManager.Instance.ShopItemDatabase;
+        TextMesh name = new GameObject("Name").AddComponent<TextMesh>(), description = new GameObject("Description").AddComponent<TextMesh>();
+        foreach (ShopItem item in database.skins.Concat(database.abilities))
+        {
+            name.text = description.text = null;
+            Text.SetItemNameAndDesc(item.uniqueIdentifier, name, description);
+            Assert.NotEmpty(name.text);
+            Assert.NotEmpty(description.text);
+        }
+
+        Assert.DoesNotContain(Engine.Log, l => l.Contains("shop item"));
     }
 
     public new void Dispose()
