@@ -565,47 +565,6 @@ public class BookMenuTests : EngineTestBase
         Assert.Equal(0, PlayerPrefs.GetInt("a_minigame_locked_0"));
     }
 
-    [Fact]
-    public void ASkinUnlockedSinceLastSeenPlaysItsEffectOnceWhenItsPageStandsUp()
-    {
-        GameObject effect = Engine.CreatePrefab("sparkles");
-        Book book = null;
-        GameObject model = null;
-        Engine.Build(() =>
-        {
-            GameObject shop = new GameObject("shop");
-            ShopItemDatabase database = shop.AddComponent<ShopItemDatabase>();
-            database.skins.Add(new ShopItem { uniqueIdentifier = "skin8ball", type = ShopItemDatabase.ShopItemType.Skin });
-            shop.AddComponent<ShopItemManager>();
-
-            book = MakeBook(0, EBookSection.MainMenu, EBookSection.ShopSkins, EBookSection.Shop);
-            PageElement element = AddElement(book.spread[1].left, "8 ball", 2f, 1f);
-            Engine.Set(element.gameObject.AddComponent<SkinElement>(), "itemIdentifier", "skin8ball");
-            PageElementChild grow = element.gameObject.AddComponent<PageElementChild>();
-            model = Child(element.gameObject, "model");
-            grow.child = model.transform;
-            Engine.Set(element.gameObject.AddComponent<SkinAnimatedBookElement>(), "effectPrefab", effect);
-        });
-        Frames(2);
-        // First seen locked: nothing new.
-        Assert.Equal("Locked", PlayerPrefs.GetString("a_skin_skin8ball_current"));
-
-        // Its lock is the last level of the first tier.
-        Persistence.SetScoreStatus(0, 11, new ScoreStatus(100, 10, false));
-        book.mesh.FlipTo(1);
-        Settle(book);
-        Frames(30);
-        Assert.Equal(1, model.transform.childCount);
-        Assert.Equal("Unlocked", PlayerPrefs.GetString("a_skin_skin8ball_current"));
-
-        book.mesh.FlipTo(2);
-        Settle(book);
-        book.mesh.FlipTo(1);
-        Settle(book);
-        Frames(30);
-        Assert.Equal(1, model.transform.childCount);
-    }
-
     // ---- H6 pop-ups ----
 
     static CloudLocationUnlock MakeLocationCloud(out GameObject byStars, out GameObject byStore, out TextMesh description)
@@ -673,53 +632,174 @@ public class BookMenuTests : EngineTestBase
         }
     }
 
-    [Fact]
-    public void AbilityDescriptionShowsTheAbilitysNameAndTextAndIcon()
+    // ---- the shop and profile pages and their pop-ups, as the host's book holds them (BookPages) ----
+
+    // The booted game's play time stays in a static (GameTime): a test's fresh start counts it from zero again.
+    static BookMenuTests()
     {
-        // The ability's name and text come with the translation (here one cached in the prefs).
-        string english = Resources.Load<TextAsset>("localization/English").text;
-        PlayerPrefs.SetString("English.txt", english + "\n__shop_jump=Jump\n__shopdesc_jump=Jumps over what is in the way\n");
-        PlayerPrefs.SetInt("English_version.txt", 2);
-        Text.InitTranslations();
-        AbilityDescriptionCloud cloud = null;
-        TextMesh nameLabel = null, textLabel = null;
-        Transform icon = null;
-        Texture2D jumpIcon = new Texture2D(2, 2);
-        Engine.Build(() =>
+        Engine.ResetHooks.Add(() => Engine.SetStatic(typeof(GameTime), "gameTime", 0f));
+    }
+
+    /// <summary>
+    /// The game as a returning player starts it (the intro comic seen): boot, the book menu, then the book
+    /// turned to a section by the game's own call, its page elements standing.
+    /// </summary>
+    internal static BookMesh OpenBook(EBookSection section)
+    {
+        Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+        Persistence.SetComicsPlayed(EComics.Start);
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
+        SceneManager.Instance.LoadMainMenuAsync();
+        Frames(2);
+        BookMesh book = Object.FindObjectOfType<BookMesh>();
+        Turn(book, section);
+        return book;
+    }
+
+    /// <summary>Turns the book to a section and waits until its page elements stand.</summary>
+    internal static void Turn(BookMesh book, EBookSection section)
+    {
+        BookSectionManager.FlipToSection(section, book);
+        for (int i = 0; i < 300 && !book.IsFinished(); i++) Frames(1);
+        Frames(40);
+    }
+
+    /// <summary>A tap on a button: it fires only while pressable (a page element's, while its page stands).</summary>
+    internal static void Tap(Component button)
+    {
+        Assert.True(button.GetComponent<ButtonMessage>().PressEnabled, button.name + " can be pressed");
+        button.SendMessage("Fire");
+    }
+
+    /// <summary>The back key, pressed for a frame; what it closes has time to close.</summary>
+    internal static void PressBack()
+    {
+        Engine.PressKey(KeyCode.Escape);
+        Frames(1);
+        Engine.ReleaseKey(KeyCode.Escape);
+        Frames(30);
+    }
+
+    [Fact]
+    public void ASkinUnlockedSinceLastSeenPlaysItsEffectOnceWhenItsPageStandsUp()
+    {
+        BookMesh book = OpenBook(EBookSection.MainMenu);
+        SkinElement skin = System.Array.Find(book.GetComponentsInChildren<SkinElement>(true), e => e.Item.uniqueIdentifier == "skin8ball");
+        Transform egg = skin.GetComponent<PageElementChild>().child;
+        // First seen locked: nothing new.
+        Assert.Equal("Locked", PlayerPrefs.GetString("a_skin_skin8ball_current"));
+
+        // Its lock is the last level of the first tier.
+        Persistence.SetScoreStatus(0, 11, new ScoreStatus(100, 10, false));
+        Turn(book, EBookSection.ShopSkins);
+        Assert.Equal(1, egg.childCount);
+        Assert.Equal("Unlocked", PlayerPrefs.GetString("a_skin_skin8ball_current"));
+
+        Turn(book, EBookSection.ShopAbilities);
+        Turn(book, EBookSection.ShopSkins);
+        Assert.Equal(1, egg.childCount);
+    }
+
+    [Fact]
+    public void AbilityDescriptionShowsTheAbilitysNameAndTextAndIconAndTheBackKeyClosesIt()
+    {
+        OpenBook(EBookSection.ShopAbilities);
+        PackAbilityUI pack = System.Array.Find(Object.FindObjectsOfType<PackAbilityUI>(), p => p.MyShopItem.ability == EAbility.Thrust);
+        AbilityDescriptionCloud cloud = Object.FindObjectOfType<AbilityDescriptionCloud>();
+        ShowHideObjectSpecial mover = (ShowHideObjectSpecial)Engine.Get(cloud, "mover");
+        GameObject shield = (GameObject)Engine.Get(Object.FindObjectOfType<UIBlocker>(), "obj");
+
+        Tap(pack.transform.Find("info"));
+        Frames(30);
+        // The ability's name and text as the game's texts give them for the shop item.
+        TextMesh name = new GameObject("name").AddComponent<TextMesh>(), text = new GameObject("text").AddComponent<TextMesh>();
+        Text.SetItemNameAndDesc(pack.MyShopItem.uniqueIdentifier, name, text);
+        Assert.Equal(name.text, ((TextMesh)Engine.Get(cloud, "labelName")).text);
+        Assert.Equal(text.text, ((TextMesh)Engine.Get(cloud, "labelDesc")).text);
+        Assert.Equal("icon Thrust", ((Transform)Engine.Get(cloud, "icon")).renderer.material.mainTexture.name);
+        Assert.True(mover.IsAtShowPosition);
+        Assert.True(shield.activeSelf);
+
+        PressBack();
+        Assert.True(mover.IsAtHidePosition);
+        Assert.False(shield.activeSelf);
+    }
+
+    [Fact]
+    public void AnAbilityPackIsBoughtWithCoinsByTappingItsPriceTwice()
+    {
+        Persistence.UnlockAbility(EAbility.Thrust);
+        Persistence.SetMoney(150);
+        OpenBook(EBookSection.ShopAbilities);
+        PackAbilityUI pack = System.Array.Find(Object.FindObjectsOfType<PackAbilityUI>(), p => p.MyShopItem.ability == EAbility.Thrust);
+        AbilityElement tier = pack.Items[0];
+        TextMesh uses = (TextMesh)Engine.Get(pack, "currentAbilityCount");
+        Assert.Equal("1", uses.text);
+
+        Tap(tier);
+        Assert.Equal(AbilityElement.EAbilityElementState.Pressed, tier.State);
+        Assert.Equal(150, Persistence.GetMoney());
+        Tap(tier);
+        Frames(30);
+        Assert.Equal(50, Persistence.GetMoney());
+        Assert.Equal(1 + (int)tier.CostInfo.amount, Persistence.GetAbilityUsesLeft(EAbility.Thrust));
+        Assert.Equal((1 + tier.CostInfo.amount).ToString(), uses.text);
+    }
+
+    [Fact]
+    public void ACoinPackTappedOnTheCoinsPageIsAskedOfTheStoreWhichAnswersUnpaid()
+    {
+        Engine.SetStatic(typeof(ServerInteraction.Server), "sid", null);
+        foreach (string flag in new[] { "requested", "isPurchaseAvailable" }) Engine.SetStatic(typeof(InappController), flag, false);
+        using (GameServer server = GameServer.Start())
         {
-            GameObject shop = new GameObject("shop");
-            ShopItemDatabase database = shop.AddComponent<ShopItemDatabase>();
-            database.abilities.Add(new ShopItem { uniqueIdentifier = "jump", type = ShopItemDatabase.ShopItemType.ActivatedAbility, ability = EAbility.Jump });
-            shop.AddComponent<ShopItemManager>();
+            AppConfig.SERVER_URL = server.BaseUrl;
+            OpenBook(EBookSection.ShopCoins);
+            // The store is asked once the game has logged in to its server (with its first analytics, 10 s on).
+            for (int i = 0; i < 1000 && !InappController.canMakePayments(); i++)
+            {
+                Frames(1, 0.1f);
+                System.Threading.Thread.Sleep(2);
+            }
+            InAppElement pack = System.Array.Find(Object.FindObjectsOfType<InAppElement>(), e => e.InAppIndex == 0);
+            Assert.Equal(Profile.GetMoneyForInApp(Profile.GetMoneyInappSortedByCost(0)).ToString(), ((TextMesh)Engine.Get(pack, "rewardLabel")).text);
+            int money = Persistence.GetMoney();
 
-            GameObject go = new GameObject("ability cloud");
-            cloud = go.AddComponent<AbilityDescriptionCloud>();
-            nameLabel = Child(go, "name").AddComponent<TextMesh>();
-            textLabel = Child(go, "text").AddComponent<TextMesh>();
-            icon = Child(go, "icon").transform;
-            icon.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-            Engine.Set(cloud, "labelName", nameLabel);
-            Engine.Set(cloud, "labelDesc", textLabel);
-            Engine.Set(cloud, "icon", icon);
-            ShowHideObjectSpecial mover = Child(go, "mover").AddComponent<ShowHideObjectSpecial>();
-            Engine.Set(mover, "obj", mover.transform);
-            Engine.Set(mover, "show", Child(go, "shown").transform);
-            Engine.Set(mover, "hide", Child(go, "hidden").transform);
-            Engine.Set(cloud, "mover", mover);
-        });
-        System.Type infoType = typeof(AbilityDescriptionCloud).GetNestedType("AbilityIconInfo", System.Reflection.BindingFlags.NonPublic);
-        object info = System.Activator.CreateInstance(infoType, true);
-        Engine.Set(info, "texture", jumpIcon);
-        Engine.Set(info, "ability", EAbility.Jump);
-        Engine.Set(info, "textureSize", new Vector3(2, 2, 1));
-        System.Array infos = System.Array.CreateInstance(infoType, 1);
-        infos.SetValue(info, 0);
-        Engine.Set(cloud, "abilityIconInfo", infos);
+            Tap(pack);
+            Frames(2);
+            Assert.Equal(money, Persistence.GetMoney());
+            var sent = Statistics.Utility.StatManager.Instance.messages;
+            var failed = (Statistics.Parameters.FailedBuyMoneyParameters)sent[sent.Count - 1].parameters;
+            Assert.StartsWith("Billing unavailable", failed.reason);
+            Assert.DoesNotContain(server.Received, r => r.Method == "payment_confirm");
+        }
+    }
 
-        AbilityDescriptionCloud.InitAndShow(EAbility.Jump);
-        Assert.Equal("Jump", nameLabel.text);
-        Assert.Equal("Jumps over what is in the way", textLabel.text);
-        Assert.Same(jumpIcon, icon.renderer.material.mainTexture);
-        Assert.Equal(new Vector3(2, 2, 1), icon.localScale);
+    [Fact]
+    public void TheProfilePagesCountTheLevelsPlayedAndTheAchievementsAndOfferTheSocialLogin()
+    {
+        Persistence.SetScoreStatus(0, 0, new ScoreStatus(100, 10, false));
+        Persistence.SetScoreStatus(1, 3, new ScoreStatus(100, 10, false));
+        Persistence.SetAchievementValue(EAchievement.LongShot, 300);
+        BookMesh book = OpenBook(EBookSection.ProfileAchievements);
+
+        string levels = Object.FindObjectOfType<SetAmountCompletedLevels>().GetComponent<TextMesh>().text;
+        Assert.Contains("2/" + DataScript.AllLevels.Count, levels);
+        string achievements = Object.FindObjectOfType<SetAmountAchievements>().GetComponent<TextMesh>().text;
+        Assert.Contains(Persistence.AchievedAchievementsCount() + "/", achievements);
+        Assert.NotEqual(levels, achievements);
+
+        // Not logged in: the page asks to log in; the login fails, the invite waits for it.
+        Turn(book, EBookSection.ProfileInvitation);
+        GameObject page = Object.FindObjectOfType<VictoryWindow.FBBookPage>().gameObject;
+        Assert.Equal(Text.Get(EText.FBNotLogged), page.transform.Find("name/label").GetComponent<TextMesh>().text);
+        Tap(page.transform.Find("login"));
+        Tap(page.transform.Find("invite"));
+        Frames(2);
+        Assert.False(FB.IsLoggedIn);
+        Assert.False(Persistence.IsFriendInvited);
     }
 }
