@@ -17,6 +17,7 @@ public class AdsAndAndroidTests : EngineTestBase
     public void OfferWallBridgeMessagesBecomeBee7ManagerEvents()
     {
         Engine.SetStatic(typeof(Bee7GameWallPlugin), "instance", null);
+        BookMenuTests.OpenBook(EBookSection.ShopCoins);
         StartManager(typeof(Bee7Manager));
         List<string> seen = new List<string>();
         System.Action<bool> available = a => seen.Add("available " + a);
@@ -34,6 +35,11 @@ public class AdsAndAndroidTests : EngineTestBase
 
             Assert.Equal(new[] { "available True", "reward 50 coins", "visible False" }, seen);
             Assert.True(Bee7GameWallPlugin.SharedInstance.isGameWallEnabled());
+            // The book's offer wall knows when the wall is on screen.
+            Advertisement wall = Object.FindObjectOfType<Advertisement>();
+            Assert.False(wall.isBee7ViewVisible());
+            bridge.SendMessage("onVisibleChange", "true");
+            Assert.True(wall.isBee7ViewVisible());
         }
         finally
         {
@@ -46,19 +52,17 @@ public class AdsAndAndroidTests : EngineTestBase
     [Fact]
     public void AnOfferIsShownShortenedAndItsAddressOpensOnClick()
     {
-        GameObject card = new GameObject("Offer");
-        SingleAdvertisement ad = card.AddComponent<SingleAdvertisement>();
-        ad.title = new GameObject("Title").AddComponent<TextMeshFormatter>();
-        ad.description = new GameObject("Description").AddComponent<TextMeshFormatter>();
-        ad.icon = new GameObject("Icon").AddComponent<MeshRenderer>();
-        card.SetActive(false);
+        BookMenuTests.OpenBook(EBookSection.ShopCoins);
+        SingleAdvertisement ad = GameObject.Find("offer board").GetComponentInChildren<SingleAdvertisement>(true);
+        GameObject card = ad.gameObject;
+        Assert.False(card.activeSelf);
         string description = new string('x', 120);
         ad.Show(new OfferWallItem("Game", description, "0", "12.5", "file:///nonexistent/icon.png", "http://127.0.0.1/offer",
             "1", "app", "7", "1h", false, true, false));
 
         Assert.True(card.activeSelf);
         Assert.Equal(new string('x', 90) + "...", ad.description.text.Replace("\n", ""));
-        card.SendMessage("OnClick");
+        BookMenuTests.Tap(card.transform);
         Assert.Contains("OpenURL: http://127.0.0.1/offer", Engine.Log);
     }
 

@@ -132,35 +132,39 @@ public class PurchasesBundlesTests : EngineTestBase
 
     // ---- D2: spending coins ----
 
+    // Two taps on an ability pack's price that the coins do not cover open the cloud that tells how many
+    // coins are missing, over the blocked UI, until the back key closes it; from a window (the level's buy
+    // window) the cloud stands in for it until it closes.
     [Fact]
     public void TooLittleMoneyOpensThePurchaseCloudInsteadOfTheWindowAndBlocksTheUiUntilItCloses()
     {
-        new GameObject("ShopItemManager").AddComponent<ShopItemManager>();
-        GameObject blocked = new GameObject("Blocker");
-        blocked.SetActive(false);
-        Engine.Set(new GameObject("UIBlocker").AddComponent<UIBlocker>(), "obj", blocked);
-        ShowHideObjectSpecial mover = Mover("PurchaseCloud"), window = Mover("Window");
-        PurchaseCloud cloud = mover.gameObject.AddComponent<PurchaseCloud>();
-        Engine.Set(cloud, "mover", mover);
-        TextMesh missing = new GameObject("Missing").AddComponent<TextMesh>();
-        Engine.Set(cloud, "labelMissingMoney", missing);
-        Engine.Set(new GameObject("MoneyCloud").AddComponent<CustomMoneyCloudBehaviour>(), "purchaseCloud", cloud);
-        Frames(1);
-        window.ShowInstant();
-        Persistence.SetMoney(300);
+        Persistence.UnlockAbility(EAbility.Stop);
+        Persistence.SetMoney(80);
+        BookMenuTests.OpenBook(EBookSection.ShopAbilities);
+        PurchaseCloud cloud = UnityEngine.Object.FindObjectOfType<PurchaseCloud>();
+        ShowHideObjectSpecial mover = (ShowHideObjectSpecial)Engine.Get(cloud, "mover");
+        TextMesh missing = (TextMesh)Engine.Get(cloud, "labelMissingMoney");
+        GameObject blocked = (GameObject)Engine.Get(UnityEngine.Object.FindObjectOfType<UIBlocker>(), "obj");
+        AbilityElement tier = UnityEngine.Object.FindObjectsOfType<PackAbilityUI>().First(p => p.MyShopItem.ability == EAbility.Stop).Items[0];
 
-        Assert.True(ShopItemManager.Purchase(window, 120));
-        Assert.Equal(180, Persistence.GetMoney());
-        Assert.False(blocked.activeSelf);
-
-        Assert.False(ShopItemManager.Purchase(window, 500));
-        Frames(10);
-        Assert.Equal(180, Persistence.GetMoney());
-        Assert.Equal("320", missing.text);
+        BookMenuTests.Tap(tier);
+        BookMenuTests.Tap(tier);
+        Frames(30);
+        Assert.Equal(80, Persistence.GetMoney());
+        Assert.Equal((tier.CostInfo.Cost - 80).ToString(), missing.text);
         Assert.True(blocked.activeSelf);
         Assert.True(mover.IsAtShowPosition);
-        Assert.True(window.IsAtHidePosition);
 
+        BookMenuTests.PressBack();
+        Assert.True(mover.IsAtHidePosition);
+        Assert.False(blocked.activeSelf);
+
+        ShowHideObjectSpecial window = Mover("Window");
+        window.ShowInstant();
+        Assert.False(ShopItemManager.Purchase(window, 500));
+        Frames(30);
+        Assert.Equal("420", missing.text);
+        Assert.True(window.IsAtHidePosition);
         cloud.Close();
         Frames(10);
         Assert.False(blocked.activeSelf);

@@ -226,65 +226,35 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.Equal(MinigamesManager.EQuitSetting.NextLocation, MinigamesManager.GetQuitSetting(2));
     }
 
-    static ShopItemManager BootShop(params ShopItem[] skins)
-    {
-        GameObject go = new GameObject("ShopItemManager");
-        ShopItemDatabase database = go.AddComponent<ShopItemDatabase>();
-        database.skins.AddRange(skins);
-        return go.AddComponent<ShopItemManager>();
-    }
-
-    static ShopItem Skin(string id, ESkinLockType lockType = ESkinLockType.None, int lockTier = 0, int lockLevel = 0)
-    {
-        ShopItem item = new ShopItem();
-        item.uniqueIdentifier = id;
-        item.type = ShopItemDatabase.ShopItemType.Skin;
-        item.skinData = new ShopSkinData();
-        item.skinData.lockType = lockType;
-        item.skinData.lockTier = lockTier;
-        item.skinData.lockLevel = lockLevel;
-        return item;
-    }
-
-    static ItemStand Stand(string itemId, GameObject page)
-    {
-        ItemStand stand = Node("stand " + itemId, page).AddComponent<ItemStand>();
-        Engine.Set(stand, "itemIdentifier", itemId);
-        Engine.Set(stand, "lockedSign", Node("lock", stand.gameObject));
-        stand.transform.localEulerAngles = new Vector3(90, 0, 0);
-        return stand;
-    }
-
-    // M2: the skins page pages through the shop's skins a page of stands at a time; its stands
+    // M2: a page of the skins' shop stands pages through the shop's skins a page at a time; its stands
     // stand up for unlocked skins and stay down, marked locked, while a skin's level is unplayed.
     [Fact]
     public void SkinPagesFlipThroughTheSkinsAndStandsStandUpOnlyForUnlockedSkins()
     {
-        BootShop(Skin("skin1"), Skin("skin3", ESkinLockType.LevelPassed, 0, 2), Skin("skin4"), Skin("skin5"), Skin("skin6"));
-        GameObject page = Node("page", null);
-        ItemStand free = Stand("skin1", page), locked = Stand("skin3", page);
-        SkinStandsController skins = page.AddComponent<SkinStandsController>();
-        skins.Stands = new List<ItemStand> { free, locked };
+        BookMesh book = BookMenuTests.OpenBook(EBookSection.ShopSkins);
+        SkinStandsController skins = book.GetComponentInChildren<SkinStandsController>();
+        Transform free = skins.Stands.Find(s => s.transform.parent.name == "skin0").transform;
+        Transform locked = skins.Stands.Find(s => s.transform.parent.name == "skin8ball").transform;
 
         Assert.True(skins.CanFlip(true));
         Assert.False(skins.CanFlip(false));
-        skins.OnFlip(true);
         skins.OnFlip(true);
         Assert.False(skins.CanFlip(true));
         Assert.True(skins.CanFlip(false));
 
         skins.Standup(true);
         Frames(30);
-        Assert.Equal(Vector3.zero, free.transform.localEulerAngles);
-        Assert.Equal(90f, locked.transform.localEulerAngles.x, 3);
-        Assert.True(locked.transform.Find("lock").gameObject.activeSelf);
-        Assert.Equal(500f, ShopItemManager.FindSkinByID("skin3").CurrentCost.Cost);
+        Assert.Equal(Vector3.zero, free.localEulerAngles);
+        Assert.Equal(90f, locked.localEulerAngles.x, 3);
+        Assert.True(locked.Find("lock").gameObject.activeSelf);
+        Assert.Equal(500f, ShopItemManager.FindSkinByID("skin8ball").CurrentCost.Cost);
 
-        Persistence.ImproveLevelStats(0, 2, 1500, false);
+        // Its lock is the last level of the first tier.
+        Persistence.ImproveLevelStats(0, 11, 1500, false);
         skins.Standup(true);
         Frames(30);
-        Assert.Equal(0f, locked.transform.localEulerAngles.x, 3);
-        Assert.False(locked.transform.Find("lock").gameObject.activeSelf);
+        Assert.Equal(0f, locked.localEulerAngles.x, 3);
+        Assert.False(locked.Find("lock").gameObject.activeSelf);
     }
 
     // Item prices: a passive ability costs the entry of its bought level; a price given only in
@@ -317,43 +287,29 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         return go.AddComponent<AudioManager>();
     }
 
-    // M3: dragging the slider onto a notch saves that volume; the next start of the audio manager
-    // (and a sound source set by SetVolume) reads it back.
+    // M3: a press on a notch of the main menu's sound slider saves that volume; the next start of the
+    // audio manager (and a sound source set by SetVolume) reads it back.
     [Fact]
     public void SoundVolumeSetOnTheSliderIsSavedAndReadBackByTheAudioManager()
     {
-        AudioManager manager = BootAudio();
-        Camera camera = new GameObject("UICamera").AddComponent<Camera>();
-        GameObject knob = new GameObject("knob");
-        var notches = new List<SliderItemGraduation>();
-        for (int i = 0; i < 5; i++)
-        {
-            GameObject notch = new GameObject("notch" + i);
-            notch.transform.position = new Vector3(i * 2 - 4, 0, 10);
-            notch.AddComponent<BoxCollider>();
-            SliderItemGraduation graduation = notch.AddComponent<SliderItemGraduation>();
-            graduation.graduation = i;
-            notches.Add(graduation);
-        }
-        SoundSlider slider = new GameObject("slider").AddComponent<SoundSlider>();
-        slider.lastPositionGraduation = new Vector3(4, 0, 0);
-        Engine.Set(slider, "mainCamera", camera);
-        Engine.Set(slider, "slider", knob);
-        Engine.Set(slider, "SliderItems", notches);
-        Frames(1);
-        Assert.Equal(new Vector3(4, 0, 0), knob.transform.localPosition);
+        BookMenuTests.OpenBook(EBookSection.MainMenu);
+        SoundSlider slider = Object.FindObjectOfType<SoundSlider>();
+        Transform knob = ((GameObject)Engine.Get(slider, "slider")).transform;
+        var notches = (List<SliderItemGraduation>)Engine.Get(slider, "SliderItems");
+        Assert.Equal(notches[4].transform.localPosition, knob.localPosition);
 
-        Engine.MouseDown(camera.WorldToScreenPoint(notches[2].transform.position));
+        Vector3 press = ((Camera)Engine.Get(slider, "mainCamera")).WorldToScreenPoint(notches[2].transform.position);
+        Engine.MouseDown(press);
         Frames(1);
-        Engine.MouseUp(Vector3.zero);
+        Engine.MouseUp(press);
         Frames(1);
 
-        Assert.Equal(new Vector3(2, 0, 0), knob.transform.localPosition);
+        Assert.Equal(notches[2].transform.localPosition, knob.localPosition);
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("soundVolume"));
         Assert.Equal(0.5f, AudioListener.volume);
 
         // The next start: a fresh manager applies the saved volume.
-        Object.DestroyImmediate(manager.gameObject);
+        Object.DestroyImmediate(AudioManager.Instance);
         AudioListener.volume = 1f;
         BootAudio();
         Assert.Equal(0.5f, AudioListener.volume);
@@ -363,31 +319,26 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.Equal(0.5f, source.volume);
     }
 
-    // M3 mute button: a tap mutes (and a second restores full volume), saves it, swaps the icon
-    // and tells analytics the new setting.
+    // M3 mute button: a tap on the main menu's sound button mutes (and a second restores full volume),
+    // saves it, swaps the icon and tells analytics the new setting.
     [Fact]
     public void SoundToggleMutesSavesSwapsTheIconAndReportsTheSetting()
     {
-        BootAudio();
+        BookMenuTests.OpenBook(EBookSection.MainMenu);
         Statistics.Utility.StatManager.Instance.messages.Clear();
-        Texture on = new Texture2D(1, 1), off = new Texture2D(1, 1);
-        SoundToggle toggle = new GameObject("toggle").AddComponent<SoundToggle>();
-        toggle.enable = on;
-        toggle.disable = off;
-        toggle.iconRenderer = Quad("icon", toggle.gameObject);
-        Frames(1);
-        Assert.Same(on, toggle.iconRenderer.material.mainTexture);
+        SoundToggle toggle = Object.FindObjectOfType<SoundToggle>();
+        Assert.Same(toggle.enable, toggle.iconRenderer.material.mainTexture);
 
-        toggle.ToggleSound();
+        BookMenuTests.Tap(toggle);
         Assert.Equal(0f, PlayerPrefs.GetFloat("soundVolume"));
         Assert.Equal(0f, AudioListener.volume);
-        Assert.Same(off, toggle.iconRenderer.material.mainTexture);
+        Assert.Same(toggle.disable, toggle.iconRenderer.material.mainTexture);
         var action = (Statistics.ActionParameters)Statistics.Utility.StatManager.Instance.messages.Last().parameters;
         Assert.Equal("0", action.targetParams["SoundToggle"]);
 
-        toggle.ToggleSound();
+        BookMenuTests.Tap(toggle);
         Assert.Equal(1f, PlayerPrefs.GetFloat("soundVolume"));
-        Assert.Same(on, toggle.iconRenderer.material.mainTexture);
+        Assert.Same(toggle.enable, toggle.iconRenderer.material.mainTexture);
     }
 
     // M3 scene music: it starts looping at the saved music volume and stops with the scene.
