@@ -253,17 +253,16 @@ internal static class BookPages
     }
 
     /// <summary>
-    /// The scene's camera (made before the book), which draws the pages: the scene file refers to it. Lookups
-    /// (Camera.main) find the objects of a scene only once it is built, so it is taken from the engine's list of
-    /// the objects being built, the last camera made.
+    /// The scene's main camera (made before the book), which draws the pages: the scene file refers to it.
+    /// Lookups (Camera.main) find the objects of a scene only once it is built, so while it is built the camera
+    /// is taken from the engine's list of the objects being made.
     /// </summary>
     static Camera SceneCamera()
     {
-        Camera camera = Camera.main;
         object made = typeof(Engine).GetField("building", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         foreach (GameObject go in (List<GameObject>)made ?? new List<GameObject>())
-            if (go.GetComponent<Camera>() != null) camera = go.GetComponent<Camera>();
-        return camera;
+            if (go.GetComponent<Camera>() != null && go.CompareTag("MainCamera")) return go.GetComponent<Camera>();
+        return Camera.main;
     }
 
     /// <summary>
