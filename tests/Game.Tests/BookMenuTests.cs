@@ -792,14 +792,15 @@ public class BookMenuTests : EngineTestBase
         Assert.Contains(Persistence.AchievedAchievementsCount() + "/", achievements);
         Assert.NotEqual(levels, achievements);
 
-        // Not logged in: the page asks to log in; the login fails, the invite waits for it.
+        // Not logged in: the page asks to log in; the login is asked of the service (which fails), the invite
+        // waits for it.
         Turn(book, EBookSection.ProfileInvitation);
         GameObject page = Object.FindObjectOfType<VictoryWindow.FBBookPage>().gameObject;
         Assert.Equal(Text.Get(EText.FBNotLogged), page.transform.Find("name/label").GetComponent<TextMesh>().text);
         Tap(page.transform.Find("login"));
         Tap(page.transform.Find("invite"));
         Frames(2);
-        Assert.False(FB.IsLoggedIn);
+        Assert.Contains(Engine.Log, l => l.Contains("Facebook login failed"));
         Assert.False(Persistence.IsFriendInvited);
     }
 }
