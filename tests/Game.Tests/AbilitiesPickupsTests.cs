@@ -1,49 +1,14 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static LevelScene;
 
 /// <summary>
-/// Area J: abilities, ability packs, pickups, collections and key parts, chests. The level is built
-/// as its scene would be: a GameScript with its ball, HUD (and abilities panel) and camera.
+/// Area J: abilities, ability packs, pickups, collections and key parts, chests, in the host's level; a
+/// test adds the pickups, collections and chests that it plays with.
 /// </summary>
 public class AbilitiesPickupsTests : EngineTestBase
 {
-    public AbilitiesPickupsTests()
-    {
-        Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
-        GameTime.Pause(false);
-    }
-
-    // ---- the level's scene (LevelScene holds its prefabs) ----
-    /// <summary>
-    /// The managers the boot scene leaves alive, the level's camera, start point and GameScript; the
-    /// extra builder adds the level's own objects. The intro flyby is skipped by a tap, as a player
-    /// does.
-    /// </summary>
-    static Level BuildLevel(Action<Level> extra = null)
-    {
-        Level level = new Level();
-        Engine.Build(() =>
-        {
-            ManagersCameraAndStart();
-
-            GameObject gameGo = new GameObject("Game");
-            Add<GameScript>(gameGo, "ballPrefab", BallPrefab().GetComponent<BallBehavior>(),
-                "ballControlPrefab", Engine.CreatePrefab("BallControl").AddComponent<BallControl>(),
-                "gameHUDPrefab", HudPrefab().GetComponent<GameHUD>());
-        });
-        level.game = GameScript.Instance;
-        level.ball = level.game.CurrentBall;
-        level.panel = level.game.Gui.AbilitiesPanel;
-        if (extra != null) Engine.Build(() => extra(level));
-        Frames(2);
-        level.game.FlybyTourEnded();
-        Frames(2);
-        return level;
-    }
-
     /// <summary>A pickup of the level: a trigger sphere the egg rolls through.</summary>
     static T Pickup<T>(Vector3 position, params object[] fields) where T : PickupScript
     {
@@ -51,18 +16,12 @@ public class AbilitiesPickupsTests : EngineTestBase
         go.transform.position = position;
         SphereCollider trigger = go.AddComponent<SphereCollider>();
         trigger.isTrigger = true;
-        return Add<T>(go, fields);
+        return Scenes.Add<T>(go, fields);
     }
 
     static void Touch(Level level, Component pickup)
     {
         pickup.gameObject.SendMessage("OnTriggerEnter", level.ball.collider, SendMessageOptions.DontRequireReceiver);
-    }
-
-    static void ChooseInPanel(Level level, EAbility ability)
-    {
-        level.panel.OnAbilityButtonPressed(EAbility.None);   // the toggle opens the panel
-        level.panel.OnAbilityButtonPressed(ability);
     }
 
     static void Shoot(Level level)
@@ -77,9 +36,9 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void AbilityChosenInThePanelAndUsedWhileRollingSpendsOneUseAndActsOnTheEgg()
     {
         Persistence.AddAbility(EAbility.Stop, 2);
-        Level level = BuildLevel();
+        Level level = Play();
 
-        ChooseInPanel(level, EAbility.Stop);
+        level.Choose(EAbility.Stop);
         Assert.Equal(EAbility.Stop, level.abilities.selected);
         Assert.False(level.panel.IsOpen);
 
@@ -98,15 +57,15 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void LockedOrUsedUpAbilityCannotBeChosenButTheTutorialsInfiniteOneIsNeverSpent()
     {
         Persistence.AddAbility(EAbility.Jump, 0);            // unlocked, no uses left
-        Level level = BuildLevel();
+        Level level = Play();
 
-        ChooseInPanel(level, EAbility.Thrust);               // locked
+        level.Choose(EAbility.Thrust);               // locked
         Assert.Equal(EAbility.None, level.abilities.selected);
-        ChooseInPanel(level, EAbility.Jump);
+        level.Choose(EAbility.Jump);
         Assert.Equal(EAbility.None, level.abilities.selected);
 
         level.abilities.InfiniteAbility = EAbility.Thrust;
-        ChooseInPanel(level, EAbility.Thrust);
+        level.Choose(EAbility.Thrust);
         Assert.Equal(EAbility.Thrust, level.abilities.selected);
         Shoot(level);
         float speed = level.ball.rigidbody.velocity.magnitude;
@@ -120,8 +79,8 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void AnAbilityUsedOnAShotThatEndsInDeathIsChosenAgainWhileUsesAreLeft()
     {
         Persistence.AddAbility(EAbility.Jump, 2);
-        Level level = BuildLevel();
-        ChooseInPanel(level, EAbility.Jump);
+        Level level = Play();
+        level.Choose(EAbility.Jump);
         Shoot(level);
         level.abilities.FingerPressedWhileRolling();
         Assert.True(level.ball.rigidbody.velocity.y > 0);
@@ -138,10 +97,10 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void IronEggIsHeavyUntilItBreaksAWallAndIsSpentOnceForTheShot()
     {
         Persistence.AddAbility(EAbility.Iron, 3);
-        Level level = BuildLevel();
+        Level level = Play();
         float mass = level.ball.rigidbody.mass;
 
-        ChooseInPanel(level, EAbility.Iron);
+        level.Choose(EAbility.Iron);
         Assert.True(level.ball.IsIron);
         Assert.Equal(5f, level.ball.rigidbody.mass);
         Shoot(level);
@@ -158,8 +117,8 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void FloatIsSpentWhenTheArmedEggDipsIntoWaterAndEndsWhenItRestsOnLand()
     {
         Persistence.AddAbility(EAbility.Float, 1);
-        Level level = BuildLevel();
-        ChooseInPanel(level, EAbility.Float);
+        Level level = Play();
+        level.Choose(EAbility.Float);
         Assert.True(level.abilities.IsFloat);
         Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Float));
 
@@ -178,14 +137,14 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void MagnetIsUsedAsSoonAsChosenStaysOnGrowsWithEachUseAndComesBackAfterAReel()
     {
         Persistence.AddAbility(EAbility.Magnet, 2);
-        Level level = BuildLevel();
-        ChooseInPanel(level, EAbility.Magnet);
+        Level level = Play();
+        level.Choose(EAbility.Magnet);
         Assert.Equal(1, level.abilities.MagnetLevel);
         Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Magnet));
         Assert.Equal(EAbility.None, level.abilities.selected);
         Assert.True(level.ball.character.magnetEffect.activeSelf);
 
-        ChooseInPanel(level, EAbility.Magnet);
+        level.Choose(EAbility.Magnet);
         Assert.Equal(2, level.abilities.MagnetLevel);
 
         ResetableObjectState saved = new ResetableObjectState();
@@ -200,76 +159,60 @@ public class AbilitiesPickupsTests : EngineTestBase
 
     // ---- J2: ability packs bought with coins ----
 
-    static AbilityElement PackElement(GameObject parent, string name)
+    static List<AbilityElement> Tiers(AbilityBuySetupable window)
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        GameObject buyLabel = new GameObject("Buy");
-        buyLabel.transform.parent = go.transform;
-        GameObject value = new GameObject("Value");
-        value.transform.parent = go.transform;
-        GameObject lockIcon = new GameObject("Lock");
-        lockIcon.transform.parent = go.transform;
-        return Add<AbilityElement>(go, "priceLabel", new GameObject("Price").AddComponent<TextMesh>(),
-            "itemValueLabel", value.AddComponent<TextMesh>(), "buyLabel", buyLabel, "lockIcon", lockIcon,
-            "priceMover", Add<ShowHideObject>(new GameObject("PriceMover"), "usePosition", false),
-            "buyLabelMover", Add<ShowHideObject>(new GameObject("BuyMover"), "usePosition", false));
-    }
-
-    /// <summary>The shop's abilities page: one pack panel for Stop with its three price tiers.</summary>
-    static List<AbilityElement> BuildAbilityShop()
-    {
-        List<AbilityElement> elements = new List<AbilityElement>();
-        Engine.Build(() =>
-        {
-            GameObject shop = new GameObject("ShopItemManager");
-            ShopItemDatabase database = shop.AddComponent<ShopItemDatabase>();
-            ShopItem stop = new ShopItem();
-            stop.uniqueIdentifier = "ability_stop";
-            stop.type = ShopItemDatabase.ShopItemType.ActivatedAbility;
-            stop.ability = EAbility.Stop;
-            database.abilities.Add(stop);
-            shop.AddComponent<ShopItemManager>();
-
-            GameObject pack = new GameObject("PackStop");
-            for (int i = 0; i < 3; i++) elements.Add(PackElement(pack, "Tier" + i));
-            Add<PackAbilityUI>(pack, "items", elements, "currentAbilityCount", new GameObject("Count").AddComponent<TextMesh>(),
-                "abilityNameLabel", new GameObject("Name").AddComponent<TextMesh>(),
-                "particlesPrefab", Engine.CreatePrefab("BuyParticles"));
-            Add<AbilityElementsController>(new GameObject("AbilitiesPage"), "packAbility", new List<PackAbilityUI> { pack.GetComponent<PackAbilityUI>() });
-        });
-        Frames(1);
-        return elements;
+        return ((PackAbilityUI)Engine.Get(window, "pack")).Items;
     }
 
     [Fact]
-    public void PackBoughtWithTwoTapsAddsItsUsesAndTakesItsPrice()
+    public void AbilityWithNoUsesLeftOpensItsBuyWindowWhereTwoTapsOnAPackBuyIt()
     {
-        Persistence.UnlockAbility(EAbility.Stop);            // 1 use
+        Persistence.AddAbility(EAbility.Float, 0);           // unlocked, no uses left
+        Level level = Play();
         Persistence.SetMoney(250);
-        List<AbilityElement> tiers = BuildAbilityShop();
-        Assert.Equal(3f, tiers[0].CostInfo.amount);          // the balance config: 3 uses for 100 coins
 
-        tiers[0].gameObject.SendMessage("Click");
-        Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Stop));
-        tiers[0].gameObject.SendMessage("Click");
-        Assert.Equal(4, Persistence.GetAbilityUsesLeft(EAbility.Stop));
-        Assert.Equal(150, Persistence.GetMoney());
+        level.Choose(EAbility.Float);
+        AbilityBuySetupable window = UnityEngine.Object.FindObjectOfType<AbilityBuySetupable>();
+        Assert.NotNull(window);
+        Assert.True(GameTime.isPaused);
+        Assert.Equal(0, Persistence.GetAbilityUsesLeft(EAbility.Float));
+        List<AbilityElement> tiers = Tiers(window);
+        Assert.Equal(3f, tiers[0].CostInfo.amount);          // the balance config: 3 uses for 150 coins
+        Assert.Equal(150f, tiers[0].CostInfo.Cost);
 
-        tiers[1].gameObject.SendMessage("Click");            // 10 uses for 300: arming only
-        tiers[1].gameObject.SendMessage("Click");            // not enough coins
-        Assert.Equal(4, Persistence.GetAbilityUsesLeft(EAbility.Stop));
-        Assert.Equal(150, Persistence.GetMoney());
+        tiers[0].SendMessage("Fire");
+        Assert.Equal(0, Persistence.GetAbilityUsesLeft(EAbility.Float));
+        tiers[0].SendMessage("Fire");
+        Assert.Equal(3, Persistence.GetAbilityUsesLeft(EAbility.Float));
+        Assert.Equal(100, Persistence.GetMoney());
+        tiers[1].SendMessage("Fire");                        // the next pack: arming only
+        tiers[1].SendMessage("Fire");                        // not enough coins
+        Assert.Equal(3, Persistence.GetAbilityUsesLeft(EAbility.Float));
+        Assert.Equal(100, Persistence.GetMoney());
         Assert.Equal(AbilityElement.EAbilityElementState.Default, tiers[0].State);
+
+        ((ButtonEvent)Engine.Get(window, "buttonClose")).SendMessage("Fire");
+        Frames(2);
+        Assert.False(WindowBase.AnyWindowActive());
+        Assert.False(GameTime.isPaused);
+        Assert.Equal("3", level.panel.GetTargetForTutorial(EAbility.Float).transform.Find("Count").GetComponent<TextMesh>().text);
     }
 
     [Fact]
     public void PacksOfALockedAbilityCannotBeBought()
     {
+        Level level = Play();
         Persistence.SetMoney(1000);
-        List<AbilityElement> tiers = BuildAbilityShop();
-        tiers[0].gameObject.SendMessage("Click");
-        tiers[0].gameObject.SendMessage("Click");
+        level.Choose(EAbility.Stop);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<AbilityBuySetupable>());
+
+        // The same packs as the shop shows them for the locked ability.
+        AbilityBuySetupable window = null;
+        Engine.Build(() => window = (AbilityBuySetupable)UnityEngine.Object.Instantiate((UnityEngine.Object)Engine.Get(level.panel, "buySetupablePrefab")));
+        ((PackAbilityUI)Engine.Get(window, "pack")).Initialize(ShopItemManager.Instance.ShopItemDatabase.GetAbility(EAbility.Stop));
+        List<AbilityElement> tiers = Tiers(window);
+        tiers[0].SendMessage("Fire");
+        tiers[0].SendMessage("Fire");
         Assert.Equal(AbilityElement.EAbilityElementState.Locked, tiers[0].State);
         Assert.True(Persistence.AbilityIsLocked(EAbility.Stop));
         Assert.Equal(1000, Persistence.GetMoney());
@@ -280,12 +223,9 @@ public class AbilitiesPickupsTests : EngineTestBase
     [Fact]
     public void FeathersTouchedOrPulledInByTheMagnetAreCountedForTheLevelAndTheCombo()
     {
-        StarPickupScript near = null, far = null;
-        Level level = BuildLevel(l =>
-        {
-            near = Pickup<StarPickupScript>(new Vector3(0, 0, 1.5f));
-            far = Pickup<StarPickupScript>(new Vector3(0, 0, 20f));
-        });
+        Level level = Play();
+        StarPickupScript near = GameObject.Find("Feather0").GetComponent<StarPickupScript>();   // 2 ahead of the egg
+        StarPickupScript far = GameObject.Find("Feather5").GetComponent<StarPickupScript>();
         Shoot(level);
         Touch(level, far);
         Assert.False(far.gameObject.activeSelf);
@@ -305,7 +245,7 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void AbilityPickupUnlocksAndAddsUsesAndComesBackWhenTheShotIsUndone()
     {
         AbilityPickup pickup = null;
-        Level level = BuildLevel(l => pickup = Pickup<AbilityPickup>(new Vector3(0, 0, 3), "ability", EAbility.Thrust, "count", 2));
+        Level level = Play(l => pickup = Pickup<AbilityPickup>(new Vector3(0, 0, 3), "ability", EAbility.Thrust, "count", 2));
         Shoot(level);
         Touch(level, pickup);
         Assert.Equal(2, Persistence.GetAbilityUsesLeft(EAbility.Thrust));
@@ -322,7 +262,7 @@ public class AbilitiesPickupsTests : EngineTestBase
     {
         AbilityPickup jump = null;
         BonusPickup bonus = null;
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             jump = Pickup<AbilityPickup>(new Vector3(0, 0, 3), "ability", EAbility.Jump, "isInstant", true, "direction", Vector3.up);
             bonus = Pickup<BonusPickup>(new Vector3(0, 0, 6));
@@ -344,23 +284,23 @@ public class AbilitiesPickupsTests : EngineTestBase
     {
         int levelNumber = Text.LevelNumberSequentially(0, 0);
         Persistence.PickupCollectionItem(0, 2, true, 0, levelNumber);   // spot 0 was picked on an earlier play
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             GameObject unknown = Engine.CreatePrefab("Unknown");
-            Add<SphereCollider>(unknown).isTrigger = true;
-            Add<CollectionItem>(unknown);
+            Scenes.Add<SphereCollider>(unknown).isTrigger = true;
+            Scenes.Add<CollectionItem>(unknown);
             GameObject item = Engine.CreatePrefab("Item_0_3");
-            Add<SphereCollider>(item).isTrigger = true;
-            Add<CollectionItem>(item, "tier", 0, "item", 3);
+            Scenes.Add<SphereCollider>(item).isTrigger = true;
+            Scenes.Add<CollectionItem>(item, "tier", 0, "item", 3);
             CollectionManager.CollectionDescription description = new CollectionManager.CollectionDescription();
             description.prefabs = new[] { item };
             description.maxLevel = 100;
-            Add<CollectionManager>(new GameObject("CollectionManager"), "collectionItemPrefabs",
+            Scenes.Add<CollectionManager>(new GameObject("CollectionManager"), "collectionItemPrefabs",
                 new List<CollectionManager.CollectionDescription> { description }, "unknownItemPrefab", unknown);
 
             GameObject spots = new GameObject("CollectionSpots");
             for (int i = 0; i < 2; i++) new GameObject("Spot" + i).transform.parent = spots.transform;
-            Add<CollectionItemPositions>(spots, "possibleTransforms", new List<Transform>());
+            Scenes.Add<CollectionItemPositions>(spots, "possibleTransforms", new List<Transform>());
         });
         CollectionItem placed = GameObject.FindObjectOfType<CollectionItem>();   // placed by GameScript.Start
         Assert.Equal(1, placed.positionNumber);
@@ -377,10 +317,10 @@ public class AbilitiesPickupsTests : EngineTestBase
     public void KeyPartPickedIsSavedAndAnUndoneShotGivesItBack()
     {
         CollectableKeyPart part = null;
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             part = Pickup<CollectableKeyPart>(new Vector3(0, 0, 3), "key", "skinGold", "index", 1);
-            Drawn(part.gameObject);
+            Scenes.Drawn(part.gameObject);
         });
         DataScript.KeyPartCounts["skinGold"] = 3;
         Assert.Equal(1, level.game.TotalKeyPartsOnThisLevel);
@@ -407,18 +347,18 @@ public class AbilitiesPickupsTests : EngineTestBase
         GameObject rewardsRoot = Engine.CreatePrefab("Rewards");
         rewardsRoot.transform.parent = contents.transform;
         GameObject element = Engine.CreatePrefab("RewardElement");
-        Add<RewardElement>(element, "usePosition", false, "amountLabel", Add<TextMesh>(Child(element, "Amount")),
-            "coinsIcon", Child(element, "Coins"), "abilityIcon", Child(element, "Ability"), "collectionItemIcon", Child(element, "Item"));
-        CofferWindowSetupable setupable = Add<CofferWindowSetupable>(contents,
-            "buttonOk", Add<ButtonEvent>(Child(contents, "Ok")), "buttonCancel", Add<ButtonEvent>(Child(contents, "Cancel")),
-            "cofferPicture", Add<ShowHideObject>(Child(contents, "Picture"), "usePosition", false),
-            "keyOnButton", Add<ShowHideObject>(Child(contents, "Key"), "usePosition", false),
+        Scenes.Add<RewardElement>(element, "usePosition", false, "amountLabel", Scenes.Add<TextMesh>(Scenes.Child(element, "Amount")),
+            "coinsIcon", Scenes.Child(element, "Coins"), "abilityIcon", Scenes.Child(element, "Ability"), "collectionItemIcon", Scenes.Child(element, "Item"));
+        CofferWindowSetupable setupable = Scenes.Add<CofferWindowSetupable>(contents,
+            "buttonOk", Scenes.Add<ButtonEvent>(Scenes.Child(contents, "Ok")), "buttonCancel", Scenes.Add<ButtonEvent>(Scenes.Child(contents, "Cancel")),
+            "cofferPicture", Scenes.Mover(contents, "Picture"),
+            "keyOnButton", Scenes.Mover(contents, "Key"),
             "rewardElementPrefab", element, "rewardsRoot", rewardsRoot.transform,
             "rewards", new List<RewardRandom> { reward });
 
         GameObject chest = new GameObject("Chest");
         chest.AddComponent<BoxCollider>();
-        return Add<Coffer>(chest, "windowPrefab", window, "windowContensPrefab", setupable, "cofferType", rank);
+        return Scenes.Add<Coffer>(chest, "windowPrefab", window, "windowContensPrefab", setupable, "cofferType", rank);
     }
 
     static void Hit(Level level, Coffer chest)
@@ -445,7 +385,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         silver.collectionItemChance = -1f;
         CofferKey key = null;
         Coffer chest = null;
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             key = Pickup<CofferKey>(new Vector3(0, 0, 2), "keyType", ERank.Silver);
             chest = Chest(ERank.Silver, silver);
@@ -480,7 +420,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         gold.chestRank = ERank.Gold;
         gold.coinsMin = gold.coinsMax = 500;
         Coffer chest = null;
-        Level level = BuildLevel(l => chest = Chest(ERank.Gold, gold));
+        Level level = Play(l => chest = Chest(ERank.Gold, gold));
         int money = Persistence.GetMoney();
         Shoot(level);
 

@@ -1,46 +1,15 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 
 /// <summary>
-/// Area I: a level as its scene builds it (GameScript with its ball, ball control, HUD and sound
-/// bank prefabs, the camera, the start point, the hole, feathers), the persistent managers of the
-/// boot scene (SceneManager, InputDirector, TimeManager), and input through the stand-in's mouse.
+/// Area I: a level as the host's start loads it (the boot scene's managers, then the level's scene: GameScript
+/// with its ball, ball control, HUD and sound bank prefabs, the camera, the start point, the hole, the feathers),
+/// and input through the stand-in's mouse.
 /// </summary>
 public class LevelSessionTests : EngineTestBase
 {
-    const int BallLayer = 8, BallInputLayer = 9, UILayer = 10;
-
-    public LevelSessionTests()
-    {
-        Engine.SetScreen(960, 640);
-        Engine.SetLayerName(BallLayer, "ball");
-        Engine.SetLayerName(BallInputLayer, "ball_input_collider");
-        Engine.SetLayerName(UILayer, "UI");
-        // The game's own singletons and registries outlive Engine.Reset.
-        foreach (Type t in new[] { typeof(GameScript), typeof(InputDirector), typeof(SceneManager), typeof(TimeManager), typeof(Tutorial) })
-            Engine.SetStatic(t, "<Instance>k__BackingField", null);
-        Engine.SetStatic(typeof(TierSoundBank), "<Instance>k__BackingField", null);
-        Engine.SetStatic(typeof(ButtonInputManager), "instance", null);
-        Engine.SetStatic(typeof(ButtonHitCollector), "buttonsHitThisFrame", new List<ButtonHitCollector>());
-        Engine.SetStatic(typeof(ButtonScaledBase), "isEnabled", true);
-        Engine.SetStatic(typeof(BookLevelLoader), "isFinished", true);
-        Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
-        Engine.SetStatic(typeof(ResetableObject), "objects", new List<ResetableObject>());
-        Engine.SetStatic(typeof(ResetableObject), "levelStates", new List<List<KeyValuePair<ResetableObject, ResetableObjectState>>>());
-        Engine.SetStatic(typeof(ResetableObject), "changedSinceSave", false);
-        Engine.SetStatic(typeof(ResetableObject), "undoneShots", 0);
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "replaysRoot", null);
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "currentShotReplay", null);
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "replays", new List<BallHitReplay>());
-        Engine.SetStatic(typeof(GameTime), "<isPaused>k__BackingField", false);
-        Engine.SetStatic(typeof(GameTime), "nonPauseTimeScale", 1f);
-        FieldInfo pending = typeof(Achievement).GetField("unlockedPending", BindingFlags.Static | BindingFlags.NonPublic);
-        Engine.SetStatic(typeof(Achievement), "unlockedPending", Activator.CreateInstance(pending.FieldType));
-    }
-
     static string Errors()
     {
         return string.Join("\n", Engine.Log.FindAll(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")));
@@ -49,27 +18,45 @@ public class LevelSessionTests : EngineTestBase
     // ---- I1: a level ----
 
     [Fact]
-    public void BallInTheHoleAfterSixFeathersWinsTheLevelSavesItsStarsAndPaysThem()
+    public void FromTheStartALevelIsPlayedIntoTheHoleWonWithItsStarsPaidAndNextLoadsTheNextLevel()
     {
-        BuildManagers();
-        Engine.RegisterScene("t1-01", () => LevelScene(6));
-        sceneManager.GotoLevel(0, 0);
-        Frames(90);
-        Assert.Equal(GameScript.GameState.Playing, game.State);
+        Boot();
+        SceneManager.Instance.GotoLevel(0, 0);
+        Frames(5);
+        Assert.Equal("t1-01", Application.loadedLevelName);
+        Assert.Equal(GameScript.GameState.IntroFlyby, Game.State);
+        Tap(new Vector3(700, 500, 0));
+        Assert.Equal(GameScript.GameState.Playing, Game.State);
+        Frames(30);
 
-        Ball.Shoot(Vector3.right, 0.5f);
-        foreach (StarPickupScript feather in feathers) BallEnters(feather);
-        BallEnters(hole);
+        Vector3 ball = ScreenPoint(Camera.main, Ball.gameObject);
+        Engine.MouseDown(ball);
+        Frames(1);
+        Engine.MouseMove(ball + new Vector3(0, -60, 0));
+        Frames(2);
+        Engine.MouseUp(ball + new Vector3(0, -60, 0));
+        Frames(1);
+        Assert.True(Ball.IsRolling);
+        foreach (StarPickupScript feather in Feathers()) BallEnters(feather);
+        BallEnters(Game.Hole);
         int money = Persistence.GetMoney();
-        for (int i = 0; i < 150 && UnityEngine.Object.FindObjectOfType<FinalWindowUI>() == null; i++) Frames(1);
+        FinalWindowUI window = null;
+        for (int i = 0; i < 150 && window == null; i++, Frames(1)) window = Object.FindObjectOfType<FinalWindowUI>();
 
         // 6 feathers of 100, and a combo of 100 + 200 + 300 + 400 + 500 for the 2nd to 6th: 2100
         // points, two stars (1000, 2000, 3000), paid 100 + 200 coins.
-        Assert.Equal(GameScript.GameState.Victory, game.State);
+        Assert.Equal(GameScript.GameState.Victory, Game.State);
         Assert.Equal(2100, Persistence.GetScoreStatus(0, 0).score);
         Assert.Equal(2, Persistence.GetStars(0, 0));
         Assert.Equal(money + 300, Persistence.GetMoney());
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<FinalWindowUI>());
+        Assert.NotNull(window);
+
+        Frames(60);
+        Tap(ScreenPoint(Hud.UICamera, GameObject.Find("Next")));
+        Frames(60);
+        Assert.Equal("t1-02", Application.loadedLevelName);
+        Assert.Equal(1, SceneManager.Instance.CurrentScene.levelIndex);
+        Assert.Equal(GameScript.GameState.IntroFlyby, Game.State);
         Assert.Equal("", Errors());
     }
 
@@ -79,7 +66,7 @@ public class LevelSessionTests : EngineTestBase
     public void ShotSpeedGrowsWithThePowerShotLevelAndTheBallStopsWhenSlow()
     {
         Persistence.PurchasePower(EPowerup.powerShot.ToString(), 2);
-        PlayLevel(0);
+        PlayLevel();
         Assert.True(Ball.IsIdle);
         Assert.False(Ball.character.IsClosed);
 
@@ -88,7 +75,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal(22.8f, Ball.rigidbody.velocity.z, 3);
         Assert.True(Ball.IsRolling);
         Assert.True(Ball.character.IsClosed);
-        Assert.True(game.ShotIsInProgress);
+        Assert.True(Game.ShotIsInProgress);
 
         // Under 1 unit/s for more than a second ends the roll.
         Ball.rigidbody.velocity = new Vector3(0, 0, 0.5f);
@@ -96,7 +83,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.True(Ball.IsRolling);
         Frames(20);
         Assert.True(Ball.IsIdle);
-        Assert.False(game.ShotIsInProgress);
+        Assert.False(Game.ShotIsInProgress);
         Assert.False(Ball.character.IsClosed);
         Assert.Equal("", Errors());
     }
@@ -106,32 +93,30 @@ public class LevelSessionTests : EngineTestBase
     [Fact]
     public void DragFromTheBallShootsItAgainstTheDragWithPowerFromTheDragsLength()
     {
-        PlayLevel(0);
-        Engine.Set(game.BallControl, "rotateCameraWhenAiming", false);
-        Frames(30);
-        Vector3 ball = Camera.main.WorldToScreenPoint(Ball.transform.position);
-        Vector3 from = new Vector3(ball.x, ball.y, 0), to = from + new Vector3(25, -15, 0);
+        PlayLevel();
+        Engine.Set(Game.BallControl, "rotateCameraWhenAiming", false);
+        Vector3 from = ScreenPoint(Camera.main, Ball.gameObject), to = from + new Vector3(25, -15, 0);
 
         Engine.MouseDown(from);
         Frames(1);
         Assert.True(Ball.IsAiming);
         Engine.MouseMove(to);
         Frames(2);
-        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<PathDot>());
+        Assert.NotEmpty(Object.FindObjectsOfType<PathDot>());
         Engine.MouseUp(to);
         Frames(1);
 
         // As the sling computes it: the pull on the ball's plane, its length over the valid radius
         // (0.5) up to the strip's length (1.74) is the power, the shot goes the other way.
         Vector3 source = Ball.transform.position + new Vector3(0, -0.2f, 0);
-        Vector3 pull = gameCamera.ScreenPointToXZPlane(to, source.y) - source;
+        Vector3 pull = Game.GameCamera.ScreenPointToXZPlane(to, source.y) - source;
         float power = (Mathf.Min(pull.magnitude, 1.74f) - 0.5f) / (1.74f - 0.5f);
         Assert.InRange(power, 0.05f, 0.95f);
         Vector3 expected = -pull.normalized * BallBehavior.ShotForce(power, 0);
         Assert.True(Ball.IsRolling);
         Assert.Equal(expected.x, Ball.rigidbody.velocity.x, 3);
         Assert.Equal(expected.z, Ball.rigidbody.velocity.z, 3);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<PathDot>());
+        Assert.Empty(Object.FindObjectsOfType<PathDot>());
         Assert.Equal("", Errors());
     }
 
@@ -140,23 +125,23 @@ public class LevelSessionTests : EngineTestBase
     [Fact]
     public void IntroFlybyEndsOnATouchAndTheCameraOrbitsTheBall()
     {
-        BuildManagers();
-        Engine.Build(() => LevelScene(0));
+        Boot();
+        SceneManager.Instance.GotoLevel(0, 0);
         Frames(5);
-        Assert.Equal(GameScript.GameState.IntroFlyby, game.State);
-        Assert.True(gameCamera.Locked);
+        CameraScript camera = Game.GameCamera;
+        Assert.True(camera.Locked);
 
         Tap(new Vector3(700, 500, 0));
-        Assert.Equal(GameScript.GameState.Playing, game.State);
-        Assert.False(gameCamera.Locked);
+        Assert.Equal(GameScript.GameState.Playing, Game.State);
+        Assert.False(camera.Locked);
         Frames(60);
-        Vector3 orbit = Ball.transform.position + gameCamera.OrbitOffset;
-        Assert.Equal(20f, Vector3.Distance(gameCamera.transform.position, orbit), 1);
-        Assert.True(Vector3.Dot(gameCamera.transform.forward, (orbit - gameCamera.transform.position).normalized) > 0.999f);
+        Vector3 orbit = Ball.transform.position + camera.OrbitOffset;
+        Assert.Equal(20f, Vector3.Distance(camera.transform.position, orbit), 1);
+        Assert.True(Vector3.Dot(camera.transform.forward, (orbit - camera.transform.position).normalized) > 0.999f);
 
         // A drag away from the ball turns the camera around it by the angle swept about the point a
         // quarter up the screen.
-        float rotation = gameCamera.RotationLeft;
+        float rotation = camera.RotationLeft;
         Engine.MouseDown(new Vector3(700, 500, 0));
         Frames(1);
         Engine.MouseMove(new Vector3(800, 500, 0));
@@ -164,8 +149,8 @@ public class LevelSessionTests : EngineTestBase
         Engine.MouseUp(new Vector3(800, 500, 0));
         Frames(60);
         float swept = (Mathf.Atan2(220, 340) - Mathf.Atan2(320, 340)) * Mathf.Rad2Deg;
-        Assert.Equal(rotation + swept, gameCamera.RotationLeft, 2);
-        Assert.Equal(20f, Vector3.Distance(gameCamera.transform.position, orbit), 1);
+        Assert.Equal(rotation + swept, camera.RotationLeft, 2);
+        Assert.Equal(20f, Vector3.Distance(camera.transform.position, orbit), 1);
         Assert.Equal("", Errors());
     }
 
@@ -180,15 +165,14 @@ public class LevelSessionTests : EngineTestBase
     [Fact]
     public void TapOnAButtonsColliderSendsItsMessage()
     {
-        BuildManagers();
-        BuildUICamera();
+        PlayLevel();
         Receiver receiver = null;
         ButtonMessage button = null;
         Engine.Build(() =>
         {
             receiver = new GameObject("Receiver").AddComponent<Receiver>();
             GameObject go = new GameObject("Button");
-            go.layer = UILayer;
+            go.layer = Scenes.UILayer;
             go.transform.position = new Vector3(5, 3, 0);
             go.AddComponent<BoxCollider>();
             button = go.AddComponent<ButtonMessage>();
@@ -196,7 +180,7 @@ public class LevelSessionTests : EngineTestBase
             button.messageWhenTapped = "Tapped";
         });
         Frames(1);
-        Vector3 onButton = ScreenPoint(uiCamera, button.gameObject);
+        Vector3 onButton = ScreenPoint(Hud.UICamera, button.gameObject);
 
         Tap(onButton);
         Assert.Equal(1, receiver.taps);
@@ -219,21 +203,21 @@ public class LevelSessionTests : EngineTestBase
     [Fact]
     public void HudCountsFeathersAndPointsAndItsPauseButtonPausesTheGame()
     {
-        PlayLevel(3);
+        PlayLevel();
         Ball.Shoot(Vector3.right, 0.5f);
-        BallEnters(feathers[0]);
-        Frames(2);
-        Assert.Equal("1/3", GameObject.Find("Feathers").GetComponent<TextMesh>().text);
+        BallEnters(Feathers()[0]);
+        Frames(30);
+        Assert.Equal("1/6", GameObject.Find("Feathers").GetComponent<TextMesh>().text);
         Assert.Equal("100", GameObject.Find("Points").GetComponentInChildren<TextMesh>().text);
 
         Tap(ScreenPoint(Hud.UICamera, GameObject.Find("Pause")));
-        Assert.Equal(GameScript.GameState.PauseMenu, game.State);
+        Assert.Equal(GameScript.GameState.PauseMenu, Game.State);
         Assert.True(GameTime.isPaused);
         Frames(60);
         Assert.True(GameObject.Find("PauseMenu").GetComponent<ShowHideObject>().IsAtShowPosition);
         Assert.True(GameObject.Find("Pause").GetComponent<ShowHideObject>().IsAtHidePosition);
 
-        game.ExitPauseState();
+        Tap(ScreenPoint(Hud.UICamera, GameObject.Find("Resume")));
         Assert.False(GameTime.isPaused);
         Frames(60);
         Assert.True(GameObject.Find("PauseMenu").GetComponent<ShowHideObject>().IsAtHidePosition);
@@ -243,64 +227,60 @@ public class LevelSessionTests : EngineTestBase
     // ---- I7: scenes and windows ----
 
     [Fact]
-    public void GotoLevelLoadsTheLevelsSceneBehindTheLoadingBar()
+    public void GotoLevelLoadsTheLevelsSceneBehindTheLoadingBarAndTheBookIsNoLevel()
     {
-        BuildManagers();
-        Engine.RegisterScene("t1-02", () => new GameObject("Level two"));
-        GameObject screen = (GameObject)Engine.Get(sceneManager, "loadingScreen");
+        Boot();
+        SceneManager scenes = SceneManager.Instance;
+        GameObject screen = (GameObject)Engine.Get(scenes, "loadingScreen");
 
-        sceneManager.GotoLevel(0, 1);
-        Assert.True(sceneManager.IsLoadingScene);
+        scenes.GotoLevel(0, 1);
+        Assert.True(scenes.IsLoadingScene);
         Assert.True(screen.activeSelf);
         Frames(2);
         Assert.Equal("t1-02", Application.loadedLevelName);
-        Assert.NotNull(GameObject.Find("Level two"));
-        Assert.Equal(0, sceneManager.CurrentScene.tierIndex);
-        Assert.Equal(1, sceneManager.CurrentScene.levelIndex);
-        Assert.False(sceneManager.IsLoadingScene);
+        Assert.NotNull(GameScript.Instance);
+        Assert.Equal(0, scenes.CurrentScene.tierIndex);
+        Assert.Equal(1, scenes.CurrentScene.levelIndex);
+        Assert.False(scenes.IsLoadingScene);
         Assert.False(screen.activeSelf);
 
-        // The book is not a registered scene here: the engine says so and nothing stays loading.
-        sceneManager.LoadMainMenuAsync();
+        scenes.LoadMainMenuAsync();
         Frames(2);
-        Assert.Contains(Engine.Log, l => l.Contains("'FlippyBook'") && l.Contains("couldn't be loaded"));
-        Assert.False(sceneManager.IsLoadingScene);
-        Assert.Null(sceneManager.CurrentScene);
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
+        Assert.False(scenes.IsLoadingScene);
+        Assert.Null(scenes.CurrentScene);
     }
 
     [Fact]
-    public void QuittingTheLevelHidesTheHudAndLoadsTheBook()
+    public void MenuInTheFinishWindowGoesBackToTheBook()
     {
-        BuildManagers();
-        Engine.RegisterScene("t1-01", () => LevelScene(0));
-        Engine.RegisterScene("FlippyBook", () => new GameObject("Book"));
-        sceneManager.GotoLevel(0, 0);
+        PlayLevel();
+        Ball.Shoot(Vector3.right, 0.5f);
+        BallEnters(Game.Hole);
         Frames(90);
 
-        GameObject pause = GameObject.Find("Pause");
-        game.QuitToMenu();
-        Assert.False(pause.activeInHierarchy);
-        Frames(3);
-        Assert.Equal("FlippyBook", Application.loadedLevelName);
-        Assert.NotNull(GameObject.Find("Book"));
-        Assert.Null(GameScript.Instance);
-        Assert.Null(sceneManager.CurrentScene);
+        Tap(ScreenPoint(Hud.UICamera, GameObject.Find("Menu")));
+        for (int i = 0; i < 90 && Application.loadedLevelName != "FlippyBook"; i++) Frames(1);
         Assert.Equal("", Errors());
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
+        Assert.Null(GameScript.Instance);
+        Frames(1);
+        Assert.Null(SceneManager.Instance.CurrentScene);
     }
 
     [Fact]
     public void ModalWindowsRunTheAnswerTappedAndTheDownloadAnswerIsKept()
     {
-        BuildManagers();
-        BuildUICamera();
+        PlayLevel();
         int finished = 0;
         SceneManager.ShowDownloadWindow(1, false, () => finished++);
         Frames(1);
+        MessageWindowSetupable window = Object.FindObjectOfType<MessageWindowSetupable>();
         Assert.True(WindowBase.AnyWindowActive());
         Assert.True(GameTime.isPaused);
-        Assert.Equal(Text.Get(EText.TierDownload), GameObject.Find("Ok").GetComponentInChildren<TextMesh>().text);
+        Assert.Equal(Text.Get(EText.TierDownload), ((TextMesh)Engine.Get(window, "okCaption")).text);
 
-        Tap(ScreenPoint(uiCamera, GameObject.Find("Cancel")));
+        Tap(ScreenPoint(Hud.UICamera, ((Component)Engine.Get(window, "buttonCancel")).gameObject));
         Assert.Equal(1, finished);
         Assert.False(WindowBase.AnyWindowActive());
         Assert.False(GameTime.isPaused);
@@ -311,11 +291,12 @@ public class LevelSessionTests : EngineTestBase
         int closed = 0;
         SceneManager.ShowNoInternetWindow(() => closed++);
         Frames(1);
-        Assert.Null(GameObject.Find("Cancel"));
-        Assert.Equal(Text.Get(EText.DialogNoInternetText), GameObject.Find("Text").GetComponent<TextMesh>().text);
-        Tap(ScreenPoint(uiCamera, GameObject.Find("Ok")));
+        window = Object.FindObjectOfType<MessageWindowSetupable>();
+        Assert.False(((Component)Engine.Get(window, "buttonCancel")).gameObject.activeInHierarchy);
+        Assert.Equal(Text.Get(EText.DialogNoInternetText), ((TextMesh)Engine.Get(window, "text")).text);
+        Tap(ScreenPoint(Hud.UICamera, ((Component)Engine.Get(window, "buttonOk")).gameObject));
         Assert.Equal(1, closed);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<MessageWindowSetupable>());
+        Assert.Null(Object.FindObjectOfType<MessageWindowSetupable>());
     }
 
     // ---- rules the jobs rest on ----
@@ -323,34 +304,37 @@ public class LevelSessionTests : EngineTestBase
     [Fact]
     public void OutOfBoundsKillsTheBallAndUndoesTheShot()
     {
-        PlayLevel(1);
-        GameObject kill = new GameObject("Kill");
-        kill.AddComponent<BoxCollider>().isTrigger = true;
-        kill.AddComponent<KillTriggerScript>();
+        PlayLevel();
+        Vector3 start = Ball.transform.position;
+        StarPickupScript feather = Feathers()[0];
 
         Ball.Shoot(Vector3.right, 0.5f);
-        BallEnters(feathers[0]);
-        Assert.Equal(100, game.PointsTotal);
-        BallEnters(kill.collider);
-        Assert.True(game.IsDying);
+        BallEnters(feather);
+        Assert.Equal(100, Game.PointsTotal);
+        BallEnters(GameObject.Find("OutOfBounds").collider);
+        Assert.True(Game.IsDying);
         Assert.Equal(Text.Get(EText.TrickOutOfBounds), GameObject.Find("Tooltip").GetComponentInChildren<TextMesh>().text);
         Frames(40);
 
-        Assert.False(game.IsDying);
-        Assert.Equal(start.transform.position, Ball.transform.position);
+        Assert.False(Game.IsDying);
+        Assert.Equal(start, Ball.transform.position);
         Assert.True(Ball.IsIdle);
-        Assert.True(feathers[0].gameObject.activeSelf);
-        Assert.Equal(0, game.PointsTotal);
+        Assert.True(feather.gameObject.activeSelf);
+        Assert.Equal(0, Game.PointsTotal);
         Assert.Equal("", Errors());
     }
 
     [Fact]
     public void DampingAreaSlowsTheRollingBallUntilItLeaves()
     {
-        PlayLevel(0);
-        GameObject mud = new GameObject("Mud");
-        mud.AddComponent<BoxCollider>().isTrigger = true;
-        mud.AddComponent<BallDampingArea>().ballDamping = 1f;
+        PlayLevel();
+        GameObject mud = null;
+        Engine.Build(() =>
+        {
+            mud = new GameObject("Mud");
+            mud.AddComponent<BoxCollider>().isTrigger = true;
+            mud.AddComponent<BallDampingArea>().ballDamping = 1f;
+        });
         Ball.Shoot(Vector3.right, 1f);
         float speed = Ball.rigidbody.velocity.magnitude;
 
@@ -364,146 +348,26 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- building: prefabs live outside the scene, the scene objects are made in Engine.Build ----
+    // ---- the level being played ----
 
-    readonly HashSet<GameObject> prefabRoots = new HashSet<GameObject>();
+    static GameScript Game { get { return GameScript.Instance; } }
+    static BallBehavior Ball { get { return Game.CurrentBall; } }
+    static GameHUD Hud { get { return Game.Gui; } }
 
-    GameObject Prefab(string name, int layer = 0)
+    /// <summary>The host's first level, played from its start once the egg has opened.</summary>
+    static void PlayLevel()
     {
-        GameObject go = Engine.CreatePrefab(name);
-        go.layer = layer;
-        prefabRoots.Add(go);
-        return go;
+        Play();
+        Frames(30);
+        Assert.Equal(GameScript.GameState.Playing, Game.State);
     }
 
-    /// <summary>A child: a prefab's part under a prefab, a scene object under a scene object.</summary>
-    GameObject Go(GameObject parent, string name, int layer = 0, float x = 0, float y = 0)
+    /// <summary>The level's feathers, in their order along the course.</summary>
+    static List<StarPickupScript> Feathers()
     {
-        GameObject go = parent != null && prefabRoots.Contains(parent.transform.root.gameObject)
-            ? Engine.CreatePrefab(name) : new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
-        go.transform.localPosition = new Vector3(x, y, 0);
-        go.layer = layer;
-        return go;
-    }
-
-    /// <summary>Shown where it stands, hidden off the top of the screen.</summary>
-    T ShowHide<T>(GameObject go) where T : ShowHideObject
-    {
-        T sh = go.AddComponent<T>();
-        Engine.Set(sh, "obj", go.transform);
-        Transform show = Engine.CreatePrefab("show").transform, hide = Engine.CreatePrefab("hide").transform;
-        show.localPosition = go.transform.localPosition;
-        hide.localPosition = go.transform.localPosition + new Vector3(0, 30, 0);
-        Engine.Set(sh, "show", show);
-        Engine.Set(sh, "hide", hide);
-        return sh;
-    }
-
-    TextMesh Label(GameObject parent, string name)
-    {
-        TextMesh text = Go(parent, name, parent.layer).AddComponent<TextMesh>();
-        text.font = new Font("Arial");
-        Painted(text.gameObject);
-        return text;
-    }
-
-    static MeshRenderer Painted(GameObject go)
-    {
-        MeshRenderer renderer = go.GetComponent<MeshRenderer>() ?? go.AddComponent<MeshRenderer>();
-        renderer.sharedMaterial = new Material((Shader)null);
-        return renderer;
-    }
-
-    /// <summary>An animation clip of the given length under the name an AnimationNameAndSound plays.</summary>
-    static AnimationNameAndSound Clip(Animation animation, string name, float length = 1f)
-    {
-        AnimationClip clip = new AnimationClip();
-        clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0, 0, length, 0));
-        animation.AddClip(clip, name);
-        return new AnimationNameAndSound(name, null);
-    }
-
-    /// <summary>Three star fills on sliced textures, as the HUD and the finish window have them.</summary>
-    void Stars<T>(StarstUI stars) where T : FillStarUI
-    {
-        foreach (string star in new[] { "star1", "star2", "star3" })
-        {
-            GameObject go = Go(stars.gameObject, star, stars.gameObject.layer);
-            GuiSlicedTexture texture = go.AddComponent<GuiSlicedTexture>();
-            T fill = go.AddComponent<T>();
-            Engine.Set(fill, "fill", texture);
-            Engine.Set(stars, star, fill);
-        }
-    }
-
-    // ---- the boot scene's persistent managers ----
-
-    SceneManager sceneManager;
-    Camera uiCamera;
-
-    void BuildManagers()
-    {
-        Engine.Build(() =>
-        {
-            new GameObject("InputDirector", typeof(FingerGestures), typeof(FingerDownDetector), typeof(FingerUpDetector),
-                typeof(FingerMotionDetector), typeof(InputDirector));
-            new GameObject("TimeManager", typeof(TimeManager));
-            GameObject managers = new GameObject("SceneManager");
-            sceneManager = managers.AddComponent<SceneManager>();
-            Engine.Set(sceneManager, "enableFlyinEffectInBook", false);
-            GameObject screen = Go(managers, "LoadingScreen");
-            ProgressQuadController bar = Go(screen, "Bar").AddComponent<ProgressQuadController>();
-            foreach (string part in new[] { "back", "border", "progressLine" })
-            {
-                GameObject quad = Go(bar.gameObject, part);
-                quad.AddComponent<MeshFilter>();
-                Painted(quad);
-                Engine.Set(bar, part, quad);
-            }
-            Engine.Set(bar, "textMesh", Label(bar.gameObject, "Text"));
-            screen.SetActive(false);
-            Engine.Set(sceneManager, "loadingScreen", screen);
-            Engine.Set(sceneManager, "loadingBar", bar);
-            Engine.Set(sceneManager, "windowPrefab", Prefab("Window", UILayer).AddComponent<WindowBase>());
-            Engine.Set(sceneManager, "messageWindowPrefab", MessageWindowPrefab());
-        });
-    }
-
-    MessageWindowSetupable MessageWindowPrefab()
-    {
-        GameObject go = Prefab("MessageWindow", UILayer);
-        MessageWindowSetupable w = go.AddComponent<MessageWindowSetupable>();
-        Engine.Set(w, "title", Label(go, "Title"));
-        Engine.Set(w, "text", Label(go, "Text"));
-        float x = -3;
-        foreach (string button in new[] { "Ok", "Cancel" })
-        {
-            GameObject b = Go(go, button, UILayer, x);
-            b.AddComponent<BoxCollider>().size = new Vector3(2, 1, 1);
-            Engine.Set(w, "button" + button, b.AddComponent<ButtonEvent>());
-            Engine.Set(w, button.ToLower() + "Caption", Label(b, "Caption"));
-            x += 6;
-        }
-        return w;
-    }
-
-    /// <summary>The UI camera of a screen without a HUD: orthographic, sees the UI layer.</summary>
-    void BuildUICamera()
-    {
-        Engine.Build(() => uiCamera = UICamera(null));
-    }
-
-    Camera UICamera(GameObject parent)
-    {
-        GameObject go = Go(parent, "UICamera", UILayer);
-        go.tag = "UICamera";
-        go.transform.position = new Vector3(0, 0, -10);
-        Camera cam = go.AddComponent<Camera>();
-        Engine.Set(cam, "ortho", true);
-        cam.orthographicSize = 10;
-        cam.cullingMask = 1 << UILayer;
-        return cam;
+        List<StarPickupScript> feathers = new List<StarPickupScript>(Object.FindObjectsOfType<StarPickupScript>());
+        feathers.Sort((a, b) => a.transform.position.z.CompareTo(b.transform.position.z));
+        return feathers;
     }
 
     static Vector3 ScreenPoint(Camera camera, GameObject target)
@@ -520,198 +384,8 @@ public class LevelSessionTests : EngineTestBase
         Frames(2);
     }
 
-    // ---- a level scene ----
-
-    GameScript game;
-    CameraScript gameCamera;
-    FakeHole hole;
-    GameObject start;
-    readonly List<StarPickupScript> feathers = new List<StarPickupScript>();
-
-    BallBehavior Ball { get { return game.CurrentBall; } }
-    GameHUD Hud { get { return game.Gui; } }
-
-    /// <summary>The level scene: camera, start point, hole, ground, feathers and the GameScript with its prefabs.</summary>
-    void LevelScene(int featherCount)
-    {
-        feathers.Clear();
-        GameObject cam = new GameObject("Main Camera", typeof(Camera));
-        cam.tag = "MainCamera";
-        gameCamera = cam.AddComponent<CameraScript>();
-        Engine.Set(gameCamera, "distance", 20f);
-        Engine.Set(gameCamera, "tilt", 30f);
-        Engine.Set(gameCamera, "fov", 45f);
-        start = new GameObject("Start");
-        start.tag = "Respawn";
-        start.transform.position = new Vector3(0, 0.5f, 0);
-        GameObject holeGo = new GameObject("Hole");
-        holeGo.tag = "Hole";
-        holeGo.transform.position = new Vector3(12, 0.5f, 0);
-        holeGo.AddComponent<SphereCollider>().isTrigger = true;
-        hole = holeGo.AddComponent<FakeHole>();
-        new GameObject("Director").tag = "Director";
-        GameObject ground = new GameObject("Ground");
-        ground.transform.position = new Vector3(0, -0.5f, 0);
-        ground.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-        for (int i = 0; i < featherCount; i++)
-        {
-            GameObject feather = new GameObject("Feather" + i);
-            feather.transform.position = new Vector3(2 + i, 0.5f, 0);
-            feather.AddComponent<SphereCollider>().isTrigger = true;
-            feathers.Add(feather.AddComponent<StarPickupScript>());
-        }
-        game = new GameObject("GameScript").AddComponent<GameScript>();
-        Engine.Set(game, "ballPrefab", BallPrefab());
-        Engine.Set(game, "ballControlPrefab", BallControlPrefab());
-        Engine.Set(game, "gameHUDPrefab", HudPrefab());
-        GameObject bank = Prefab("SoundBank");
-        bank.AddComponent<AudioSource>();
-        bank.AddComponent<TierSoundBank>();
-        game.soundBank = bank;
-    }
-
-    BallBehavior BallPrefab()
-    {
-        GameObject ball = Prefab("Ball", BallLayer);
-        ball.tag = "Ball";
-        ball.AddComponent<Rigidbody>();
-        ball.AddComponent<SphereCollider>().radius = 0.5f;
-        ball.AddComponent<AudioSource>();
-        ball.AddComponent<CharacterAbilityEffects>();
-        SphereCollider touch = Go(ball, "TouchCollider", BallInputLayer).AddComponent<SphereCollider>();
-        touch.radius = 1f;
-        touch.isTrigger = true;
-        BallCharacter character = Go(ball, "Character", BallLayer).AddComponent<BallCharacter>();
-        GameObject model = Prefab("Egg");
-        Painted(Go(model, "egg_bottom003"));
-        Painted(Go(model, "egg_top003"));
-        Go(model, "bird003");
-        Go(model, "bird_shadow");
-        character.modelPrefab = model;
-        Animation animation = model.AddComponent<Animation>();
-        Engine.Set(character, "animIdle", new[] { Clip(animation, "idle1"), Clip(animation, "idle2"), Clip(animation, "idle3") });
-        Engine.Set(character, "animOutIdle", new[] { Clip(animation, "outIdle1"), Clip(animation, "outIdle2"), Clip(animation, "outIdle3") });
-        foreach (string anim in new[] { "JumpOutIdle", "JumpInIdle", "Open", "Close", "Happy", "Sad", "PanelOpen", "PanelClose", "PanelWait" })
-            Engine.Set(character, "anim" + anim, Clip(animation, anim));
-        GameObject lifebuoy = Prefab("Lifebuoy");
-        Engine.Set(lifebuoy.AddComponent<LifebuoyController>(), "model", Go(lifebuoy, "Ring"));
-        character.LifebuoyPrefab = lifebuoy;
-        character.IronEggPrefab = Prefab("IronEgg");
-        character.IronEggPrefab.AddComponent<IronEggController>();
-        character.magnetEffectPrefab = Prefab("Magnet");
-        BallBehavior behavior = ball.AddComponent<BallBehavior>();
-        behavior.character = character;
-        Engine.Set(behavior, "touchCollider", touch);
-        return behavior;
-    }
-
-    BallControl BallControlPrefab()
-    {
-        GameObject control = Prefab("BallControl");
-        control.AddComponent<AudioSource>();
-        BallControlNewSlingShot sling = control.AddComponent<BallControlNewSlingShot>();
-        sling.rubberbandEnd = Go(control, "RubberbandEnd");
-        sling.powerStripe = Go(control, "PowerStripe");
-        GameObject dot = Prefab("PathDot");
-        PathDot pathDot = dot.AddComponent<PathDot>();
-        pathDot.child = Go(dot, "Child");
-        pathDot.dotBackground = Go(dot, "Dot");
-        pathDot.arrowBackground = Go(dot, "Arrow");
-        sling.trailPool = Go(control, "Trail").AddComponent<GameObjectsPool>();
-        sling.trailPool.prefab = pathDot;
-        return sling;
-    }
-
-    GameHUD HudPrefab()
-    {
-        GameObject hud = Prefab("HUD", UILayer);
-        GameHUD gameHud = hud.AddComponent<GameHUD>();
-        Engine.Set(gameHud, "uiCamera", UICamera(hud));
-
-        GameObject ui = Go(hud, "InGame", UILayer);
-        InGameUIController inGame = ui.AddComponent<InGameUIController>();
-        Engine.Set(inGame, "abilityPanelPrefab", AbilitiesPanelPrefab());
-        GameObject pause = Go(ui, "Pause", UILayer, 12, 8);
-        pause.AddComponent<BoxCollider>();
-        ButtonMessage pauseButton = pause.AddComponent<ButtonMessage>();
-        pauseButton.overrideReceiver = ui;
-        pauseButton.messageWhenTapped = "OnPauseButton";
-        Engine.Set(inGame, "pauseButton", ShowHide<ShowHideObject>(pause));
-        Engine.Set(inGame, "uiItems", new List<GameObject> { pause });
-        Engine.Set(inGame, "featherLabel", Label(ui, "Feathers").gameObject.AddComponent<TextMeshFormatter>());
-        GameObject keyParts = Go(ui, "KeyParts", UILayer);
-        Engine.Set(inGame, "keyPartsRoot", keyParts);
-        Engine.Set(inGame, "keyPartLabel", Label(keyParts, "Count").gameObject.AddComponent<TextMeshFormatter>());
-        PointsUIManager points = Go(ui, "Points", UILayer).AddComponent<PointsUIManager>();
-        Stars<FillStarUI>(points);
-        Engine.Set(points, "pointsLabel", Label(points.gameObject, "Label"));
-        Engine.Set(points, "finalPointsTransform", points.transform);
-        Engine.Set(inGame, "pointsUIManager", points);
-        Engine.Set(inGame, "taskIconUIManager", Go(ui, "Tasks", UILayer).AddComponent<TaskIconUIManager>());
-        Engine.Set(gameHud, "inGameUI", inGame);
-
-        Engine.Set(gameHud, "pauseMenu", ShowHide<ShowHideObject>(Go(hud, "PauseMenu", UILayer)));
-        ShowHideObject title = ShowHide<ShowHideObject>(Go(hud, "LevelTitle", UILayer));
-        Engine.Set(gameHud, "levelTitle", title);
-        Engine.Set(gameHud, "levelTitleLabel", Label(title.gameObject, "Text"));
-        ToolTipController tooltip = Go(hud, "Tooltip", UILayer).AddComponent<ToolTipController>();
-        tooltip.tooltip = Label(tooltip.gameObject, "Text");
-        tooltip.shadowTooltip = Label(tooltip.gameObject, "Shadow");
-        Engine.Set(gameHud, "toolTip", tooltip);
-        ComboAnimation combo = Go(hud, "Combo", UILayer).AddComponent<ComboAnimation>();
-        Engine.Set(combo, "comboLabel", Label(combo.gameObject, "Label"));
-        Engine.Set(combo, "comboTickSource", combo.gameObject.AddComponent<AudioSource>());
-        Engine.Set(combo, "comboToPointSource", combo.gameObject.AddComponent<AudioSource>());
-        Engine.Set(gameHud, "combo", combo);
-        ShowHideObject cloud = ShowHide<ShowHideObject>(Go(hud, "MessageCloud", UILayer));
-        Engine.Set(gameHud, "messageCloud", cloud);
-        Engine.Set(gameHud, "messageCloudTitle", Label(cloud.gameObject, "Title"));
-        Engine.Set(gameHud, "messageCloudText", Label(cloud.gameObject, "Text"));
-        Engine.Set(gameHud, "finishWindowPrefab", FinishWindowPrefab());
-        return gameHud;
-    }
-
-    GameObject AbilitiesPanelPrefab()
-    {
-        GameObject panel = Prefab("AbilitiesPanel", UILayer);
-        AbilitiesPanel abilities = ShowHide<AbilitiesPanel>(panel);
-        Engine.Set(abilities, "helpsButtonShowHide", ShowHide<ShowHideObject>(Go(panel, "Helps", UILayer)));
-        GameObject background = Go(panel, "Background", UILayer);
-        background.AddComponent<MeshFilter>();
-        Engine.Set(abilities, "backgroundWhite", background.AddComponent<GUITextureStretched>());
-        return panel;
-    }
-
-    FinalWindowUI FinishWindowPrefab()
-    {
-        GameObject window = Prefab("FinishWindow", UILayer);
-        FinalWindowUI finish = window.AddComponent<FinalWindowUI>();
-        Engine.Set(finish, "labelLevelName", Label(window, "LevelName").gameObject.AddComponent<TextMeshFormatter>());
-        Engine.Set(finish, "labelTotalScore", Label(window, "Score"));
-        Engine.Set(finish, "labelTotalMoney", Label(window, "Money"));
-        Engine.Set(finish, "bestScoreItem", Go(window, "Best", UILayer));
-        VictoryWindow.StarsUISpecial stars = Go(window, "Stars", UILayer).AddComponent<VictoryWindow.StarsUISpecial>();
-        Stars<VictoryWindow.FillStarUISpecial>(stars);
-        Engine.Set(finish, "stars", stars);
-        Engine.Set(finish, "rewardLabels", new List<VictoryWindow.RewardLabel>());
-        Engine.Set(finish, "windowMover", ShowHide<ShowHideObject>(Go(window, "Mover", UILayer)));
-        ColorShowHideObject fade = ShowHide<ColorShowHideObject>(Go(window, "Fade", UILayer));
-        fade.colorRenderer = Painted(fade.gameObject);
-        Engine.Set(finish, "backgroundFadeMover", fade);
-        return finish;
-    }
-
-    /// <summary>The managers, then the level built as its scene is loaded, until the intro flyby has ended.</summary>
-    void PlayLevel(int featherCount)
-    {
-        BuildManagers();
-        Engine.Build(() => LevelScene(featherCount));
-        Frames(90);
-        Assert.Equal(GameScript.GameState.Playing, game.State);
-    }
-
     /// <summary>Contact messages as the engine sends them when the ball's collider enters a trigger.</summary>
-    void BallEnters(Component trigger)
+    static void BallEnters(Component trigger)
     {
         Ball.transform.position = trigger.transform.position;
         trigger.gameObject.SendMessage("OnTriggerEnter", Ball.collider);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -6,69 +5,12 @@ using static LevelScene;
 
 /// <summary>
 /// Area L: tutorials (scenarios run by the TutorialDisplayer, tips through UITutorialDialog),
-/// recorded shots played back, and the paid autocompletion of a level. The level is built as its
-/// scene would be: a GameScript with its ball, HUD (and abilities panel) and camera; the tutorial
-/// object with its camera, message cloud and arrow.
+/// recorded shots played back (the host's ability reels), and the paid autocompletion of a level, in
+/// the host's level; a test adds the tutorial object (its camera, message cloud and arrow) and the
+/// scenarios or recorded shots it plays.
 /// </summary>
 public class TutorialsReplaysTests : EngineTestBase
 {
-    public TutorialsReplaysTests()
-    {
-        GameTime.Pause(false);
-        // The game's own static state outlives Engine.Reset.
-        Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
-        Engine.SetStatic(typeof(Tutorial), "registeredActions", new List<ITutorialAction>());
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "replaysRoot", null);
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "currentShotReplay", null);
-        Engine.SetStatic(typeof(BallHitReplayGenerator), "replays", new List<BallHitReplay>());
-        Engine.SetStatic(typeof(BallHitReplayManager), "instance", null);
-        Engine.SetStatic(typeof(BallHitReplayManager), "tutorialReelInstance", null);
-        Tutorial.AnyMessageShown = false;
-    }
-
-    // ---- the level's scene (LevelScene holds its prefabs) ----
-
-    /// <summary>
-    /// The managers the boot scene leaves alive, the level's camera, start point and GameScript; the
-    /// extra builder adds the level's own objects. The intro flyby is skipped by a tap, as a player
-    /// does.
-    /// </summary>
-    static readonly Vector3 HolePosition = new Vector3(20, 0, 0);
-
-    static Level BuildLevel(Action<Level> extra = null)
-    {
-        Level level = new Level();
-        Engine.Build(() =>
-        {
-            ManagersCameraAndStart();
-            GameObject holeGo = new GameObject("Hole");
-            holeGo.tag = "Hole";
-            holeGo.transform.position = HolePosition;
-            holeGo.AddComponent<FakeHole>();
-
-            GameObject gameGo = new GameObject("Game");
-            Add<GameScript>(gameGo, "ballPrefab", BallPrefab().GetComponent<BallBehavior>(),
-                "ballControlPrefab", Engine.CreatePrefab("BallControl").AddComponent<BallControl>(),
-                "gameHUDPrefab", HudPrefab().GetComponent<GameHUD>(),
-                "ballTransporterPrefab", Engine.CreatePrefab("BallTransporter").AddComponent<BallTransporter>().gameObject);
-        });
-        level.game = GameScript.Instance;
-        level.ball = level.game.CurrentBall;
-        level.panel = level.game.Gui.AbilitiesPanel;
-        if (extra != null) Engine.Build(() => extra(level));
-        Frames(2);
-        level.game.FlybyTourEnded();
-        Frames(2);
-        return level;
-    }
-
-
-    static void ChooseInPanel(Level level, EAbility ability)
-    {
-        level.panel.OnAbilityButtonPressed(EAbility.None);   // the toggle opens the panel
-        level.panel.OnAbilityButtonPressed(ability);
-    }
-
     // ---- the tutorial's objects ----
 
     class TutorialUi
@@ -94,12 +36,12 @@ public class TutorialsReplaysTests : EngineTestBase
         ui.message = label.AddComponent<TextMesh>();
         GameObject text = new GameObject("TextAction");
         text.transform.parent = go.transform;
-        Add<ShowTextTutorialAction>(text, "messageRoot", ui.cloud, "label", ui.message);
+        Scenes.Add<ShowTextTutorialAction>(text, "messageRoot", ui.cloud, "label", ui.message);
         ui.arrow = new GameObject("Arrow");
         ui.arrow.transform.parent = go.transform;
         GameObject arrow = new GameObject("ArrowAction");
         arrow.transform.parent = go.transform;
-        Add<DrawArrowTutorialAction>(arrow, "arrow", ui.arrow);
+        Scenes.Add<DrawArrowTutorialAction>(arrow, "arrow", ui.arrow);
         return ui;
     }
 
@@ -138,7 +80,7 @@ public class TutorialsReplaysTests : EngineTestBase
     public void MagnetPickupShowsTheMagnetScenarioOnceAndItsFirstStepCompletesOnItsCondition()
     {
         TutorialUi ui = null;
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             ui = BuildTutorial();
             GameObject scenario = new GameObject("MagnetTutorial");
@@ -146,7 +88,7 @@ public class TutorialsReplaysTests : EngineTestBase
             Step use = StepOf(scenario, "Use", EText.TutorialMessageUseMagnet);
             Then(choose, use, TutorialCondition.Mode.Or, TutorialEvent.MagnetSelected, Fired);
             Then(use, null, TutorialCondition.Mode.Or, TutorialEvent.BallShoot, Fired);
-            Add<MagnetTutorialScenario>(scenario, "firstStep", choose);
+            Scenes.Add<MagnetTutorialScenario>(scenario, "firstStep", choose);
         });
         Assert.False(Tutorial.IsActive);
         Assert.False(ui.cloud.activeSelf);
@@ -159,7 +101,7 @@ public class TutorialsReplaysTests : EngineTestBase
         Assert.Equal(Text.Get(EText.TutorialMessageChooseMagnet), ui.message.text);
         Assert.True(Tutorial.AnyMessageShown);
 
-        ChooseInPanel(level, EAbility.Magnet);
+        level.Choose(EAbility.Magnet);
         Frames(1);
         Assert.Equal(Text.Get(EText.TutorialMessageUseMagnet), ui.message.text);
         Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Magnet));   // the infinite one is not spent
@@ -180,9 +122,9 @@ public class TutorialsReplaysTests : EngineTestBase
     static UITutorialDialog DialogPrefab()
     {
         GameObject go = Engine.CreatePrefab("TutorialDialog");
-        GameObject image = Child(go, "Image");
-        Drawn(image);
-        return Add<UITutorialDialog>(go, "title", Label(go, "Title"), "text", Label(go, "Text"), "image", image);
+        GameObject image = Scenes.Child(go, "Image");
+        Scenes.Drawn(image);
+        return Scenes.Add<UITutorialDialog>(go, "title", Scenes.Label(go, "Title"), "text", Scenes.Label(go, "Text"), "image", image);
     }
 
     [Fact]
@@ -190,9 +132,9 @@ public class TutorialsReplaysTests : EngineTestBase
     {
         TutorialTipShower tip = null;
         Material picture = new Material((Shader)null);
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
-            tip = Add<TutorialTipShower>(new GameObject("Tip"), "dialogPrefab", DialogPrefab(), "image", picture,
+            tip = Scenes.Add<TutorialTipShower>(new GameObject("Tip"), "dialogPrefab", DialogPrefab(), "image", picture,
                 "tipTitle", EText.TipHowToShootTitle, "tipText", EText.TipHowToShootText);
         });
 
@@ -219,7 +161,7 @@ public class TutorialsReplaysTests : EngineTestBase
     {
         TutorialUi ui = null;
         GameObject scenario = null;
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             ui = BuildTutorial();
             scenario = new GameObject("ShotTutorial");
@@ -228,7 +170,7 @@ public class TutorialsReplaysTests : EngineTestBase
             Step good = StepOf(scenario, "Good", EText.TutorialMessageGoodMove);
             Then(aim, good, TutorialCondition.Mode.And, TutorialEvent.BallShoot, Fired, TutorialEvent.BallIsRolling, Check);
             Then(good, null, TutorialCondition.Mode.Or, TutorialEvent.BallStopped, Fired);
-            Add<ShotTutorialScenario>(scenario, "firstStep", aim);
+            Scenes.Add<ShotTutorialScenario>(scenario, "firstStep", aim);
         });
         Assert.True(Tutorial.IsActive);
         Assert.Equal(Text.Get(EText.TutorialMessageTouchAndDrag), ui.message.text);
@@ -280,7 +222,7 @@ public class TutorialsReplaysTests : EngineTestBase
     [Fact]
     public void RecordedShotPlaysBackFromItsSpotWithItsDirectionAndPower()
     {
-        Level level = BuildLevel();
+        Level level = Play();
         BallHitReplay recorded = RecordShot(level, new Vector3(3, 0, 4), new Vector3(1, 0, 1), 0.6f);
         Assert.Equal(new Vector3(3, 0, 4), recorded.transform.position);
         Assert.Equal(1, recorded.index);
@@ -300,34 +242,23 @@ public class TutorialsReplaysTests : EngineTestBase
     public void AbilityHelpPlaysItsReelOverTheLevelThenPutsTheLevelBack()
     {
         Persistence.AddAbility(EAbility.Thrust, 1);
-        Color reelBackground = new Color(0.1f, 0.2f, 0.3f);
-        Engine.RegisterScene("AbilityTutorialThrust", () =>
-        {
-            GameObject root = new GameObject("AbilityTutorialThrust");
-            Add<TutorialReelRoot>(root, "backgroundColor", reelBackground);
-            GameObject reel = new GameObject("Reel");
-            reel.transform.parent = root.transform;
-            Add<BallHitReplayManager>(reel, "isForTutorial", true);
-            GameObject shot = new GameObject("shot 1");
-            shot.transform.parent = reel.transform;
-            shot.transform.position = new Vector3(6, 0, 6);
-            Add<BallHitReplay>(shot, "isForTutorial", true, "hitDirection", Vector3.forward, "hitPower", 0.5f, "timeout", 1f,
-                "hitDelay", 0.5f, "abilityUsedOnThisShot", EAbility.Thrust, "abilityUseTime", 0.5f, "displayAbilityChoosing", false);
-        });
-        Level level = BuildLevel();
+        Level level = Play();
         Color levelBackground = level.game.GameCamera.camera.backgroundColor;
         Vector3 start = level.ball.transform.position;
 
-        level.panel.HelpPressed(EAbility.Thrust);
+        ButtonAbility thrust = level.panel.GetTargetForTutorial(EAbility.Thrust).GetComponent<ButtonAbility>();
+        thrust.HelpButtonGameObjectForTutorial().SendMessage("Fire");
         Frames(2);
+        TutorialReelRoot reel = UnityEngine.Object.FindObjectOfType<TutorialReelRoot>();
+        BallHitReplay shot = reel.GetComponentInChildren<BallHitReplay>();
         Assert.True(level.game.IsDemonstrating());
-        Assert.Equal(reelBackground, level.game.GameCamera.camera.backgroundColor);
-        Frames(30);
-        Assert.Equal(new[] { " start: (6, 0, 6) dir: (0, 0, 1) power: 0.5" }, Shots());
+        Assert.Equal(Engine.Get(reel, "backgroundColor"), level.game.GameCamera.camera.backgroundColor);
+        Engine.Run(6f);                                      // the panel shown, Thrust chosen, then the aim
+        Assert.Equal(new[] { " start: " + shot.transform.position.ToNiceString() + " dir: (0, 0, 1) power: 0.5" }, Shots());
         Assert.True(level.ball.IsRolling);
 
-        Frames(45);
-        Assert.True(GameObject.Find("AbilityTutorialThrust") == null);
+        Engine.Run(3f);
+        Assert.True(reel == null);
         Assert.True(level.game.IsPlaying());
         Assert.Equal(levelBackground, level.game.GameCamera.camera.backgroundColor);
         Assert.Equal(start, level.ball.transform.position);
@@ -341,11 +272,11 @@ public class TutorialsReplaysTests : EngineTestBase
     {
         int price = Profile.GetPriceForAutocompletion(0);
         Assert.True(price > 0);
-        Level level = BuildLevel(l =>
+        Level level = Play(l =>
         {
             GameObject shot = new GameObject("shot 1");     // the level's recorded shot
             shot.transform.position = new Vector3(2, 0, 2);
-            Add<BallHitReplay>(shot, "hitDirection", Vector3.right, "hitPower", 0.5f, "timeout", 5f);
+            Scenes.Add<BallHitReplay>(shot, "hitDirection", Vector3.right, "hitPower", 0.5f, "timeout", 5f);
         });
         Vector3 start = level.ball.transform.position;
         Persistence.SetMoney(price - 1);
@@ -371,13 +302,13 @@ public class TutorialsReplaysTests : EngineTestBase
     [Fact]
     public void WithoutRecordedShotsTheTransporterCarriesTheEggToTheHole()
     {
-        Level level = BuildLevel();
+        Level level = Play();
         Persistence.SetMoney(1000);
         level.game.PayToWin();
         Frames(2);
         Assert.True(level.ball.IsTransporting);
 
-        Engine.Run(8f);
-        Assert.True((level.ball.transform.position - (HolePosition + Vector3.up * 2f)).magnitude < 0.1f);
+        Engine.Run(16f);                                     // the level's feathers are drawn in for 10 s on the way
+        Assert.True((level.ball.transform.position - (level.game.Hole.transform.position + Vector3.up * 2f)).magnitude < 0.1f);
     }
 }

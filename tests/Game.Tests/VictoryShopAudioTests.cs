@@ -1,19 +1,11 @@
-using IDisposable = System.IDisposable;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Area M: the victory window (M1), shop screens (M2), audio (M3), UI widgets (M4).</summary>
-public class VictoryShopAudioTests : EngineTestBase, IDisposable
+public class VictoryShopAudioTests : EngineTestBase
 {
-    // The GameScript that the victory tests stand up lives outside the scene: it is let go here.
-    void IDisposable.Dispose()
-    {
-        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
-        Dispose();
-    }
-
     static GameObject Node(string name, GameObject parent)
     {
         GameObject go = new GameObject(name);
@@ -32,109 +24,16 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         return renderer;
     }
 
-    // A mover whose object slides from below (hidden) to its place (shown).
-    static T Mover<T>(string name, GameObject parent) where T : ShowHideObject
-    {
-        GameObject go = Node(name, parent);
-        T mover = go.AddComponent<T>();
-        Transform obj = Node("obj", go).transform, show = Node("show", go).transform, hide = Node("hide", go).transform;
-        hide.localPosition = obj.localPosition = new Vector3(0, -10, 0);
-        Engine.Set(mover, "obj", obj);
-        Engine.Set(mover, "show", show);
-        Engine.Set(mover, "hide", hide);
-        if (mover is ShowHideObjectSpecial) (mover as ShowHideObjectSpecial).time = 0.2f;
-        return mover;
-    }
-
-    static FinalWindowUI BuildFinalWindow()
-    {
-        FinalWindowUI window = null;
-        Engine.Build(() =>
-        {
-            GameObject root = Node("FinalWindow", null);
-            window = root.AddComponent<FinalWindowUI>();
-            TextMesh levelName = Label("levelName", root);
-            levelName.font = new Font("Arial");
-            levelName.gameObject.AddComponent<TextMeshFormatter>();
-            Engine.Set(window, "labelLevelName", root.transform.Find("levelName").GetComponent<TextMeshFormatter>());
-            Engine.Set(window, "labelTotalScore", Label("totalScore", root));
-            TextMesh money = Label("totalMoney", root);
-            Engine.Set(window, "labelTotalMoney", money);
-            Engine.Set(window, "bestScoreItem", Node("bestScore", root));
-
-            VictoryWindow.StarsUISpecial stars = Node("stars", root).AddComponent<VictoryWindow.StarsUISpecial>();
-            var rewards = new List<VictoryWindow.RewardLabel>();
-            for (int i = 0; i < 3; i++)
-            {
-                GameObject star = Quad("star" + (i + 1), stars.gameObject).gameObject;
-                VictoryWindow.FillStarUISpecial fill = star.AddComponent<VictoryWindow.FillStarUISpecial>();
-                Engine.Set(fill, "fill", star.AddComponent<GuiSlicedTexture>());
-                VictoryWindow.RewardLabel reward = Node("reward", star).AddComponent<VictoryWindow.RewardLabel>();
-                Engine.Set(reward, "labelReward", reward.gameObject.AddComponent<TextMesh>());
-                Engine.Set(fill, "rewardLabel", reward);
-                Engine.Set(stars, "star" + (i + 1), fill);
-                rewards.Add(reward);
-            }
-            Engine.Set(window, "stars", stars);
-            Engine.Set(window, "rewardLabels", rewards);
-
-            Engine.Set(window, "windowMover", Mover<ShowHideObject>("windowMover", root));
-            ColorShowHideObject background = Mover<ColorShowHideObject>("background", root);
-            background.colorRenderer = Quad("fade", background.gameObject);
-            Engine.Set(window, "backgroundFadeMover", background);
-
-            VictoryWindow.MiniCloudController clouds = Node("clouds", root).AddComponent<VictoryWindow.MiniCloudController>();
-            var cloudList = new List<VictoryWindow.MiniCloud>();
-            for (int i = 0; i < 3; i++)
-            {
-                VictoryWindow.MiniCloud cloud = Node("cloud" + i, clouds.gameObject).AddComponent<VictoryWindow.MiniCloud>();
-                Engine.Set(cloud, "mover", Mover<ShowHideObjectSpecial>("mover", cloud.gameObject));
-                Engine.Set(cloud, "labelValue", Label("value", cloud.gameObject));
-                Engine.Set(cloud, "labelScore", Label("score", cloud.gameObject));
-                cloudList.Add(cloud);
-            }
-            Engine.Set(clouds, "miniClouds", cloudList.ToArray());
-            Engine.Set(clouds, "timeShowNextCloud", 0.5f);
-            Engine.Set(window, "miniCloudController", clouds);
-
-            GameObject fb = Node("facebook", root);
-            VictoryWindow.VictoryFacebookWindow friends = fb.AddComponent<VictoryWindow.VictoryFacebookWindow>();
-            Engine.Set(friends, "mover", Mover<ShowHideObjectSpecial>("mover", fb));
-            Engine.Set(friends, "labelTotalScore", Label("score", fb));
-            Engine.Set(friends, "bestScoreMark", Node("best", fb));
-            Engine.Set(friends, "contentNotLogged", Node("login", fb));
-            Engine.Set(friends, "contentNoConnection", Node("offline", fb));
-            Engine.Set(friends, "contentPlayers", Node("players", fb));
-            Engine.Set(window, "contentShower", friends);
-
-            VictoryWindow.FlyItem fly = Node("fly", root).AddComponent<VictoryWindow.FlyItem>();
-            Engine.Set(fly, "target", money.transform);
-            Engine.Set(fly, "time", 0.3f);
-            Engine.Set(window, "flyMoney", fly);
-            Engine.Set(window, "timeDelayShowFb", 1f);
-            Engine.Set(window, "SoundTickSource", Node("tick", root).AddComponent<AudioSource>());
-        });
-        return window;
-    }
-
-    // The level being played (as SceneManager knows it) and the game's player with this result.
+    // The level played, as the host's scene has it once loaded (a level of a downloadable tier once its pack is
+    // in), and the game's player with this result.
     static PlayerInfo PlayLevel(int tier, int level, int feathers, int combo, int superfeather)
     {
-        Engine.Build(() =>
-        {
-            GameObject go = Node("SceneManager", null);
-            SceneManager scenes = go.AddComponent<SceneManager>();
-            Engine.Set(scenes, "loadingScreen", Node("loading", go));
-            ProgressQuadController bar = Node("bar", go).AddComponent<ProgressQuadController>();
-            Engine.Set(bar, "back", Quad("back", bar.gameObject).gameObject);
-            Engine.Set(bar, "border", Quad("border", bar.gameObject).gameObject);
-            Engine.Set(bar, "progressLine", Quad("line", bar.gameObject).gameObject);
-            Engine.Set(scenes, "loadingBar", bar);
-        });
-        Engine.Set(SceneManager.Instance, "<CurrentScene>k__BackingField", DataScript.GetLevelInfo(tier, level));
-
-        BallBehavior ball = Engine.CreatePrefab("ball").AddComponent<BallBehavior>();
-        PlayerInfo player = new PlayerInfo(Persistence.GetScoreStatus(tier, level), ball);
+        LevelScene.Boot();
+        DataScript.LevelInfo info = DataScript.GetLevelInfo(tier, level);
+        Engine.Set(SceneManager.Instance, "<CurrentScene>k__BackingField", info);
+        Application.LoadLevel(info.assetName);
+        Frames(1);
+        PlayerInfo player = GameScript.Instance.CurrentPlayer;
         player.pointsForStars = Profile.GetPointsForAllStars(tier, level);
         for (int i = 0; i < feathers; i++) player.collectedFeathers.Add(i + 1);
         player.pointsForFeathers = feathers * 100;
@@ -142,10 +41,14 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         player.pointsForCombo = combo * 400;
         player.bonusFeatherId = superfeather;
         player.pointsForSuperfeather = superfeather * 500;
-        GameScript game = Engine.CreatePrefab("game").AddComponent<GameScript>();
-        Engine.Set(game, "player", player);
-        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", game);
         return player;
+    }
+
+    // The HUD's finish window for the result.
+    static FinalWindowUI ShowFinalWindow(PlayerInfo player, int[] rewards)
+    {
+        GameScript.Instance.Gui.ShowFinishWindow(player, rewards, 25);
+        return Object.FindObjectOfType<FinalWindowUI>();
     }
 
     // M1: a three-star result counts up, fills the three stars, flies the coins into the money
@@ -157,12 +60,11 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.Equal(3300, GameScript.Instance.PointsTotal);
         int[] rewards = { 100, 200, 300 };
         foreach (int reward in rewards) Persistence.AddMoney(reward);
-        FinalWindowUI window = BuildFinalWindow();
-        window.Initialize(player, rewards, 25);
+        FinalWindowUI window = ShowFinalWindow(player, rewards);
         TextMesh money = (TextMesh)Engine.Get(window, "labelTotalMoney");
         Assert.Equal("100", money.text);
 
-        Frames(300);
+        Frames(600);
 
         var stars = ((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars;
         Assert.All(stars, s => Assert.Equal(1f, s.CurrentPercent));
@@ -173,11 +75,9 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.True(((GameObject)Engine.Get(friends, "contentNotLogged")).activeSelf);
         Assert.Equal("3 300", ((TextMesh)Engine.Get(friends, "labelTotalScore")).text);
 
-        string next = DataScript.GetLevelInfo(0, 1).assetName;
-        Engine.RegisterScene(next, () => { });
         window.SendMessage("ToNextLevel");
         Frames(120);
-        Assert.Equal(next, Application.loadedLevelName);
+        Assert.Equal(DataScript.GetLevelInfo(0, 1).assetName, Application.loadedLevelName);
         Assert.Equal(1, SceneManager.Instance.CurrentScene.levelIndex);
     }
 
@@ -189,9 +89,7 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         PlayerInfo player = PlayLevel(0, 0, 20, 2, 1);
         int[] rewards = { 100, 200, 300 };
         Persistence.AddMoney(1000 + 600);
-        FinalWindowUI window = BuildFinalWindow();
-        Engine.Set(window, "timeDelayShowFb", 5f);
-        window.Initialize(player, rewards, 25);
+        FinalWindowUI window = ShowFinalWindow(player, rewards);
         while (!(bool)Engine.Get(window, "isInitialized")) Frames(1);
 
         window.SendMessage("TapToSkip");
@@ -200,7 +98,7 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         Assert.All(((VictoryWindow.StarsUISpecial)Engine.Get(window, "stars")).Stars, s => Assert.Equal(1f, s.CurrentPercent));
 
         window.SendMessage("TapToSkip");
-        Frames(30);
+        Frames(120);
         var friends = (VictoryWindow.VictoryFacebookWindow)Engine.Get(window, "contentShower");
         Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
     }
@@ -213,9 +111,8 @@ public class VictoryShopAudioTests : EngineTestBase, IDisposable
         MinigamesManager.SetQuitSetting(2, MinigamesManager.EQuitSetting.MinigameSpread);
         Persistence.SetBestScoreForMiniGame(2, 50);
         PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
-        FinalWindowUI window = BuildFinalWindow();
-        window.Initialize(player, new int[3], 25);
-        Frames(300);
+        FinalWindowUI window = ShowFinalWindow(player, new int[3]);
+        Frames(600);
         Engine.RegisterScene("EggRun", () => { });
 
         window.SendMessage("ToNextLevel");
