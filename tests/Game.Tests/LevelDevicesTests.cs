@@ -3,27 +3,17 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Area K: level devices and undo, placed in the host's level and met by its egg (or by a crate the test adds).
+/// </summary>
 public class LevelDevicesTests : EngineTestBase
 {
-    public LevelDevicesTests()
+    /// <summary>The host's level, with its egg put at the spot; a test then adds its devices.</summary>
+    static GameObject Egg(Vector3 position)
     {
-        // The level registry is static and outlives Engine.Reset.
-        Engine.SetStatic(typeof(ResetableObject), "objects", new List<ResetableObject>());
-        Engine.SetStatic(typeof(ResetableObject), "levelStates", new List<List<KeyValuePair<ResetableObject, ResetableObjectState>>>());
-        Engine.SetStatic(typeof(ResetableObject), "changedSinceSave", false);
-        Engine.SetStatic(typeof(ResetableObject), "undoneShots", 0);
-        Engine.SetLayerName(8, Constants.Layers.BALL);
-        new GameObject("TimeManager").AddComponent<TimeManager>();
-    }
-
-    static GameObject Ball(Vector3 position)
-    {
-        GameObject ball = new GameObject("ball");
-        ball.layer = LayerManager.Ball;
-        ball.transform.position = position;
-        ball.AddComponent<SphereCollider>().radius = 0.5f;
-        ball.AddComponent<Rigidbody>();
-        return ball;
+        GameObject egg = LevelScene.Play().ball.gameObject;
+        egg.transform.position = position;
+        return egg;
     }
 
     static Rigidbody Crate(Vector3 position)
@@ -38,6 +28,7 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void UndoPutsABodyBackAsTheLastCheckpointSawItEachTime()
     {
+        LevelScene.Play();
         Rigidbody crate = Crate(Vector3.zero);
         crate.gameObject.AddComponent<ResetableRigidbody>();
         Frames(1);
@@ -58,11 +49,9 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void UndoWithNothingChangedGoesBackOneCheckpointAndCountsTheShot()
     {
-        Rigidbody crate = Crate(Vector3.zero);
-        crate.gameObject.AddComponent<ResetableRigidbody>();
-        Frames(1);
+        Rigidbody crate = null;
+        LevelScene.Play(l => crate = Crate(Vector3.zero)); // made resetable and saved at 0 as play starts
 
-        ResetableObject.SaveLevelState();                 // level start, at 0
         ResetableObject.StateChanged();
         crate.transform.position = new Vector3(1, 0, 0);
         ResetableObject.SaveLevelState();                 // the ball stopped, at 1
@@ -86,6 +75,7 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void BallOnAPlateSendsOnActionToEachReceiverAfterItsDelayOnce()
     {
+        GameObject ball = Egg(Vector3.zero);
         GameObject plate = new GameObject("plate");
         plate.AddComponent<BoxCollider>().isTrigger = true;
         Trigger trigger = plate.AddComponent<Trigger>();
@@ -100,7 +90,6 @@ public class LevelDevicesTests : EngineTestBase
         trigger.receivers.Add(later.gameObject);
         trigger.sequenceDelay.Add(0f);
         trigger.sequenceDelay.Add(0.5f);
-        GameObject ball = Ball(Vector3.zero);
         Frames(1, 0.1f);
 
         plate.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
@@ -135,13 +124,13 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void PusherThrowsTheBodyTowardItsFinalPointAfterItsDelay()
     {
+        GameObject ball = Egg(new Vector3(0, 0, 2));
         PusherAnimated pusher = Pad();
         GameObject pad = pusher.gameObject;
         pusher.finalPoint = new Vector3(0, 0, 10);
         pusher.useParabola = false;
         pusher.pushVelocity = 4f;
         pusher.addVelocityDelay = 0.2f;
-        GameObject ball = Ball(new Vector3(0, 0, 2));
         ball.rigidbody.velocity = new Vector3(1, 0, 0);
         Frames(1, 0.1f);
 
@@ -155,6 +144,7 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void UnstablePusherThrowsHarderWhatComesInAlongTheThrowAndNeverPushesKinematicBodies()
     {
+        LevelScene.Play();
         PusherAnimated pusher = Pad();
         GameObject pad = pusher.gameObject;
         pusher.finalPoint = new Vector3(0, 0, 10);
@@ -215,8 +205,8 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void UndoReleasesASwitchPressedAfterTheCheckpoint()
     {
+        GameObject ball = Egg(Vector3.zero);
         Switcher switcher = Switch(Switcher.Type.Once);
-        GameObject ball = Ball(Vector3.zero);
         Frames(1);
         ResetableObject.SaveLevelState();
         ResetableObject.StateChanged();
@@ -234,13 +224,13 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void BallOnAManySwitchSendsEnableAfterTheDelayAndDisableAfterTheCooldown()
     {
+        GameObject ball = Egg(Vector3.zero);
         Switcher switcher = Switch(Switcher.Type.Many);
         GameObject door = new GameObject("door");
         StateDisplayer receiver = door.AddComponent<StateDisplayer>();
         switcher.receivers.Add(door);
         switcher.sequenceDelay.Add(0.5f);
         switcher.cooldownTime = 1f;
-        GameObject ball = Ball(Vector3.zero);
         Frames(1, 0.1f);
 
         switcher.gameObject.SendMessage("OnTriggerEnter", ball.collider);
@@ -259,9 +249,9 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void SwitchIgnoresOtherBodiesAndStaysPressedWhileTheBallStays()
     {
+        GameObject ball = Egg(Vector3.zero);
         Switcher switcher = Switch(Switcher.Type.Many);
         switcher.cooldownTime = 0.5f;
-        GameObject ball = Ball(Vector3.zero);
         Frames(1, 0.1f);
 
         switcher.gameObject.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
@@ -282,6 +272,7 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void QuicksandSlowsABodyByHowDeepItIs()
     {
+        LevelScene.Play();
         GameObject sand = new GameObject("sand");
         sand.AddComponent<BoxCollider>().isTrigger = true;   // unit box: surface at y = 0.5
         Quicksand quicksand = sand.AddComponent<Quicksand>();
@@ -300,6 +291,7 @@ public class LevelDevicesTests : EngineTestBase
     [Fact]
     public void WaterStreamCarriesBodiesOnlyWhileItsDisplayerIsOn()
     {
+        LevelScene.Play();
         GameObject root = new GameObject("stream");
         StateDisplayer displayer = root.AddComponent<StateDisplayer>();
         GameObject water = new GameObject("water");
@@ -326,20 +318,17 @@ public class LevelDevicesTests : EngineTestBase
         Assert.Equal(0f, crate.velocity.x);
     }
 
-    // K4 (Persistence reads the waypoint under SceneManager.Instance.CurrentScene: build it as area I's
-    // tests do before this one)
+    // K4 (Persistence keeps the waypoint under the level being played)
     [Fact]
     public void SaveZoneMarksItsWaypointOnceTheBallEnters()
     {
+        GameObject ball = Egg(Vector3.zero);
         GameObject zoneObject = new GameObject("zone");
         zoneObject.AddComponent<BoxCollider>();
         ActionGameZone zone = zoneObject.AddComponent<ActionGameZone>();
         zone.triggerOnAnyState = true;
         PersistentSaveZone save = zoneObject.AddComponent<PersistentSaveZone>();
         save.index = 3;
-        SceneManager scenes = new GameObject("SceneManager").AddComponent<SceneManager>();
-        Engine.Set(scenes, "<CurrentScene>k__BackingField", DataScript.GetLevelInfo(0, 1));
-        GameObject ball = Ball(Vector3.zero);
         Frames(1);
 
         zoneObject.SendMessage("OnTriggerEnter", Crate(Vector3.zero).GetComponent<Collider>());
