@@ -335,6 +335,26 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.False(Persistence.KeyPartIsPicked("skinGold", 1));
     }
 
+    [Fact]
+    public void TheLastPartOfASkinsKeyUnlocksTheSkinAndTheMessageCloudSaysSo()
+    {
+        bool all;
+        Persistence.KeyPartOnPickup("skinrambo", 0, 3, out all);     // picked on earlier plays
+        Persistence.KeyPartOnPickup("skinrambo", 1, 3, out all);
+        CollectableKeyPart part = null;
+        Level level = Play(l =>
+        {
+            part = Pickup<CollectableKeyPart>(new Vector3(0, 0, 3), "key", "skinrambo", "index", 2);
+            Scenes.Drawn(part.gameObject);
+        });
+        Frames(30);                                          // the egg has opened: it is idle
+
+        Touch(level, part);
+        Assert.True(Persistence.IsShopItemPurchased("skinrambo"));
+        Assert.True(level.game.Gui.IsMessageCloudActive());
+        Assert.Equal(Text.Get(EText.SkinUnlockedTitle), ((TextMesh)Engine.Get(level.game.Gui, "messageCloudTitle")).text);
+    }
+
     // ---- J5: chests ----
 
     /// <summary>A chest of the rank with its window (frame and contents) as prefabs.</summary>
