@@ -7,7 +7,7 @@ using VictoryWindow;
 internal static class LevelScenes
 {
     /// <summary>The abilities whose help button plays a reel: the activated ones that the shop sells.</summary>
-    internal static readonly EAbility[] Reels = { EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet };
+    static readonly EAbility[] Reels = { EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet };
 
     internal static void Register()
     {
@@ -25,8 +25,9 @@ internal static class LevelScenes
     }
 
     /// <summary>
-    /// A level: the course (start, the level's feathers, the hole) lies ahead of the HUD's plane, on a ground
-    /// plane over a kill volume; the game with its prefabs, the camera and the director.
+    /// A level: the course (the start, the level's feathers, the hole) on a ground plane over a kill volume; the
+    /// game with its prefabs, the camera and the director. The course lies 20 units beyond the HUD's plane (z = 0),
+    /// so that a tap on the HUD meets nothing of the course first.
     /// </summary>
     static void Level(DataScript.LevelInfo info)
     {
