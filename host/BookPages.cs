@@ -12,6 +12,9 @@ internal static class BookPages
     /// <summary>The skins a spread of the skins section shows: a page of stands on each of its two pages.</summary>
     const int SkinsPerPage = 15;
 
+    /// <summary>Where a pop-up's cloud waits, below the view.</summary>
+    static readonly Vector3 CloudHidden = new Vector3(0, -10, 0);
+
     static readonly EAbility[] Abilities = { EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet };
 
     /// <summary>
@@ -19,7 +22,7 @@ internal static class BookPages
     /// database (a manager of the boot scene); the skins run on over the section's spreads, the other contents
     /// stand on the section's first spread.
     /// </summary>
-    internal static void Fill(PageSpreadSetup spread)
+    internal static void Fill(PageSpreadSetup spread, Camera camera)
     {
         int nth = Nth(spread);
         ShopItemDatabase shop = ShopItemManager.Instance != null ? ShopItemManager.Instance.ShopItemDatabase : null;
@@ -32,7 +35,7 @@ internal static class BookPages
         switch (spread.section)
         {
             case EBookSection.MainMenu:
-                SoundSettings(spread.right);
+                SoundSettings(spread.right, camera);
                 break;
             case EBookSection.ShopAbilities:
                 if (shop != null) AbilityPacks(spread, shop);
@@ -55,12 +58,9 @@ internal static class BookPages
     /// when a purchase lacks them, each closed by its button or the back key, the blocker of the UI behind them,
     /// and the offer wall's visibility with its back key.
     /// </summary>
-    internal static void Build(GameObject book)
+    internal static void Build(Camera camera)
     {
-        // In front of the camera, over the book.
         GameObject popups = new GameObject("pop-ups");
-        if (SceneCamera() != null) popups.transform.parent = SceneCamera().transform;
-        popups.transform.localPosition = new Vector3(0, 0, 5);
         GameObject blocker = Scenes.SceneChild(popups, "ui blocker");
         // Just behind the clouds: it takes the taps meant for the book.
         GameObject shield = Scenes.SceneChild(blocker, "shield");
@@ -89,6 +89,13 @@ internal static class BookPages
         GameObject purchase = Cloud(popups, "purchase cloud", "Close", out mover);
         PurchaseCloud cloud = Scenes.Add<PurchaseCloud>(purchase, "mover", mover, "labelMissingMoney", Label(mover.Obj.gameObject, "missing coins"));
         Scenes.Add<CustomMoneyCloudBehaviour>(purchase, "purchaseCloud", cloud);
+        // Laid out about the scene's origin (a child keeps the place it is made at), the clouds' bodies then moved
+        // to their hidden place below the view, and the whole put in front of the camera, over the book.
+        foreach (ShowHideObjectSpecial cloudMover in popups.GetComponentsInChildren<ShowHideObjectSpecial>())
+            cloudMover.Obj.localPosition = CloudHidden;
+        popups.transform.parent = camera.transform;
+        popups.transform.localPosition = new Vector3(0, 0, 5);
+        popups.transform.localRotation = Quaternion.identity;
 
         GameObject wall = new GameObject("offer wall");
         Advertisement advertisement = wall.AddComponent<Advertisement>();
@@ -106,7 +113,7 @@ internal static class BookPages
     {
         GameObject cloud = Scenes.SceneChild(parent, name);
         Transform body = Scenes.SceneChild(cloud, "body").transform, hidden = Scenes.SceneChild(cloud, "hidden").transform;
-        body.localPosition = hidden.localPosition = new Vector3(0, -10, 0);
+        hidden.localPosition = CloudHidden;
         mover = Scenes.Add<ShowHideObjectSpecial>(cloud, "obj", body, "show", Scenes.SceneChild(cloud, "shown").transform, "hide", hidden);
         mover.time = 0.5f;
         GameObject button = Scenes.SceneChild(body.gameObject, "close");
@@ -228,7 +235,7 @@ internal static class BookPages
     /// The settings on the main menu's right page: the sound's button (muted or not, with its icon) and its
     /// slider, whose knob stands on one of five notches, tapped through the camera.
     /// </summary>
-    static void SoundSettings(PageSpreadSide page)
+    static void SoundSettings(PageSpreadSide page, Camera camera)
     {
         GameObject toggle = Element(page.gameObject, "sound", 1f, 4.6f, 1f, 1f, true).gameObject;
         Button(toggle, toggle, "ToggleSound");
@@ -247,22 +254,9 @@ internal static class BookPages
             notches.Add(notch.AddComponent<SliderItemGraduation>());
             notches[i].graduation = i;
         }
-        SoundSlider volume = Scenes.Add<SoundSlider>(slider, "mainCamera", SceneCamera(), "slider", Scenes.SceneChild(slider, "knob"), "SliderItems", notches);
+        SoundSlider volume = Scenes.Add<SoundSlider>(slider, "mainCamera", camera, "slider", Scenes.SceneChild(slider, "knob"), "SliderItems", notches);
         volume.firstPositionGraduation = notches[0].transform.localPosition;
         volume.lastPositionGraduation = notches[4].transform.localPosition;
-    }
-
-    /// <summary>
-    /// The scene's main camera (made before the book), which draws the pages: the scene file refers to it.
-    /// Lookups (Camera.main) find the objects of a scene only once it is built, so while it is built the camera
-    /// is taken from the engine's list of the objects being made.
-    /// </summary>
-    static Camera SceneCamera()
-    {
-        object made = typeof(Engine).GetField("building", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        foreach (GameObject go in (List<GameObject>)made ?? new List<GameObject>())
-            if (go.GetComponent<Camera>() != null && go.CompareTag("MainCamera")) return go.GetComponent<Camera>();
-        return Camera.main;
     }
 
     /// <summary>

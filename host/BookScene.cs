@@ -65,7 +65,7 @@ internal static class BookScene
             spread.section = Sections[i];
             spread.left = Part(go, "left").AddComponent<PageSpreadSide>();
             spread.right = Part(go, "right").AddComponent<PageSpreadSide>();
-            BookPages.Fill(spread);
+            BookPages.Fill(spread, camera.camera);
             int tier = Array.IndexOf(TierSections, spread.section);
             if (tier >= 0) Levels(spread, tier, i - Array.IndexOf(Sections, spread.section), effect);
             if (spread.section == EBookSection.MiniGames) Minigames(spread, effect);
@@ -90,7 +90,7 @@ internal static class BookScene
         new GameObject("start page").AddComponent<StartPageInitializer>();
         BookmarkBar(book);
         Clouds(camera);
-        BookPages.Build(book);
+        BookPages.Build(camera.camera);
         Decorations.Build();
     }
 

@@ -66,7 +66,8 @@ class BookPageMesh : MonoBehaviour {
   }
 
   /// <summary>
-  /// Side 0 faces along the page normal, side 1 against it.
+  /// Side 1 faces along the page normal, side 0 against it (BookSetup.vertex lays side 1 on the
+  /// depth side), so a leaf lying right (its normal down) shows side 0 to the reader above.
   /// </summary>
   int[] SideTriangles(int side) {
     var triangles = new List<int>();
@@ -74,7 +75,7 @@ class BookPageMesh : MonoBehaviour {
       for (int x = 0; x < columns - 1; x++) {
         int a = Vertex(side, x, y), b = Vertex(side, x + 1, y);
         int c = Vertex(side, x, y + 1), d = Vertex(side, x + 1, y + 1);
-        if (side == 0) {
+        if (side == 1) {
           triangles.AddRange(new[] { a, b, c, b, d, c });
         } else {
           triangles.AddRange(new[] { a, c, b, b, c, d });
@@ -159,10 +160,10 @@ class BookPageMesh : MonoBehaviour {
           normal = rotation * setup.basisPageDepth;
           next = rotation * basisPage * setup.ColOffset(x);
         }
-        vertices[Vertex(0, x, y)] = point + normal * halfThickness;
-        vertices[Vertex(1, x, y)] = point - normal * halfThickness;
-        normals[Vertex(0, x, y)] = normal;
-        normals[Vertex(1, x, y)] = -normal;
+        vertices[Vertex(0, x, y)] = point - normal * halfThickness;
+        vertices[Vertex(1, x, y)] = point + normal * halfThickness;
+        normals[Vertex(0, x, y)] = -normal;
+        normals[Vertex(1, x, y)] = normal;
         point += next;
       }
     }
@@ -173,8 +174,8 @@ class BookPageMesh : MonoBehaviour {
 
   /// <summary>
   /// An element's page position is x from the spine out and y from the bottom edge up. It lies on
-  /// its side of the leaf, its axes x across, y along the page normal, z up the page on side 0 (down
-  /// on side 1, the left page's elements being turned over), raised by its height over the page.
+  /// its side of the leaf, its axes x across, y against the page normal, z up the page on side 0
+  /// (down on side 1, the left page's elements being turned over), raised by its height over the page.
   /// Only the given side, or both for -1.
   /// </summary>
   void PlaceElements(BookSetup setup, BookPageMeshCachedValues cache, Vector3 root, int onlySide) {
@@ -200,10 +201,10 @@ class BookPageMesh : MonoBehaviour {
         point += cache.nextPointOffset[column] * Mathf.Clamp01((across - cache.pointProgress[column]) / segment);
       }
       var normal = cache.normalsCached[column];
-      var outward = side == 0 ? normal : -normal;
+      var outward = side == 0 ? -normal : normal;
       var position = point + setup.basisVertical * pagePosition.y
         + outward * (setup.pageThickness * 0.5f + element.HeightOverPage);
-      var rotation = Quaternion.LookRotation(side == 0 ? setup.basisVertical : -setup.basisVertical, normal);
+      var rotation = Quaternion.LookRotation(side == 0 ? setup.basisVertical : -setup.basisVertical, -normal);
       element.SetCoords(bookPos, position, rotation, setup.pageSize);
     }
   }

@@ -8,19 +8,19 @@ using Xunit;
 /// </summary>
 public class BookMenuTests : EngineTestBase
 {
-    public BookMenuTests()
+    // ---- the scene ----
+
+    /// <summary>
+    /// The boot scene with its persistent managers, as the program starts them; the intro comic already seen. A new
+    /// run starts without what an earlier one left in the game's statics (the book's sections, the edition, the
+    /// purchase under way, the buttons switched off by a level's flight into the book).
+    /// </summary>
+    static void Boot()
     {
         Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
         Engine.SetStatic(typeof(AppConfig), "CachedBundleId", null);
         Engine.SetStatic(typeof(InappController), "currentPurchase", null);
         ButtonMessage.Enable(true);
-    }
-
-    // ---- the scene ----
-
-    /// <summary>The boot scene with its persistent managers, as the program starts them; the intro comic already seen.</summary>
-    static void Boot()
-    {
         Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
         Persistence.SetComicsPlayed(EComics.Start);
         Scenes.Register();
@@ -383,7 +383,7 @@ public class BookMenuTests : EngineTestBase
         Assert.True(sign.GetComponent<ButtonMessage>().PressEnabled);
         Assert.Equal(Vector3.one, number.localScale);
         // Lying, its top edge points up the page; standing, it points off the page toward the reader.
-        Assert.True(Vector3.Dot(sign.transform.forward, Vector3.down) > 0.9f);
+        Assert.True(Vector3.Dot(sign.transform.forward, Vector3.up) > 0.9f);
         Assert.Equal(0f, (float)Engine.Get(leftSign.GetComponent<PageStand>(), "percent"));
 
         book.FlipTo(yard + 1);
@@ -613,13 +613,11 @@ public class BookMenuTests : EngineTestBase
 
         Tap(OnSpread(book, yard, "left/level 2"));
         Frames(2);
-        Assert.Null(SceneManager.Instance.CurrentScene);
-        Assert.DoesNotContain(Engine.Log, l => l.Contains("'t1-02'"));
+        Assert.Equal("FlippyBook", Application.loadedLevelName);
 
         Tap(OnSpread(book, yard, "left/level 1"));
         Frames(2);
-        Assert.Equal("t1-01", SceneManager.Instance.CurrentScene.assetName);
-        Assert.Contains(Engine.Log, l => l.Contains("Level 't1-01'"));
+        Assert.Equal("t1-01", Application.loadedLevelName);
     }
 
     [Fact]
