@@ -234,10 +234,10 @@ public class PurchasesBundlesTests : EngineTestBase
             Assert.Equal("roof", File.ReadAllText(Path.Combine(DataFolder, "roof.assetBundle")));
             Assert.False(BundleManager.BundleInMemory(1));
 
-            // Going to a park level loads the park's pack first, then the level's scene.
-            Engine.RegisterScene("t2-01", () => Assert.True(BundleManager.BundleInMemory(1)));
+            // Going to a park level loads the park's pack first: it is in as the host's level scene opens.
             SceneManager.Instance.GotoLevel(1, 0);
             StepUntil(() => Application.loadedLevelName == "t2-01");
+            Assert.True(BundleManager.BundleInMemory(1));
             Engine.Step(0.05f);
             Assert.Equal(Crc32(park).ToString(), PlayerPrefs.GetString("_bundle_crc_1"));
             Assert.True(Caching.IsVersionCached("file://" + local, Profile.BundleVersion));
@@ -252,8 +252,6 @@ public class PurchasesBundlesTests : EngineTestBase
     public void ALevelOfATierWithoutItsPackLeavesTheBookAndTheConsentWindow()
     {
         Boot();
-        // The host has no level builder yet.
-        Engine.RegisterScene("t2-01", () => new GameObject("Level"));
         SceneManager.Instance.LoadMainMenuAsync();
         Frames(2);
         Application.internetReachability = NetworkReachability.NotReachable;

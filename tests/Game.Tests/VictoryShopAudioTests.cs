@@ -113,7 +113,6 @@ public class VictoryShopAudioTests : EngineTestBase
         PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
         FinalWindowUI window = ShowFinalWindow(player, new int[3]);
         Frames(600);
-        Engine.RegisterScene("EggRun", () => { });
 
         window.SendMessage("ToNextLevel");
         Frames(120);
