@@ -252,8 +252,10 @@ public class LevelSessionTests : EngineTestBase
     }
 
     [Fact]
-    public void MenuInTheFinishWindowGoesBackToTheBook()
+    public void MenuInTheFinishWindowGoesBackToTheBookOnTheLevelsSectionWithTheLevelsLastFrame()
     {
+        // A returning player: the book's intro comic seen.
+        Persistence.SetComicsPlayed(EComics.Start);
         PlayLevel();
         Ball.Shoot(Vector3.right, 0.5f);
         BallEnters(Game.Hole);
@@ -266,6 +268,17 @@ public class LevelSessionTests : EngineTestBase
         Assert.Null(GameScript.Instance);
         Frames(1);
         Assert.Null(SceneManager.Instance.CurrentScene);
+
+        // The book opens on the level's spread, its game spread holding the level's last frame, and the camera
+        // comes up from the game to the book.
+        BookMesh book = Object.FindObjectOfType<BookMesh>();
+        Texture lastFrame = Object.FindObjectOfType<FromGameToVictoryTextureHolder>().texture;
+        Assert.Same(lastFrame, book.GetComponentInChildren<GamePageSpreadSetup>().renderedTexture);
+        Frames(200);
+        Assert.Equal("", Errors());
+        Assert.Equal(EBookSection.Yard, book.Section);
+        Vector3 menu = book.transform.Find("camera points/menu").position;
+        Assert.True(Vector3.Distance(menu, Camera.main.transform.position) < 0.01f);
     }
 
     [Fact]
