@@ -163,8 +163,10 @@ internal static class BookPages
             element.gameObject.AddComponent<PageElementChild>().child = egg.transform;
             Scenes.Add<SkinAnimatedBookElement>(element.gameObject, "effectPrefab", effect);
             GameObject stand = Scenes.SceneChild(element.gameObject, "stand");
+            // Its lock made first, so that it turns with the stand.
+            GameObject lockSign = Scenes.SceneChild(stand, "lock");
             stand.transform.localEulerAngles = new Vector3(90, 0, 0);
-            stands.Add(Scenes.Add<ItemStand>(stand, "itemIdentifier", skin.uniqueIdentifier, "lockedSign", Scenes.SceneChild(stand, "lock")));
+            stands.Add(Scenes.Add<ItemStand>(stand, "itemIdentifier", skin.uniqueIdentifier, "lockedSign", lockSign));
         }
         Scenes.Add<SkinStandsController>(page.gameObject, "pageTitleText", EText.ShopTitleSkins).Stands = stands;
     }
