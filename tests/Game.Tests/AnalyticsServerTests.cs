@@ -21,9 +21,6 @@ public class AnalyticsServerTests : EngineTestBase
 {
     public AnalyticsServerTests()
     {
-        Engine.SetStatic(typeof(Server), "sid", null);
-        Engine.SetStatic(typeof(Server), "serverConnector", null);
-        Engine.SetStatic(typeof(StatManager), "instance", null);
         Engine.SetStatic(typeof(SocialConnection), "fb", null);
         Engine.SetStatic(typeof(SocialConnection), "gc", null);
         SocialConnection.IsInited = false;

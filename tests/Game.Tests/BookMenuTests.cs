@@ -15,17 +15,10 @@ public class BookMenuTests : EngineTestBase
     /// run starts without what an earlier one left in the game's statics (the book's sections, the edition, the
     /// purchase under way, the buttons switched off by a level's flight into the book).
     /// </summary>
-    static void Boot()
+    new static void Boot()
     {
-        Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
-        Engine.SetStatic(typeof(AppConfig), "CachedBundleId", null);
-        Engine.SetStatic(typeof(InappController), "currentPurchase", null);
-        ButtonMessage.Enable(true);
-        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
         Persistence.SetComicsPlayed(EComics.Start);
-        Scenes.Register();
-        Application.LoadLevel("Boot");
-        Frames(2);
+        EngineTestBase.Boot();
     }
 
     /// <summary>The book menu loaded after the boot, resting on its menu spread.</summary>
@@ -548,8 +541,6 @@ public class BookMenuTests : EngineTestBase
     [Fact]
     public void ACoinPackTappedOnTheCoinsPageIsAskedOfTheStoreWhichAnswersUnpaid()
     {
-        Engine.SetStatic(typeof(ServerInteraction.Server), "sid", null);
-        foreach (string flag in new[] { "requested", "isPurchaseAvailable" }) Engine.SetStatic(typeof(InappController), flag, false);
         using (GameServer server = GameServer.Start())
         {
             AppConfig.SERVER_URL = server.BaseUrl;

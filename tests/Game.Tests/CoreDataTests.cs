@@ -20,25 +20,11 @@ public class CoreDataTests : EngineTestBase, IDisposable
         // Translations are never fetched from a web page here.
         Application.internetReachability = NetworkReachability.NotReachable;
         AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
-        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
-        Engine.SetStatic(typeof(StatManager), "instance", null);
-        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
-        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", null);
-        Type pending = typeof(Achievement).GetField("unlockedPending", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).FieldType;
-        Engine.SetStatic(typeof(Achievement), "unlockedPending", Activator.CreateInstance(pending));
     }
 
     static List<AnalyticEvent> Analytics()
     {
         return StatManager.Instance.messages.Select(m => (AnalyticEvent)m.eventType).ToList();
-    }
-
-    // The host's Boot scene: the initializer with the manager prefab.
-    static void Boot()
-    {
-        Scenes.Register();
-        Application.LoadLevel("Boot");
-        Frames(2);
     }
 
     [Fact]
@@ -277,10 +263,6 @@ public class CoreDataTests : EngineTestBase, IDisposable
     public new void Dispose()
     {
         base.Dispose();
-        Engine.SetStatic(typeof(GameScript), "<Instance>k__BackingField", null);
-        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", null);
-        // The boot ran the game's clock.
-        Engine.SetStatic(typeof(GameTime), "gameTime", 0f);
         Engine.SetDataPath(previousDataPath);
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
     }

@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using ServerInteraction;
+using Statistics.Utility;
 using UnityEngine;
 
 /// <summary>
 /// Every test starts from an empty world, as a fresh scene would: no objects, empty prefs in a fresh data
 /// folder, and the game's server addresses on this machine (nothing listens there unless a test starts the
-/// server stand-in).
+/// server stand-in). The game's own statics outlive Engine.Reset: they start as a new run of the game starts them.
 /// </summary>
 public abstract class EngineTestBase : IDisposable
 {
@@ -19,13 +23,56 @@ public abstract class EngineTestBase : IDisposable
         Engine.SetDataPath(DataFolder);
         AppConfig.SERVER_URL = AppConfig.GAME_WEB_PAGE = "http://127.0.0.1:9";
         AppConfig.BUNDLE_URL_PREFIX = AppConfig.SERVER_URL + "/";
-        // A boot leaves the game's play time in a static of GameTime; a new run of the game starts without it.
+        NewRun();
+    }
+
+    static void NewRun()
+    {
+        foreach (Type t in new[] { typeof(GameScript), typeof(InputDirector), typeof(SceneManager), typeof(TimeManager), typeof(Tutorial) })
+            Engine.SetStatic(t, "<Instance>k__BackingField", null);
+        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
+        Engine.SetStatic(typeof(Server), "sid", null);
+        Engine.SetStatic(typeof(Server), "serverConnector", null);
+        Engine.SetStatic(typeof(StatManager), "instance", null);
+        Engine.SetStatic(typeof(Persistence), "cachedDeviceIdentifier", null);
+        Engine.SetStatic(typeof(AppConfig), "CachedBundleId", null);
+        Engine.SetStatic(typeof(BookSectionManager), "spreadIndexForSection", new Dictionary<EBookSection, List<int>>());
+        Engine.SetStatic(typeof(InappController), "currentPurchase", null);
+        foreach (string flag in new[] { "requested", "isPurchaseAvailable" }) Engine.SetStatic(typeof(InappController), flag, false);
+        Engine.SetStatic(typeof(ButtonInputManager), "instance", null);
+        Engine.SetStatic(typeof(ButtonHitCollector), "buttonsHitThisFrame", new List<ButtonHitCollector>());
+        Engine.SetStatic(typeof(ButtonScaledBase), "isEnabled", true);
+        Engine.SetStatic(typeof(BookLevelLoader), "isFinished", true);
+        Engine.SetStatic(typeof(WindowBase), "active", new List<WindowBase>());
+        Engine.SetStatic(typeof(ResetableObject), "objects", new List<ResetableObject>());
+        Engine.SetStatic(typeof(ResetableObject), "levelStates", new List<List<KeyValuePair<ResetableObject, ResetableObjectState>>>());
+        Engine.SetStatic(typeof(ResetableObject), "changedSinceSave", false);
+        Engine.SetStatic(typeof(ResetableObject), "undoneShots", 0);
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "replaysRoot", null);
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "currentShotReplay", null);
+        Engine.SetStatic(typeof(BallHitReplayGenerator), "replays", new List<BallHitReplay>());
+        Engine.SetStatic(typeof(BallHitReplayManager), "instance", null);
+        Engine.SetStatic(typeof(BallHitReplayManager), "tutorialReelInstance", null);
+        Engine.SetStatic(typeof(Tutorial), "registeredActions", new List<ITutorialAction>());
+        Tutorial.AnyMessageShown = false;
+        FieldInfo pending = typeof(Achievement).GetField("unlockedPending", BindingFlags.Static | BindingFlags.NonPublic);
+        Engine.SetStatic(typeof(Achievement), "unlockedPending", Activator.CreateInstance(pending.FieldType));
         Engine.SetStatic(typeof(GameTime), "gameTime", 0f);
+        Engine.SetStatic(typeof(GameTime), "<isPaused>k__BackingField", false);
+        Engine.SetStatic(typeof(GameTime), "nonPauseTimeScale", 1f);
     }
 
     public void Dispose() { Engine.Reset(); }
 
-    protected static void Frames(int count, float deltaTime = 1f / 30f)
+    /// <summary>The host's Boot scene with its persistent managers, as the program starts it.</summary>
+    internal static void Boot()
+    {
+        Scenes.Register();
+        Application.LoadLevel("Boot");
+        Frames(2);
+    }
+
+    internal static void Frames(int count, float deltaTime = 1f / 30f)
     {
         for (int i = 0; i < count; i++) Engine.Step(deltaTime);
     }

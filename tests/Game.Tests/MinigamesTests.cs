@@ -18,23 +18,14 @@ public class MinigamesTests : EngineTestBase
 
     public MinigamesTests()
     {
-        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
         MinigamesManager.SetQuitSetting(EGG_RUN_ID, MinigamesManager.EQuitSetting.MinigameSpread);
         MinigamesManager.SetQuitSetting(RABBIT_FLIGHT_ID, MinigamesManager.EQuitSetting.MinigameSpread);
-        ButtonMessage.Enable(true);
-        Engine.SetStatic(typeof(Server), "sid", null);
-        Engine.SetStatic(typeof(Server), "serverConnector", null);
-        Engine.SetStatic(typeof(StatManager), "instance", null);
-        GameTime.Pause(false);
-        GameTime.SetTimeScale(1f);
     }
 
     // The host's start: the boot scene with its managers, then the tier's minigame as the game loads it.
     static void BootAndLoadMinigame(int tier)
     {
-        Scenes.Register();
-        Application.LoadLevel("Boot");
-        Frames(2);
+        Boot();
         SceneManager.Instance.LoadMinigame(tier);
         Frames(1);
     }

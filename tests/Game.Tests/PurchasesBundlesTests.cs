@@ -15,11 +15,7 @@ public class PurchasesBundlesTests : EngineTestBase
 {
     public PurchasesBundlesTests()
     {
-        Engine.SetStatic(typeof(Server), "sid", null);
-        Engine.SetStatic(typeof(Server), "serverConnector", null);
-        Engine.SetStatic(typeof(StatManager), "instance", null);
-        foreach (string flag in new[] { "requested", "isPurchaseAvailable" }) Engine.SetStatic(typeof(InappController), flag, false);
-        foreach (string field in new[] { "currentPurchase", "cachedProducts" }) Engine.SetStatic(typeof(InappController), field, null);
+        Engine.SetStatic(typeof(InappController), "cachedProducts", null);
         foreach (string field in new[] { "requestedPids", "inAppTypeForProductID", "idCallBackInfoFormatPrice", "bundleForTier" })
         {
             Type owner = field == "bundleForTier" ? typeof(BundleManager) : typeof(InappController);
@@ -28,15 +24,6 @@ public class PurchasesBundlesTests : EngineTestBase
         }
         foreach (string flag in new[] { "isDownloading", "isLoadingFromCache" }) Engine.SetStatic(typeof(BundleManager), flag, false);
         Engine.SetStatic(typeof(BundleManager), "tierProgress", new List<float>(new float[AppConfig.NUM_TIERS]));
-        Engine.SetStatic(typeof(AppInitializator), "isInitialited", false);
-    }
-
-    // The host's Boot scene: the persistent managers, among them the scene manager and the billing controller.
-    static void Boot()
-    {
-        Scenes.Register();
-        Application.LoadLevel("Boot");
-        Frames(2);
     }
 
     // Frames go on while answers travel over loopback in real time.
