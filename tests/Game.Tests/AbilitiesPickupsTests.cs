@@ -229,7 +229,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Shoot(level);
         Touch(level, far);
         Assert.False(far.gameObject.activeSelf);
-        Assert.Equal(1, level.game.CurrentPlayer.collectedFeathers.Count);
+        Assert.Single(level.game.CurrentPlayer.collectedFeathers);
 
         level.abilities.ActivateMagnet(1);                   // radius 2 around the egg
         Frames(15);

@@ -336,7 +336,7 @@ public class MinigamesTests : EngineTestBase
 
         Frames(10);
         Assert.Equal(60, FlightPool.Count(coinPrefab));
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == "Coin(Clone)"));
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.gameObject.name == "Coin(Clone)");
 
         body.velocity = new Vector3(20, 0, 0);
         Frames(20);
