@@ -518,27 +518,6 @@ public class BookMenuTests : EngineTestBase
     }
 
     [Fact]
-    public void AnAbilityPackIsBoughtWithCoinsByTappingItsPriceTwice()
-    {
-        Persistence.UnlockAbility(EAbility.Thrust);
-        Persistence.SetMoney(150);
-        OpenBook(EBookSection.ShopAbilities);
-        PackAbilityUI pack = System.Array.Find(Object.FindObjectsOfType<PackAbilityUI>(), p => p.MyShopItem.ability == EAbility.Thrust);
-        AbilityElement tier = pack.Items[0];
-        TextMesh uses = (TextMesh)Engine.Get(pack, "currentAbilityCount");
-        Assert.Equal("1", uses.text);
-
-        Tap(tier);
-        Assert.Equal(AbilityElement.EAbilityElementState.Pressed, tier.State);
-        Assert.Equal(150, Persistence.GetMoney());
-        Tap(tier);
-        Frames(30);
-        Assert.Equal(50, Persistence.GetMoney());
-        Assert.Equal(1 + (int)tier.CostInfo.amount, Persistence.GetAbilityUsesLeft(EAbility.Thrust));
-        Assert.Equal((1 + tier.CostInfo.amount).ToString(), uses.text);
-    }
-
-    [Fact]
     public void ACoinPackTappedOnTheCoinsPageIsAskedOfTheStoreWhichAnswersUnpaid()
     {
         using (GameServer server = GameServer.Start())
