@@ -89,10 +89,7 @@ internal static class BookPages
         GameObject purchase = Cloud(popups, "purchase cloud", "Close", out mover);
         PurchaseCloud cloud = Scenes.Add<PurchaseCloud>(purchase, "mover", mover, "labelMissingMoney", Label(mover.Obj.gameObject, "missing coins"));
         Scenes.Add<CustomMoneyCloudBehaviour>(purchase, "purchaseCloud", cloud);
-        // Laid out about the scene's origin (a child keeps the place it is made at), the clouds' bodies then moved
-        // to their hidden place below the view, and the whole put in front of the camera, over the book.
-        foreach (ShowHideObjectSpecial cloudMover in popups.GetComponentsInChildren<ShowHideObjectSpecial>())
-            cloudMover.Obj.localPosition = CloudHidden;
+        // The whole in front of the camera, over the book.
         popups.transform.parent = camera.transform;
         popups.transform.localPosition = new Vector3(0, 0, 5);
         popups.transform.localRotation = Quaternion.identity;
@@ -113,7 +110,7 @@ internal static class BookPages
     {
         GameObject cloud = Scenes.SceneChild(parent, name);
         Transform body = Scenes.SceneChild(cloud, "body").transform, hidden = Scenes.SceneChild(cloud, "hidden").transform;
-        hidden.localPosition = CloudHidden;
+        body.localPosition = hidden.localPosition = CloudHidden;
         mover = Scenes.Add<ShowHideObjectSpecial>(cloud, "obj", body, "show", Scenes.SceneChild(cloud, "shown").transform, "hide", hidden);
         mover.time = 0.5f;
         GameObject button = Scenes.SceneChild(body.gameObject, "close");
@@ -305,11 +302,7 @@ internal static class BookPages
 
     static TextMesh Label(GameObject parent, string name)
     {
-        GameObject go = Scenes.SceneChild(parent, name);
-        Scenes.Drawn(go);
-        TextMesh text = go.AddComponent<TextMesh>();
-        text.font = new Font("Arial");
-        return text;
+        return Scenes.Lettered(Scenes.SceneChild(parent, name));
     }
 
     /// <summary>A show/hide mover that only tracks its state (no poses to move).</summary>

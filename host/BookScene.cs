@@ -286,10 +286,7 @@ internal static class BookScene
     {
         GameObject go = Scenes.SceneChild(body, name);
         go.transform.localPosition = new Vector3(0, y, 0);
-        Scenes.Drawn(go);
-        TextMesh label = go.AddComponent<TextMesh>();
-        label.font = new Font("Arial");
-        return label;
+        return Scenes.Lettered(go);
     }
 
     /// <summary>A button of a cloud: tapped, it sends its message to the cloud.</summary>

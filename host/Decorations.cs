@@ -15,7 +15,7 @@ static class Decorations
         Decor<Belka_animation>("belka", 0, 0, "sideLook idle", 2f, 1f);
 
         GameObject crab = Decor<krabik_move_animation>("krabik", 3, 0, "move hide", 1f, 1f).gameObject;
-        Child(crab, "ps").AddComponent<ParticleSystem>();
+        Scenes.SceneChild(crab, "ps").AddComponent<ParticleSystem>();
         crab.GetComponent<krabik_move_animation>().toMove = Decor("krabik target", 8, 0).transform;
 
         Transform lake = Decor("lake", 0, 10).transform;
@@ -37,7 +37,7 @@ static class Decorations
         leaves.EmitterWave = true;
         emitter_rotation spinner = Decor<ParticleSystem>("emitter", 9, 4).gameObject.AddComponent<emitter_rotation>();
         spinner.speed = 2f;
-        Child(spinner.gameObject, "upright").AddComponent<SetRotation>().eulerAngles = new Vector3(0f, 90f, 0f);
+        Scenes.SceneChild(spinner.gameObject, "upright").AddComponent<SetRotation>().eulerAngles = new Vector3(0f, 90f, 0f);
 
         float x = 0;
         foreach (Type type in new[] { typeof(glow), typeof(glow_alpha), typeof(glow_offset), typeof(glow_offset_2), typeof(texturescroller), typeof(texturescrollerx) })
@@ -57,23 +57,23 @@ static class Decorations
         fade.gameObject.AddComponent<AnimateFade>();
         Decor<ScalePulsator>("pulsator", 9, -4);
         ScaleExtender extender = Decor<ScaleExtender>("extender", 12, -4);
-        Child(extender.gameObject, "part 1");
-        Child(extender.gameObject, "part 2");
+        Scenes.SceneChild(extender.gameObject, "part 1");
+        Scenes.SceneChild(extender.gameObject, "part 2");
         Engine.Set(Decor<SinusRotate>("sinus", 15, -4), "frequency", new Vector3(0f, 0f, 2f)).magnitude = new Vector3(0f, 0f, 15f);
 
         InstanceColorScript tinted = Shown(Decor("instance color", 0, -8)).gameObject.AddComponent<InstanceColorScript>();
         tinted.color = Color.green;
-        Shown(Child(tinted.gameObject, "part"));
+        Shown(Scenes.SceneChild(tinted.gameObject, "part"));
         Shown(Decor("color to shader", 3, -8)).gameObject.AddComponent<ColorToShader>().col = Color.cyan;
         Engine.Set(Shown(Decor("render queue", 6, -8)).gameObject.AddComponent<MaterialRenderQueue>(), "renderQueue", 3100);
         GameObject combined = Decor<StaticCombiner>("combined", 9, -8).gameObject;
-        Shown(Child(combined, "static 1"));
-        Shown(Child(combined, "static 2"));
+        Shown(Scenes.SceneChild(combined, "static 1"));
+        Shown(Scenes.SceneChild(combined, "static 2"));
 
         GameObject body = Decor<Rigidbody>("moving body", 0, -12).gameObject;
         body.rigidbody.useGravity = false;
         body.rigidbody.velocity = new Vector3(2f, 0f, 1f);
-        Child(body, "trail").AddComponent<ParticleSystem>().gameObject.AddComponent<ChangeParticlesOnSpeed>();
+        Scenes.SceneChild(body, "trail").AddComponent<ParticleSystem>().gameObject.AddComponent<ChangeParticlesOnSpeed>();
         Decor<BoxCollider>("ground", 4, -12).size = new Vector3(4f, 1f, 4f);
         GameObject dust = Decor<EmitIf>("dust", 4, -12).gameObject;
         dust.transform.localPosition += Vector3.up * 0.8f;
@@ -139,14 +139,6 @@ static class Decorations
             }
         }
         return go.AddComponent<T>();
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = Vector3.zero;
-        return go;
     }
 
     static Renderer Shown(GameObject go)

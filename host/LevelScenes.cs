@@ -63,8 +63,6 @@ internal static class LevelScenes
         transporter.AddComponent<BallTransporter>();
         Scenes.Add<GameScript>(new GameObject("GameScript"), "ballPrefab", Ball(), "ballControlPrefab", BallControl(),
             "gameHUDPrefab", Hud(), "ballTransporterPrefab", transporter, "coordsTesterPrefab", BookView()).soundBank = bank;
-        foreach (KeyValuePair<Transform, Vector3> place in places) place.Key.localPosition = place.Value;
-        places.Clear();
     }
 
     /// <summary>A trigger sphere of the course, the given distance down it.</summary>
@@ -327,17 +325,11 @@ internal static class LevelScenes
         return view;
     }
 
-    /// <summary>
-    /// Where the parts stand in their parents, set once the level is built: a part made under a part that is
-    /// already placed would keep the world's origin.
-    /// </summary>
-    static readonly List<KeyValuePair<Transform, Vector3>> places = new List<KeyValuePair<Transform, Vector3>>();
-
     /// <summary>A part of a prefab at a place in its parent.</summary>
     static GameObject Part(GameObject parent, string name, float x, float y, float z = 0)
     {
         GameObject go = Scenes.Child(parent, name);
-        places.Add(new KeyValuePair<Transform, Vector3>(go.transform, new Vector3(x, y, z)));
+        go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
 

@@ -38,11 +38,7 @@ internal static class MinigameScenes
 
     static TextMesh Label(GameObject parent, string name)
     {
-        GameObject go = Part(parent, name, Vector3.zero);
-        Scenes.Drawn(go);
-        TextMesh text = go.AddComponent<TextMesh>();
-        text.font = new Font("Arial");
-        return text;
+        return Scenes.Lettered(Scenes.SceneChild(parent, name));
     }
 
     /// <summary>A button of the screen: a tap sends its name to the screen.</summary>

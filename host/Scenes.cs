@@ -36,7 +36,7 @@ internal static class Scenes
         new GameObject("ObbDowloaderManager").AddComponent<ObbDowloaderManager>();
     }
 
-    /// <summary>The first scene: the initializer whose manager prefab carries the persistent managers.</summary>
+    /// <summary>The boot scene: the initializer whose manager prefab carries the persistent managers.</summary>
     static void Boot()
     {
         GameObject camera = new GameObject("Main Camera", typeof(Camera));
@@ -64,7 +64,7 @@ internal static class Scenes
         {
             GameObject quad = Child(bar.gameObject, part);
             quad.AddComponent<MeshFilter>();
-            quad.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Drawn(quad);
             Engine.Set(bar, part, quad);
         }
         Engine.Set(bar, "textMesh", Label(bar.gameObject, "Text"));
@@ -140,26 +140,38 @@ internal static class Scenes
         return achievement;
     }
 
+    /// <summary>A scene object under a parent, at the parent's place (as a scene file's child without an offset).</summary>
     internal static GameObject SceneChild(GameObject parent, string name)
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
+        return Placed(new GameObject(name), parent);
     }
 
-    /// <summary>A child of a prefab: part of the prefab, outside the scene.</summary>
+    /// <summary>A child of a prefab: part of the prefab, outside the scene, at the parent's place.</summary>
     internal static GameObject Child(GameObject parent, string name)
     {
         GameObject go = Engine.CreatePrefab(name);
         go.layer = UILayer;
+        return Placed(go, parent);
+    }
+
+    /// <summary>The engine keeps an object's place in the world when it is given a parent; the scene file's don't.</summary>
+    static GameObject Placed(GameObject go, GameObject parent)
+    {
         go.transform.parent = parent.transform;
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localRotation = Quaternion.identity;
         return go;
     }
 
     /// <summary>A label as the scenes have it: a text mesh with its font, drawn by a mesh renderer.</summary>
     internal static TextMesh Label(GameObject parent, string name)
     {
-        GameObject go = Child(parent, name);
+        return Lettered(Child(parent, name));
+    }
+
+    /// <summary>The object made a label: a text mesh with its font, drawn by a mesh renderer.</summary>
+    internal static TextMesh Lettered(GameObject go)
+    {
         Drawn(go);
         TextMesh text = go.AddComponent<TextMesh>();
         text.font = new Font("Arial");
