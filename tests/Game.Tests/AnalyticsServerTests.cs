@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using ServerInteraction;
 using Social;
@@ -24,25 +23,6 @@ public class AnalyticsServerTests : EngineTestBase
         Engine.SetStatic(typeof(SocialConnection), "fb", null);
         Engine.SetStatic(typeof(SocialConnection), "gc", null);
         SocialConnection.IsInited = false;
-    }
-
-    static GameServer StartServer()
-    {
-        GameServer server = GameServer.Start();
-        AppConfig.SERVER_URL = server.BaseUrl;
-        return server;
-    }
-
-    // Frames go on while the answers travel over loopback in real time.
-    static void StepUntil(Func<bool> done, float deltaTime = 0.1f)
-    {
-        DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            Engine.Step(deltaTime);
-            Thread.Sleep(5);
-        }
     }
 
     static List<GameServer.Request> Arrived(GameServer server, string method)

@@ -64,11 +64,7 @@ public class BookMenuTests : EngineTestBase
     internal static void Tap(GameObject go)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(go.collider.bounds.center);
-        Vector3 screen = new Vector3(p.x, p.y, 0);
-        Engine.MouseDown(screen);
-        Frames(1);
-        Engine.MouseUp(screen);
-        Frames(2);
+        Tap(new Vector3(p.x, p.y, 0));
     }
 
     internal static void BackKey()

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using ServerInteraction;
 using Statistics.Utility;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Every test starts from an empty world, as a fresh scene would: no objects, empty prefs in a fresh data
@@ -75,5 +77,34 @@ public abstract class EngineTestBase : IDisposable
     internal static void Frames(int count, float deltaTime = 1f / 30f)
     {
         for (int i = 0; i < count; i++) Engine.Step(deltaTime);
+    }
+
+    /// <summary>A tap of the mouse at a point of the screen, then the frames given for the game to answer it.</summary>
+    internal static void Tap(Vector3 screen, int answerFrames = 2)
+    {
+        Engine.MouseDown(screen);
+        Frames(1);
+        Engine.MouseUp(screen);
+        Frames(answerFrames);
+    }
+
+    /// <summary>The game-server stand-in on loopback, with the game's server address pointed at it.</summary>
+    protected static GameServer StartServer()
+    {
+        GameServer server = GameServer.Start();
+        AppConfig.SERVER_URL = server.BaseUrl;
+        return server;
+    }
+
+    /// <summary>Frames go on while the answers travel over loopback in real time.</summary>
+    protected static void StepUntil(Func<bool> done, float deltaTime = 0.1f)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(10);
+        while (!done())
+        {
+            Assert.True(DateTime.UtcNow < end, "timed out");
+            Engine.Step(deltaTime);
+            Thread.Sleep(5);
+        }
     }
 }

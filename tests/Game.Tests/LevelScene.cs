@@ -35,20 +35,15 @@ internal static class LevelScene
     {
         Boot();
         SceneManager.Instance.GotoLevel(0, 0);
-        Step(1);
+        EngineTestBase.Frames(1);
         Level level = new Level();
         level.game = GameScript.Instance;
         level.ball = level.game.CurrentBall;
         level.panel = level.game.Gui.AbilitiesPanel;
         if (extra != null) Engine.Build(() => extra(level));
-        Step(2);
+        EngineTestBase.Frames(2);
         level.game.FlybyTourEnded();
-        Step(2);
+        EngineTestBase.Frames(2);
         return level;
-    }
-
-    internal static void Step(int frames)
-    {
-        for (int i = 0; i < frames; i++) Engine.Step(1f / 30f);
     }
 }

@@ -389,14 +389,6 @@ public class LevelSessionTests : EngineTestBase
         return new Vector3(p.x, p.y, 0);
     }
 
-    static void Tap(Vector3 screen)
-    {
-        Engine.MouseDown(screen);
-        Frames(1);
-        Engine.MouseUp(screen);
-        Frames(2);
-    }
-
     /// <summary>Contact messages as the engine sends them when the ball's collider enters a trigger.</summary>
     static void BallEnters(Component trigger)
     {

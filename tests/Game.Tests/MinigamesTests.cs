@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using System.Threading;
 using EggRun;
 using RabbitFlight;
 using ServerInteraction;
@@ -42,29 +41,7 @@ public class MinigamesTests : EngineTestBase
     {
         Vector3 at = GameObject.FindWithTag("UICamera").camera.WorldToScreenPoint(button.transform.position);
         at.z = 0;
-        Engine.MouseDown(at);
-        Frames(1);
-        Engine.MouseUp(at);
-        Frames(1);
-    }
-
-    static GameServer StartServer()
-    {
-        GameServer server = GameServer.Start();
-        AppConfig.SERVER_URL = server.BaseUrl;
-        return server;
-    }
-
-    // Frames go on while the answers travel over loopback in real time.
-    static void StepUntil(Func<bool> done)
-    {
-        DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            Engine.Step(0.1f);
-            Thread.Sleep(5);
-        }
+        Tap(at, 1);
     }
 
     static JsonElement ScoreSent(GameServer server)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using ServerInteraction;
 using Statistics.Parameters;
 using Statistics.Utility;
@@ -26,18 +25,6 @@ public class PurchasesBundlesTests : EngineTestBase
         Engine.SetStatic(typeof(BundleManager), "tierProgress", new List<float>(new float[AppConfig.NUM_TIERS]));
     }
 
-    // Frames go on while answers travel over loopback in real time.
-    static void StepUntil(Func<bool> done)
-    {
-        DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            Engine.Step(0.05f);
-            Thread.Sleep(2);
-        }
-    }
-
     static string[] LogLines()
     {
         lock (Engine.Log) return Engine.Log.ToArray();
@@ -58,7 +45,7 @@ public class PurchasesBundlesTests : EngineTestBase
         Engine.Set(pack, "costLabel", new GameObject("Cost").AddComponent<TextMesh>());
         Engine.Set(page.AddComponent<InAppElementsController>(), "elements", new List<InAppElement>());
         Server.SendAnalytics(new List<string>(), null);
-        StepUntil(InappController.canMakePayments);
+        StepUntil(InappController.canMakePayments, 0.05f);
         Frames(2);
         return pack;
     }
@@ -89,14 +76,14 @@ public class PurchasesBundlesTests : EngineTestBase
             // Paid in the store, but the server does not confirm it: no coins.
             GoogleIAB.TestAcceptNextPurchase(new GooglePurchase { originalJson = "{\"orderId\":\"1\"}", signature = "sig" });
             pack.SendMessage("Click");
-            StepUntil(() => LogLines().Any(l => l.Contains("payment for 500 failed: payment not confirmed")));
+            StepUntil(() => LogLines().Any(l => l.Contains("payment for 500 failed: payment not confirmed")), 0.05f);
             Assert.Equal(money, Persistence.GetMoney());
             Assert.Contains("\"sig\"", Confirmations(server)[0].Body);
 
             server.AcceptPayments = true;
             GoogleIAB.TestAcceptNextPurchase(new GooglePurchase { originalJson = "{\"orderId\":\"2\"}", signature = "sig" });
             pack.SendMessage("Click");
-            StepUntil(() => Persistence.GetMoney() != money);
+            StepUntil(() => Persistence.GetMoney() != money, 0.05f);
             Assert.Equal(money + 500, Persistence.GetMoney());
             Assert.Contains(AppConfig.FullInapp("inapp_001"), Confirmations(server)[1].Body);
             Assert.IsType<BuyMoneyParameters>(StatManager.Instance.messages.Last().parameters);
@@ -214,7 +201,7 @@ public class PurchasesBundlesTests : EngineTestBase
             int finished = 0;
             BundleManager.ShowDownloadRequest(1, false, () => finished++);
             Assert.Equal(1, finished);
-            StepUntil(BundleManager.AreAllBundlesDonwloaded);
+            StepUntil(BundleManager.AreAllBundlesDonwloaded, 0.05f);
 
             Assert.Equal(park, File.ReadAllBytes(local));
             Assert.Contains(LogLines(), l => l == "Download:  startPosition, endPosition = 70000, 119999");
@@ -223,7 +210,7 @@ public class PurchasesBundlesTests : EngineTestBase
 
             // Going to a park level loads the park's pack first: it is in as the host's level scene opens.
             SceneManager.Instance.GotoLevel(1, 0);
-            StepUntil(() => Application.loadedLevelName == "t2-01");
+            StepUntil(() => Application.loadedLevelName == "t2-01", 0.05f);
             Assert.True(BundleManager.BundleInMemory(1));
             Engine.Step(0.05f);
             Assert.Equal(Crc32(park).ToString(), PlayerPrefs.GetString("_bundle_crc_1"));
