@@ -18,13 +18,12 @@ internal static class BookPages
     static readonly EAbility[] Abilities = { EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet };
 
     /// <summary>
-    /// Places the page elements of a spread's section on it. The shop's pages show the items of the shop's
-    /// database (a manager of the boot scene); the skins run on over the section's spreads, the other contents
-    /// stand on the section's first spread.
+    /// Places the page elements of a spread's section on it, the spread being the nth of its section. The shop's
+    /// pages show the items of the shop's database (a manager of the boot scene); the skins run on over the
+    /// section's spreads, the other contents stand on the section's first spread.
     /// </summary>
-    internal static void Fill(PageSpreadSetup spread, Camera camera)
+    internal static void Fill(PageSpreadSetup spread, int nth, Camera camera)
     {
-        int nth = Nth(spread);
         ShopItemDatabase shop = ShopItemManager.Instance != null ? ShopItemManager.Instance.ShopItemDatabase : null;
         if (spread.section == EBookSection.ShopSkins && shop != null)
         {
@@ -123,19 +122,6 @@ internal static class BookPages
         back.m_Receiver = cloud;
         back.m_Message = close;
         return cloud;
-    }
-
-    /// <summary>The place of a spread among the spreads of its section, in the book's order.</summary>
-    static int Nth(PageSpreadSetup spread)
-    {
-        int n = 0;
-        if (spread.transform.parent == null) return n;
-        foreach (PageSpreadSetup other in spread.transform.parent.GetComponentsInChildren<PageSpreadSetup>())
-        {
-            if (other == spread) break;
-            if (other.section == spread.section) n++;
-        }
-        return n;
     }
 
     /// <summary>

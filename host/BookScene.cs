@@ -65,9 +65,10 @@ internal static class BookScene
             spread.section = Sections[i];
             spread.left = Part(go, "left").AddComponent<PageSpreadSide>();
             spread.right = Part(go, "right").AddComponent<PageSpreadSide>();
-            BookPages.Fill(spread, camera.camera);
+            int nth = i - Array.IndexOf(Sections, spread.section);
+            BookPages.Fill(spread, nth, camera.camera);
             int tier = Array.IndexOf(TierSections, spread.section);
-            if (tier >= 0) Levels(spread, tier, i - Array.IndexOf(Sections, spread.section), effect);
+            if (tier >= 0) Levels(spread, tier, nth, effect);
             if (spread.section == EBookSection.MiniGames) Minigames(spread, effect);
             if (spread.section == EBookSection.MainMenu && i < Sections.Length - 1)
                 Scenes.Add<MainMenuSpread>(go, "book", mesh, "effect", Part(go, "menu effect"));
