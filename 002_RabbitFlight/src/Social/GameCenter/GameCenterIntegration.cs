@@ -65,6 +65,7 @@ namespace Social.GameCenter
             {
                 // Offline progress is cached, and the cache saved.
                 CacheAchievement(achievementId, progress);
+                SaveCachedToPersistance();
                 Debug.LogWarning("Try post achievement progress to GameCenter while not logged in");
                 return;
             }
@@ -80,6 +81,7 @@ namespace Social.GameCenter
                     // A failed report goes back into the cache, so nothing is lost when the
                     // network drops mid-call.
                     CacheAchievement(achievementId, progress);
+                    SaveCachedToPersistance();
                     Debug.LogWarning("Achievements not reported: " + achievementId);
                 }
             });
@@ -114,7 +116,6 @@ namespace Social.GameCenter
                     achievement.progress = progress;
                 }
             }
-            SaveCachedToPersistance();
         }
 
         /// <summary>
