@@ -96,7 +96,6 @@ internal static class BookPages
         GameObject wall = new GameObject("offer wall");
         Advertisement advertisement = wall.AddComponent<Advertisement>();
         EscapeBee7ViewController back = Scenes.Add<EscapeBee7ViewController>(wall, "m_Advertisement", advertisement);
-        back.QueueType = EscapeButtonReactionQueueType.Menu;
         back.m_Receiver = Bee7.Bee7GameWallPlugin.SharedInstance.gameObject;
         back.m_Message = "onBackPressed";
     }

@@ -1,6 +1,6 @@
 // The book menu's scene ("FlippyBook"), as the engine's loader would build it from the scene file (which did not
 // ship): the camera over the book, the book with a spread a section in page order and the stands on them, the
-// bookmarks, the comics, the render cache, the back key and the location unlock cloud.
+// bookmarks, the comics, the render cache, the back key, the location unlock cloud and the UI camera of the windows.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -87,6 +87,8 @@ internal static class BookScene
         EscapeButtonController back = menu.AddComponent<EscapeButtonController>();
         back.QueueType = EscapeButtonReactionQueueType.Menu;
         back.m_Message = "FlipToPreviousPageIfNeeded";
+        // The modal windows come up at the origin, before the book's near edge, and are seen and tapped through it.
+        Scenes.UICamera(new GameObject("UICamera")).transform.position = new Vector3(0, 0, -10);
         new GameObject("comics").AddComponent<ComicsController>();
         new GameObject("start page").AddComponent<StartPageInitializer>();
         BookmarkBar(book);

@@ -143,17 +143,14 @@ internal static class LevelScenes
 
     /// <summary>
     /// The HUD, seen by its own camera: the in-game panel (pause button, feathers, key parts, points, task icons,
-    /// abilities panel), the pause menu, the level title, tooltips, the combo, the message cloud and the finish window.
+    /// abilities panel), the pause menu, the level title, tooltips, the combo, the message cloud, the purchase cloud, the
+    /// back key and the finish window.
     /// </summary>
     static GameHUD Hud()
     {
         GameObject hud = Engine.CreatePrefab("HUD");
         hud.layer = Scenes.UILayer;
-        GameObject cameraGo = Part(hud, "UICamera", 0, 0, -10);
-        cameraGo.tag = "UICamera";
-        Camera uiCamera = Scenes.Add<Camera>(cameraGo, "ortho", true);
-        uiCamera.orthographicSize = 10;
-        uiCamera.cullingMask = 1 << Scenes.UILayer;
+        Camera uiCamera = Scenes.UICamera(Part(hud, "UICamera", 0, 0, -10));
         GameCollectionIcons.TierIcons[] icons = new GameCollectionIcons.TierIcons[DataScript.Tiers.Count];
         for (int i = 0; i < icons.Length; i++)
         {
@@ -190,6 +187,14 @@ internal static class LevelScenes
         GameObject tip = Scenes.Child(hud, "Tooltip");
         GameObject combo = Scenes.Child(hud, "Combo");
         ShowHideObject cloud = Scenes.Mover(hud, "MessageCloud");
+        // The cloud of the coins missing for a purchase, which stands in for the window it came from until closed.
+        ShowHideObjectSpecial purchase = Sliding<ShowHideObjectSpecial>(hud, "PurchaseCloud", 0, 0);
+        Scenes.Add<CustomMoneyCloudBehaviour>(purchase.gameObject, "purchaseCloud", Scenes.Add<PurchaseCloud>(purchase.gameObject,
+            "mover", purchase, "labelMissingMoney", Scenes.Label(purchase.gameObject, "MissingCoins")));
+        Button(Part(purchase.gameObject, "Close", 0, -3), purchase.gameObject, "Close");
+        // The back key during play opens the pause menu.
+        Scenes.Add<EscapeButtonController>(hud, "QueueType", EscapeButtonReactionQueueType.Pause,
+            "m_ReceiverType", ReceiverType.StaticGameScript, "m_Message", "PauseMenu");
         return Scenes.Add<GameHUD>(hud, "uiCamera", uiCamera, "inGameUI", ui.GetComponent<InGameUIController>(),
             "pauseMenu", pauseMenu, "levelTitle", title, "levelTitleLabel", Scenes.Label(title.gameObject, "Text"),
             "toolTip", Scenes.Add<ToolTipController>(tip, "tooltip", Scenes.Label(tip, "Text"), "shadowTooltip", Scenes.Label(tip, "Shadow")),
@@ -223,7 +228,8 @@ internal static class LevelScenes
         foreach (EAbility ability in new[] { EAbility.Jump, EAbility.Stop, EAbility.Thrust, EAbility.Float, EAbility.Iron, EAbility.Magnet })
         {
             GameObject b = Scenes.Child(buttons, (int)ability + ability.ToString());
-            b.AddComponent<BoxCollider>();
+            // Flat, so that a button parked under the toggle (the panel's hide place, just before it) leaves it the first hit.
+            b.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
             ButtonAbility button = Scenes.Add<ButtonAbility>(b, "ability", ability, "countLabel", Scenes.Label(b, "Count"));
             if (System.Array.IndexOf(Reels, ability) < 0) continue;
             ShowHideObject help = Sliding<ShowHideObject>(b, "Help", 3, 0);

@@ -193,6 +193,16 @@ internal static class Scenes
         return renderer;
     }
 
+    /// <summary>The camera that the HUD and the modal windows are seen and tapped through, looking down z at the UI layer.</summary>
+    internal static Camera UICamera(GameObject go)
+    {
+        go.tag = "UICamera";
+        Camera camera = Add<Camera>(go, "ortho", true);
+        camera.orthographicSize = 10;
+        camera.cullingMask = 1 << UILayer;
+        return camera;
+    }
+
     /// <summary>A show/hide mover that only tracks its state (no poses to move).</summary>
     internal static ShowHideObject Mover(GameObject parent, string name)
     {

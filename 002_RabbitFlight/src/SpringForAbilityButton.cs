@@ -95,6 +95,11 @@ public class SpringForAbilityButton
     public void SetState(bool open, bool instant)
     {
         isOpen = open;
+        // An ability's button can be pressed only while the panel is open; the toggle keeps its own state.
+        if (isEnabled && Button.Ability != EAbility.None)
+        {
+            Button.PressEnabled = open;
+        }
         MoveToTarget(instant);
     }
 

@@ -37,14 +37,20 @@ public class AbilitiesPickupsTests : EngineTestBase
     {
         Persistence.AddAbility(EAbility.Stop, 2);
         Level level = Play();
+        Camera ui = level.game.Gui.UICamera;
+        Frames(30);
 
-        level.Choose(EAbility.Stop);
+        // The closed panel's toggle is tapped over the buttons parked under it; the open panel's Stop, then.
+        Tap(ScreenPoint(ui, level.panel.GetTargetForTutorial(EAbility.None)));
+        Assert.True(level.panel.IsOpen);
+        Frames(30);
+        Tap(ScreenPoint(ui, level.panel.GetTargetForTutorial(EAbility.Stop)));
         Assert.Equal(EAbility.Stop, level.abilities.selected);
         Assert.False(level.panel.IsOpen);
 
         Shoot(level);
         Assert.True(level.ball.IsRolling);
-        level.abilities.FingerPressedWhileRolling();
+        Tap(ScreenPoint(Camera.main, level.ball.gameObject));
 
         Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Stop));
         Assert.Equal(Vector3.zero, level.ball.rigidbody.velocity);

@@ -110,6 +110,28 @@ public class AdsAndAndroidTests : EngineTestBase
         Assert.Null(EscapeButtonController.EventUsedBy);
     }
 
+    /// <summary>Hears the back press that the book's offer wall sends its bridge (which goes on to the device's wall).</summary>
+    class WallBack : MonoBehaviour
+    {
+        public int pressed;
+        void onBackPressed() { pressed++; }
+    }
+
+    [Fact]
+    public void WhileTheOfferWallIsOnScreenTheBackKeySendsItBackAndTheBookStays()
+    {
+        Engine.SetStatic(typeof(Bee7GameWallPlugin), "instance", null);
+        BookMenuTests.OpenBook();
+        StartManager(typeof(Bee7Manager));
+        GameObject bridge = GameObject.Find("Bee7GameWallPlugin");
+        WallBack wall = bridge.AddComponent<WallBack>();
+        bridge.SendMessage("onVisibleChange", "true");
+
+        BookMenuTests.BackKey();
+        Assert.Equal(1, wall.pressed);
+        Assert.False(Engine.QuitRequested);
+    }
+
     [Fact]
     public void WithTheExpansionDataInPlaceTheObbCheckLoadsBoot()
     {

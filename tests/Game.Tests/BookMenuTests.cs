@@ -35,7 +35,7 @@ public class BookMenuTests : EngineTestBase
         return Menu();
     }
 
-    static int SpreadOf(EBookSection section)
+    internal static int SpreadOf(EBookSection section)
     {
         return System.Array.IndexOf(BookScene.Sections, section);
     }
@@ -45,7 +45,7 @@ public class BookMenuTests : EngineTestBase
         return book.transform.Find(string.Format("spreads/spread {0:00}", index)).GetComponent<PageSpreadSetup>();
     }
 
-    static GameObject OnSpread(BookMesh book, int index, string path)
+    internal static GameObject OnSpread(BookMesh book, int index, string path)
     {
         return Spread(book, index).transform.Find(path).gameObject;
     }

@@ -88,6 +88,13 @@ public abstract class EngineTestBase : IDisposable
         Frames(answerFrames);
     }
 
+    /// <summary>Where the camera sees the object on the screen.</summary>
+    internal static Vector3 ScreenPoint(Camera camera, GameObject target)
+    {
+        Vector3 p = camera.WorldToScreenPoint(target.transform.position);
+        return new Vector3(p.x, p.y, 0);
+    }
+
     /// <summary>The game-server stand-in on loopback, with the game's server address pointed at it.</summary>
     protected static GameServer StartServer()
     {

@@ -224,6 +224,15 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
+    [Fact]
+    public void TheBackKeyDuringPlayOpensThePauseMenu()
+    {
+        PlayLevel();
+        BookMenuTests.BackKey();
+        Assert.Equal(GameScript.GameState.PauseMenu, Game.State);
+        Assert.True(GameTime.isPaused);
+    }
+
     // ---- I7: scenes and windows ----
 
     [Fact]
@@ -381,12 +390,6 @@ public class LevelSessionTests : EngineTestBase
         List<StarPickupScript> feathers = new List<StarPickupScript>(Object.FindObjectsOfType<StarPickupScript>());
         feathers.Sort((a, b) => a.transform.position.z.CompareTo(b.transform.position.z));
         return feathers;
-    }
-
-    static Vector3 ScreenPoint(Camera camera, GameObject target)
-    {
-        Vector3 p = camera.WorldToScreenPoint(target.transform.position);
-        return new Vector3(p.x, p.y, 0);
     }
 
     /// <summary>Contact messages as the engine sends them when the ball's collider enters a trigger.</summary>

@@ -220,22 +220,35 @@ public class PurchasesBundlesTests : EngineTestBase
         }
     }
 
-    // Offline with the park's checksum kept but not its pack, and no answer to the download question yet:
-    // going to a park level asks for consent, and the book stays under the window.
+    // Offline with the park's checksum kept but not its pack, and no answer to the download question yet: a tap on a
+    // park level's stand asks for consent over the book, and the window's buttons answer it.
     [Fact]
-    public void ALevelOfATierWithoutItsPackLeavesTheBookAndTheConsentWindow()
+    public void AParkLevelsStandWithoutItsPackAsksConsentOverTheBookWhereCancelKeepsDownloadsOffAndOkStartsThem()
     {
-        Boot();
-        SceneManager.Instance.LoadMainMenuAsync();
-        Frames(2);
+        Persistence.SetScoreStatus(0, DataScript.Tiers[0].levels.Count - 1, new ScoreStatus(100, 10, false));
+        Persistence.SetComicsPlayed(EComics.Park);
+        BookMesh book = BookMenuTests.OpenBook();
         Application.internetReachability = NetworkReachability.NotReachable;
         PlayerPrefs.SetString("_bundle_crc_1", "1");
+        BookMenuTests.Tap(GameObject.Find("bookmark 2 park"));
+        BookMenuTests.Settle(book, 20);
+        GameObject stand = BookMenuTests.OnSpread(book, BookMenuTests.SpreadOf(EBookSection.Park), "left/level 1");
+        Camera ui = GameObject.FindWithTag("UICamera").camera;
 
-        SceneManager.Instance.GotoLevel(1, 0);
-        Frames(5);
+        BookMenuTests.Tap(stand);
+        MessageWindowSetupable window = UnityEngine.Object.FindObjectOfType<MessageWindowSetupable>();
+        Assert.True(GameTime.isPaused);
+        Tap(ScreenPoint(ui, ((Component)Engine.Get(window, "buttonCancel")).gameObject));
+        Assert.True(BundleManager.DownloadWasRequested());
+        Assert.False(BundleManager.IsDonwloadAllowedByUser());
+        Assert.False(GameTime.isPaused);
 
+        BookMenuTests.Tap(stand);
+        window = UnityEngine.Object.FindObjectOfType<MessageWindowSetupable>();
+        Tap(ScreenPoint(ui, ((Component)Engine.Get(window, "buttonOk")).gameObject));
+        Assert.True(BundleManager.IsDonwloadAllowedByUser());
+        Assert.True((bool)typeof(BundleManager).GetField("isDownloading", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
         Assert.Equal("FlippyBook", Application.loadedLevelName);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<MessageWindowSetupable>());
         Assert.False(SceneManager.Instance.IsLoadingScene);
         Assert.DoesNotContain(LogLines(), l => l.StartsWith("[Exception]"));
     }

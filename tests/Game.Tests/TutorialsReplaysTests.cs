@@ -268,7 +268,7 @@ public class TutorialsReplaysTests : EngineTestBase
     // ---- L3: pay to win ----
 
     [Fact]
-    public void TooFewCoinsLeaveTheLevelAloneEnoughCoinsStartTheReplayAndTakeThePrice()
+    public void TooFewCoinsShowTheMissingCoinsInsteadOfThePauseMenuEnoughCoinsStartTheReplayAndTakeThePrice()
     {
         int price = Profile.GetPriceForAutocompletion(0);
         Assert.True(price > 0);
@@ -280,17 +280,27 @@ public class TutorialsReplaysTests : EngineTestBase
         });
         Vector3 start = level.ball.transform.position;
         Persistence.SetMoney(price - 1);
+        Camera ui = level.game.Gui.UICamera;
+        ShowHideObject pauseMenu = level.game.Gui.PauseMenuShowHide;
+        Frames(30);
+        Tap(ScreenPoint(ui, GameObject.Find("Pause")));
+        Frames(45);
 
-        level.game.PayToWin();
+        Tap(ScreenPoint(ui, GameObject.Find("PayToWin")));
         Frames(45);
         Assert.Equal(price - 1, Persistence.GetMoney());
-        Assert.True(level.game.IsPlaying());
+        Assert.Equal("1", GameObject.Find("MissingCoins").GetComponent<TextMesh>().text);
+        Assert.True(pauseMenu.IsAtHidePosition);
         Assert.Equal(start, level.ball.transform.position);
         Assert.Empty(Shots());
         Assert.Equal(0, PlayerPrefs.GetInt("PLAY_TO_WIN_ACTIVE"));
+        Tap(ScreenPoint(ui, GameObject.Find("PurchaseCloud").transform.Find("Close").gameObject));
+        Frames(45);
+        Assert.True(pauseMenu.IsAtShowPosition);
+        Assert.True(level.game.IsPaused());
 
         Persistence.SetMoney(price + 10);
-        level.game.PayToWin();
+        Tap(ScreenPoint(ui, GameObject.Find("PayToWin")));
         Frames(45);
         Assert.Equal(10, Persistence.GetMoney());
         Assert.True(level.game.IsPaytowin);
