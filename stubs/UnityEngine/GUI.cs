@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (GUI, GUILayout, GUIStyle, GUISkin): immediate-mode calls draw nothing, press nothing, change nothing.
+// Stand-in for the Unity engine (GUI, GUILayout, GUIStyle, GUISkin): immediate-mode calls draw nothing and change
+// nothing; GUI's buttons answer from the mouse (a Button on the frame it is released inside, a RepeatButton while it is
+// held inside), GUILayout's press nothing.
 namespace UnityEngine
 {
     public class GUIStyle
@@ -52,9 +54,16 @@ namespace UnityEngine
         public static void Box(Rect position, string text) { }
         public static void Label(Rect position, string text) { }
         public static void DrawTexture(Rect position, Texture image) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
-        public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text) { return Input.GetMouseButtonUp(0) && MouseIn(position); }
+        public static bool Button(Rect position, Texture image, GUIStyle style) { return Input.GetMouseButtonUp(0) && MouseIn(position); }
+        public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return Input.GetMouseButton(0) && MouseIn(position); }
+
+        // GUI rects count y down from the top of the screen, the mouse up from the bottom.
+        static bool MouseIn(Rect position)
+        {
+            float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+            return x >= position.xMin && x < position.xMax && y >= position.yMin && y < position.yMax;
+        }
     }
 
     // Layout is not done, so an option keeps nothing.
