@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (Animation, AnimationState, AnimationClip, AnimationCurve, Animator): clips
-// with lengths, states whose time advances each frame until they end; nothing is posed.
+// Stand-in for the Unity engine (Animation, AnimationState, AnimationClip, AnimationCurve, AnimationEvent, Animator):
+// clips with lengths and events, states whose time advances each frame until they end, sending the events they
+// pass to the Animation's object; nothing is posed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,9 +25,17 @@ namespace UnityEngine
         internal float end { get { return m_End; } }
     }
 
+    // A function of the Animation's object that its clip calls at a time.
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+    }
+
     public sealed class AnimationClip : Object
     {
         Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+        internal List<AnimationEvent> events = new List<AnimationEvent>();
 
         public WrapMode wrapMode { get; set; }
 
@@ -46,6 +55,8 @@ namespace UnityEngine
             string key = relativePath + "/" + type.FullName + "." + propertyName;
             curves[key] = curve;
         }
+
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
     }
 
     public sealed class AnimationState
@@ -111,6 +122,17 @@ namespace UnityEngine
             fadeSpeed = Mathf.Abs(target - weight) / fadeLength;
         }
 
+        // Sends the events between the time the state was at (left out) and the time it is at, both within the clip,
+        // so that a state that ends this frame passes the events at its end.
+        void SendEvents(float from)
+        {
+            if (clip == null) return;
+            float to = Mathf.Clamp(m_Time, 0f, length);
+            from = Mathf.Clamp(from, 0f, length);
+            foreach (AnimationEvent e in clip.events.ToArray())
+                if (e.time != from && e.time >= Mathf.Min(from, to) && e.time <= Mathf.Max(from, to)) animation.gameObject.SendMessage(e.functionName);
+        }
+
         // Default states stop and rewind at their end; Loop states play on.
         internal void Advance(float deltaTime)
         {
@@ -124,7 +146,9 @@ namespace UnityEngine
                     if (fadeTarget == 0f) { Halt(); return; }
                 }
             }
+            float from = m_Time;
             m_Time += deltaTime * m_Speed;
+            SendEvents(from);
             if (wrapMode != WrapMode.Default) return;
             if (m_Speed > 0f && m_Time >= length || m_Speed < 0f && m_Time <= 0f) Halt();
         }
