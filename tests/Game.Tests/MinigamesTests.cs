@@ -228,9 +228,14 @@ public class MinigamesTests : EngineTestBase
         return pickup;
     }
 
-    // N2: the launch flies at the chosen angle and power; coins, fuel and birds act on the flight; when
-    // the rabbit stops, the coins and distance are saved as bests, the reward paid and the best score,
-    // this run's included, sent.
+    // The launch's and the jetpack's immediate-mode buttons, in the bottom corners of the screen.
+    static Vector3 LeftButton { get { return new Vector3(10, 10, 0); } }
+    static Vector3 RightButton { get { return new Vector3(UnityEngine.Screen.width - 10, 10, 0); } }
+
+    // N2: a tap at a corner button fixes the swinging angle, the next the power; the catapult's clip plays at a
+    // speed from the power and its end event launches at the angle and power chosen; a held corner button burns
+    // fuel; coins, fuel and birds act on the flight; when the rabbit stops, the coins and distance are saved as
+    // bests, the reward paid and the best score, this run's included, sent.
     [Fact]
     public void RabbitFlightLaunchFliesPickupsCountAndLandingEndsWithDistanceAndReward()
     {
@@ -241,24 +246,35 @@ public class MinigamesTests : EngineTestBase
             Config config = Config.Instance;
             RabbitFlightUIController screen = UnityEngine.Object.FindObjectOfType<RabbitFlightUIController>();
             LaunchController launch = UnityEngine.Object.FindObjectOfType<LaunchController>();
+            FlightController flight = UnityEngine.Object.FindObjectOfType<FlightController>();
             Rabbit rabbit = UnityEngine.Object.FindObjectOfType<Rabbit>();
             JetPack jetPack = UnityEngine.Object.FindObjectOfType<JetPack>();
             Transform fuelValue = (Transform)Engine.Get(screen, "fuelValue");
             int moneyBefore = Persistence.GetMoney();
 
-            // The angle swings up by its step each frame; a tap (the stand-in's GUI presses nothing, so
-            // the state is set as the tap sets it) fixes it and the power swings; the catapult's
-            // animation event then launches the rabbit.
             screen.Play();
             Frames(5);
+            Assert.Equal(config.angleShotMin + 5 * config.FireDirectionAngleStep, (float)Engine.Get(launch, "angleValue"), 3);
+            // A tap away from the corner buttons fixes nothing.
+            Tap(new Vector3(UnityEngine.Screen.width / 2, 10, 0), 1);
+            Assert.Equal(LaunchController.LaunchState.SelectAngle, Engine.Get(launch, "launchState"));
+            Tap(LeftButton, 1);
             float angle = (float)Engine.Get(launch, "angleValue");
-            Assert.Equal(config.angleShotMin + 5 * config.FireDirectionAngleStep, angle, 3);
-            Engine.Set(launch, "launchState", LaunchController.LaunchState.SelectPower);
+            Assert.Equal(config.angleShotMin + 9 * config.FireDirectionAngleStep, angle, 3);
             Frames(3);
+            Assert.Equal(angle, (float)Engine.Get(launch, "angleValue"));
+            Tap(RightButton, 1);
             float power = (float)Engine.Get(launch, "powerValue");
-            Assert.Equal(config.powerShotMin + 3 * config.FirePowerStep, power, 3);
-            Engine.Set(launch, "launchState", LaunchController.LaunchState.Pushed);
-            launch.GrabAnimationEnd();
+            Assert.Equal(config.powerShotMin + 5 * config.FirePowerStep, power, 3);
+
+            AnimationState fire = launch.animation["CatapultFire"];
+            Assert.True(fire.enabled);
+            float speed = config.BaseCatapultAnimSpeed + config.CatapultFireSpeedCoef * (float)Engine.Get(launch, "powerPercent");
+            Assert.Equal(speed, fire.speed, 3);
+            int frames = 0;
+            for (; !flight.enabled && frames < 300; frames++) Frames(1);
+            Assert.Equal(fire.length / speed * 30, frames, 0.5);
+            Assert.Null(rabbit.transform.parent);
 
             Vector3 launched = rabbit.rigidbody.velocity;
             Assert.Equal(power, launched.magnitude, 2);
@@ -277,6 +293,15 @@ public class MinigamesTests : EngineTestBase
             Vector3 before = rabbit.rigidbody.velocity;
             rabbit.SendMessage("OnTriggerEnter", Pickup("SmallBird").collider);
             Assert.Equal(before.magnitude * (100 - config.SmallBirdStopPercents) / 100f, rabbit.rigidbody.velocity.magnitude, 2);
+
+            // A second of the left corner button held burns a second's fuel; released, it burns no more.
+            float fuel = jetPack.FuelPercents;
+            Engine.MouseDown(LeftButton);
+            Frames(30);
+            Engine.MouseUp(LeftButton);
+            Frames(5);
+            Assert.Equal(fuel - config.FuelBurnPerSecondPercents, jetPack.FuelPercents, 1);
+            Assert.Equal(jetPack.FuelPercents / 100f, fuelValue.localScale.x, 3);
 
             // Down on the ground far away, the rabbit comes to rest.
             rabbit.transform.position = new Vector3(1224, 0, 0);
