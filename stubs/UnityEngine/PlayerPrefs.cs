@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (PlayerPrefs): kept in memory, written on Save to a file in the data folder
-// and read back from there when the host sets the folder.
+// Stand-in for the Unity engine (PlayerPrefs): kept in memory, written on Save and at quit to a file in the data
+// folder and read back from there when the host sets the folder.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
