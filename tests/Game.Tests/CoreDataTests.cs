@@ -57,6 +57,39 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.Equal(new[] { AnalyticEvent.SessionPause, AnalyticEvent.SessionContinue, AnalyticEvent.SessionFinish }, Analytics().Skip(2));
     }
 
+    // A start of the host over the data folder, as the program runs it: the first scene, the boot's managers, the book.
+    void HostStart()
+    {
+        Engine.SetDataPath(dataPath);
+        Scenes.Register();
+        Application.LoadLevel(Scenes.FirstScene);
+        for (int i = 0; i < 100 && SceneManager.Instance == null; i++) Frames(1);
+        SceneManager.Instance.LoadMainMenuAsync();
+        Frames(2);
+    }
+
+    // The game saves coins, level scores and the comics seen without PlayerPrefs.Save: the engine writes them at quit.
+    [Fact]
+    public void WhatAStartEarnedIsThereAtTheNextStartOverTheSameDataFolder()
+    {
+        HostStart();
+        Assert.True(ComicsController.IsActive);
+        for (int i = 0; i < 1000 && ComicsController.IsActive; i++) Frames(1);
+        Assert.True(Persistence.IsComicsPlayed(EComics.Start));
+        // A level won, as its finish records it.
+        Persistence.ImproveLevelStats(0, 0, 2100, false);
+        Persistence.AddMoney(300);
+        int money = Persistence.GetMoney();
+        Engine.Quit();
+
+        Engine.Reset();
+        NewRun();
+        HostStart();
+        Assert.False(ComicsController.IsActive);
+        Assert.Equal(money, Persistence.GetMoney());
+        Assert.Equal(2100, Persistence.GetScoreStatus(0, 0).score);
+    }
+
     [Fact]
     public void MoneyAndScoresAreSignedWithTheDeviceIdAndATamperedRecordIsRefused()
     {

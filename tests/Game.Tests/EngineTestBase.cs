@@ -28,7 +28,7 @@ public abstract class EngineTestBase : IDisposable
         NewRun();
     }
 
-    static void NewRun()
+    protected static void NewRun()
     {
         foreach (Type t in new[] { typeof(GameScript), typeof(InputDirector), typeof(SceneManager), typeof(TimeManager), typeof(Tutorial) })
             Engine.SetStatic(t, "<Instance>k__BackingField", null);
