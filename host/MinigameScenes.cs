@@ -157,7 +157,7 @@ internal static class MinigameScenes
     }
 
     /// <summary>
-    /// The Egg Run: the screen, its input, the pool (three level parts, the coin and the wall), the generator,
+    /// The Egg Run: the screen, its input, the pool (five level parts, the coin and the wall), the generator,
     /// the egg and the rabbit on three lanes, the camera, the initializer and the game controller.
     /// </summary>
     static void BuildEggRun()
@@ -174,7 +174,11 @@ internal static class MinigameScenes
         wall.tag = Constants.Tags.WALL;
         wall.AddComponent<BoxCollider>().size = new Vector3(1, 2, 2);
         BarrierObject walls = Engine.Set(new BarrierObject(), "barrier", wall.AddComponent<Barrier>());
-        Scenes.Add<EggPool>(new GameObject("Pool"), "levelParts", new List<LevelPart> { RunPart("PartA", false), RunPart("PartB", false), RunPart("PartC", false) },
+        // As a part is entered one more is taken, so two stay ahead, and a passed part is freed 1.5 s after: at the top
+        // speed a part is crossed in less, so two passed parts may wait. Two ahead, the entered one, two passed: five.
+        List<LevelPart> parts = new List<LevelPart>();
+        foreach (string part in new[] { "PartA", "PartB", "PartC", "PartD", "PartE" }) parts.Add(RunPart(part, false));
+        Scenes.Add<EggPool>(new GameObject("Pool"), "levelParts", parts,
             "barrierObjects", new List<BarrierObject> { walls }, "coinObject", coin.AddComponent<Coin>());
 
         GameObject generatorObject = new GameObject("Generator");
