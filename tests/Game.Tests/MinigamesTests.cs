@@ -172,9 +172,29 @@ public class MinigamesTests : EngineTestBase
         Assert.All(firstCoins, c => Assert.False(c.Used));
     }
 
-    // N1 difficulty: every ten seconds the difficulty steps up and the egg runs faster.
+    // Frames go on for the seconds given while the egg runs; as it comes over a part, the part's contact reaches it,
+    // as the engine sends it when the egg lands there. Answers the number of parts entered.
+    static int RunOverParts(float seconds)
+    {
+        int entered = 0;
+        LevelPart last = null;
+        for (int i = 0; i < seconds * 30; i++)
+        {
+            Frames(1);
+            float x = Egg.transform.position.x;
+            LevelPart under = UnityEngine.Object.FindObjectsOfType<LevelPart>().FirstOrDefault(p => Mathf.Abs(p.transform.position.x - x) < p.GetLevelLenght() / 2);
+            if (under == null || under == last) continue;
+            Egg.SendMessage("OnCollisionEnter", new Collision(under.collider, Vector3.zero));
+            last = under;
+            entered++;
+        }
+        return entered;
+    }
+
+    // N1 difficulty: every ten seconds the difficulty steps up and the egg runs faster, on over the parts the
+    // pool hands out, up to the top speed (a part crossed faster than a passed one is freed), until a wall ends it.
     [Fact]
-    public void EggRunSpeedClimbsWithDifficulty()
+    public void EggRunSpeedClimbsWithDifficultyOverThePartsUntilAWallEndsTheRun()
     {
         Load("EggRun");
         Frames(2);
@@ -183,10 +203,17 @@ public class MinigamesTests : EngineTestBase
         Assert.Equal(MiniGameConstants.EggRun.BASE_SPEED, Egg.MoveSpeed, 3);
         Assert.Equal(1, EggRun.GameController.Instance.LevelDifficulty);
 
-        Frames(30 * 25);
+        int entered = RunOverParts(25);
         Assert.Equal(3, EggRun.GameController.Instance.LevelDifficulty);
         Assert.True(Egg.MoveSpeed > MiniGameConstants.EggRun.BASE_SPEED + 1f);
         Assert.True(Egg.MoveSpeed <= MiniGameConstants.EggRun.BASE_SPEED + 2 * MiniGameConstants.EggRun.SPEED_PER_DIFFICULTY_LEVEL);
+
+        entered += RunOverParts(70);
+        Assert.Equal(MiniGameConstants.EggRun.MAX_LEVEL_DIFFICULTY, EggRun.GameController.Instance.LevelDifficulty);
+        Assert.True(entered > 40, "parts entered: " + entered);
+        Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
+        Egg.SendMessage("OnCollisionEnter", new Collision(Wall(), Vector3.zero));
+        Assert.False(EggRun.GameController.Instance.IsRunning);
     }
 
     // N3: the day's cap cuts the reward short, pays nothing more that day, and pays in full the next day.
