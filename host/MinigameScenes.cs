@@ -243,8 +243,8 @@ internal static class MinigameScenes
 
     /// <summary>
     /// The Rabbit Flight: the screen (with the fuel bar), the rabbit with its jetpack, the flight camera, the
-    /// counters, the catapult (its fire clip ends in the event that launches) with the launch controls, the flight
-    /// controls, the ground the rabbit lands on (three tiles moved ahead in turn) under a turning sky, and the spawner.
+    /// counters, the catapult (its fire clip ends in the event that launches), the launch and flight controls, the
+    /// ground the rabbit lands on (three tiles moved ahead in turn) under a turning sky, and the spawner.
     /// </summary>
     static void BuildRabbitFlight()
     {
@@ -275,18 +275,19 @@ internal static class MinigameScenes
         FlightController flight = Scenes.Add<FlightController>(new GameObject("FlightControls"), "_rabbit", rabbit, "_stats", stats,
             "_jetPack", jetPack, "_takenCoinPrefab", takenCoin.AddComponent<TakenCoin>(), "_flightCamera", camera);
         flight.enabled = false;
-        // The catapult's clip calls GrabAnimationEnd at its end on the catapult's own object, so the launch controls
-        // stand on it.
+        // The catapult's clip ends in an event that its messenger hands on to the launch controls: GrabAnimationEnd.
         GameObject catapult = new GameObject("Catapult");
+        GameObject controls = new GameObject("LaunchControls");
+        Scenes.Add<AnimationMessanger>(catapult, "_target", controls.transform);
         AnimationClip fire = new AnimationClip { name = "CatapultFire" };
         fire.SetCurve("", typeof(Transform), "localEulerAngles.z", AnimationCurve.Linear(0, 0, 1, -90));
-        fire.AddEvent(new AnimationEvent { functionName = "GrabAnimationEnd", time = fire.length });
+        fire.AddEvent(new AnimationEvent { functionName = "callMethod", stringParameter = "GrabAnimationEnd", time = fire.length });
         Animation animation = catapult.AddComponent<Animation>();
         animation.playAutomatically = false;
         animation.clip = fire;
         animation.AddClip(fire, fire.name);
         catapult.AddComponent<AudioSource>();
-        LaunchController launch = Scenes.Add<LaunchController>(catapult, "_rabbit", rabbit, "_flightController", flight,
+        LaunchController launch = Scenes.Add<LaunchController>(controls, "_rabbit", rabbit, "_flightController", flight,
             "_flightCamera", flightCamera, "_power", new GameObject("Power").transform, "_powerBar", Quad("PowerBar").transform, "_grab", catapult.transform);
 
         GameObject ground = new GameObject("Ground");

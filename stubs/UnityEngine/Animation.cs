@@ -25,10 +25,11 @@ namespace UnityEngine
         internal float end { get { return m_End; } }
     }
 
-    // A function of the Animation's object that its clip calls at a time.
+    // A function of the Animation's object that its clip calls at a time, with its string parameter if it has one.
     public sealed class AnimationEvent
     {
         public string functionName { get; set; }
+        public string stringParameter { get; set; }
         public float time { get; set; }
     }
 
@@ -130,7 +131,7 @@ namespace UnityEngine
             float to = Mathf.Clamp(m_Time, 0f, length);
             from = Mathf.Clamp(from, 0f, length);
             foreach (AnimationEvent e in clip.events.ToArray())
-                if (e.time != from && e.time >= Mathf.Min(from, to) && e.time <= Mathf.Max(from, to)) animation.gameObject.SendMessage(e.functionName);
+                if (e.time != from && e.time >= Mathf.Min(from, to) && e.time <= Mathf.Max(from, to)) animation.gameObject.SendMessage(e.functionName, e.stringParameter);
         }
 
         // Default states stop and rewind at their end; Loop states play on.

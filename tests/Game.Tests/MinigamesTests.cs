@@ -294,7 +294,7 @@ public class MinigamesTests : EngineTestBase
             float power = (float)Engine.Get(launch, "powerValue");
             Assert.Equal(config.powerShotMin + 5 * config.FirePowerStep, power, 3);
 
-            AnimationState fire = launch.animation["CatapultFire"];
+            AnimationState fire = GameObject.Find("Catapult").animation["CatapultFire"];
             Assert.True(fire.enabled);
             float speed = config.BaseCatapultAnimSpeed + config.CatapultFireSpeedCoef * (float)Engine.Get(launch, "powerPercent");
             Assert.Equal(speed, fire.speed, 3);
