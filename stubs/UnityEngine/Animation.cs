@@ -130,7 +130,7 @@ namespace UnityEngine
             if (clip == null) return;
             float to = Mathf.Clamp(m_Time, 0f, length);
             from = Mathf.Clamp(from, 0f, length);
-            foreach (AnimationEvent e in clip.events.ToArray())
+            foreach (AnimationEvent e in clip.events)
                 if (e.time != from && e.time >= Mathf.Min(from, to) && e.time <= Mathf.Max(from, to)) animation.gameObject.SendMessage(e.functionName, e.stringParameter);
         }
 
