@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -41,7 +42,7 @@ public class OfferWallItem
 		this.Cost = _Cost;
 		// A payout that does not parse leaves Payout at 0. For example, "12.5" gives 12.5 and
 		// "abc" gives 0.
-		double.TryParse (_Payout, out this.Payout);
+		double.TryParse (_Payout, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.Payout);
 		this.IconUrl = _IconUrl;
 		this.ClickUrl = _ClickUrl;
 		this.Id = _Id;
@@ -68,7 +69,7 @@ public class OfferWallItem
 		this.Description = _javaItem.Call<string>("getDesc");
 		this.IconUrl = _javaItem.Call<string>("getIconURL");
 
-		if (!double.TryParse (_javaItem.Call<string>("getPayout"), out this.Payout)) 
+		if (!double.TryParse (_javaItem.Call<string>("getPayout"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.Payout)) 
 		{
 			this.Payout = 0;
 		}

@@ -45,7 +45,7 @@ class ScaleToTextMeshBounds : MonoBehaviour
 					string sizeStr = textMesh.text.Substring(indexStart, indexEnd - indexStart);
 					Debug.Log("sizeStr = " + sizeStr);
 					float sizeFloat = 0;
-					if (float.TryParse(sizeStr, out sizeFloat)) {
+					if (float.TryParse(sizeStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out sizeFloat)) {
 						totalWidth += sizeFloat / fontCharSize;
 					}
 				}

@@ -80,18 +80,17 @@ public class TextEntry
                 string  sizeParam       =   save.Get( 
                     SizeAttribute(id) 
                     );
-                // The current culture is tried first, then the invariant one, so "1.25" still
-                // parses on a device whose decimal mark is a comma; if both fail the scale goes
-                // back to 1.
+                // The invariant culture is tried first, then the current one, so "1.25" parses on
+                // a device whose decimal mark is a comma; if both fail the scale goes back to 1.
                 if(
                     !float.TryParse(
                         sizeParam,
+                        System.Globalization.NumberStyles.Float,
+                        System.Globalization.CultureInfo.InvariantCulture,
                         out sizeMultiplier
                     )
                 &&  !float.TryParse(
                         sizeParam,
-                        System.Globalization.NumberStyles.Any,
-                        System.Globalization.CultureInfo.InvariantCulture,
                         out sizeMultiplier
                     )
                 )
