@@ -157,6 +157,8 @@ internal class AbilitiesPanel2 : ShowHideObjectSpecial
                 }
                 uiAbility.Move(hash, false);
             }
+            if (currentAbilityShow.Count == 0)
+                MoveBlock = false;
             if (currentAbilityShow.Count > 0)
                 TweenTextureStretched.StretchTo(whiteAbilityBG.gameObject, currentAbilityShow[currentAbilityShow.Count-1].gameObject, true);
             
@@ -237,7 +239,7 @@ internal class AbilitiesPanel2 : ShowHideObjectSpecial
 
     public void SelectAbility(EAbility ability)
     {
-        foreach (UIAbilityItem uiAbility in currentAbilityShow)
+        foreach (UIAbilityItem uiAbility in currentAbilityShow.ToArray())
         {
             if (uiAbility.Ability == ability)
             {
