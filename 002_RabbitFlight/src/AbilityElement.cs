@@ -45,6 +45,7 @@ class AbilityElement : ShopElement {
       SetEnabled(lockIcon, false);
       priceMover.Show(false, false);
       // The buy label object is deactivated only after its hide animation reports Finished.
+      buyLabelMover.Finished -= CompleteHideBuyLabel;
       buyLabelMover.Finished += CompleteHideBuyLabel;
       buyLabelMover.Show(false, false);
       break;
@@ -52,6 +53,7 @@ class AbilityElement : ShopElement {
       SetEnabled(lockIcon, true);
       SetEnabled(itemValueLabel.gameObject, false);
       priceMover.Show(false, false);
+      buyLabelMover.Finished -= CompleteHideBuyLabel;
       buyLabelMover.Finished += CompleteHideBuyLabel;
       buyLabelMover.Show(false, false);
       break;
