@@ -219,7 +219,7 @@ public class Achievement {
         AchievementLevel level;
         // n is a 0-based index, while Level is 1-based.
         int n = a.NextLevel(oldv, out level);
-        if ((level != null) && (value >= level.value))
+        while ((level != null) && (value >= level.value))
         {
             ShowAchievement(achie, n);
             if (GameScript.Instance)
@@ -227,8 +227,9 @@ public class Achievement {
                 Analytics.GetAchievement((int) achie, n, GameScript.Instance.ActiveLevelInfo.tierIndex,
                     GameScript.Instance.ActiveLevelInfo.levelIndex);
             }
-            SocialServerManager.PostAchievement(achie, AppConfig.GamecenterAchievementId(achie, Level(achie)));
+            SocialServerManager.PostAchievement(achie, AppConfig.GamecenterAchievementId(achie, n));
 			Persistence.AddMoney(level.coins);
+            n = a.NextLevel(level.value, out level);
         }
         // Saved even when no tier was crossed, so progress accumulates.
         Persistence.SetAchievementValue(achie, value);
