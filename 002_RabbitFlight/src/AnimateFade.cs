@@ -59,8 +59,8 @@ public class AnimateFade : MonoBehaviour
 			SetTintColor(percent);
         }
 
-		// Destruction happens once alpha drops below 0.1, not at exactly zero.
-		if(destroyAfterFade && percent < 0.1f) Destroy(gameObject);
+		// Destruction happens once alpha drops below 0.1 during the fade-out, not at exactly zero.
+		if(destroyAfterFade && timeElapsed >= (fadeInTime + stayTime) && percent < 0.1f) Destroy(gameObject);
 	}
 	
 	void SetTintColor(float percent)
