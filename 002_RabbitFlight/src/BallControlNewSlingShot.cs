@@ -190,7 +190,7 @@ public class BallControlNewSlingShot : BallControl
 					AddDot (newCount++, lastDotPos, segment.ray.direction, specialObjectAtTheEnd);
 					specialAdded = true;
 				}
-			} while (ienumerator.MoveNext ());
+			} while (!specialAdded && ienumerator.MoveNext ());
 			// If no segment crosses the ending distance, the marker is extrapolated along the last
 			// segment.
 			if (!specialAdded) {
