@@ -459,8 +459,8 @@ public class BallControlNewSlingShot : BallControl
 
 			Dictionary<Collider, RaycastHit> verticals = new Dictionary<Collider, RaycastHit> ();
 			Dictionary<Collider, RaycastHit> everything = new Dictionary<Collider, RaycastHit> ();
-			AddAndCountTo (everything, verticals, possibleGround);
-			AddAndCountTo (everything, verticals, hb);
+			AddAndCountTo (verticals, everything, possibleGround);
+			AddAndCountTo (verticals, everything, hb);
 			// Only the keys of everything are used below; verticals is cleared right away.
 			verticals.Clear ();
 			foreach (var hit in everything) {

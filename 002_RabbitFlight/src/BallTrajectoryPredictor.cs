@@ -124,8 +124,8 @@ public class BallTrajectoryPredictor : MonoBehaviour
 			
 			var commonSupports = new Dictionary<Collider, RaycastHit>();
 			var allSupports = new Dictionary<Collider, RaycastHit>();
-			AddAndCountTo(allSupports, commonSupports, supportHits);
-			AddAndCountTo(allSupports, commonSupports, supportHits2);
+			AddAndCountTo(commonSupports, allSupports, supportHits);
+			AddAndCountTo(commonSupports, allSupports, supportHits2);
 			
 			// Every support is counted once, whether it was under the ball before the step, after
 			// it, or both.
@@ -219,14 +219,14 @@ public class BallTrajectoryPredictor : MonoBehaviour
 			{
 				// Axes within the box range keep the ball's coordinate; if all three are inside,
 				// the normal stays zero.
-				if (Mathf.Abs(spherePos[i] - boxCollider.center[i]) <= boxCollider.size[i])
+				if (Mathf.Abs(spherePos[i] - boxCollider.center[i]) <= boxCollider.size[i] * 0.5f)
 				{
 					dimmensions++;
 					closePoint[i] = spherePos[i];
 				}
 				else
 				{
-					closePoint[i] = Mathf.Clamp(spherePos[i], boxCollider.center[i] - boxCollider.size[i], boxCollider.center[i] + boxCollider.size[i]);
+					closePoint[i] = Mathf.Clamp(spherePos[i], boxCollider.center[i] - boxCollider.size[i] * 0.5f, boxCollider.center[i] + boxCollider.size[i] * 0.5f);
 				}
 			}
 			
