@@ -150,6 +150,7 @@ public class BookSectionManager
             case EBookSection.ComicsYard:
             case EBookSection.ComicsPark:
             case EBookSection.ComicsRoof:
+            case EBookSection.ComicsBeach:
             case EBookSection.ComicsFinale:
                 return true;
             case EBookSection.Yard:
