@@ -525,7 +525,7 @@ class BookMesh : BookController
 
     public void SetEnabledMiniGameArrow(int spread, bool enabled)
     {
-        if (this != null && spread >= 0)
+        if (this != null && spread >= 0 && spread < spreads.SpreadsCount())
         {
             List<AnimatedSetupLevelStand> components = new List<AnimatedSetupLevelStand>();
             GameObject leftElement = spreads.LeftElements(spread);

@@ -86,7 +86,7 @@ class BookSetup {
   }
 
   /// <summary>
-  /// Spread -1 is the closed book showing the front cover, and pagesCount is the closed book
+  /// Spread -1 is the closed book showing the front cover, and pagesCount + 1 is the closed book
   /// showing the back cover.
   /// </summary>
   public int minPageSpread {
@@ -94,7 +94,7 @@ class BookSetup {
   }
 
   public int maxPageSpread {
-    get { return pagesCount; }
+    get { return pagesCount + 1; }
   }
 
   public Vector3 vertex(int x, int y, int side) {
