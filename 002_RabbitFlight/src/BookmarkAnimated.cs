@@ -81,8 +81,10 @@ class BookmarkAnimated : MonoBehaviour, IShowable
         if (instant)
         {
             state.normalizedTime = anim.finish;
+            state.weight = 1f;
             state.enabled = true;
             this.animation.Sample();
+            state.enabled = false;
         }
         else
         {
