@@ -284,16 +284,16 @@ class BookmarkManager : ShowHideObjectSpecial
             pageIndexWithReconditionItems.Add(reconditionItem, reconditionItem.PageIndex);
         }
 
-        if (bookmarkReconditionInfo.ContainsKey(chosenBookmark))
+        if (chosenBookmark && bookmarkReconditionInfo.ContainsKey(chosenBookmark))
         {
             bookmarkReconditionInfo[chosenBookmark].Add(reconditionItem);
         }
-        else
+        else if (chosenBookmark)
         {
             bookmarkReconditionInfo.Add(chosenBookmark, new List<ReconditionChecker>() {reconditionItem});
         }
 
-        if (chosenBookmark.CounterItemChanged != null)
+        if (chosenBookmark && chosenBookmark.CounterItemChanged != null)
         {
             chosenBookmark.CounterItemChanged.IncreaseCount();
         }
