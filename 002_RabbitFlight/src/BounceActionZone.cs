@@ -137,6 +137,7 @@ public class BounceActionZone : GameZone
     {
         // Each loop casts one segment; the path ends when the remaining length drops below EPS or
         // a teleport is hit.
+        var isBounce = false;
         while (true)
         {
             Ray ray = finiteRay.ray;
@@ -151,7 +152,9 @@ public class BounceActionZone : GameZone
             {
                 // Colliders that are neither walls nor teleports are ignored, so the path goes
                 // through them.
-                if (raycastHit.collider.tag == "Wall" && raycastHit.distance < length)
+                // A bounced segment starts against the wall it left, so near-zero wall hits are skipped.
+                if (raycastHit.collider.tag == "Wall" && raycastHit.distance < length
+                    && (!isBounce || raycastHit.distance >= EPS))
                 {
                     hit = raycastHit;
                     length = raycastHit.distance;
@@ -178,6 +181,7 @@ public class BounceActionZone : GameZone
             var refDir = Vector3.Reflect(ray.direction, hit.normal);
             var newRay = new Ray(ray.GetPoint(length), refDir);
             finiteRay = new TrajectorySection(newRay, remainLength);
+            isBounce = true;
         }
     }
 
