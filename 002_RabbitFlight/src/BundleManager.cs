@@ -120,10 +120,14 @@ internal class BundleManager
 					log.Append("levels to show = " + Profile.levelsCountForFirstDownloadRequest + " => ShowDownloadRequestWindow");
 					int tierNotDownloaded = FirstTierNotDownloaded();
 					// If FirstTierNotDownloaded returns -1, no window is shown and
-					// onFinishAdditional is not invoked on this path.
+					// onFinishAdditional is invoked directly on this path.
 					if (tierNotDownloaded != -1)
 					{
 						SceneManager.ShowDownloadWindow(tierNotDownloaded, false, onFinishAdditional);
+					}
+					else if (onFinishAdditional != null)
+					{
+						onFinishAdditional();
 					}
 				}
 				else
