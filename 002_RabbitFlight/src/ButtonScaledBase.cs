@@ -36,9 +36,9 @@ public class ButtonScaledBase : ButtonHitCollector {
 
     protected override void Fire ()
     {
-        // The scale is captured at fire time; a second tap during a bounce captures the already
-        // enlarged scale.
-        if(transform != null)
+        // The scale is captured at fire time, except during a running bounce, where the stored
+        // resting scale is kept.
+        if(transform != null && elapsedAnimTime >= ANIMATION_TIME)
             originalScale = transform.localScale;
         elapsedAnimTime = 0;
         base.Fire ();
