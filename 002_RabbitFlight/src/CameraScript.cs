@@ -51,7 +51,7 @@ public class CameraScript : MonoBehaviour, IInputHandler {
     /// </summary>
     public float RotationForvard {
         get {
-            return rotate - 90f;
+            return rotate + 90f;
         }
     }
     #region settable vars
@@ -490,7 +490,10 @@ public class CameraScript : MonoBehaviour, IInputHandler {
             ballToHole = GameScript.Instance.Hole.transform.position - GameScript.Instance.CurrentBall.transform.position;
         }
 
-        OrbitPoint = GameScript.Instance.CurrentBall.transform.position;
+        if (GameScript.Instance != null)
+        {
+            OrbitPoint = GameScript.Instance.CurrentBall.transform.position;
+        }
 
         ballToHole.y = 0f;
         // Z is negated because rotate turns about +Y with the camera offset on +X.
@@ -530,7 +533,7 @@ public class CameraScript : MonoBehaviour, IInputHandler {
     {
         orbitPoint = t.position + t.rotation * Vector3.forward;
 
-        Vector3 diff = interestOrbitPoint - t.position;
+        Vector3 diff = orbitPoint - t.position;
         distance = diff.magnitude;
 
         rotate = ConvertRot(t.rotation.eulerAngles.y);
