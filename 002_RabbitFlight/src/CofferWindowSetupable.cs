@@ -90,8 +90,9 @@ class CofferWindowSetupable : WindowSetupable
         // Real seconds keep the animation going while the game is paused.
         yield return StartCoroutine(WaitFor.RealSeconds(0.5f));
 
-        // GenerateReward returns null when no entry matches this rank, and this loop then fails.
+        // GenerateReward returns null when no entry matches this rank, and this loop is then skipped.
         var rewards = GenerateReward(cofferType);
+        if (rewards != null)
         foreach(var rew in rewards)
         {
             InstantiateElement(rew);
