@@ -86,6 +86,9 @@ public class Downloader {
     public System.Collections.IEnumerator DownloadIfHasInternet() {
         isDownloading = true;
         lastError = null;
+        lock(stopDownloadLock) {
+            stopDownload = false;
+        }
 
         Debug.Log("=Trying to download file: \"" + localPath + "\" from url: \"" + url + "\"");
 		
@@ -249,6 +252,7 @@ public class Downloader {
         }
 
         new Thread(delegate() {
+            try {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             // Timeout is in milliseconds, so 30000 is 30 seconds.
             request.Timeout = 30000;
@@ -324,8 +328,13 @@ public class Downloader {
             }
 			
 			
+            } catch (Exception exc) {
+                lastError = "Error downloading: \n" + exc.ToString();
+                Debug.LogWarning(lastError);
+            } finally {
 			// Set whether or not a response arrived, so the wait loop below also ends on failures.
 			isDone = true;
+            }
         }) {Priority = System.Threading.ThreadPriority.Lowest}.Start();
         
         while (!isDone) {
