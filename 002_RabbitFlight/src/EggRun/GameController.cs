@@ -353,8 +353,8 @@ namespace EggRun
 
         /// <summary>
         /// Maps points to 0–3 stars against the best score. Above 80% gives 3. From 60% to 80%
-        /// gives 2 plus the fraction; the divisor is the 80% mark, so this band stops short of 3.
-        /// Example: best 100, points 70 gives 2 + 10/80 = 2.125.
+        /// gives 2 plus the fraction; the divisor is the band width, so this band rises to 3.
+        /// Example: best 100, points 70 gives 2 + 10/20 = 2.5.
         /// </summary>
         private float GetStars(float points, float bestScore) 
         {
@@ -368,16 +368,18 @@ namespace EggRun
             }
             else if (points > secondStarPoints)
             {
-                return 2f + (points - secondStarPoints) / (firstStarPoints);
+                return 2f + (points - secondStarPoints) / (firstStarPoints - secondStarPoints);
             }
             else if (points > thirdStarPoints)
             {
-                return 1f + (points - thirdStarPoints) / (secondStarPoints);
+                return 1f + (points - thirdStarPoints) / (secondStarPoints - thirdStarPoints);
             }
             else
             {
-                // With a best score of 0 the threshold is 0, so 0 points divides 0 by 0 and gives
-                // NaN.
+                // With a best score of 0 the threshold is 0, so that case returns no stars
+                // rather than dividing by 0.
+                if (thirdStarPoints <= 0f)
+                    return 0f;
                 Debug.Log(points / thirdStarPoints);
                 return points / thirdStarPoints;
             }
