@@ -109,7 +109,7 @@ internal class FillStarUI : MonoBehaviour
             SetInstant(Mathf.Lerp(from, to, timePassed/animationTime));
             
            
-            if (Math.Abs(CurrentPercent - to) < 0.01f)
+            if (IsAnimation && Math.Abs(CurrentPercent - to) < 0.01f)
             {
                 IsAnimation = false;
                 FireAnimationEnded();
@@ -133,6 +133,7 @@ internal class FillStarUI : MonoBehaviour
         isSkiping = true;
         delay = 0;
         SetInstant(to);
-        FireAnimationEnded();
+        if (Math.Abs(CurrentPercent - to) >= 0.01f && Math.Abs(CurrentPercent - 1) >= 0.01f)
+            FireAnimationEnded();
     }
 }
