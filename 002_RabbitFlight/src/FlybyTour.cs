@@ -218,6 +218,7 @@ public class FlybyTour {
         CollectSceneInformation();
         currentIndex = 0;
         elapsedTime = 0f;
+        lerpTimer = 0f;
         // Throws if no nodes were collected; the final ball node is always added, so the list is
         // never empty.
         GameScript.Instance.GameCamera.ResetCurrentState(nodes[currentIndex].Pos, nodes[currentIndex].Rot);
