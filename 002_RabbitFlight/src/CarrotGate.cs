@@ -73,7 +73,7 @@ public class CarrotGate : MonoBehaviour {
 			float val = MathUtils.Ease3(k) * yDistanceOnOpen;
 			gate.position = originalPos + new Vector3(0f, val, 0f);
 			
-			timer += Time.deltaTime;
+			timer += TimeManager.Instance.DeltaRealTime;
 		}
 		else if (pendingInterest)
 		{

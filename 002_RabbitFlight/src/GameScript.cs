@@ -737,6 +737,7 @@ public class GameScript : MonoBehaviour, IInputHandler {
     interestPoints.Add(t);
     GameCamera.InterestPoint = t;
     GameTime.Pause(true);
+    Pause();
   }
 
   public void AddInterestPoint(Transform t, float pause) {
