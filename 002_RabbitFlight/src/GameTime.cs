@@ -41,9 +41,9 @@ internal class GameTime: MonoBehaviour
 
 	internal static float TimeScale { get { return isPaused ? 0 : nonPauseTimeScale; } }
 	/// <summary>
-	/// Returns 0 while paused, otherwise the frame's delta scaled by the non-pause scale.
+	/// Returns 0 while paused, otherwise the frame's unscaled delta scaled by the non-pause scale.
 	/// </summary>
-	internal static float DeltaTime { get { return isPaused ? 0 : Time.deltaTime * nonPauseTimeScale; } }
+	internal static float DeltaTime { get { return isPaused ? 0 : Time.unscaledDeltaTime * nonPauseTimeScale; } }
 
 	// 3. Creates an instance if none exists.
 	public static void Create()
