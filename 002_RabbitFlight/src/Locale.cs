@@ -87,6 +87,6 @@ class LocaleComparer : IEqualityComparer<Locale>
 	}
 	public int GetHashCode(Locale obj)
 	{
-		return obj.GetHashCode();
+		return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.ToString());
 	}
 }
