@@ -73,7 +73,10 @@ public class MeshProgress : MonoBehaviour {
 	[ContextMenu("Create mesh")]
 	void CreateNewMesh ()
 	{
-		GetComponent<MeshFilter>().mesh = CreateMesh();
+		mf = GetComponent<MeshFilter>();
+		mesh = CreateMesh();
+		mf.mesh = mesh;
+		progress = 1;
 	}
 	
 	Mesh CreateMesh ()
