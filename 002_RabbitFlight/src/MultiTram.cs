@@ -114,6 +114,8 @@ public class MultiTram : MonoBehaviour
 			bool b = auto; 
 			if(b)
 			{
+				fromPos = tram.position;
+				fromRot = tram.rotation;
 				state = (state + 1)%(otherTransforms.Count + 1);
 				isIdle = false;
 				timer  = 0;
