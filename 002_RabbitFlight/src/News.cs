@@ -42,7 +42,9 @@ public class News
 		Hashtable htInput = MiniJsonExtensions.hashtableFromJson(inputJson);
 		// Expects a top-level object with a "news" array; any missing field in an item becomes
 		// null.
-		ArrayList newsData = htInput[PLAYERPREFS_NEWS] as ArrayList;
+		ArrayList newsData = htInput != null ? htInput[PLAYERPREFS_NEWS] as ArrayList : null;
+		if (newsData == null)
+			return;
 		
 		foreach (Hashtable node in newsData)
 		{
