@@ -62,6 +62,7 @@ class PageElementChild : MonoBehaviour {
   }
 
   void UpdatePosition() {
+    if (child == null || pageElement == null) return;
     child.transform.localPosition = pageElement.AdjustPositionWithSide(localPosition);
     child.transform.localEulerAngles = pageElement.AdjustEulerWithSide(localEuler);
   }
