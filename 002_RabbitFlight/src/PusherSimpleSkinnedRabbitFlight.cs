@@ -174,6 +174,7 @@ public class PusherSimpleSkinnedRabbitFlight : PusherSimple
         if (body.isKinematic)
             yield return null;
 
+        body.position = newPos;
         body.velocity = velocity;
 
         // At least 2 physics steps; pushTime 0.15 at a step of 0.02 gives 8.
