@@ -63,11 +63,14 @@ public class PusherSkinned : Pusher
 	}
 
 	/// <summary>
-	/// Coroutines stop after Enable, because Enable may already have started a push on a body
-	/// sitting on the pad.
+	/// Coroutines stop before Enable, so a push that Enable starts on a body sitting on the pad
+	/// keeps running.
 	/// </summary>
 	protected override void ResetMe()
 	{
+		StopAllCoroutines();
+		isPushing = false;
+		forceModifier.target = 1f;
 		if (isPushingEnabledAtStart)
 		{
 			Enable();
@@ -76,7 +79,6 @@ public class PusherSkinned : Pusher
 		{
 			Disable();
 		}
-		StopAllCoroutines();
 		base.ResetMe();
 	}
 
@@ -91,6 +93,9 @@ public class PusherSkinned : Pusher
 		base.Load(s);
 		// Must be read in the same order Save wrote it: base state first, then the flag.
 		bool pushingEnabled = s.LoadBool();
+		StopAllCoroutines();
+		isPushing = false;
+		forceModifier.target = 1f;
 		if (pushingEnabled)
 		{
 			Enable();
@@ -99,7 +104,6 @@ public class PusherSkinned : Pusher
 		{
 			Disable();
 		}
-		StopAllCoroutines();
 	}
 
 	public void Enable()
