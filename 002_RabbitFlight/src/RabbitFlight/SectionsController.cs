@@ -31,10 +31,10 @@ namespace RabbitFlight
         {
             if (_rabbit.transform.localPosition.x > groundList[groundIndexInUse].localPosition.x)
             {
-                // This always places the tile after the last list element, not after the current
-                // rightmost tile, so it relies on the list order matching the layout.
+                // This places the tile after the current rightmost tile, which is the one
+                // positioned just before it in the list order.
                 groundList[firstGroundIndexPositionedInSpace].localPosition =
-                    groundList[groundList.Count - 1].localPosition + Vector3.right * Config.Instance.GroundWidth;
+                    groundList[(firstGroundIndexPositionedInSpace + groundList.Count - 1) % groundList.Count].localPosition + Vector3.right * Config.Instance.GroundWidth;
 
                 firstGroundIndexPositionedInSpace++;
                 if (firstGroundIndexPositionedInSpace > groundList.Count - 1)
