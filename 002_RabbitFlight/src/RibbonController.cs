@@ -111,6 +111,7 @@ class RibbonController : VisualListController {
 	
 	internal IEnumerator Run(){
 		Hide ();
+		shouldStopRibbon = false;
 		// StartCoroutine fails on an inactive object, so an inactive or empty ribbon finishes at
 		// once.
 		if(items.Count > 0 && gameObject.activeInHierarchy){
