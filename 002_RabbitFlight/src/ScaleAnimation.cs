@@ -25,6 +25,14 @@ public class ScaleAnimation : MonoBehaviour
 		elapsedAnimTime = ANIMATION_TIME;
 	}
 	
+	void OnDisable()
+	{
+		if (elapsedAnimTime <= ANIMATION_TIME)
+		{
+			transform.localScale = originalScale;
+		}
+	}
+	
 	void Update()
 	{
 		if (elapsedAnimTime > ANIMATION_TIME)
