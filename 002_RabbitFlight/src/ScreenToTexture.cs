@@ -64,6 +64,9 @@ class ScreenToTexture : MonoBehaviour
 			camera.targetTexture = null;
 		}
 		
+		resultTexture.Release();
+		Object.Destroy(resultTexture);
+		
 		onTextureReady(texture);
 		
 		Object.Destroy(go, 1);

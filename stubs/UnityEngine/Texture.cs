@@ -184,5 +184,8 @@ namespace UnityEngine
 
         // The contents become undefined; here they are cleared.
         public void DiscardContents() { texels = null; }
+
+        // Frees the texture's memory; here its contents are cleared.
+        public void Release() { texels = null; }
     }
 }
