@@ -79,6 +79,7 @@ internal class ShopAbilityItemStand : MonoBehaviour
     private void SetActiveHideOnLock(bool state)
     {
         // hideOnLock stays null until ProcessContent has run.
+        if (hideOnLock == null) return;
         foreach (var go in hideOnLock)
         {
             go.SetActive(state);
