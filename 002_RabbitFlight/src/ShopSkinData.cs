@@ -62,11 +62,11 @@ public class ShopSkinData
 		switch (lockType)
 		{
 			case ESkinLockType.AchievementUnlocked:
-				return Persistence.AchievementValue(lockAchievement) >= lockLevel;
+				return Persistence.AchievementValue(lockAchievement) < lockLevel;
 			case ESkinLockType.LevelPassed:
 				return !Persistence.IsLevelPlayed(lockTier, lockLevel);
 			case ESkinLockType.CollectionCompleted:
-				return Persistence.CollectionComplete(lockTier);
+				return !Persistence.CollectionComplete(lockTier);
 			case ESkinLockType.KeyPartsCollected:
 				return !Persistence.KeyPartsAllPicked(uniqueIdentifier);
 			default:
