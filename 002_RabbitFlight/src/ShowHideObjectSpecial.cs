@@ -32,6 +32,7 @@ class ShowHideObjectSpecial : ShowHideObject{
     {
         if (instant)
         {
+            iTween.Stop(obj.gameObject);
             if (usePosition)
             {
                 obj.transform.localPosition = newState ? show.localPosition : hide.localPosition;
@@ -44,7 +45,8 @@ class ShowHideObjectSpecial : ShowHideObject{
             {
                 obj.transform.localScale = newState ? show.localScale : hide.localScale;
             }
-            // Instant calls fire Finished synchronously and leave oldState unchanged.
+            // Instant calls fire Finished synchronously and record the new state in oldState.
+            oldState = newState;
             scaleComplete = rotationComplete = positionComplete = true;
             CheckAllComplete();
         }
