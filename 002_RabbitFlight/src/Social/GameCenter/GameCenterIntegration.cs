@@ -49,6 +49,13 @@ namespace Social.GameCenter
             if (success)
             {
                 UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
+                List<CachedAchievement> pending = new List<CachedAchievement>(cachedAchievements);
+                cachedAchievements.Clear();
+                SaveCachedToPersistance();
+                foreach (CachedAchievement ach in pending)
+                {
+                    PostAchievement(ach.achievementId, ach.progress);
+                }
             }
             else
             {
