@@ -129,7 +129,7 @@ namespace Social
                 return friendCount;
             }
 
-            if (fb.me.friendManager.detailedInfoLoadedForAllFriends)
+            if (fb.me != null && fb.me.friendManager.detailedInfoLoadedForAllFriends)
             {
                 var facebookFriendProfileManager = fb.me.friendManager;
                 friendCount = facebookFriendProfileManager.facebookFriends.Count;
@@ -193,11 +193,14 @@ namespace Social
             }
             else
             {
-                // Loads friend details and then retries itself. It ignores the load result, so if
-                // the details never finish loading this keeps recursing.
+                // Loads friend details and then retries itself once all are loaded; otherwise the
+                // callback gets an empty dictionary.
                 LoadFriendsDetailDescription((x) =>
                 {
-                    GetResultForLevel(tier, level, onGetResultForLevel);
+                    if (x && fb.me != null && fb.me.friendManager.detailedInfoLoadedForAllFriends)
+                        GetResultForLevel(tier, level, onGetResultForLevel);
+                    else
+                        onGetResultForLevel(new Dictionary<FacebookFriend, int>());
                 });
             }
         }
@@ -219,10 +222,10 @@ namespace Social
             gc = new GameCenterIntegration();
             fb.Init(() =>
             {
+                // Set before onInit runs, so code inside onInit sees IsInited as true.
+                IsInited = true;
                 if (onInit != null)
                     onInit();
-                // Set after onInit runs, so code inside onInit still sees IsInited as false.
-                IsInited = true;
             });
         }
 
