@@ -34,7 +34,7 @@ public class SpringMovementScript : MonoBehaviour {
 			fromScale = startTranform.localScale;
 			fromRot = startTranform.localRotation.eulerAngles;
 						
-			root.transform.position 		= startTranform.localPosition;
+			root.transform.localPosition 	= startTranform.localPosition;
 			root.transform.localScale 		= startTranform.localScale;
 			root.transform.localRotation	= startTranform.localRotation;
 		}
@@ -46,7 +46,7 @@ public class SpringMovementScript : MonoBehaviour {
 			fromScale = Vector3.zero;
 			fromRot = root.localRotation.eulerAngles;
 			
-			root.transform.position = fromPos;
+			root.transform.localPosition = fromPos;
 			root.transform.localScale = fromScale;
 			root.transform.localRotation = root.localRotation;
 		}
