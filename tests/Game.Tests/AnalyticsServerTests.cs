@@ -75,7 +75,7 @@ public class AnalyticsServerTests : EngineTestBase
     }
 
     [Fact]
-    public void AfterAFailedSendTheNextComesAfterTheFailIntervalAndTheFailedBatchIsGone()
+    public void AfterAFailedSendTheNextComesAfterTheFailIntervalWithTheFailedBatchAhead()
     {
         StatSender sender = StartSender();
         GameServer first = StartServer();
@@ -91,11 +91,11 @@ public class AnalyticsServerTests : EngineTestBase
         {
             Analytics.GetDailyBonus(3, 50);
             Engine.Run(8f, 0.1f);
-            Assert.Equal(1, Queued);
+            Assert.Equal(2, Queued);
             StepUntil(() => Arrived(second, "analytics").Count == 1);
 
             JsonElement[] events = JsonDocument.Parse(Arrived(second, "analytics")[0].Body).RootElement.EnumerateArray().ToArray();
-            Assert.Equal(new[] { 710 }, events.Select(e => e.GetProperty("event_type").GetInt32()));
+            Assert.Equal(new[] { 7, 710 }, events.Select(e => e.GetProperty("event_type").GetInt32()));
             StepUntil(() => !(bool)Engine.Get(sender, "wasFail"));
         }
     }

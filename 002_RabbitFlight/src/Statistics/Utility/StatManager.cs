@@ -38,7 +38,7 @@ namespace Statistics.Utility
         /// <summary>
         /// An empty queue returns without calling the handler. Otherwise the oldest messages, up to
         /// sendMaxMessageCount, are serialized and handed to SendAnalytics, then removed from the
-        /// queue.
+        /// queue; a failed send puts them back at its front.
         /// </summary>
         public void Send(Action<bool> onSendAnalyticsHandler)
         {
@@ -56,8 +56,18 @@ namespace Statistics.Utility
             {
                 list.Add(statMessage.Serialize());
             }
-            ServerInteraction.Server.SendAnalytics(list, onSendAnalyticsHandler);
             messages.RemoveRange(0, count);
+            ServerInteraction.Server.SendAnalytics(list, success =>
+            {
+                if (!success)
+                {
+                    messages.InsertRange(0, firstMessages);
+                }
+                if (onSendAnalyticsHandler != null)
+                {
+                    onSendAnalyticsHandler(success);
+                }
+            });
         }
 
         private IEnumerable<StatMessage> GetFirstMessages(int amount)
