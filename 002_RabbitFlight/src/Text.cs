@@ -457,7 +457,8 @@ public class Text: TextEntry {
         }
         var first = split[0];
         if (string.Compare(first, "Chinese", StringComparison.OrdinalIgnoreCase) == 0 || locale.StartsWith("Chinese", StringComparison.InvariantCultureIgnoreCase)) {
-            if (locale.Contains("China") || locale.Contains("china") || locale.Contains("Simplified") || locale.Contains("simpl")) {
+            var hongKongOrMacau = locale.IndexOf("Hong", StringComparison.OrdinalIgnoreCase) >= 0 || locale.IndexOf("Maca", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (((locale.Contains("China") || locale.Contains("china")) && !hongKongOrMacau) || locale.Contains("Simplified") || locale.Contains("simpl")) {
                 return "ChineseSimplified";
             }
             return "ChineseTraditional";
