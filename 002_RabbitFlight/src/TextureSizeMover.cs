@@ -12,7 +12,7 @@ public class TextureSizeMover : MonoBehaviour
 	[ContextMenu("Change UV")]
 	public void ChangeSizeUV() {
 		MeshFilter meshFilter = GetComponent<MeshFilter>();
-		Mesh mesh = meshFilter.sharedMesh;
+		Mesh mesh = Application.isPlaying ? meshFilter.mesh : meshFilter.sharedMesh;
 		List<Vector2> uvList = new List<Vector2>();
 		Vector3[] vertices = mesh.vertices;
 		for (int i = 0; i < mesh.uv.Length; i++) {
