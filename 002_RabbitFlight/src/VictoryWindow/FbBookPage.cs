@@ -79,7 +79,7 @@ namespace VictoryWindow
             }
 
             labelRenderer.material = normalLabelMaterial;
-            // Here message may be null, but the not-logged-in branch calls it without a check.
+            // Here message may be null; both branches check it before use.
             if (message != null)
             {
                 message.SetText(SocialConnection.Name);
@@ -101,7 +101,10 @@ namespace VictoryWindow
             // A grayscale label marks the not-logged-in state; normalLabelMaterial restores it on
             // login.
             labelRenderer.material = grayScaleMaterial;
-            message.SetText(Text.Get(EText.FBNotLogged));
+            if (message != null)
+            {
+                message.SetText(Text.Get(EText.FBNotLogged));
+            }
         }
 
         private void InviteFrield()
