@@ -462,4 +462,21 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.False(WindowBase.AnyWindowActive());
         Assert.True(chest.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void ChestOfARankWithNoRewardEntryStillClosesAndResumesTheGameWhenOpened()
+    {
+        Persistence.AddKey(ERank.Gold);
+        RewardRandom silver = new RewardRandom();
+        silver.chestRank = ERank.Silver;
+        Coffer chest = null;
+        Level level = Play(l => chest = Chest(ERank.Gold, silver));
+        Shoot(level);
+
+        Hit(level, chest);
+        Tap((ButtonEvent)Engine.Get(GameObject.FindObjectOfType<CofferWindowSetupable>(), "buttonOk"));
+        Frames(150);                                         // the key turns, then 3 s later the window closes
+        Assert.False(WindowBase.AnyWindowActive());
+        Assert.False(GameTime.isPaused);
+    }
 }

@@ -257,6 +257,11 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.Null(UnityEngine.Object.FindObjectOfType<WindowAchievement>());
         Assert.False(AchievementWindowManager.Instance.IsAchievementWindowActive);
         Assert.False(Achievement.IsUnlockedPending());
+
+        // A value that crosses the two tiers left at once pays both.
+        Achievement.Add(EAchievement.Rikochet, 8);
+        Assert.Equal(70, Persistence.GetMoney());
+        Assert.Equal(3, Achievement.Level(EAchievement.Rikochet));
     }
 
     // The profile's count: tiers reached of the achievements that have tiers (fourteen, three tiers each).

@@ -109,6 +109,22 @@ public class LevelDevicesTests : EngineTestBase
         Assert.False(later.activated);
     }
 
+    [Fact]
+    public void GateShowingInterestResumesTheGameOnceItHasOpened()
+    {
+        LevelScene.Level level = LevelScene.Play();
+        CarrotGate gate = new GameObject("gate").AddComponent<CarrotGate>();
+        gate.gate = gate.transform;
+        gate.spring = new VectorSpring();
+        gate.showInterest = true;
+        Frames(1, 0.1f);
+
+        gate.gameObject.BroadcastMessage("OnAction", ActionType.Toggle);
+        Frames(10, 0.1f);                                 // past its open time
+        Assert.False(GameTime.isPaused);
+        Assert.Equal(GameScript.GameState.Playing, level.game.State);
+    }
+
     /// <summary>A pusher pad with its open and close animations, as the level's prefab holds it.</summary>
     static PusherAnimated Pad()
     {

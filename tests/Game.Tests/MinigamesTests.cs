@@ -381,6 +381,23 @@ public class MinigamesTests : EngineTestBase
         }
     }
 
+    // Each tile the flying rabbit passes goes after the rightmost one, so past three tiles the
+    // ground still lies end to end ahead, a ground width apart.
+    [Fact]
+    public void GroundTilesPassedByTheRabbitGoOneAfterAnotherAhead()
+    {
+        Load("RabbitFlight");
+        Transform rabbit = UnityEngine.Object.FindObjectOfType<Rabbit>().transform;
+        float width = Config.Instance.GroundWidth;
+        for (int passed = 1; passed <= 3; passed++)
+        {
+            rabbit.position = new Vector3(passed * width + 1, 5, 0);
+            Frames(1);
+        }
+        var tiles = (List<Transform>)Engine.Get(UnityEngine.Object.FindObjectOfType<SectionsController>(), "groundList");
+        Assert.Equal(new[] { 3 * width, 4 * width, 5 * width }, tiles.Select(t => t.localPosition.x).OrderBy(x => x));
+    }
+
     // ---- leaving a minigame ----
 
     // M4, N: the pause window's quit and the back key un-pause the game and load the book, to open at

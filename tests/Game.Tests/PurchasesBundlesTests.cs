@@ -220,6 +220,44 @@ public class PurchasesBundlesTests : EngineTestBase
         }
     }
 
+    // A tier published empty fails its download in the background: the failure is logged and the tier is tried again.
+    [Fact]
+    public void AnEmptyPublishedTierFailsItsDownloadWithALoggedErrorAndIsTriedAgain()
+    {
+        string published = Path.Combine(DataFolder, "cdn", "android", NSMainBundleBinding.getBundleVersion(), "lite");
+        Directory.CreateDirectory(published);
+        File.WriteAllBytes(Path.Combine(published, "park.assetBundle"), new byte[0]);
+
+        using (GameServer server = GameServer.Start(Path.Combine(DataFolder, "cdn")))
+        {
+            AppConfig.BUNDLE_URL_PREFIX = server.BaseUrl + "/";
+            Boot();
+            BundleManager.AllowDownload(true);
+            BundleManager.ShowDownloadRequest(1, false, null);
+            StepUntil(() => LogLines().Any(l => l.Contains("Error downloading")), 0.05f);
+            StepUntil(() => LogLines().Count(l => l.StartsWith("=Trying to download file") && l.Contains("park")) == 2);
+            Assert.False(BundleManager.AreAllBundlesDonwloaded());
+        }
+    }
+
+    // No answer to the download question yet, enough levels played and every tier already in: Next after a level
+    // asks nothing and loads the next level.
+    [Fact]
+    public void NextAfterALevelLoadsTheNextLevelWhenEveryTierIsAlreadyInAndDownloadsWereNeverAsked()
+    {
+        Engine.SetStatic(typeof(BundleManager), "tierProgress", Enumerable.Repeat(1f, AppConfig.NUM_TIERS).ToList());
+        LevelScene.Play();
+        for (int level = 0; level < Profile.levelsCountForFirstDownloadRequest; level++)
+            Persistence.SetScoreStatus(0, level, new ScoreStatus(100, 10, false));
+        PlayerInfo player = GameScript.Instance.CurrentPlayer;
+        player.pointsForStars = Profile.GetPointsForAllStars(0, 0);
+        GameScript.Instance.Gui.ShowFinishWindow(player, new int[3], 25);
+        Frames(60);
+        UnityEngine.Object.FindObjectOfType<FinalWindowUI>().SendMessage("ToNextLevel");
+        Frames(120);
+        Assert.Equal("t1-02", Application.loadedLevelName);
+    }
+
     // Offline with the park's checksum kept but not its pack, and no answer to the download question yet: a tap on a
     // park level's stand asks for consent over the book, and the window's buttons answer it.
     [Fact]

@@ -153,6 +153,28 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.False(locked.Find("lock").gameObject.activeSelf);
     }
 
+    // A skin locked by an achievement stays down, marked locked, on a fresh save and stands up once
+    // the achievement's value reaches its lock level.
+    [Fact]
+    public void SkinLockedByAnAchievementStandsUpOnlyOnceTheAchievementReachesItsLevel()
+    {
+        BookMesh book = BookMenuTests.OpenBook(EBookSection.ShopSkins);
+        SkinStandsController skins = book.GetComponentInChildren<SkinStandsController>();
+        Transform dino = skins.Stands.Find(s => s.transform.parent.name == "skinpurpledino").transform;
+
+        skins.Standup(true);
+        Frames(30);
+        Assert.Equal(90f, dino.localEulerAngles.x, 3);
+        Assert.True(dino.Find("lock").gameObject.activeSelf);
+
+        // Its lock is ten ricochets.
+        Persistence.SetAchievementValue(EAchievement.Rikochet, 10);
+        skins.Standup(true);
+        Frames(30);
+        Assert.Equal(0f, dino.localEulerAngles.x, 3);
+        Assert.False(dino.Find("lock").gameObject.activeSelf);
+    }
+
     // Item prices: a passive ability costs the entry of its bought level; a price given only in
     // hard currency counts a thousand coins apiece; a collection item stays locked until its
     // level has been played.
