@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Panel of ability buttons driven by SpringForAbilityButton wrappers; the button with

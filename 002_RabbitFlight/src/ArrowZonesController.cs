@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using AltLinq;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Slingshot aiming: a finger dragged from the ball sets direction and power, and a dotted trail

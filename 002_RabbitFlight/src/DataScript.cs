@@ -250,7 +250,7 @@ public class DataScript : ScriptableObject
 	{
 		List<LevelInfo> levels = AllLevels;
 		  
-		LevelInfo info = AltLinq.Enumerable.FirstOrDefault(levels, x => x.assetName == assetName);
+		LevelInfo info = System.Linq.Enumerable.FirstOrDefault(levels, x => x.assetName == assetName);
 
 		if (info == null)
 		{

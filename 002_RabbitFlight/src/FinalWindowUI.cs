@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using Common.Helpers;
 using Social.Facebook;
 using UnityEngine;

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using AltLinq;
+using System.Linq;
 
 class InappController : MonoBehaviour
 {

@@ -1,4 +1,4 @@
-using AltLinq;
+using System.Linq;
 using UnityEngine;
 
 class ShadowRotation : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Pairs a key rank with a count, as listed in ShopItem.keys.

@@ -4,7 +4,7 @@ using System;
 using Social.Facebook;
 using Facebook;
 using Social.GameCenter;
-using AltLinq;
+using System.Linq;
 using ServerInteraction;
 
 namespace Social

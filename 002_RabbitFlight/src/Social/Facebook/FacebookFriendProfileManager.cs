@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 namespace Social.Facebook
 {

@@ -4,7 +4,7 @@ using System;
 using System.Text;
 using UnityEngine.SocialPlatforms;
 using Social;
-using AltLinq;
+using System.Linq;
 
 namespace Social.GameCenter
 {
