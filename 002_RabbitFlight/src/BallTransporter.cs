@@ -334,8 +334,8 @@ class BallTransporter : MonoBehaviour
         }
         foreach (var obj in collection)
         {
-            var obj2 = (CollectionItem)obj;
-            this.bonuses.Add(new BonusInfo(obj2.transform));
+            var item = (CollectionItem)obj;
+            this.bonuses.Add(new BonusInfo(item.transform));
         }
 
         // Sorting here fixes the order in which attraction times are handed out below.

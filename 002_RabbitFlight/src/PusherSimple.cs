@@ -55,18 +55,18 @@ public class PusherSimple : MonoBehaviour
 		PlayPushSound();
 		if (body != null)
 		{
-			Vector3 vector = TransformFinalPoint(finalPoint);
+			Vector3 gFinalPoint = TransformFinalPoint(finalPoint);
 			Vector3 velocity;
 			if (useParabola)
 			{
-				velocity = GetParabolaVelocity(body.transform.position, vector, body.mass, body.drag, parabolaHeightPercent);
+				velocity = GetParabolaVelocity(body.transform.position, gFinalPoint, body.mass, body.drag, parabolaHeightPercent);
 			}
 			else
 			{
 				// Straight launch: the speed is always pushVelocity, whatever the distance to the
 				// target.
-				Vector3 vector2 = vector - body.transform.position;
-				velocity = vector2.normalized * pushVelocity;
+				Vector3 delta = gFinalPoint - body.transform.position;
+				velocity = delta.normalized * pushVelocity;
 			}
 			body.velocity = velocity;
 		}
@@ -145,31 +145,31 @@ public class PusherSimple : MonoBehaviour
 	/// </summary>
 	protected static Vector3 GetParabolaVelocity(Vector3 start, Vector3 finish, float mass, float drag, float parabolaHeightPercent)
 	{
-		Vector3 vector = finish - start;
-		Vector3 vector2 = vector;
-		vector2.y = 0f;
-		float num = vector.magnitude * parabolaHeightPercent;
-		float num2 = num;
-		float num3 = num;
+		Vector3 delta = finish - start;
+		Vector3 deltaXZ = delta;
+		deltaXZ.y = 0f;
+		float minHeight = delta.magnitude * parabolaHeightPercent;
+		float heightUp = minHeight;
+		float heightDown = minHeight;
 		if (start.y < finish.y)
 		{
-			num2 += Mathf.Abs(finish.y - start.y);
+			heightUp += Mathf.Abs(finish.y - start.y);
 		}
 		else
 		{
-			num3 += Mathf.Abs(finish.y - start.y);
+			heightDown += Mathf.Abs(finish.y - start.y);
 		}
 		// Fall time from rest over a height h is sqrt(2h/g); Abs keeps the result valid because
 		// gravity.y is negative.
-		float num4 = Mathf.Sqrt(Mathf.Abs(num2 * 2f / Physics.gravity.y));
-		float num5 = Mathf.Sqrt(Mathf.Abs(num3 * 2f / Physics.gravity.y));
-		float num6 = num4 + num5;
-		float num7 = Mathf.Abs(Physics.gravity.y);
+		float t1 = Mathf.Sqrt(Mathf.Abs(heightUp * 2f / Physics.gravity.y));
+		float t2 = Mathf.Sqrt(Mathf.Abs(heightDown * 2f / Physics.gravity.y));
+		float t = t1 + t2;
+		float g = Mathf.Abs(Physics.gravity.y);
 		// Equals sqrt(2*g*rise), the upward speed that just reaches the apex: (2h + g*t^2)/(2t)
 		// with t = sqrt(2h/g). A zero rise gives zero time and a division by zero.
-		float num8 = (num2 * 2f + num7 * num4 * num4) / (num4 * 2f);
+		float velocityY = (heightUp * 2f + g * t1 * t1) / (t1 * 2f);
 		// The horizontal part covers the flat distance over the whole flight time at a constant
 		// rate.
-		return Vector3.up * num8 + vector2 / num6;
+		return Vector3.up * velocityY + deltaXZ / t;
 	}
 }

@@ -108,27 +108,27 @@ public class PusherSimpleSkinned : PusherSimple
 			return;
 		}
 		// Falls back to the body's height above the pad when the body has no sphere collider.
-		float num = Mathf.Abs(pad.transform.position.y - body.position.y);
-		SphereCollider component = body.GetComponent<SphereCollider>();
-		if (component != null)
+		float height = Mathf.Abs(pad.transform.position.y - body.position.y);
+		SphereCollider sphere = body.GetComponent<SphereCollider>();
+		if (sphere != null)
 		{
-			num = component.radius;
+			height = sphere.radius;
 		}
-		Vector3 vector = pad.transform.position + pad.transform.TransformDirection(Vector3.up) * num;
+		Vector3 start = pad.transform.position + pad.transform.TransformDirection(Vector3.up) * height;
 		// Snaps the body onto the pad surface so every launch starts from the same point.
-		body.MovePosition(vector);
+		body.MovePosition(start);
 		// Ignores the relative flags: finalPoint is always an offset from this object's position,
 		// without rotation.
 		Vector3 end = base.transform.position + finalPoint;
 		Vector3 velocity;
 		if (useParabola)
 		{
-			velocity = GetParabolaVelocity(vector, end, body.mass, body.drag, parabolaHeightPercent);
+			velocity = GetParabolaVelocity(start, end, body.mass, body.drag, parabolaHeightPercent);
 		}
 		else
 		{
-			Vector3 vector2 = end - vector;
-			velocity = vector2.normalized * pushVelocity;
+			Vector3 delta = end - start;
+			velocity = delta.normalized * pushVelocity;
 		}
 		// Pad starts at its release pose; PushCoroutine records that pose and then springs back to
 		// rest.

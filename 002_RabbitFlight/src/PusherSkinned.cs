@@ -112,13 +112,12 @@ public class PusherSkinned : Pusher
 		SetMaterial();
 		// Sweeps a sphere of the trigger radius along the pad up axis to find bodies already lying
 		// on the pad, which will not raise a new enter event.
-		Vector3 vector = base.transform.rotation * Vector3.up;
+		Vector3 up = base.transform.rotation * Vector3.up;
 		float radius = sphereCollider.radius;
-		RaycastHit[] array = Physics.SphereCastAll(new Ray(base.transform.position - vector * radius, vector), sphereCollider.radius, radius);
-		RaycastHit[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		RaycastHit[] hits = Physics.SphereCastAll(new Ray(base.transform.position - up * radius, up), sphereCollider.radius, radius);
+		for (int i = 0; i < hits.Length; i++)
 		{
-			RaycastHit raycastHit = array2[i];
+			RaycastHit raycastHit = hits[i];
 			// Skips the pad and this object's own children.
 			if (raycastHit.rigidbody != pad && raycastHit.rigidbody != null && !raycastHit.rigidbody.gameObject.IsChildOf(base.gameObject))
 			{
@@ -238,46 +237,46 @@ public class PusherSkinned : Pusher
 		PlayPushSound();
 		// For a ball, the push goes to the rigidbody of its BallBehavior, which may sit on a
 		// parent object.
-		bool flag = LayerManager.IsBall(body.gameObject);
-		if (flag)
+		bool isBall = LayerManager.IsBall(body.gameObject);
+		if (isBall)
 		{
-			BallBehavior componentInParents = body.gameObject.GetComponentInParents<BallBehavior>();
-			if (componentInParents != null)
+			BallBehavior ball = body.gameObject.GetComponentInParents<BallBehavior>();
+			if (ball != null)
 			{
-				body = componentInParents.rigidbody;
-				componentInParents.UsedDevicesOnThisRoll = true;
+				body = ball.rigidbody;
+				ball.UsedDevicesOnThisRoll = true;
 			}
 		}
 		// Pad offset used for non-ball bodies and for balls without a sphere collider.
-		float num = 0.4f;
-		if (flag)
+		float height = 0.4f;
+		if (isBall)
 		{
-			SphereCollider component = body.GetComponent<SphereCollider>();
-			if (component != null)
+			SphereCollider sphere = body.GetComponent<SphereCollider>();
+			if (sphere != null)
 			{
-				num = component.radius;
+				height = sphere.radius;
 			}
 		}
-		Vector3 vector = pad.transform.position + pad.transform.TransformDirection(Vector3.up) * num;
-		body.MovePosition(vector);
+		Vector3 start = pad.transform.position + pad.transform.TransformDirection(Vector3.up) * height;
+		body.MovePosition(start);
 		Vector3 end = base.transform.position + finalPoint;
 		Vector3 velocity;
 		if (useParabola)
 		{
-			velocity = MathUtils.GetParabolaVelocity(vector, end, body.mass, body.drag, parabolaHeightPercent);
+			velocity = MathUtils.GetParabolaVelocity(start, end, body.mass, body.drag, parabolaHeightPercent);
 		}
 		else
 		{
-			Vector3 vector2 = end - vector;
-			velocity = vector2.normalized * pushVelocity;
+			Vector3 delta = end - start;
+			velocity = delta.normalized * pushVelocity;
 		}
-		float num2 = 1f;
+		float modifier = 1f;
 		// Skips scaling for a near-zero launch so the modifier never receives a zero direction.
 		if (velocity.magnitude > float.Epsilon)
 		{
-			num2 = UnstableModifierFromPercent(startVelocity, velocity);
+			modifier = UnstableModifierFromPercent(startVelocity, velocity);
 		}
-		velocity *= num2;
+		velocity *= modifier;
 		forceModifier.target = 0f;
 		forceModifier.value = 0f;
 		isPushing = true;

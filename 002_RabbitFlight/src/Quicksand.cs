@@ -51,23 +51,23 @@ internal class Quicksand : MonoBehaviour
 			return;
 		}
 		// Adds Buoyancy on first contact, so it exists before DipPercent reads it.
-		Buoyancy orAddComponent = attachedRigidbody.gameObject.GetOrAddComponent<Buoyancy>();
-		WaterPhysics.DipPercent(attachedRigidbody, box, out var dipPercent, out var dipPercent2, orAddComponent);
+		Buoyancy buoyancy = attachedRigidbody.gameObject.GetOrAddComponent<Buoyancy>();
+		WaterPhysics.DipPercent(attachedRigidbody, box, out var dipPercent, out var dipPercentSphere, buoyancy);
 		if (LayerManager.IsBall(attachedRigidbody.gameObject))
 		{
 			BallBehavior ballBehavior = attachedRigidbody.gameObject.GetComponent<BallBehavior>();
 			if (ballBehavior != null)
 			{
-				ballBehavior.OnStayInQuicksand(dipPercent2);
+				ballBehavior.OnStayInQuicksand(dipPercentSphere);
 			}
 			// Fully submerged balls end the run; this fires on every stay step while it still
 			// holds.
-			if (dipPercent2 >= 1f)
+			if (dipPercentSphere >= 1f)
 			{
 				GameScript.Instance.OnWaterDie();
 			}
 		}
-		Vector3 force = CalcultateVelocity(attachedRigidbody.velocity, dipPercent2);
+		Vector3 force = CalcultateVelocity(attachedRigidbody.velocity, dipPercentSphere);
 		// VelocityChange ignores mass, so light and heavy bodies sink in the same way.
 		attachedRigidbody.AddForce(force, ForceMode.VelocityChange);
 	}
@@ -78,21 +78,21 @@ internal class Quicksand : MonoBehaviour
 	/// </summary>
 	public Vector3 CalcultateVelocity(Vector3 velocity, float dipPercent)
 	{
-		Vector3 vector = new Vector3(velocity.x, 0f, velocity.z);
-		Vector3 vector2 = new Vector3(0f, velocity.y, 0f);
-		Vector3 a = Vector3.zero;
-		Vector3 b = -vector * slowing * dipPercent;
-		Vector3 b2 = dipSpeed * Vector3.down;
-		Vector3 b3 = vector.magnitude * Vector3.up * upwardsForce * dipPercent;
+		Vector3 horizontal = new Vector3(velocity.x, 0f, velocity.z);
+		Vector3 vertical = new Vector3(0f, velocity.y, 0f);
+		Vector3 reversedFall = Vector3.zero;
+		Vector3 drag = -horizontal * slowing * dipPercent;
+		Vector3 pull = dipSpeed * Vector3.down;
+		Vector3 lift = horizontal.magnitude * Vector3.up * upwardsForce * dipPercent;
 		// A body falling faster than dipSpeed gets its fall reversed to upward speed minus
 		// dipSpeed. Example: vy -3, dipSpeed 0.1 gives +2.9, which leaves a net vertical speed of
 		// -0.1.
-		if (vector2.y < 0f - dipSpeed)
+		if (vertical.y < -dipSpeed)
 		{
-			vector2.y = Mathf.Abs(vector2.y) - dipSpeed;
-			a = vector2;
+			vertical.y = Mathf.Abs(vertical.y) - dipSpeed;
+			reversedFall = vertical;
 		}
-		return a + (b + b2 + b3) * Time.fixedDeltaTime;
+		return reversedFall + (drag + pull + lift) * Time.fixedDeltaTime;
 	}
 
 	public Vector3 GetBoxCenter()
