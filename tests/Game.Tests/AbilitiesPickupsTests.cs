@@ -4,7 +4,7 @@ using Xunit;
 using static LevelScene;
 
 /// <summary>
-/// Area J: abilities, ability packs, pickups, collections and key parts, chests, in the host's level; a
+/// Abilities, ability packs, pickups, collections and key parts, chests, in the host's level; a
 /// test adds the pickups, collections and chests that it plays with.
 /// </summary>
 public class AbilitiesPickupsTests : EngineTestBase
@@ -30,7 +30,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Frames(1);
     }
 
-    // ---- J1: abilities ----
+    // ---- abilities ----
 
     [Fact]
     public void AbilityChosenInThePanelAndUsedWhileRollingSpendsOneUseAndActsOnTheEgg()
@@ -163,7 +163,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.True(level.ball.character.magnetEffect.activeSelf);
     }
 
-    // ---- J2: ability packs bought with coins ----
+    // ---- ability packs bought with coins ----
 
     static List<AbilityElement> Tiers(AbilityBuySetupable window)
     {
@@ -224,7 +224,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.Equal(1000, Persistence.GetMoney());
     }
 
-    // ---- J3: pickups ----
+    // ---- pickups ----
 
     [Fact]
     public void FeathersTouchedOrPulledInByTheMagnetAreCountedForTheLevelAndTheCombo()
@@ -283,7 +283,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.Equal(Profile.GetScoreForSuperfeather(), level.game.PointsTotal);
     }
 
-    // ---- J4: collections and key parts ----
+    // ---- collections and key parts ----
 
     [Fact]
     public void OneCollectionItemIsPlacedOnASpotNotYetPickedAndPickingItSavesIt()
@@ -361,7 +361,7 @@ public class AbilitiesPickupsTests : EngineTestBase
         Assert.Equal(Text.Get(EText.SkinUnlockedTitle), ((TextMesh)Engine.Get(level.game.Gui, "messageCloudTitle")).text);
     }
 
-    // ---- J5: chests ----
+    // ---- chests ----
 
     /// <summary>A chest of the rank with its window (frame and contents) as prefabs.</summary>
     static Coffer Chest(ERank rank, RewardRandom reward)

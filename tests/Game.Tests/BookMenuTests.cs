@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area H, the book menu: the game boots as the program boots it and loads the host's book ("FlippyBook"), whose
+/// The book menu: the game boots as the program boots it and loads the host's book ("FlippyBook"), whose
 /// spreads, stands, bookmarks, camera, comics, render cache and clouds are driven through the game's own input.
 /// </summary>
 public class BookMenuTests : EngineTestBase
@@ -116,7 +116,7 @@ public class BookMenuTests : EngineTestBase
         }
     }
 
-    // ---- H1 the book ----
+    // ---- the book ----
 
     [Fact]
     public void SwipeTurnsOneSpreadWithinItsSectionsAndTheBackKeyGoesBackThenToTheMenu()
@@ -157,7 +157,7 @@ public class BookMenuTests : EngineTestBase
         Assert.True(Engine.QuitRequested);
     }
 
-    // ---- H2 sections and bookmarks ----
+    // ---- sections and bookmarks ----
 
     [Fact]
     public void SpreadsRegisterTheirSectionsInPageOrderAndTiersMapPerEdition()
@@ -224,7 +224,7 @@ public class BookMenuTests : EngineTestBase
         Assert.False((bool)Engine.Get(yardMark.GetComponent<Bookmark>(), "isActive"));
     }
 
-    // ---- H3 render cache and fly-in ----
+    // ---- render cache and fly-in ----
 
     [Fact]
     public void SpreadsOutOfSightAreRenderedIntoTheCacheOneAFrameOnceTheBookHasSettled()
@@ -308,7 +308,7 @@ public class BookMenuTests : EngineTestBase
         Assert.Null(Object.FindObjectOfType<BookStartPosition>());
     }
 
-    // ---- H4 comics ----
+    // ---- comics ----
 
     [Fact]
     public void TheIntroComicPlaysPanelByPanelIsRecordedAndOnlyThenCanBeSkipped()
@@ -353,7 +353,7 @@ public class BookMenuTests : EngineTestBase
         Assert.Equal((float)menu, PageSpread(book).target);
     }
 
-    // ---- H5 page elements ----
+    // ---- page elements ----
 
     [Fact]
     public void PageElementsStandOnTheirOpenPageWithTheirButtonAndLieDownWhenItTurns()
@@ -406,7 +406,7 @@ public class BookMenuTests : EngineTestBase
     }
 
 
-    // ---- H6 pop-ups ----
+    // ---- pop-ups ----
 
     [Fact]
     public void ALocationOpensByStarsWhileItsStorePurchaseFailsUnpaid()

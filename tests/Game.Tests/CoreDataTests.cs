@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area B: boot, save data, localisation, balance configuration, level catalogue, achievements.
+/// Boot, save data, localisation, balance configuration, level catalogue, achievements.
 /// </summary>
 public class CoreDataTests : EngineTestBase, IDisposable
 {

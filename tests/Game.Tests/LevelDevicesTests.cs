@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Area K: level devices and undo, placed in the host's level and met by its egg (or by a crate the test adds).
+/// Level devices and undo, placed in the host's level and met by its egg (or by a crate the test adds).
 /// </summary>
 public class LevelDevicesTests : EngineTestBase
 {
@@ -24,7 +24,6 @@ public class LevelDevicesTests : EngineTestBase
         return crate.AddComponent<Rigidbody>();
     }
 
-    // K1
     [Fact]
     public void UndoPutsABodyBackAsTheLastCheckpointSawItEachTime()
     {
@@ -71,7 +70,6 @@ public class LevelDevicesTests : EngineTestBase
         Assert.Equal(Vector3.zero, crate.velocity);
     }
 
-    // K2
     [Fact]
     public void BallOnAPlateSendsOnActionToEachReceiverAfterItsDelayOnce()
     {
@@ -136,7 +134,6 @@ public class LevelDevicesTests : EngineTestBase
         return pad.AddComponent<PusherAnimated>();
     }
 
-    // K3
     [Fact]
     public void PusherThrowsTheBodyTowardItsFinalPointAfterItsDelay()
     {
@@ -181,7 +178,6 @@ public class LevelDevicesTests : EngineTestBase
         Assert.Equal(12f, fast.velocity.z, 4);             // 10 * (1 + 0.5 * 4 / 10)
     }
 
-    // K5
     [Fact]
     public void TrickScoresSavedThroughFilePrefsReadBackAfterARestart()
     {
@@ -217,7 +213,6 @@ public class LevelDevicesTests : EngineTestBase
         return switcher;
     }
 
-    // K1
     [Fact]
     public void UndoReleasesASwitchPressedAfterTheCheckpoint()
     {
@@ -236,7 +231,6 @@ public class LevelDevicesTests : EngineTestBase
         Assert.True(switcher.WillInteract);
     }
 
-    // K2
     [Fact]
     public void BallOnAManySwitchSendsEnableAfterTheDelayAndDisableAfterTheCooldown()
     {
@@ -284,7 +278,6 @@ public class LevelDevicesTests : EngineTestBase
         Assert.False(switcher.isPressed);
     }
 
-    // K3
     [Fact]
     public void QuicksandSlowsABodyByHowDeepItIs()
     {
@@ -334,7 +327,7 @@ public class LevelDevicesTests : EngineTestBase
         Assert.Equal(0f, crate.velocity.x);
     }
 
-    // K4 (Persistence keeps the waypoint under the level being played)
+    // Persistence keeps the waypoint under the level being played.
     [Fact]
     public void SaveZoneMarksItsWaypointOnceTheBallEnters()
     {

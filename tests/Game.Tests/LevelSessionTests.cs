@@ -4,7 +4,7 @@ using Xunit;
 using static LevelScene;
 
 /// <summary>
-/// Area I: a level as the host's start loads it (the boot scene's managers, then the level's scene: GameScript
+/// A level as the host's start loads it (the boot scene's managers, then the level's scene: GameScript
 /// with its ball, ball control, HUD and sound bank prefabs, the camera, the start point, the hole, the feathers),
 /// and input through the stand-in's mouse.
 /// </summary>
@@ -15,7 +15,7 @@ public class LevelSessionTests : EngineTestBase
         return string.Join("\n", Engine.Log.FindAll(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")));
     }
 
-    // ---- I1: a level ----
+    // ---- a level ----
 
     [Fact]
     public void FromTheStartALevelIsPlayedIntoTheHoleWonWithItsStarsPaidAndNextLoadsTheNextLevel()
@@ -60,7 +60,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- I2: the ball ----
+    // ---- the ball ----
 
     [Fact]
     public void ShotSpeedGrowsWithThePowerShotLevelAndTheBallStopsWhenSlow()
@@ -88,7 +88,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- I3: aiming ----
+    // ---- aiming ----
 
     [Fact]
     public void DragFromTheBallShootsItAgainstTheDragWithPowerFromTheDragsLength()
@@ -120,7 +120,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- I4: camera ----
+    // ---- camera ----
 
     [Fact]
     public void IntroFlybyEndsOnATouchAndTheCameraOrbitsTheBall()
@@ -154,7 +154,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- I5: input ----
+    // ---- input ----
 
     class Receiver : MonoBehaviour
     {
@@ -198,7 +198,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.Equal("", Errors());
     }
 
-    // ---- I6: HUD ----
+    // ---- HUD ----
 
     [Fact]
     public void HudCountsFeathersAndPointsAndItsPauseButtonPausesTheGame()
@@ -233,7 +233,7 @@ public class LevelSessionTests : EngineTestBase
         Assert.True(GameTime.isPaused);
     }
 
-    // ---- I7: scenes and windows ----
+    // ---- scenes and windows ----
 
     [Fact]
     public void GotoLevelLoadsTheLevelsSceneBehindTheLoadingBarAndTheBookIsNoLevel()

@@ -83,7 +83,7 @@ public class MinigamesTests : EngineTestBase
         Egg.SendMessage("OnCollisionEnter", new Collision(Wall(), Vector3.zero));
     }
 
-    // N1: a drag to the right moves the egg one lane right; coins count; the wall ends the run with the
+    // A drag to the right moves the egg one lane right; coins count; the wall ends the run with the
     // best coins and distance saved, the reward paid and the score sent.
     [Fact]
     public void EggRunSwipeChangesLaneAndAWallEndsTheRunWithBestScoresRewardAndScoreSent()
@@ -133,7 +133,7 @@ public class MinigamesTests : EngineTestBase
         }
     }
 
-    // N1 streaming: entering a generated part adds one more part ahead, at its end, filled with coins,
+    // Streaming: entering a generated part adds one more part ahead, at its end, filled with coins,
     // and gives the oldest part back to the pool a moment later, with its coins.
     [Fact]
     public void EggRunEnteringAPartAddsOneAheadAndUnloadsTheOldestWithItsCoins()
@@ -191,7 +191,7 @@ public class MinigamesTests : EngineTestBase
         return entered;
     }
 
-    // N1 difficulty: every ten seconds the difficulty steps up and the egg runs faster, on over the parts the
+    // Difficulty: every ten seconds the difficulty steps up and the egg runs faster, on over the parts the
     // pool hands out, up to the top speed (a part crossed faster than a passed one is freed), until a wall ends it.
     [Fact]
     public void EggRunSpeedClimbsWithDifficultyOverThePartsUntilAWallEndsTheRun()
@@ -216,7 +216,7 @@ public class MinigamesTests : EngineTestBase
         Assert.False(EggRun.GameController.Instance.IsRunning);
     }
 
-    // N3: the day's cap cuts the reward short, pays nothing more that day, and pays in full the next day.
+    // The day's cap cuts the reward short, pays nothing more that day, and pays in full the next day.
     // Each run is played again through the screen's restart, which loads the scene anew.
     [Fact]
     public void DailyCapLimitsRewardsAndTheNextDayPaysAgain()
@@ -259,7 +259,7 @@ public class MinigamesTests : EngineTestBase
     static Vector3 LeftButton { get { return new Vector3(10, 10, 0); } }
     static Vector3 RightButton { get { return new Vector3(UnityEngine.Screen.width - 10, 10, 0); } }
 
-    // N2: a tap at a corner button fixes the swinging angle, the next the power; the catapult's clip plays at a
+    // A tap at a corner button fixes the swinging angle, the next the power; the catapult's clip plays at a
     // speed from the power and its end event launches at the angle and power chosen; a held corner button burns
     // fuel; coins, fuel and birds act on the flight; when the rabbit stops, the coins and distance are saved as
     // bests, the reward paid and the best score, this run's included, sent.
@@ -347,7 +347,7 @@ public class MinigamesTests : EngineTestBase
         }
     }
 
-    // N2 spawning: once the rabbit flies fast enough, a stack of coin rows fills the space just right of
+    // Spawning: once the rabbit flies fast enough, a stack of coin rows fills the space just right of
     // the screen, each row spaced by the coin size, all taken from the pool made at start.
     [Fact]
     public void DynamicSpawnerStacksCoinRowsAheadOfTheCameraFromThePool()
@@ -400,7 +400,7 @@ public class MinigamesTests : EngineTestBase
 
     // ---- leaving a minigame ----
 
-    // M4, N: the pause window's quit and the back key un-pause the game and load the book, to open at
+    // The pause window's quit and the back key un-pause the game and load the book, to open at
     // the minigames spread, or at the next location when the minigame followed the tier's last level.
     [Fact]
     public void QuitAndTheBackKeyUnpauseAndOpenTheBookWhereTheQuitSettingSays()

@@ -9,7 +9,7 @@ using Statistics.Utility;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area D: store purchases (D1), spending coins (D2), downloadable tiers (D3).</summary>
+/// <summary>Store purchases, spending coins, downloadable tiers.</summary>
 public class PurchasesBundlesTests : EngineTestBase
 {
     public PurchasesBundlesTests()
@@ -30,7 +30,7 @@ public class PurchasesBundlesTests : EngineTestBase
         lock (Engine.Log) return Engine.Log.ToArray();
     }
 
-    // ---- D1: coin packs bought in the store ----
+    // ---- coin packs bought in the store ----
 
     // The boot's billing controller and a coin-pack page with one pack button; the game's first
     // analytics batch logs in to the server, which the controller waits for.
@@ -113,7 +113,7 @@ public class PurchasesBundlesTests : EngineTestBase
         Assert.Empty(owned);
     }
 
-    // ---- D2: spending coins ----
+    // ---- spending coins ----
 
     // Two taps on an ability pack's price that the coins do not cover open the cloud that tells how many
     // coins are missing, over the blocked UI, until the back key closes it; from a window (the level's buy
@@ -165,7 +165,7 @@ public class PurchasesBundlesTests : EngineTestBase
         return Engine.Set(mover, "hide", new GameObject(name + " hidden").transform);
     }
 
-    // ---- D3: downloadable tiers ----
+    // ---- downloadable tiers ----
 
     static uint Crc32(byte[] bytes)
     {

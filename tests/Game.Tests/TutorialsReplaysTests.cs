@@ -4,7 +4,7 @@ using Xunit;
 using static LevelScene;
 
 /// <summary>
-/// Area L: tutorials (scenarios run by the TutorialDisplayer, tips through UITutorialDialog),
+/// Tutorials (scenarios run by the TutorialDisplayer, tips through UITutorialDialog),
 /// recorded shots played back (the host's ability reels), and the paid autocompletion of a level, in
 /// the host's level; a test adds the tutorial object (its camera, message cloud and arrow) and the
 /// scenarios or recorded shots it plays.
@@ -74,7 +74,7 @@ public class TutorialsReplaysTests : EngineTestBase
     const TutorialCondition.Condition.ConditionType Fired = TutorialCondition.Condition.ConditionType.Fired;
     const TutorialCondition.Condition.ConditionType Check = TutorialCondition.Condition.ConditionType.Check;
 
-    // ---- L1: tutorials ----
+    // ---- tutorials ----
 
     [Fact]
     public void MagnetPickupShowsTheMagnetScenarioOnceAndItsFirstStepCompletesOnItsCondition()
@@ -195,7 +195,7 @@ public class TutorialsReplaysTests : EngineTestBase
         Assert.False(ui.cloud.activeSelf);
     }
 
-    // ---- L2: replays ----
+    // ---- replays ----
 
     /// <summary>What the ball logs for each shot: start, direction and power.</summary>
     static List<string> Shots()
@@ -265,7 +265,7 @@ public class TutorialsReplaysTests : EngineTestBase
         Assert.Equal(1, Persistence.GetAbilityUsesLeft(EAbility.Thrust));   // the reel's thrust is not spent
     }
 
-    // ---- L3: pay to win ----
+    // ---- pay to win ----
 
     [Fact]
     public void TooFewCoinsShowTheMissingCoinsInsteadOfThePauseMenuEnoughCoinsStartTheReplayAndTakeThePrice()

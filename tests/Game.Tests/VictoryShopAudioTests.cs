@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area M: the victory window (M1), shop screens (M2), audio (M3), UI widgets (M4).</summary>
+/// <summary>The victory window, shop screens, audio, UI widgets.</summary>
 public class VictoryShopAudioTests : EngineTestBase
 {
     static GameObject Node(string name, GameObject parent)
@@ -51,7 +51,7 @@ public class VictoryShopAudioTests : EngineTestBase
         return Object.FindObjectOfType<FinalWindowUI>();
     }
 
-    // M1: a three-star result counts up, fills the three stars, flies the coins into the money
+    // A three-star result counts up, fills the three stars, flies the coins into the money
     // label and shows the friends panel (signed out); Next then loads the next level.
     [Fact]
     public void ThreeStarResultCountsUpFillsStarsPaysAndNextLoadsTheNextLevel()
@@ -81,7 +81,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Equal(1, SceneManager.Instance.CurrentScene.levelIndex);
     }
 
-    // M1 skipping: a tap during the count jumps to the final score, stars and balance at once; a
+    // Skipping: a tap during the count jumps to the final score, stars and balance at once; a
     // second tap brings the friends panel without waiting out the delay.
     [Fact]
     public void TapsSkipTheCountThenTheWaitForTheFriendsPanel()
@@ -103,7 +103,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.True(((ShowHideObjectSpecial)Engine.Get(friends, "mover")).IsAtShowPosition);
     }
 
-    // M1/M4 routing: Next on the last level of a tier with a minigame (already played once) loads
+    // Routing: Next on the last level of a tier with a minigame (already played once) loads
     // the minigame and tells it to continue to the next location on quit.
     [Fact]
     public void NextOnATiersLastLevelLoadsItsMinigameAndRoutesItsQuitToTheNextLocation()
@@ -122,7 +122,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Equal(MinigamesManager.EQuitSetting.NextLocation, MinigamesManager.GetQuitSetting(2));
     }
 
-    // M2: a page of the skins' shop stands pages through the shop's skins a page at a time; its stands
+    // A page of the skins' shop stands pages through the shop's skins a page at a time; its stands
     // stand up for unlocked skins and stay down, marked locked, while a skin's level is unplayed.
     [Fact]
     public void SkinPagesFlipThroughTheSkinsAndStandsStandUpOnlyForUnlockedSkins()
@@ -205,7 +205,7 @@ public class VictoryShopAudioTests : EngineTestBase
         return go.AddComponent<AudioManager>();
     }
 
-    // M3: a press on a notch of the main menu's sound slider saves that volume; the next start of the
+    // A press on a notch of the main menu's sound slider saves that volume; the next start of the
     // audio manager (and a sound source set by SetVolume) reads it back.
     [Fact]
     public void SoundVolumeSetOnTheSliderIsSavedAndReadBackByTheAudioManager()
@@ -237,7 +237,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Equal(0.5f, source.volume);
     }
 
-    // M3 mute button: a tap on the main menu's sound button mutes (and a second restores full volume),
+    // Mute button: a tap on the main menu's sound button mutes (and a second restores full volume),
     // saves it, swaps the icon and tells analytics the new setting.
     [Fact]
     public void SoundToggleMutesSavesSwapsTheIconAndReportsTheSetting()
@@ -259,7 +259,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Same(toggle.enable, toggle.iconRenderer.material.mainTexture);
     }
 
-    // M3 scene music: it starts looping at the saved music volume and stops with the scene.
+    // Scene music: it starts looping at the saved music volume and stops with the scene.
     [Fact]
     public void SceneMusicPlaysAtTheSavedMusicVolumeAndStopsWithTheScene()
     {
@@ -280,7 +280,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.False(source.isPlaying);
     }
 
-    // M4: the black fade covers the screen, runs the callback there, fades back and says so; a
+    // The black fade covers the screen, runs the callback there, fades back and says so; a
     // second request while it runs is ignored.
     [Fact]
     public void BlackFadeCallsBackAtFullBlackThenClearsAndIgnoresOverlappingFades()
@@ -306,7 +306,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.Equal(0f, black.renderer.material.color.a);
     }
 
-    // M4 loading bar: the stretched bar covers the loaded fraction of the screen's width from
+    // Loading bar: the stretched bar covers the loaded fraction of the screen's width from
     // its left edge, beside the level's name and the percentage.
     [Fact]
     public void ProgressBarStretchesOverTheLoadedShareOfTheScreen()
@@ -354,7 +354,7 @@ public class VictoryShopAudioTests : EngineTestBase
         return prefab;
     }
 
-    // M4 ribbon: entries are laid out one offset apart and revealed in order, each value before
+    // Ribbon: entries are laid out one offset apart and revealed in order, each value before
     // its coins; rewinding shows everything at once.
     [Fact]
     public void RibbonLaysOutItsEntriesAndRevealsValueThenCoinsInOrder()
@@ -394,7 +394,7 @@ public class VictoryShopAudioTests : EngineTestBase
         Assert.True(entries[1].transform.Find("score").gameObject.activeSelf);
     }
 
-    // M4 money label: it starts at the balance and counts to the new one when the save data says
+    // Money label: it starts at the balance and counts to the new one when the save data says
     // it changed.
     [Fact]
     public void TotalMoneyCountsToTheNewBalanceWhenTheSaveDataChanges()
