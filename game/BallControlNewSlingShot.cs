@@ -117,8 +117,7 @@ public class BallControlNewSlingShot : BallControl
 		float objectSize = impliedObjectSize;
 		PathDot.PathDotState specialObjectAtTheEnd = PathDot.PathDotState.Dot;
 		var lastSections = new List<TrajectorySection> ();
-		foreach (var item in predictedTrajectory) {
-			var segment = item as TrajectorySection;
+		foreach (var segment in predictedTrajectory) {
 			if (segment == null) {
 				Debug.Log ("Segment is null");
 				continue;

@@ -143,14 +143,14 @@ public class BookMenuTests : EngineTestBase
         // The spread before the minigames is a tier's: a swipe does not cross into it.
         Swipe(200);
         Frames(30);
-        Assert.Equal((float)minigames, PageSpread(book).target);
+        Assert.Equal(minigames, PageSpread(book).target);
         Assert.Equal(new[] { minigames }, started);
 
         BackKey();
-        Assert.Equal((float)shop, PageSpread(book).target);
+        Assert.Equal(shop, PageSpread(book).target);
         Settle(book);
         BackKey();
-        Assert.Equal((float)SpreadOf(EBookSection.MainMenu), PageSpread(book).target);
+        Assert.Equal(SpreadOf(EBookSection.MainMenu), PageSpread(book).target);
         Settle(book);
         Assert.False(Engine.QuitRequested);
         BackKey();
@@ -209,7 +209,7 @@ public class BookMenuTests : EngineTestBase
 
         // With a pending item the bookmark opens the item's spread, without the section's comic.
         Tap(yardMark);
-        Assert.Equal((float)SpreadOf(EBookSection.Yard), PageSpread(book).target);
+        Assert.Equal(SpreadOf(EBookSection.Yard), PageSpread(book).target);
         Assert.False(ComicsController.IsActive);
         Assert.True((bool)Engine.Get(yardMark.GetComponent<Bookmark>(), "isActive"));
         Assert.False((bool)Engine.Get(menuMark.GetComponent<Bookmark>(), "isActive"));
@@ -219,7 +219,7 @@ public class BookMenuTests : EngineTestBase
         Assert.NotNull(OnSpread(book, SpreadOf(EBookSection.Yard), "left/location/unlock effect(Clone)"));
 
         Tap(shopMark);
-        Assert.Equal((float)SpreadOf(EBookSection.ShopSkins), PageSpread(book).target);
+        Assert.Equal(SpreadOf(EBookSection.ShopSkins), PageSpread(book).target);
         Assert.True((bool)Engine.Get(shopMark.GetComponent<Bookmark>(), "isActive"));
         Assert.False((bool)Engine.Get(yardMark.GetComponent<Bookmark>(), "isActive"));
     }
@@ -282,7 +282,7 @@ public class BookMenuTests : EngineTestBase
 
         // The book opens on the game spread showing the frame, the camera down over it.
         int game = BookScene.Sections.Length - 1;
-        Assert.Equal((float)game, PageSpread(book).current);
+        Assert.Equal(game, PageSpread(book).current);
         Assert.Same(grabbed, Page(book, game - 1).renderer.sharedMaterials[1].mainTexture);
         Assert.Same(grabbed, Page(book, game).renderer.sharedMaterials[0].mainTexture);
         Vector3 gamePoint = book.transform.Find("camera points/game").position;
@@ -335,7 +335,7 @@ public class BookMenuTests : EngineTestBase
         Assert.True(framesToEnd > 250, "the other panels were held: " + framesToEnd);
         Assert.True(Persistence.IsComicsPlayed(EComics.Start));
         int menu = SpreadOf(EBookSection.MainMenu);
-        Assert.Equal((float)menu, PageSpread(book).target);
+        Assert.Equal(menu, PageSpread(book).target);
         Settle(book);
 
         ComicsController.ShowIntro();
@@ -350,7 +350,7 @@ public class BookMenuTests : EngineTestBase
         }
         Engine.ReleaseKey(KeyCode.Escape);
         Assert.True(framesToSkip < 90, "skipped after the page's flip: " + framesToSkip);
-        Assert.Equal((float)menu, PageSpread(book).target);
+        Assert.Equal(menu, PageSpread(book).target);
     }
 
     // ---- page elements ----
