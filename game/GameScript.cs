@@ -369,7 +369,7 @@ public class GameScript : MonoBehaviour, IInputHandler {
 			}
 		} else {
 			section = BookSectionManager.SectionForTier(tier);
-			page = level / 6;
+			page = level / Constants.GameConstants.LEVELS_PER_PAGE;
 		}
 		FromGameToVictoryTextureHolder.TransferTexture(grabbed, null, section, page);
 		SceneManager.Instance.LoadMainMenuAsync();

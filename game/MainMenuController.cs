@@ -14,7 +14,7 @@ public class MainMenuController : MonoBehaviour
 	
 	void Start ()
 	{
-        QualitySettings.SetQualityLevel(0);
+        QualitySettings.SetQualityLevel(Constants.Quality.MENU_LOW);
 	}
     
     internal static BookMesh GetBook()

@@ -13,11 +13,6 @@ class Reward
         CollectionItem,
     }
 
-    /// <summary>
-    /// Items in one tier's collection, as Persistence keeps them.
-    /// </summary>
-    private const int COLLECTION_ITEMS = 5;
-
     public EType Type { get; private set; }
     public int Amount { get; private set; }
     public EAbility AbilityType { get; private set; }
@@ -47,7 +42,7 @@ class Reward
     {
         Reward reward = new Reward(EType.CollectionItem, 1);
         reward.Tier = GameScript.Instance.ActiveLevelInfo.tierIndex;
-        reward.Item = Random.Range(0, COLLECTION_ITEMS);
+        reward.Item = Random.Range(0, AppConfig.NUM_COLLECTION_ITEMS_IN_COLLECTION);
         return reward;
     }
 

@@ -11,10 +11,6 @@ public class SceneManager : MonoBehaviour
 {
 	public static SceneManager Instance { get; private set; }
 
-	// Quality levels of the book: its high-quality preset or the plainest level.
-	private const int MENU_HIGH_QUALITY = 1;
-	private const int MENU_LOW_QUALITY = 0;
-
 	/// <summary>
 	/// Whether a finished level flies back into the book on its own picture; the book turns it off
 	/// when it has no spread for the game.
@@ -154,7 +150,7 @@ public class SceneManager : MonoBehaviour
 
 	public static void SetMenuQuality(bool highQuality)
 	{
-		QualitySettings.SetQualityLevel(highQuality ? MENU_HIGH_QUALITY : MENU_LOW_QUALITY);
+		QualitySettings.SetQualityLevel(highQuality ? Constants.Quality.MENU_HIGH : Constants.Quality.MENU_LOW);
 	}
 
 	#region windows

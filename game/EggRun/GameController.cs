@@ -328,7 +328,7 @@ namespace EggRun
             var bestScore = Persistence.GetBestScoreForMiniGame(EGG_RUN_GAME_ID, 0);
             var bestDistance = Persistence.GetBestScoreForMiniGame(EGG_RUN_GAME_ID, 1);
 
-            ServerInteraction.Server.SendScore(-1, EGG_RUN_GAME_ID, (int)bestScore, Mathf.CeilToInt(gameTimer), swipesCount, null);
+            ServerInteraction.Server.SendScore(Constants.GameConstants.MINI_GAME_TIER, EGG_RUN_GAME_ID, (int)bestScore, Mathf.CeilToInt(gameTimer), swipesCount, null);
             
             // The reward depends on today's total, and the total is updated straight after, so
             // each run sees what earlier runs already paid.

@@ -94,7 +94,7 @@ namespace RabbitFlight
 
             int bonus = 0;
             int playTime = Mathf.CeilToInt(Time.timeSinceLevelLoad);
-            ServerInteraction.Server.SendScore(-1, 3, (int)bestScore, playTime, bonus, null);
+            ServerInteraction.Server.SendScore(Constants.GameConstants.MINI_GAME_TIER, 3, (int)bestScore, playTime, bonus, null);
 
             int reward = MiniGameRewardCalculator.Calculate(
                 currentCoins, bestScore, 1f, Persistence.MiniGameRewardTotalForToday);
