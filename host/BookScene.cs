@@ -25,8 +25,6 @@ internal static class BookScene
     /// <summary>The free edition's tiers by their sections (BookSectionManager.SectionForTier).</summary>
     static readonly EBookSection[] TierSections = { EBookSection.Yard, EBookSection.Park, EBookSection.Roof, EBookSection.Beach, EBookSection.Easter };
 
-    internal const int LevelsASpread = 6;
-
     /// <summary>A bookmark a section: its name (bookmarks are laid out by name), section and the sections it stands for.</summary>
     static readonly object[] Bookmarks =
     {
@@ -150,8 +148,8 @@ internal static class BookScene
     /// </summary>
     static void Levels(PageSpreadSetup spread, int tier, int spreadOfTier, GameObject effect)
     {
-        int first = spreadOfTier * LevelsASpread;
-        for (int level = first; level < Mathf.Min(first + LevelsASpread, AppConfig.NUM_LEVELS(tier)); level++)
+        int first = spreadOfTier * Constants.GameConstants.LEVELS_PER_PAGE;
+        for (int level = first; level < Mathf.Min(first + Constants.GameConstants.LEVELS_PER_PAGE, AppConfig.NUM_LEVELS(tier)); level++)
         {
             int place = level - first;
             // From the left edge to the right one: x runs from the spine outward on each page.

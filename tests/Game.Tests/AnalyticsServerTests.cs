@@ -218,7 +218,7 @@ public class AnalyticsServerTests : EngineTestBase
     [Fact]
     public void TheOfflineCacheIsSavedAndComesBackAtTheNextStart()
     {
-        string[] tiers = Enumerable.Range(0, 3).Select(level => AppConfig.GamecenterAchievementId(EAchievement.Rikochet, level)).ToArray();
+        string[] tiers = Enumerable.Range(0, AchievementPool.ACHIEVEMENT_LEVEL).Select(level => AppConfig.GamecenterAchievementId(EAchievement.Rikochet, level)).ToArray();
         foreach (string tier in tiers) SocialServerManager.PostAchievement(EAchievement.Rikochet, tier);
         Engine.Quit();
 

@@ -118,8 +118,8 @@ public class MinigamesTests : EngineTestBase
             Assert.Equal(distance, Persistence.GetBestScoreForMiniGame(EGG_RUN_ID, 1), 3);
             Assert.Equal(3f, Persistence.GetBestScoreForMiniGame(EGG_RUN_ID, 0));
             // 3 coins plus the bonus for reaching the best score.
-            Assert.Equal(moneyBefore + 13, Persistence.GetMoney());
-            Assert.Equal(13, Persistence.MiniGameRewardTotalForToday);
+            Assert.Equal(moneyBefore + 3 + MiniGameConstants.BEST_SCORE_REWARD_BONUS, Persistence.GetMoney());
+            Assert.Equal(3 + MiniGameConstants.BEST_SCORE_REWARD_BONUS, Persistence.MiniGameRewardTotalForToday);
             Assert.True(((GameObject)Engine.Get(EggScreen, "winWindow")).activeSelf);
 
             // Swipes after the end change nothing.

@@ -251,7 +251,7 @@ public class PurchasesBundlesTests : EngineTestBase
             Persistence.SetScoreStatus(0, level, new ScoreStatus(100, 10, false));
         PlayerInfo player = GameScript.Instance.CurrentPlayer;
         player.pointsForStars = Profile.GetPointsForAllStars(0, 0);
-        GameScript.Instance.Gui.ShowFinishWindow(player, new int[3], 25);
+        GameScript.Instance.Gui.ShowFinishWindow(player, new int[Constants.GameConstants.STARS], 25);
         Frames(60);
         UnityEngine.Object.FindObjectOfType<FinalWindowUI>().SendMessage("ToNextLevel");
         Frames(120);

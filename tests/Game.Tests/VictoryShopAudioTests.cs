@@ -111,7 +111,7 @@ public class VictoryShopAudioTests : EngineTestBase
         MinigamesManager.SetQuitSetting(2, MinigamesManager.EQuitSetting.MinigameSpread);
         Persistence.SetBestScoreForMiniGame(2, 50);
         PlayerInfo player = PlayLevel(2, 11, 20, 2, 1);
-        FinalWindowUI window = ShowFinalWindow(player, new int[3]);
+        FinalWindowUI window = ShowFinalWindow(player, new int[Constants.GameConstants.STARS]);
         Frames(600);
 
         window.SendMessage("ToNextLevel");
