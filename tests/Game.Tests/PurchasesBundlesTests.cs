@@ -246,14 +246,12 @@ public class PurchasesBundlesTests : EngineTestBase
     public void NextAfterALevelLoadsTheNextLevelWhenEveryTierIsAlreadyInAndDownloadsWereNeverAsked()
     {
         Engine.SetStatic(typeof(BundleManager), "tierProgress", Enumerable.Repeat(1f, AppConfig.NUM_TIERS).ToList());
-        LevelScene.Play();
+        PlayerInfo player = VictoryShopAudioTests.PlayLevel(0, 0, 0, 0, 0);
         for (int level = 0; level < Profile.levelsCountForFirstDownloadRequest; level++)
             Persistence.SetScoreStatus(0, level, new ScoreStatus(100, 10, false));
-        PlayerInfo player = GameScript.Instance.CurrentPlayer;
-        player.pointsForStars = Profile.GetPointsForAllStars(0, 0);
-        GameScript.Instance.Gui.ShowFinishWindow(player, new int[Constants.GameConstants.STARS], 25);
+        FinalWindowUI window = VictoryShopAudioTests.ShowFinalWindow(player, new int[Constants.GameConstants.STARS]);
         Frames(60);
-        UnityEngine.Object.FindObjectOfType<FinalWindowUI>().SendMessage("ToNextLevel");
+        window.SendMessage("ToNextLevel");
         Frames(120);
         Assert.Equal("t1-02", Application.loadedLevelName);
     }

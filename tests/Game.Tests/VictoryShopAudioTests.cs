@@ -26,7 +26,7 @@ public class VictoryShopAudioTests : EngineTestBase
 
     // The level played, as the host's scene has it once loaded (a level of a downloadable tier once its pack is
     // in), and the game's player with this result.
-    static PlayerInfo PlayLevel(int tier, int level, int feathers, int combo, int superfeather)
+    internal static PlayerInfo PlayLevel(int tier, int level, int feathers, int combo, int superfeather)
     {
         LevelScene.Boot();
         DataScript.LevelInfo info = DataScript.GetLevelInfo(tier, level);
@@ -45,7 +45,7 @@ public class VictoryShopAudioTests : EngineTestBase
     }
 
     // The HUD's finish window for the result.
-    static FinalWindowUI ShowFinalWindow(PlayerInfo player, int[] rewards)
+    internal static FinalWindowUI ShowFinalWindow(PlayerInfo player, int[] rewards)
     {
         GameScript.Instance.Gui.ShowFinishWindow(player, rewards, 25);
         return Object.FindObjectOfType<FinalWindowUI>();
