@@ -32,8 +32,8 @@ public class CarrotGate : MonoBehaviour {
 		// Scale starts at 1, so the spring holds the gate at full size until the first toggle.
 		spring.Reset(new Vector3(1f, 1f, 1f), new Vector3(1f, 1f, 1f));
 		originalPos = gate.position;
-		// timer above openTime means no slide runs at start; a gate with startOpen keeps its
-		// placed position.
+		// timer at openTime makes the first Update set the gate at its state's end: the placed
+		// position is the closed one, so a gate with startOpen moves yDistanceOnOpen from it.
 		timer = openTime;
 		if (startOpen)
 		{

@@ -37,12 +37,12 @@ public class PhantomGameZone : GameZone
         base.FireEvent();
 
         Debug.Log("fire event");
-        InitBall();
         if (fromDirection == null)
         {
             // This stays stored, so later firings start from the ball's transform and follow it.
             fromDirection = GameScript.Instance.CurrentBall.transform;
         }
+        InitBall();
         var direction = toDirection.position - fromDirection.position;
         ball.Shoot(direction, power);
     }

@@ -643,12 +643,14 @@ class SwitchMessage {
 		s.SaveFloat(this.timeLeft);
 		s.SaveInt((int)this.message);
 		s.SaveGo(this.target);
+		s.SaveBool(this.isRealTime);
 	}
 
 	public void Load(ResetableObjectState s) {
 		this.timeLeft = s.LoadFloat();
 		this.message = (EActivationMessage)s.LoadInt();
 		this.target = s.LoadGo();
+		this.isRealTime = s.LoadBool();
 	}
 
 	internal bool IsFinished() {

@@ -26,13 +26,12 @@ class StateSwitcherAnimation : ICustomStateSwitcher {
 		if (a == null) {
 			return;
 		}
-		// Below 0.5 with a clip playing, either cross-fades to the stored clip or stops; the name
-		// fields are used crosswise to the state flags here.
+		// Below 0.5 with a clip playing, either cross-fades to the stored off clip or stops.
 		if (a.isPlaying && percent < 0.5f) {
 			// If we are playing animation and need to switch to inactive animation.
 			if (offState) {
-				if (!string.IsNullOrEmpty(onAnimationName)) {
-					a.CrossFade(onAnimationName);
+				if (!string.IsNullOrEmpty(offAnimationName)) {
+					a.CrossFade(offAnimationName);
 				} 
 			} else {
 				a.Stop();
@@ -42,8 +41,8 @@ class StateSwitcherAnimation : ICustomStateSwitcher {
 		if (!a.isPlaying && percent > 0.5f) {
 			// If we are not playing animation and need to switch to active animation.
 			if (onState) {
-				if (!string.IsNullOrEmpty(offAnimationName)) {
-					a.CrossFade(offAnimationName);
+				if (!string.IsNullOrEmpty(onAnimationName)) {
+					a.CrossFade(onAnimationName);
 				}
 			} else {
 				a.Stop();

@@ -59,7 +59,7 @@ public class TextEntry
         }
     }
 
-    protected static string SizeAttribute( string id )
+    internal static string SizeAttribute( string id )
     {
         return  id              +   "__size";
     }
@@ -573,6 +573,9 @@ public class Translation
         // description keys, so those keys are handled by the first shop branch.
         foreach (KeyValuePair<string, string> p in save) {
             string  s   =   p.Key;
+            // A size key is read along with the text it belongs to.
+            if ( s.EndsWith( TextEntry.SizeAttribute( string.Empty ) ) )
+                continue;
 
             if ( Enum.IsDefined( typeof(EText), s ) ){
                 Text    t   =   new Text( s, save );
@@ -644,9 +647,8 @@ public class Translation
                 if ( !Enum.IsDefined( typeof( EAchievement ), indxs[0] ) ) {
                     warning.Append( "unknown achievements name string in save: " 
                                    + indxs[0] + " in name " + s + "\n" );
+                    continue;
                 }
-                // Enum.Parse throws on an unknown name even after the warning has been added,
-                // which aborts the whole load.
                 EAchievement    achie   =   (EAchievement)Enum.Parse(typeof(EAchievement), indxs[0]);
                 int     levelIndex;
                 if ( int.TryParse( indxs[1], out levelIndex ) ){
@@ -675,6 +677,7 @@ public class Translation
                 if ( !Enum.IsDefined( typeof( EAchievement ), indxs[0] ) ) {
                     warning.Append( "unknown achievements name string in save: " 
                                     + indxs[0] + " in name " + s + "\n" );
+                    continue;
                 }
                 EAchievement    achie   =   (EAchievement)Enum.Parse(typeof(EAchievement), indxs[0]);
                 
@@ -683,13 +686,15 @@ public class Translation
                 }
                 List<ItemTranslation>    levels =   achievements[achie].names;
 
-                // One description key is copied into the first three levels of the achievement.
-                for ( int i = 0; i < 3; i++ )
-                {
-                    if ( i >= levels.Count       )
+                // Each description key goes to the level that it names.
+                int     levelIndex;
+                if ( int.TryParse( indxs[1], out levelIndex ) ){
+                    while ( levels.Count <= levelIndex )
                         levels.Add ( new ItemTranslation()  );
 
-                    levels[i].desc.ReadAttributesFrom( s, save );
+                    levels[levelIndex].desc.ReadAttributesFrom( s, save );
+                }else{
+                    warning.Append("cant parse achievement level index from " + s + "\n");
                 }
             } else if ( s.StartsWith( MINIGAMENAME ) ){
                 Text    t   =   new Text( s, save );

@@ -43,9 +43,8 @@ namespace Statistics
 			string[] locales = new string[0];
 			string session_number = "1";
 			int session_type = 1;
-			// Only whole hours are kept, so a +5:30 offset reports 5. The two clock reads are
-			// separate, so the difference may fall just short of the hour.
-			int timezone = (DateTime.Now - DateTime.UtcNow).Hours;
+			// Only whole hours are kept, so a +5:30 offset reports 5.
+			int timezone = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
 			string platform = Application.platform.ToString();
 			int os = 0;
 			string device_model = SystemInfo.deviceModel;
@@ -110,7 +109,7 @@ namespace Statistics
             string[] locales = new string[0];
             string session_number = "1";
             int session_type = 1;
-            int timezone = (DateTime.Now - DateTime.UtcNow).Hours;
+            int timezone = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).Hours;
             string platform = Application.platform.ToString();
             int os = 0;
             string device_model = SystemInfo.deviceModel;

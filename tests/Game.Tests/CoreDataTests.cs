@@ -57,6 +57,24 @@ public class CoreDataTests : EngineTestBase, IDisposable
         Assert.Equal(new[] { AnalyticEvent.SessionPause, AnalyticEvent.SessionContinue, AnalyticEvent.SessionFinish }, Analytics().Skip(2));
     }
 
+    [Fact]
+    public void TheSessionStartTellsTheWholeHoursOfTheDevicesZone()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT-3");   // three hours east of UTC
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Boot();
+            Assert.Equal(3, ((Statistics.Parameters.SessionStartParameters)StatManager.Instance.messages[0].parameters).timezone);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
     // A start of the host over the data folder, as the program runs it: the first scene, the boot's managers, the book.
     void HostStart()
     {
@@ -159,6 +177,25 @@ public class CoreDataTests : EngineTestBase, IDisposable
         PlayerPrefs.DeleteAll();
         Text.InitTranslations();
         Assert.Equal("Ok", Text.Get(EText.Ok));
+    }
+
+    [Fact]
+    public void ASavedTranslationKeepsEachSizeWithItsTextAndEachDescriptionWithItsLevel()
+    {
+        PlayerPrefs.SetString("English.txt", "__language=English\nOk=Okay\n"
+            + "__level_lite_00_04=Hill\n__level_lite_00_04__size=1.25\n"
+            + "__comics_Start=Once\n__comics_Start__size=0.8\n"
+            + "__achievement_Bouncy_0=Nobody\n__achievementdesc_Bouncy_0=Nothing\n"
+            + "__achievementdesc_Rikochet_0=Bounce once\n__achievementdesc_Rikochet_1=Bounce more\n");
+        PlayerPrefs.SetInt("English_version.txt", 5);
+        Text.InitTranslations();
+
+        Assert.Equal("Okay", Text.Get(EText.Ok));
+        Assert.Equal("Hill", Text.Level(0, 4).text);
+        Assert.Equal(1.25f, Text.Level(0, 4).sizeMultiplier);
+        Assert.Equal(0.8f, Text.GetComics(EComics.Start).sizeMultiplier);
+        Assert.Equal("Bounce once", Text.GetAchievementDesc(EAchievement.Rikochet, 0).text);
+        Assert.Equal("Bounce more", Text.GetAchievementDesc(EAchievement.Rikochet, 1).text);
     }
 
     [Fact]

@@ -213,6 +213,15 @@ public class LevelDevicesTests : EngineTestBase
         return switcher;
     }
 
+    /// <summary>A door that the switch enables after its delay.</summary>
+    static StateDisplayer Door(Switcher switcher, float delay)
+    {
+        GameObject door = new GameObject("door");
+        switcher.receivers.Add(door);
+        switcher.sequenceDelay.Add(delay);
+        return door.AddComponent<StateDisplayer>();
+    }
+
     [Fact]
     public void UndoReleasesASwitchPressedAfterTheCheckpoint()
     {
@@ -236,10 +245,7 @@ public class LevelDevicesTests : EngineTestBase
     {
         GameObject ball = Egg(Vector3.zero);
         Switcher switcher = Switch(Switcher.Type.Many);
-        GameObject door = new GameObject("door");
-        StateDisplayer receiver = door.AddComponent<StateDisplayer>();
-        switcher.receivers.Add(door);
-        switcher.sequenceDelay.Add(0.5f);
+        StateDisplayer receiver = Door(switcher, 0.5f);
         switcher.cooldownTime = 1f;
         Frames(1, 0.1f);
 
@@ -254,6 +260,24 @@ public class LevelDevicesTests : EngineTestBase
         Assert.True(receiver.isPressed);
         Frames(6, 0.1f);
         Assert.False(receiver.isPressed);
+    }
+
+    [Fact]
+    public void ASwitchsRealTimeDelayBroughtBackByUndoStillRunsWhileTheGameIsPaused()
+    {
+        GameObject ball = Egg(Vector3.zero);
+        Switcher switcher = Switch(Switcher.Type.Many);
+        StateDisplayer receiver = Door(switcher, 0.5f);
+        Frames(1, 0.1f);
+
+        switcher.gameObject.SendMessage("OnTriggerEnter", ball.collider);
+        ResetableObject.SaveLevelState();
+        ResetableObject.StateChanged();
+        ResetableObject.UndoLevelState();                 // back to the press, its Enable still waiting
+        BookMenuTests.BackKey();                          // the pause menu stops game time
+        Assert.True(GameTime.isPaused);
+        Frames(10, 0.1f);
+        Assert.True(receiver.isPressed);
     }
 
     [Fact]
@@ -297,14 +321,21 @@ public class LevelDevicesTests : EngineTestBase
         Assert.NotNull(crate.GetComponent<Buoyancy>());
     }
 
+    /// <summary>The host's level with a displayer over one part, whose looks a test then saves.</summary>
+    static GameObject DisplayedPart(string name, out StateDisplayer displayer)
+    {
+        LevelScene.Play();
+        displayer = new GameObject("displayer").AddComponent<StateDisplayer>();
+        GameObject part = new GameObject(name);
+        part.transform.parent = displayer.transform;
+        return part;
+    }
+
     [Fact]
     public void WaterStreamCarriesBodiesOnlyWhileItsDisplayerIsOn()
     {
-        LevelScene.Play();
-        GameObject root = new GameObject("stream");
-        StateDisplayer displayer = root.AddComponent<StateDisplayer>();
-        GameObject water = new GameObject("water");
-        water.transform.parent = root.transform;
+        StateDisplayer displayer;
+        GameObject water = DisplayedPart("water", out displayer);
         water.AddComponent<BoxCollider>().isTrigger = true;
         WaterStream stream = water.AddComponent<WaterStream>();
         stream.streamVelocity = new Vector3(0, 0, 3);
@@ -325,6 +356,57 @@ public class LevelDevicesTests : EngineTestBase
         water.SendMessage("OnTriggerStay", crate.GetComponent<Collider>());
         Assert.True(crate.velocity.z > 0f);
         Assert.Equal(0f, crate.velocity.x);
+    }
+
+    [Fact]
+    public void ADisplayerPlaysItsOnClipWhenEnabledAndItsOffClipWhenDisabled()
+    {
+        StateDisplayer displayer;
+        GameObject blades = DisplayedPart("blades", out displayer);
+        Animation animation = blades.AddComponent<Animation>();
+        AnimationClip spin = new AnimationClip { name = "spin", wrapMode = WrapMode.Loop };
+        AnimationClip idle = new AnimationClip { name = "idle", wrapMode = WrapMode.Loop };
+        animation.AddClip(spin, spin.name);
+        animation.AddClip(idle, idle.name);
+        StateDisplayer.StateDisplay display = new StateDisplayer.StateDisplay(blades.transform);
+        animation.clip = spin;
+        display.InitState(true);                          // "Save On" with the spin playing by itself
+        animation.clip = idle;
+        display.InitState(false);                         // "Save Off" with the idle one
+        displayer.displays.Add(display);
+        Frames(5);
+
+        displayer.Enable();
+        Frames(20);
+        Assert.True(animation["spin"].enabled);
+        Assert.False(animation["idle"].enabled);
+
+        displayer.Disable();
+        Frames(20);
+        Assert.True(animation["idle"].enabled);
+        Assert.False(animation["spin"].enabled);
+    }
+
+    [Fact]
+    public void APhantomZoneWithNoStartShootsItsBallFromTheEggTowardItsTarget()
+    {
+        GameObject ball = Egg(new Vector3(1, 0, 0));
+        GameObject zoneObject = new GameObject("phantomZone");
+        zoneObject.AddComponent<BoxCollider>();
+        PhantomGameZone zone = zoneObject.AddComponent<PhantomGameZone>();
+        zone.triggerOnAnyState = true;
+        zone.toDirection = new GameObject("target").transform;
+        zone.toDirection.position = new Vector3(1, 0, 5);
+        GameObject phantom = Engine.CreatePrefab("Phantom");
+        phantom.AddComponent<Rigidbody>();
+        zone.ballPrefab = phantom.AddComponent<Shootable>();
+        Frames(1);
+
+        zoneObject.SendMessage("OnTriggerEnter", ball.collider);
+        Rigidbody shot = GameObject.Find("Phantom(Clone)").rigidbody;
+        Assert.Equal(new Vector3(1, 0, 0), shot.transform.position);
+        Assert.True(shot.velocity.z > 0f);
+        Assert.Equal(0f, shot.velocity.x);
     }
 
     // Persistence keeps the waypoint under the level being played.
